@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+
+namespace AnalysisLibrary
+{
+	/// <summary>
+	/// Base for wall design methods; derived classes supply geometry, earth forces, calculation and
+	/// layout.
+	/// </summary>
+	public abstract class Design
+	{
+		public WallStructure WallStructure;
+		public Section Section;
+
+		public abstract void CalcGeometry(double vht);
+		public abstract bool Calculate(TCalcMode calcMode);
+		public abstract void CalcEarthForces(WallStructure wallStructure);
+
+		public abstract bool Calculate(TCalcMode calcMode, List<Reinforcing> reinforcing);
+
+
+		public abstract void Layout(TCalcMode calc);
+
+		/// <summary>
+		/// Section is still null at this point, so setting its design method throws.
+		/// </summary>
+		protected Design()
+		{
+			Section.DesignMethod = TDesignMethod.None;
+		}
+
+		protected Design(Section section)
+		{
+			this.Section = section;
+			WallStructure = section.WallStructure;
+		}
+
+		public virtual string DesignName { get; set; }
+
+		public void RunTrialWedge(WallStructure wallStructure, double designHt){
+
+		}
+	}
+}

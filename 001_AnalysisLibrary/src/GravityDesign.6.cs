@@ -1,0 +1,621 @@
+using System;
+using AnalysisLibrary.Routines;
+
+namespace AnalysisLibrary
+{
+    public class GravityDesign : WallDesign
+    {
+        /// <summary>
+        /// Computes each load's horizontal (LenXC) and vertical (LenYC) lever arm from the centre
+        /// of the base and writes them into the shared Results arrays by fixed load index. Several
+        /// indices are written more than once, so the last assignment in method order is the value
+        /// that stays.
+        /// </summary>
+        public virtual void CalcLengthsCenter()
+        {
+            EarthPressure earthpressureexternal = Routines.Routines.GetEarthPressureExternal(WallStructure);
+            double num;
+            double num2;
+            double num3;
+            double halfWidth;
+            // num3 is the face angle turned by a right angle, so Math.Tan(num3) equals
+            // -1/tan(FFaceAngle). For a face angle of 0 the tangent is about 1.6e16, and DesignHt
+            // / 3 / Math.Tan(num3) is close to 0. For -0.1 rad it is about 9.97, so with DesignHt
+            // = 3 the offset is 1 / 9.97, about 0.10.
+            num3 = Math.PI / 2.0 + WallStructure.ExternalEP.FFaceAngle;
+            // The base width comes from the levelling pad corners when a pad is used and from the
+            // wall base corners otherwise. Every X lever below is halfWidth minus a distance from
+            // the front, so both must use the same base.
+            if (Routines.Routines.GetCalcLevelingPad(WallStructure))
+            {
+                num2 = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.GeoPts.BottomFrontLvlPd.X;
+                // With back at 4.0 and front at 0.0, num2 = 4.0 and halfWidth = 2.0. A point 1.5
+                // from the front then gets a lever of +0.5, and a point 3.0 from the front gets
+                // -1.0.
+                halfWidth = (WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.GeoPts.BottomFrontLvlPd.X) / 2f;
+            }
+            else
+            {
+                num2 = WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.BottomFront.X;
+                halfWidth = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.BottomFront.X) / 2f;
+            }
+
+            Routines.Routines.GetBlockHeight();
+            Math.Tan(earthpressureexternal.FFaceAngle);
+            Results resultsData = Routines.Routines.GetResultsData(WallStructure);
+            // Index 9 starts at zero. Every path below assigns it again, in both the pad and
+            // no-pad branches.
+            resultsData.LenXC[9] = 0.0;
+            resultsData.LenYC[9] = 0.0;
+            // The back depth depends on whether the section uses a vertical interface. It decides
+            // which slope cases (5 and 6) apply.
+            double backDepth = Routines.Routines.GetBackDepth(WallStructure, Section.VertInterface);
+            if (Routines.Routines.GetCalcLevelingPad(WallStructure))
+            {
+                // The centres of mass are measured from the wall front. The pad sticks out
+                // LpWidthFront in front of the wall, so that width is added to measure from the
+                // pad front instead.
+                num = WallStructure.CenterOfMassSoil.X + WallStructure.Geometry.LpWidthFront;
+                resultsData.LenXC[0] = halfWidth - num;
+                resultsData.LenYC[0] = WallStructure.CenterOfMassSoilWedge.Y;
+                num = WallStructure.CenterOfMassBlocks.X + WallStructure.Geometry.LpWidthFront;
+                resultsData.LenXC[1] = halfWidth - num;
+                resultsData.LenYC[1] = WallStructure.CenterOfMassBlocks.Y;
+                num = WallStructure.CenterOfMassSoilWedge.X + WallStructure.Geometry.LpWidthFront;
+                resultsData.LenXC[2] = halfWidth - num;
+                resultsData.LenYC[2] = WallStructure.CenterOfMassSoilWedge.Y;
+                if (backDepth < (double)WallStructure.GeoPts.SlopeOff.X)
+                {
+                    // Height of the sloping wedge over the back depth: (backDepth - SlopeToe.X) *
+                    // tan(SlopeAngle). With backDepth 3, toe 0 and a slope of 0.5 rad (tan about
+                    // 0.546), the height is about 1.64. Its centroid then sits 0.55 above
+                    // DesignHt, which is the one-third point of the triangle.
+                    double num4 = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
+                    // The horizontal centroid of the triangular wedge is taken at two thirds of
+                    // its length from the toe.
+                    resultsData.LenX[5] = (halfWidth - (double)((backDepth - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
+                    resultsData.LenY[5] = num4 / 3.0 + (double)WallStructure.Geometry.DesignHt;
+                }
+                else
+                {
+                    // When the back depth reaches past the slope break, the triangle is cut at
+                    // SlopeOff.X. The horizontal term uses the toe-to-break length, while the
+                    // height still uses backDepth.
+                    double num5 = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
+                    resultsData.LenXC[5] = (halfWidth - (double)((WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
+                    resultsData.LenYC[5] = num5 / 3.0 + (double)WallStructure.Geometry.DesignHt;
+                }
+
+                // The level part beyond the slope break exists only when the back depth goes past
+                // SlopeOff.X. Its centroid is at the middle of that stretch, and half the slope
+                // rise above DesignHt.
+                if (backDepth > (double)WallStructure.GeoPts.SlopeOff.X)
+                {
+                    float num6 = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.SlopeToe.Y;
+                    resultsData.LenXC[6] = (halfWidth - (backDepth - (double)WallStructure.GeoPts.SlopeOff.X) / 2.0 + (double)WallStructure.GeoPts.SlopeOff.X);
+                    resultsData.LenYC[6] = (double)(num6 / 2f) + (double)WallStructure.Geometry.DesignHt;
+                }
+
+                // A surcharge whose offset lies at or beyond the back of the base gets a lever of
+                // zero.
+                if ((double)WallStructure.GeoPts.LLOffset.X < WallStructure.GeoPts.BottomBack.X)
+                {
+                    // When the surcharge strip runs past the back of the base, only the part
+                    // between the offset and the back is used. Its midpoint is the load point.
+                    if ((double)WallStructure.GeoPts.LLWidth.X > WallStructure.GeoPts.BottomBack.X)
+                    {
+                        num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LLOffset.X) / 2f;
+                        resultsData.LenXC[7] = halfWidth - num;
+                    }
+                    else
+                    {
+                        // The strip ends before the back of the base. Its position is measured
+                        // from the base front, and the pad width is added.
+                        num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LLOffset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[7] = halfWidth - num;
+                    }
+                }
+                else
+                {
+                    resultsData.LenXC[7] = 0.0;
+                }
+
+                // The vertical lever for surcharges is the height of the slope break above the
+                // grade top.
+                resultsData.LenYC[7] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
+                // This first value is kept only if neither branch of the next test assigns index 8
+                // again.
+                num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f + WallStructure.Geometry.LpWidthFront;
+                resultsData.LenXC[8] = halfWidth - num;
+                if ((double)WallStructure.GeoPts.DLOffset.X < WallStructure.GeoPts.BottomBack.X)
+                {
+                    if ((double)WallStructure.GeoPts.DLWidth.X > WallStructure.GeoPts.BottomBack.X)
+                    {
+                        num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2.0;
+                        resultsData.LenXC[8] = halfWidth - num;
+                    }
+                    else
+                    {
+                        num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f + WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.BottomFront.X;
+                        resultsData.LenXC[8] = halfWidth - num;
+                    }
+                }
+                else
+                {
+                    resultsData.LenXC[8] = 0.0;
+                }
+
+                resultsData.LenYC[8] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
+                // Index 29 follows the same pattern as index 8, using the DL2 offset and width.
+                num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
+                resultsData.LenXC[29] = halfWidth - num;
+                if ((double)WallStructure.GeoPts.DL2Offset.X < WallStructure.GeoPts.BottomBack.X)
+                {
+                    if ((double)WallStructure.GeoPts.DL2Width.X > WallStructure.GeoPts.BottomBack.X)
+                    {
+                        num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DL2Offset.X) / 2.0;
+                        resultsData.LenXC[29] = halfWidth - num;
+                    }
+                    else
+                    {
+                        num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DL2Offset.X) / 2f + WallStructure.GeoPts.DL2Offset.X - WallStructure.GeoPts.BottomFront.X;
+                        resultsData.LenXC[29] = halfWidth - num;
+                    }
+                }
+                else
+                {
+                    resultsData.LenXC[29] = 0.0;
+                }
+
+                resultsData.LenYC[29] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
+                // The uniform surcharge acts at the middle of the stretch from UniformOffset to
+                // the back of the base, measured from the front. Its vertical lever is half of the
+                // slope rise plus DesignHt.
+                num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.UniformOffset.X - WallStructure.GeoPts.BottomFront.X;
+                resultsData.LenXC[19] = halfWidth - num;
+                resultsData.LenYC[19] = (WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y + WallStructure.Geometry.DesignHt) / 2.0;
+                // Index 26 follows the same offset and width pattern, using LL2.
+                if ((double)WallStructure.GeoPts.LL2Offset.X < WallStructure.GeoPts.BottomBack.X)
+                {
+                    num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[26] = halfWidth - num;
+                    if ((double)WallStructure.GeoPts.LL2Width.X > WallStructure.GeoPts.BottomBack.X)
+                    {
+                        num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[26] = halfWidth - num;
+                    }
+                    else
+                    {
+                        // This case mixes the LL2 width term with the LL offset.
+                        num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[26] = halfWidth - num;
+                    }
+                }
+                else
+                {
+                    resultsData.LenXC[26] = 0.0;
+                }
+
+                resultsData.LenYC[26] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
+            }
+            else
+            {
+                // Without a pad, the centres of mass are already measured from the base front, so
+                // nothing is added.
+                num = WallStructure.CenterOfMassSoil.X;
+                resultsData.LenXC[0] = halfWidth - num;
+                resultsData.LenYC[0] = WallStructure.CenterOfMassSoil.Y;
+                num = WallStructure.CenterOfMassBlocks.X;
+                resultsData.LenXC[1] = halfWidth - num;
+                resultsData.LenYC[1] = WallStructure.CenterOfMassBlocks.Y;
+                num = WallStructure.CenterOfMassSoilWedge.X;
+                resultsData.LenXC[2] = halfWidth - num;
+                resultsData.LenYC[2] = WallStructure.CenterOfMassSoilWedge.Y;
+                if (backDepth < (double)WallStructure.GeoPts.SlopeOff.X)
+                {
+                    double num7 = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
+                    resultsData.LenXC[5] = (halfWidth - (double)((backDepth - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
+                    resultsData.LenYC[5] = num7 / 3.0 + (double)WallStructure.Geometry.DesignHt;
+                }
+                else
+                {
+                    double num8 = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
+                    resultsData.LenXC[5] = (halfWidth - (double)((WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
+                    resultsData.LenYC[5] = num8 / 3.0 + (double)WallStructure.Geometry.DesignHt;
+                }
+
+                if (backDepth > (double)WallStructure.GeoPts.SlopeOff.X)
+                {
+                    float num9 = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.SlopeToe.Y;
+                    resultsData.LenXC[6] = (halfWidth - (backDepth - (double)WallStructure.GeoPts.SlopeOff.X) / 2.0 + (double)WallStructure.GeoPts.SlopeOff.X);
+                    resultsData.LenYC[6] = (double)(num9 / 2f) + (double)WallStructure.Geometry.DesignHt;
+                }
+
+                if ((double)WallStructure.GeoPts.LLOffset.X < WallStructure.GeoPts.BottomBack.X)
+                {
+                    // With a vertical interface, the back of the base is the reference edge for
+                    // the surcharge strip. Otherwise the grade top X is used.
+                    if (Section.VertInterface)
+                    {
+                        if ((double)WallStructure.GeoPts.LLWidth.X > WallStructure.GeoPts.BottomBack.X)
+                        {
+                            num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LLOffset.X) / 2f;
+                            resultsData.LenXC[7] = halfWidth - num;
+                        }
+                        else
+                        {
+                            num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LLOffset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X;
+                            resultsData.LenXC[7] = halfWidth - num;
+                        }
+                    }
+                    else if ((double)WallStructure.GeoPts.LLWidth.X > WallStructure.GeoPts.GradeTop.X)
+                    {
+                        num = WallStructure.GeoPts.GradeTop.X - (WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.LLOffset.X) / 2f;
+                        resultsData.LenXC[7] = halfWidth - num;
+                    }
+                    else
+                    {
+                        // Here LLOffset.X cancels out, so num is half of (GradeTop.X -
+                        // LLOffset.X).
+                        num = (WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.LLOffset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.GradeTop.X;
+                        resultsData.LenXC[7] = halfWidth - num;
+                    }
+                }
+                else
+                {
+                    resultsData.LenXC[7] = 0.0;
+                }
+
+                resultsData.LenYC[7] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
+                num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f;
+                resultsData.LenXC[8] = halfWidth - num;
+                if ((double)WallStructure.GeoPts.DLOffset.X < WallStructure.GeoPts.BottomBack.X)
+                {
+                    if (Section.VertInterface)
+                    {
+                        if ((double)WallStructure.GeoPts.DLWidth.X > WallStructure.GeoPts.BottomBack.X)
+                        {
+                            num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2.0;
+                            resultsData.LenXC[8] = halfWidth - num;
+                        }
+                        else
+                        {
+                            num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f + WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.BottomFront.X;
+                            resultsData.LenXC[8] = halfWidth - num;
+                        }
+                    }
+                    else if ((double)WallStructure.GeoPts.DLWidth.X > WallStructure.GeoPts.GradeTop.X)
+                    {
+                        num = WallStructure.GeoPts.GradeTop.X - (WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.DLOffset.X) / 2.0;
+                        resultsData.LenXC[8] = halfWidth - num;
+                    }
+                    else
+                    {
+                        num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f + WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.GradeTopFront.X;
+                        resultsData.LenXC[8] = halfWidth - num;
+                    }
+                }
+                else
+                {
+                    resultsData.LenXC[8] = 0.0;
+                }
+
+                resultsData.LenYC[8] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
+                // Index 26 is computed here. The block starting at 274 then assigns it again using
+                // num2.
+                if ((double)WallStructure.GeoPts.LL2Offset.X < WallStructure.GeoPts.BottomBack.X)
+                {
+                    num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[26] = halfWidth - num;
+                    if ((double)WallStructure.GeoPts.LL2Width.X > WallStructure.GeoPts.BottomBack.X)
+                    {
+                        num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f;
+                        resultsData.LenXC[26] = halfWidth - num;
+                    }
+                    else
+                    {
+                        num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X;
+                        resultsData.LenXC[26] = halfWidth - num;
+                    }
+                }
+                else
+                {
+                    resultsData.LenXC[26] = 0.0;
+                }
+
+                resultsData.LenYC[26] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
+                // The ternary a > b ? b - a : a - b always gives -|a - b|, so this lever is never
+                // positive. With a = 3 and b = 2 the result is -1. With a = 1 and b = 2 the result
+                // is also -1.
+                resultsData.LenXC[19] = (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.UniformOffset.X) / 2.0 + (double)WallStructure.GeoPts.UniformOffset.X - (double)WallStructure.GeoPts.BottomFront.X > num2 / 2.0) ? (num2 / 2.0 - ((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.UniformOffset.X) / 2.0 + (double)WallStructure.GeoPts.UniformOffset.X - (double)WallStructure.GeoPts.BottomFront.X) : (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.UniformOffset.X) / 2.0 + (double)WallStructure.GeoPts.UniformOffset.X - (double)WallStructure.GeoPts.BottomFront.X - num2 / 2.0);
+                resultsData.LenYC[19] = (WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y + WallStructure.Geometry.DesignHt) / 2.0;
+                if ((double)WallStructure.GeoPts.LL2Offset.X < WallStructure.GeoPts.BottomBack.X)
+                {
+                    if ((double)WallStructure.GeoPts.LL2Width.X > WallStructure.GeoPts.BottomBack.X)
+                    {
+                        // This is the same -|a - b| form, so the LL2 lever here is never positive.
+                        resultsData.LenXC[26] = ((double)WallStructure.GeoPts.BottomBack.X - ((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 > num2 / 2.0) ? (num2 / 2.0 - ((double)WallStructure.GeoPts.BottomBack.X - ((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0)) : ((double)WallStructure.GeoPts.BottomBack.X - ((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 - num2 / 2.0);
+                    }
+                    else
+                    {
+                        resultsData.LenXC[26] = (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 + (double)WallStructure.GeoPts.LL2Offset.X - (double)WallStructure.GeoPts.BottomFront.X > num2 / 2.0) ? (num2 / 2.0 - (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 + (double)WallStructure.GeoPts.LL2Offset.X - (double)WallStructure.GeoPts.BottomFront.X)) : (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 + (double)WallStructure.GeoPts.LL2Offset.X - (double)WallStructure.GeoPts.BottomFront.X - num2 / 2.0);
+                    }
+                }
+                else
+                {
+                    resultsData.LenXC[26] = 0.0;
+                }
+
+                // The vertical lever for index 26 is half of the slope rise plus DesignHt. This
+                // differs from the pad branch, which uses the slope rise alone.
+                resultsData.LenYC[26] = (WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y + WallStructure.Geometry.DesignHt) / 2.0;
+            }
+            // Earth pressure levers with a pad: each one is the back pad X, shifted by the
+            // face-angle offset at one third (index 9) or one half (all others) of DesignHt, plus
+            // the pad front width.
+            if (Routines.Routines.GetCalcLevelingPad(WallStructure))
+            {
+                if (earthpressureexternal.FFaceAngle <= 0.0)
+                {
+                    // ForcesToBaseOfConcretePad is a global preference. It only changes results in
+                    // the pad case with a face angle of zero or less.
+                    if (GlobalVar.Preferences.ForcesToBaseOfConcretePad)
+                    {
+                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[9] = halfWidth - num;
+                        resultsData.LenYC[10] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 3f;
+                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[10] = halfWidth - num;
+                        resultsData.LenYC[10] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 2f;
+                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[11] = halfWidth - num;
+                        resultsData.LenYC[11] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 2f;
+                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[30] = halfWidth - num;
+                        resultsData.LenYC[30] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 2f;
+                        resultsData.LenXC[25] = halfWidth - num;
+                        resultsData.LenYC[25] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 2f;
+                    }
+                    else
+                    {
+                        // In this case the lever for index 9 leaves out the BottomBackLvlPd.X term
+                        // that the other indices include.
+                        num = WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[9] = halfWidth - num;
+                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[10] = halfWidth - num;
+                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[11] = halfWidth - num;
+                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[25] = halfWidth - num;
+                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[30] = halfWidth - num;
+                    }
+                }
+                else if (earthpressureexternal.FFaceAngle == 0.0)
+                {
+                    num = WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[9] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[10] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[11] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[25] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[30] = halfWidth - num;
+                }
+                else
+                {
+                    num = WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[9] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[10] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[11] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[25] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[30] = halfWidth - num;
+                }
+                // With water behind the wall at a non-negative level, the resultant height comes
+                // from CalcEquivalentHt. Otherwise it is one third of the pad depth, which is the
+                // centroid of triangular pressure. A depth of 6 gives a height of 2.
+                if (WallStructure.Geometry.Water && WallStructure.GeoPts.W_ElevBack.Y >= 0f)
+                    resultsData.LenYC[9] = CalcEquivalentHt();
+                else
+                    resultsData.LenYC[9] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 3f;
+                // Uniform pressure components act at mid-depth, which is half the
+                // grade-top-to-pad-bottom height.
+                resultsData.LenYC[10] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 2f;
+                resultsData.LenYC[11] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 2f;
+                resultsData.LenYC[10] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 2f;
+                // Indices 12 to 16 share the horizontal lever of index 10.
+                resultsData.LenXC[12] = resultsData.LenXC[10];
+                resultsData.LenYC[12] = 0.5 * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y);
+                resultsData.LenXC[13] = resultsData.LenXC[10];
+                resultsData.LenYC[13] = 0.5 * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y);
+                resultsData.LenXC[14] = resultsData.LenXC[10];
+                resultsData.LenYC[14] = 0.5 * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y);
+                resultsData.LenXC[15] = resultsData.LenXC[10];
+                resultsData.LenYC[15] = 0.5 * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y);
+                resultsData.LenXC[16] = resultsData.LenXC[10];
+                // Index 16 uses the height of the slope intersection instead of the grade top.
+                resultsData.LenYC[16] = 0.5 * (WallStructure.GeoPts.SlopeInt.Y - WallStructure.GeoPts.BottomBackLvlPd.Y);
+                // Index 17 acts at half the horizontal lever of index 9. It sits at the slope
+                // intersection height plus the pad thickness.
+                resultsData.LenXC[17] = resultsData.LenXC[9] / 2.0;
+                resultsData.LenYC[17] = WallStructure.GeoPts.SlopeInt.Y + WallStructure.Geometry.LpThickness;
+                // With a pad, only the Y lever of index 18 is zeroed here. Its X keeps whatever
+                // value it had before.
+                resultsData.LenYC[18] = 0.0;
+                resultsData.LenXC[19] = resultsData.LenXC[10];
+                resultsData.LenYC[19] = resultsData.LenY[10];
+                resultsData.LenXC[20] = resultsData.LenXC[10];
+                resultsData.LenY[20] = resultsData.LenY[10];
+                resultsData.LenXC[22] = resultsData.LenXC[10];
+                resultsData.LenYC[22] = resultsData.LenY[10];
+            }
+            else
+            {
+                // Without a pad, index 26 is reset here. This replaces the value the no-pad branch
+                // above computed, and the vertical lever becomes the slope rise only.
+                num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LL2Offset.X - WallStructure.GeoPts.BottomFront.X;
+                resultsData.LenXC[26] = halfWidth - num;
+                resultsData.LenYC[26] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
+                // All three face-angle cases run the same formulas. The only change is the order
+                // in which indices 25 and 30 are written.
+                if (earthpressureexternal.FFaceAngle < 0.0)
+                {
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3);
+                    resultsData.LenXC[9] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
+                    resultsData.LenXC[10] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
+                    resultsData.LenXC[11] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
+                    resultsData.LenXC[25] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
+                    resultsData.LenXC[30] = halfWidth - num;
+                }
+                else if (earthpressureexternal.FFaceAngle == 0.0)
+                {
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3);
+                    resultsData.LenXC[9] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
+                    resultsData.LenXC[10] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
+                    resultsData.LenXC[11] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
+                    resultsData.LenXC[25] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
+                    resultsData.LenXC[30] = halfWidth - num;
+                }
+                else
+                {
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3);
+                    resultsData.LenXC[9] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
+                    resultsData.LenXC[10] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
+                    resultsData.LenXC[11] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
+                    resultsData.LenXC[30] = halfWidth - num;
+                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
+                    resultsData.LenXC[25] = halfWidth - num;
+                }
+                // The no-pad water case also requires the base to lie below the front elevation.
+                if (WallStructure.Geometry.Water && WallStructure.GeoPts.W_ElevBack.Y >= 0f && WallStructure.GeoPts.BottomBack.Y < WallStructure.Geometry.ElevFront)
+                    resultsData.LenYC[9] = CalcEquivalentHt();
+                else
+                    resultsData.LenYC[9] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 3f;
+                resultsData.LenYC[10] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
+                resultsData.LenYC[11] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
+                resultsData.LenYC[25] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
+                // This is the same -|a - b| form, with a = GradeTop.Y / 2 and b = halfWidth. With
+                // a grade top of 5 and a half width of 2, the result is -0.5.
+                resultsData.LenXC[12] = (WallStructure.GeoPts.GradeTop.Y / 2f > halfWidth) ? (halfWidth - WallStructure.GeoPts.GradeTop.Y / 2f) : (WallStructure.GeoPts.GradeTop.Y / 2f - halfWidth);
+                resultsData.LenYC[12] = 0.5 * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y);
+                resultsData.LenXC[13] = (WallStructure.GeoPts.GradeTop.Y / 2f > halfWidth) ? (halfWidth - WallStructure.GeoPts.GradeTop.Y / 2f) : (WallStructure.GeoPts.GradeTop.Y / 2f - halfWidth);
+                // Indices 13 to 16 act at 0.6 of the height. Index 12 acts at 0.5.
+                resultsData.LenYC[13] = 0.6 * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y);
+                num = WallStructure.GeoPts.GradeTop.Y / 2f;
+                resultsData.LenXC[14] = halfWidth - num;
+                resultsData.LenY[14] = 0.6 * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y);
+                num = WallStructure.GeoPts.GradeTop.Y / 2f;
+                resultsData.LenXC[15] = halfWidth - num;
+                resultsData.LenYC[15] = 0.6 * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y);
+                resultsData.LenXC[16] = resultsData.LenXC[9];
+                resultsData.LenYC[16] = 0.6 * (WallStructure.GeoPts.SlopeInt.Y - WallStructure.GeoPts.BottomBack.Y);
+                resultsData.LenXC[17] = resultsData.LenXC[9] / 2.0;
+                resultsData.LenYC[17] = WallStructure.GeoPts.SlopeInt.Y;
+            }
+            // These copies run after both branches. They replace the index 19 and 20 values set
+            // earlier, including the uniform surcharge lever.
+            resultsData.LenXC[19] = resultsData.LenXC[10];
+            resultsData.LenYC[19] = resultsData.LenY[10];
+            resultsData.LenXC[20] = resultsData.LenXC[10];
+            resultsData.LenYC[20] = resultsData.LenY[10];
+            resultsData.LenXC[22] = resultsData.LenXC[10];
+            resultsData.LenYC[22] = resultsData.LenY[10];
+            // Without a pad, index 18 gets no lever in either direction.
+            if (!Routines.Routines.GetCalcLevelingPad(WallStructure))
+            {
+                resultsData.LenXC[18] = 0.0;
+                resultsData.LenYC[18] = 0.0;
+            }
+
+            // These are the final values for indices 19 and 20, both taken from index 10.
+            resultsData.LenXC[19] = resultsData.LenXC[10];
+            resultsData.LenYC[19] = resultsData.LenYC[10];
+            resultsData.LenXC[20] = resultsData.LenXC[10];
+            resultsData.LenYC[20] = resultsData.LenYC[10];
+            // The parapet centroid is at P_Origin.X plus half the parapet width. It is stored only
+            // when a pad is used.
+            num = WallStructure.GeoPts.P_Origin.X + WallStructure.Geometry.ParapetWallWidth / 2.0;
+            if (Routines.Routines.GetCalcLevelingPad(WallStructure))
+            {
+                num += WallStructure.Geometry.LpWidthFront;
+                resultsData.LenXC[21] = halfWidth - num;
+                resultsData.LenYC[21] = WallStructure.GeoPts.P_Origin.Y;
+            }
+
+            _ = WallStructure.Geometry.Ht;
+            _ = WallStructure.Geometry.DesignHt;
+            // This assignment replaces the index 22 lever copied from index 10 at 450.
+            num = WallStructure.GeoPts.BottomFront.X + WallStructure.GeoPts.BottomBack.X;
+            resultsData.LenXC[22] = halfWidth - num;
+            // Water levers act at one third of the water depth, the centroid of triangular
+            // hydrostatic pressure. A back level of 4.5 gives 1.5.
+            if (WallStructure.Geometry.Water)
+            {
+                if (GlobalVar.Gravity)
+                {
+                    // A water level above the wall height is capped at Ht, so the lever never goes
+                    // above Ht / 3.
+                    if ((double)WallStructure.GeoPts.W_ElevBack.Y <= WallStructure.Geometry.Ht)
+                    {
+                        resultsData.LenYC[22] = (double)WallStructure.GeoPts.W_ElevBack.Y / 3.0;
+                        resultsData.LenYC[23] = (double)WallStructure.GeoPts.W_ElevFront.Y / 3.0;
+                    }
+                    else
+                    {
+                        resultsData.LenYC[22] = WallStructure.Geometry.Ht / 3.0;
+                        resultsData.LenYC[23] = WallStructure.Geometry.Ht / 3.0;
+                    }
+                }
+                else
+                {
+                    // When GlobalVar.Gravity is false, the back water lever uses the MSE back
+                    // level and is not capped.
+                    resultsData.LenYC[22] = (double)WallStructure.GeoPts.W_ElevMSEBack.Y / 3.0;
+                    if ((double)WallStructure.GeoPts.W_ElevFront.Y <= WallStructure.Geometry.Ht)
+                    {
+                        resultsData.LenYC[23] = (double)WallStructure.GeoPts.W_ElevFront.Y / 3.0;
+                    }
+                    else
+                    {
+                        resultsData.LenYC[23] = WallStructure.Geometry.Ht / 3.0;
+                    }
+                }
+            }
+            else
+            {
+                resultsData.LenYC[22] = 0.0;
+                resultsData.LenYC[23] = 0.0;
+            }
+
+            // This block runs whether or not there is water. It sets the final LenYC[23] and
+            // replaces the water and no-water values assigned above.
+            resultsData.LenXC[23] = 0.0 - WallStructure.GeoPts.BottomFront.Y;
+            if ((double)WallStructure.GeoPts.W_ElevFront.Y <= WallStructure.Geometry.Ht)
+            {
+                resultsData.LenYC[23] = (double)WallStructure.GeoPts.W_ElevFront.Y / 3.0;
+            }
+            else
+            {
+                resultsData.LenYC[23] = WallStructure.Geometry.Ht / 3.0;
+            }
+        }
+    }
+}

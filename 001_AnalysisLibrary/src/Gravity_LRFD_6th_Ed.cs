@@ -1,0 +1,6 @@
+using AnalysisLibrary.Routines;
+using AnalysisLibrary;
+
+namespace AnalysisLibrary
+{
+}
