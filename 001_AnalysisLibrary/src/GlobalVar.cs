@@ -1,4 +1,3 @@
-using plib;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using ApplicationLibrary.Gravity;
 
 namespace AnalysisLibrary
 {

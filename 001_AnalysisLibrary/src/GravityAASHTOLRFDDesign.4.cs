@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using AnalysisLibrary.Models;
 using AnalysisLibrary.Routines;
 
 namespace AnalysisLibrary

@@ -5,7 +5,7 @@ namespace AnalysisLibrary
 	/// This is the calculation sheet for a gravity wall.
 	/// Per AASHTO LRFD 2017 design procedures
     /// </summary>>
-    public class GravityAASHTOLRFDDesign : GravityAASHTO_17th_Ed
+    public partial class GravityAASHTOLRFDDesign : GravityAASHTO_17th_Ed
     { 
         /// <summary>
         /// Calculate the destablizing and resisting sums of moments LRFD

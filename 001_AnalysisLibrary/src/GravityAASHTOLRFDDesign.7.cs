@@ -1,7 +1,4 @@
-using AnalysisLibrary.WallTypes;
 using AnalysisLibrary.Routines;
-using Utilities;
-using AnalysisLibrary.Factors;
 
 namespace AnalysisLibrary
 {

@@ -4,7 +4,7 @@ using AnalysisLibrary;
 
 namespace AnalysisLibrary
 {
-    public class GravityDesign : WallDesign
+    public partial class GravityDesign : WallDesign
     {
         /// <summary>
         /// Fills the uniform surcharge strip points for the load case. The first strip always

@@ -10,7 +10,7 @@ namespace AnalysisLibrary
     /// Gravity wall design: the centres of mass, force components and lever arms that the stability
     /// checks use.
     /// </summary>
-    public class GravityDesign : WallDesign
+    public partial class GravityDesign : WallDesign
     {
         /// <summary>
         /// Weight-averaged horizontal centre of gravity of the blocks from row 0 to LastBlockIdx

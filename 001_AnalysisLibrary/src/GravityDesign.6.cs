@@ -3,7 +3,7 @@ using AnalysisLibrary.Routines;
 
 namespace AnalysisLibrary
 {
-    public class GravityDesign : WallDesign
+    public partial class GravityDesign : WallDesign
     {
         /// <summary>
         /// Computes each load's horizontal (LenXC) and vertical (LenYC) lever arm from the centre

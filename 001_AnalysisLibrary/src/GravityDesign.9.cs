@@ -5,8 +5,13 @@ using System.Linq;
 
 namespace AnalysisLibrary
 {
-    public class GravityDesign : WallDesign
+    public partial class GravityDesign : WallDesign
     {
+        public override bool Calculate(TCalcMode calcMode, List<Reinforcing> reinforcing)
+        {
+            return Calculate(calcMode);
+        }
+
         public override bool Calculate(TCalcMode calcMode)
         {
             bool sf = true;

@@ -4,7 +4,7 @@ using static AnalysisLibrary.Routines.Routines;
 
 namespace AnalysisLibrary
     {
-    public class GravityDesign : WallDesign
+    public partial class GravityDesign : WallDesign
         {
         public GravityDesign()
             {

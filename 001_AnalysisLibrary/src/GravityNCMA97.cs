@@ -1,6 +1,5 @@
 using AnalysisLibrary;
 using AnalysisLibrary.Routines;
-using static AnalysisLibrary.Constants;
 using static AnalysisLibrary.Routines.Routines;
 
 namespace AnalysisLibrary

@@ -3,7 +3,6 @@ using System.Linq;
 
 using AnalysisLibrary;
 using AnalysisLibrary.Routines;
-using static AnalysisLibrary.Constants;
 using static AnalysisLibrary.Routines.Routines;
 
 namespace AnalysisLibrary

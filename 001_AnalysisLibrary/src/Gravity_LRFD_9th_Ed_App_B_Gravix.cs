@@ -1,4 +1,3 @@
-using AnalysisLibrary.EarthPressures;
 using AnalysisLibrary.Routines;
 using System;
 

@@ -1,10 +1,9 @@
-using AnalysisLibrary.GeneralClasses;
 using AnalysisLibrary.Routines;
 using System;
 
 namespace AnalysisLibrary
 {
-  public class ReinDesignAASHTO_LRFD_6th_Ed : ReinDesignAASHTO_17th_Ed
+  public partial class ReinDesignAASHTO_LRFD_6th_Ed : ReinDesignAASHTO_17th_Ed
   {
 
     /// <summary>

@@ -10,7 +10,7 @@ namespace AnalysisLibrary
 	/// Applies the LRFD 6th edition sliding check at each reinforcement layer on top of the 17th
 	/// edition design. During a new calculation it also lengthens layers until the check passes.
 	/// </summary>
-	public class ReinDesignAASHTO_LRFD_6th_Ed : ReinDesignAASHTO_17th_Ed
+	public partial class ReinDesignAASHTO_LRFD_6th_Ed : ReinDesignAASHTO_17th_Ed
 	{
 		
 		/// <summary>

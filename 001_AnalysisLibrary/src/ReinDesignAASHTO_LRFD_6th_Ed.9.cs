@@ -1,6 +1,4 @@
 using System;
-using GlobalGUI;
-using static AnalysisLibrary.Constants;
 
 namespace AnalysisLibrary
 {

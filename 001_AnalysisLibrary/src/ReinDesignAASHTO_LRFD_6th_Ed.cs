@@ -16,7 +16,7 @@ namespace AnalysisLibrary
     /// the MSW reinforced analysis based on the 6th edition of the american
     /// AASHTO LRFD bridge design specifications code.
     /// </summary>
-    public class ReinDesignAASHTO_LRFD_6th_Ed : ReinDesignAASHTO_17th_Ed
+    public partial class ReinDesignAASHTO_LRFD_6th_Ed : ReinDesignAASHTO_17th_Ed
     {
         LoadFactors _loadFactors;
 

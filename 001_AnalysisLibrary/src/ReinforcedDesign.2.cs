@@ -1,8 +1,4 @@
 using System;
-using AnalysisLibrary.Load;
-using AnalysisLibrary.Result;
-using AnalysisLibrary.Geometry;
-using AnalysisLibrary.Reinforced;
 
 namespace AnalysisLibrary
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using AnalysisLibrary.Routines;
-using AnalysisLibrary.Database;
 
 namespace AnalysisLibrary
 {

@@ -2,19 +2,8 @@ using AnalysisLibrary.Routines;
 using System;
 namespace AnalysisLibrary
 {
-public class ReinforcedDesign : GravityDesign
+public partial class ReinforcedDesign : GravityDesign
     {
-        public Reinforcing PrimGrid, SecGrid, ThirdGrid, ForthGrid;
-
-        public int Idx;    // layer 0..n
-        public double LayerDepth;
-        public double Design;      // Layer design 
-        public double TsDesign;    // Layer design 
-        public double Ta;      // Layer allowable capacity
-        public double LayerSpacing;
-        public double BlockHt;
-        public bool Abort;
-        Reinforcing tmpReinforcing;
 
 
         public virtual bool TestLayer()

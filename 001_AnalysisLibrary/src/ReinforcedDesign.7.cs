@@ -1,7 +1,5 @@
-using AnalysisLibrary.cssoil;
 using System;
 using System.Linq;
-using static AnalysisLibrary.Global.Enums;
 using static AnalysisLibrary.Routines.Routines;
 
 namespace AnalysisLibrary

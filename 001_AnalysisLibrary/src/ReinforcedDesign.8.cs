@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace AnalysisLibrary
 {
-    public class ReinforcedDesign:GravityDesign
+    public partial class ReinforcedDesign:GravityDesign
     {
         /// <summary>
         /// analyze a redesign or new design (default).  The main routine.

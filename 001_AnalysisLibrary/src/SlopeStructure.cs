@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Drawing;
-using Utility;
 
 namespace AnalysisLibrary
 {

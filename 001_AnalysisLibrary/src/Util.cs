@@ -1284,7 +1284,7 @@ namespace AnalysisLibrary
     /// <summary>
     /// Retain wall design.
     /// </summary>
-    public class WallDesign : Design
+    public abstract class WallDesign : Design
     {
         public WallDesign()
         {

@@ -1,4 +1,3 @@
-using ClassLibrary;
 
 using System.Diagnostics;           // process information;
 using System.Runtime;
@@ -9,7 +8,7 @@ namespace AnalysisLibrary.Routines
     /// <summary>
     ///  GravitySimplifyStiffness
     /// </summary>
-    internal class GravitySimplifiedStiffness : Design
+    internal abstract class GravitySimplifiedStiffness : Design
     {
         #region Constructors
 
