@@ -193,20 +193,20 @@ namespace AnalysisLibrary
 		{
 			if (items != null)
 			{
-				this.RevisionDate = items.GetValue<DateTime>("Modified", DateTime.Today);
-				this.ID = items.GetValue<int>("ConnID", 0);
-				this.PeakSlope1 = items.GetValue<double>("PeakSlope1", 0);
+				this.RevisionDate = items.GetValue("Modified", DateTime.Today);
+				this.ID = items.GetValue("ConnID", 0);
+				this.PeakSlope1 = items.GetValue("PeakSlope1", 0.0);
 				// The intercepts, break and max normal are read straight into the stored fields,
 				// skipping the unit conversion in the setters.
-				this.peakIntercept1_M = items.GetValue<double>("PeakIntercept1", 0);
-				this.peakBreak_M = items.GetValue<double>("PeakBreak", 0);
-				this.PeakSlope2 = items.GetValue<double>("PeakSlope2", 0);
-				this.peakIntercept2_M = items.GetValue<double>("PeakIntercept2", 0);
-				this.maxNormal_M = items.GetValue<double>("MaxNormal", 0);
-				this.RuptureConn = items.GetValue<bool>("RupConn", false);
-				this.ConnCreep = items.GetValue<double>("ConnCr", 1);
+				this.peakIntercept1_M = items.GetValue("PeakIntercept1", 0.0);
+				this.peakBreak_M = items.GetValue("PeakBreak", 0.0);
+				this.PeakSlope2 = items.GetValue("PeakSlope2", 0.0);
+				this.peakIntercept2_M = items.GetValue("PeakIntercept2", 0.0);
+				this.maxNormal_M = items.GetValue("MaxNormal", 0.0);
+				this.RuptureConn = items.GetValue("RupConn", false);
+				this.ConnCreep = items.GetValue("ConnCr", 1.0);
 				// A missing TLot loads as -1, and a missing creep value loads as 1.
-				this.TLot = items.GetValue<double>("TLot", -1);
+				this.TLot = items.GetValue("TLot", -1.0);
 				this.BlkRec = new BlockRec(items.GetObjectItems("BlkRec"));
 				this.GridRec = new GridRec(items.GetObjectItems("GridRec"));
 			}

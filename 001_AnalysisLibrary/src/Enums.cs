@@ -143,12 +143,13 @@ namespace AnalysisLibrary
         /// AASHTO_AASHTO covers everything in AASHTO_LRFD plus AASHTO_17th_Ed. Both include
         /// CAN_CSA_S6_6th_Ed, and neither includes NCMA or AS_4678. AASHTO_LRFD_Stiffness is 0xA0.
         /// </summary>
-        AS_4678 = 0x0200, AASHTO_AASHTO = AASHTO_17th_Ed | LRFD_6th_Ed | LRFD_7th_Ed | LRFD_9th_Ed_App_B | LRFD_9th_Ed | LRFD_10th_Ed_App_B | LRFD_10th_Ed | CAN_CSA_S6_6th_Ed, AASHTO_LRFD = LRFD_6th_Ed | LRFD_7th_Ed |LRFD_9th_Ed_App_B |LRFD_9th_Ed |LRFD_10th_Ed_App_B | LRFD_10th_Ed | CAN_CSA_S6_6th_Ed, AASHTO_LRFD_Stiffness = LRFD_9th_Ed | LRFD_10th_Ed,  }
+        AS_4678 = 0x0200, AASHTO_AASHTO = AASHTO_17th_Ed | LRFD_6th_Ed | LRFD_7th_Ed | LRFD_9th_Ed_App_B | LRFD_9th_Ed | LRFD_10th_Ed_App_B | LRFD_10th_Ed | CAN_CSA_S6_6th_Ed, AASHTO_LRFD = LRFD_6th_Ed | LRFD_7th_Ed |LRFD_9th_Ed_App_B |LRFD_9th_Ed |LRFD_10th_Ed_App_B | LRFD_10th_Ed | CAN_CSA_S6_6th_Ed, AASHTO_LRFD_Stiffness = LRFD_9th_Ed | LRFD_10th_Ed,
+        Stiffness = AASHTO_LRFD_Stiffness, SimplifiedStiffness = AASHTO_LRFD_Stiffness, AASHTO = AASHTO_AASHTO, LRFD = AASHTO_LRFD, Ledge = 0x0400, LRFD_8th_Ed = 0x0800 }
     public enum TStackMethod { None, SRW, VELNONOR, PRIROLIO, GVX, OPT }
 
     public enum TStructuralClassification { C, B, A }
     public enum TLFTypes { lfStrMax, lfStrMin, lfEQMax, lfEQMin, lfService }
-    public enum LevelingPdTypes { lpGravel, lpConcrete}
+    public enum LevelingPdTypes { lpGravel, lpConcrete, lpNone, lpStone, lpCrushedStone, lpRubble, lpFirstRowGroutedNoPad }
     public enum TRFTypes { rfStatic, rfSeismic, rfService}
 
     // Add AASHTO LRFD Service Life Table

@@ -36,7 +36,7 @@ namespace AnalysisLibrary
             double _SumVsFndn_LvlPad_;
 
             // Calc for seismic load cases
-            if (WallStructure.LevelingPad == ApplicationLibrary.Gravity.Wall_LevelingPad.EarthPad)
+            if (WallStructure.LevelingPad == LevelingPdTypes.lpGravel)
             {
                 // An earth leveling pad is factored as vertical earth weight (GdEv). Every other
                 // pad type falls to the else branch and is factored as component dead load (GdDc).

@@ -41,8 +41,8 @@ namespace AnalysisLibrary
 
             // The same factored passive term from CalcPp is added to both the Pae and the Pir
             // resistance.
-            this.WallStructure.ResultData.SumForcesReS_Pae_LRFD_S1a += this.WallStructure.ExternalEP.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)limitStateCase.Strength1];
-            this.WallStructure.ResultData.SumForcesReS_Pir_LRFD_S1a += this.WallStructure.ExternalEP.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)limitStateCase.Strength1];
+            this.WallStructure.ResultData.SumForcesReS_Pae_LRFD_S1a += this.WallStructure.ExternalEP.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfStatic];
+            this.WallStructure.ResultData.SumForcesReS_Pir_LRFD_S1a += this.WallStructure.ExternalEP.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfStatic];
 
             // There is no guard on the divisor. A zero driving sum gives Infinity or NaN, and a
             // NaN ratio is not less than 1, so it would pass.
@@ -70,9 +70,9 @@ namespace AnalysisLibrary
                 double Fv = Math.Tan(this.WallStructure.FoundationSoil.Phi);
                 if (Routines.Routines.GetCalcLevelingPad(this.WallStructure))
                 {
-                    this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = ((this.WallStructure.ResultData_LvlPd.SumVsFndnLRFD_S1aSldg * Fv) + (this.WallStructure.FoundationSoil.Coh * this.WallStructure.GeoPts.BottomBack.X) + this.WallStructure.ExternalEP.FPp) * this.WallStructure.LoadFactors.RfGssSl[(int)limitStateCase.Strength1];
-                    this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a - this.WallStructure.ResultData_LvlPd.Horiz[cHorzLoads.Seismic];
-                    this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a + (this.WallStructure.ExternalEP.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)limitStateCase.Strength1]);
+                    this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = ((this.WallStructure.ResultData_LvlPd.SumVsFndnLRFD_S1aSldg * Fv) + (this.WallStructure.FoundationSoil.Coh * this.WallStructure.GeoPts.BottomBack.X) + this.WallStructure.ExternalEP.FPp) * this.WallStructure.LoadFactors.RfGssSl[(int)TRFTypes.rfStatic];
+                    this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a - this.WallStructure.ResultData_LvlPd.Horiz[(int)TLoads.HydroResistingW23];
+                    this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a + (this.WallStructure.ExternalEP.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfStatic]);
                     // This assignment overwrites everything computed in the three lines above with
                     // the value held in ResultData. Only that value reaches SlidingFndn.
                     this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = this.WallStructure.ResultData.SumForcesReFndnSLRFD_S1a;
@@ -88,12 +88,12 @@ namespace AnalysisLibrary
                     // 0.6 applies and cohesion (Fc) is zero.
                     Fv = 0.6;
                     double Fc = 0;
-                    this.WallStructure.ResultData.SumForcesReSLRFD_S1a = (this.WallStructure.ResultData.SumVsLRFD_S1aSldng * Fv + Fc * this.WallStructure.GeoPts.BottomBack.X) * this.WallStructure.LoadFactors.RfGsl[(int)limitStateCase.Strength1];
+                    this.WallStructure.ResultData.SumForcesReSLRFD_S1a = (this.WallStructure.ResultData.SumVsLRFD_S1aSldng * Fv + Fc * this.WallStructure.GeoPts.BottomBack.X) * this.WallStructure.LoadFactors.RfGsl[(int)TRFTypes.rfStatic];
                     // The seismic horizontal load is subtracted here and again two lines below, so
                     // it is deducted twice from the resistance.
-                    this.WallStructure.ResultData.SumForcesReSLRFD_S1a = this.WallStructure.ResultData.SumForcesReSLRFD_S1a - this.WallStructure.ResultData.Horiz[cHorzLoads.Seismic];
-                    this.WallStructure.ResultData.SumForcesReSLRFD_S1a = this.WallStructure.ResultData.SumForcesReSLRFD_S1a + (this.WallStructure.ExternalEP.CalcPpWall(this.WallStructure, false) * this.WallStructure.LoadFactors.RfPs[(int)limitStateCase.Strength1]);
-                    this.WallStructure.ResultData.SumForcesReSLRFD_S1a = this.WallStructure.ResultData.SumForcesReSLRFD_S1a - this.WallStructure.ResultData.Horiz[cHorzLoads.Seismic];
+                    this.WallStructure.ResultData.SumForcesReSLRFD_S1a = this.WallStructure.ResultData.SumForcesReSLRFD_S1a - this.WallStructure.ResultData.Horiz[(int)TLoads.HydroResistingW23];
+                    this.WallStructure.ResultData.SumForcesReSLRFD_S1a = this.WallStructure.ResultData.SumForcesReSLRFD_S1a + (this.WallStructure.ExternalEP.CalcPpWall(this.WallStructure, false) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfStatic]);
+                    this.WallStructure.ResultData.SumForcesReSLRFD_S1a = this.WallStructure.ResultData.SumForcesReSLRFD_S1a - this.WallStructure.ResultData.Horiz[(int)TLoads.HydroResistingW23];
                     this.WallStructure.seisOFoS.SlidingBase = (this.WallStructure.ResultData.SumForcesReSLRFD_S1a / this.WallStructure.ResultData.SumForcesDrSLRFD_S1a);
                     // Sliding mirrors SlidingBase, so readers of either see the same value.
                     this.WallStructure.seisOFoS.Sliding = this.WallStructure.seisOFoS.SlidingBase;
@@ -156,17 +156,17 @@ namespace AnalysisLibrary
                     double TotalLength = this.WallStructure.GeoPts.BottomBackLvlPd.X + this.WallStructure.Geometry.LpWidthFront + this.WallStructure.Geometry.LpWidthRear;
                     // Uses Extreme1 resistance factors, unlike the Strength1 factors in the
                     // methods above.
-                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(Fv) + this.WallStructure.FoundationSoil.Coh * TotalLength) * this.WallStructure.LoadFactors.RfGCipSl[(int)limitStateCase.Extreme1];
-                    rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a - rs.Horiz[cHorzLoads.Seismic];
+                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(Fv) + this.WallStructure.FoundationSoil.Coh * TotalLength) * this.WallStructure.LoadFactors.RfGCipSl[(int)TRFTypes.rfSeismic];
+                    rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a - rs.Horiz[(int)TLoads.HydroResistingW23];
                     if (GlobalVar.Preferences.PassiveResistance)
                     {
                         if (GlobalVar.Preferences.PassiveDepth)
                         {
-                            rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPpWall(this.WallStructure, false) * this.WallStructure.LoadFactors.RfPs[(int)limitStateCase.Extreme1]);
+                            rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPpWall(this.WallStructure, false) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfSeismic]);
                         }
                         else if (GlobalVar.Preferences.SlidingOnFoundation)
                         {
-                            rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)limitStateCase.Extreme1]);
+                            rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfSeismic]);
                         }
                     }
                     // The divisor here is SumForcesDrLRFD_S1aF; the other branches divide by
@@ -176,20 +176,20 @@ namespace AnalysisLibrary
                 else
                 {
                     double TotalLength = this.WallStructure.WallRows[this.WallStructure.WallRows.Count - 1].Width_M + this.WallStructure.Geometry.LpThickness;
-                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(Fv) + this.WallStructure.FoundationSoil.Coh * TotalLength) * this.WallStructure.LoadFactors.RfGCipSl[(int)limitStateCase.Extreme1];
+                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(Fv) + this.WallStructure.FoundationSoil.Coh * TotalLength) * this.WallStructure.LoadFactors.RfGCipSl[(int)TRFTypes.rfSeismic];
                     // This overwrites the line above. In the final value the resistance factor
                     // scales only the cohesion term, not the friction term.
-                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(Fv)) + (this.WallStructure.FoundationSoil.Coh * TotalLength * this.WallStructure.LoadFactors.RfGCipSl[(int)limitStateCase.Extreme1]);
-                    rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a - rs.Horiz[cHorzLoads.Seismic];
+                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(Fv)) + (this.WallStructure.FoundationSoil.Coh * TotalLength * this.WallStructure.LoadFactors.RfGCipSl[(int)TRFTypes.rfSeismic]);
+                    rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a - rs.Horiz[(int)TLoads.HydroResistingW23];
                     if (GlobalVar.Preferences.PassiveResistance)
                     {
                         if (GlobalVar.Preferences.PassiveDepth)
                         {
-                            rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPpWall(this.WallStructure, false) * this.WallStructure.LoadFactors.RfPs[(int)limitStateCase.Extreme1]);
+                            rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPpWall(this.WallStructure, false) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfSeismic]);
                         }
                         else if (GlobalVar.Preferences.SlidingOnFoundation)
                         {
-                            rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)limitStateCase.Extreme1]);
+                            rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfSeismic]);
                         }
                     }
                     this.WallStructure.OFoS.SlidingFndn = rs.SumForcesReFndnLRFD_S1a / rs.SumForcesDrLRFD_S1a;
@@ -208,38 +208,38 @@ namespace AnalysisLibrary
                 // height. It does not subtract the seismic load.
                 if (Routines.Routines.GTE(this.WallStructure.Geometry.DesignHt , this.WallStructure.Geometry.Ht) && this.WallStructure.FoundationSoil.UseFrictionFactors)
                 {
-                    rs.SumForcesReFndnLRFD_S1a = rs.SumVFndnLRFD_S1aSLDG * this.WallStructure.FoundationSoil.FrictionFactors * this.WallStructure.LoadFactors.RfGsl[(int)limitStateCase.Extreme1];
+                    rs.SumForcesReFndnLRFD_S1a = rs.SumVFndnLRFD_S1aSLDG * this.WallStructure.FoundationSoil.FrictionFactors * this.WallStructure.LoadFactors.RfGsl[(int)TRFTypes.rfSeismic];
                 }
                 else
                 {
-                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(this.WallStructure.LevelingPadSoil.Phi) + TotalLength * this.WallStructure.LevelingPadSoil.Coh) * this.WallStructure.LoadFactors.RfGsl[(int)limitStateCase.Extreme1];
-                    rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a - rs.Horiz[cHorzLoads.Seismic];
+                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(this.WallStructure.LevelingPadSoil.Phi) + TotalLength * this.WallStructure.LevelingPadSoil.Coh) * this.WallStructure.LoadFactors.RfGsl[(int)TRFTypes.rfSeismic];
+                    rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a - rs.Horiz[(int)TLoads.HydroResistingW23];
                 }
                 if (GlobalVar.Preferences.PassiveResistance)
                 {
                     if (GlobalVar.Preferences.PassiveDepth)
                     {
-                        rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPpWall(this.WallStructure, false) * this.WallStructure.LoadFactors.RfPs[(int)limitStateCase.Extreme1]);
+                        rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPpWall(this.WallStructure, false) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfSeismic]);
                     }
                     else if (GlobalVar.Preferences.SlidingOnFoundation)
                     {
-                        rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)limitStateCase.Extreme1]);
+                        rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfSeismic]);
                     }
                 }
 
                 double FndnLRFD;
                 if (GlobalVar.Preferences.NoCohesionOnSliding)
                 {
-                    FndnLRFD = rs.SumVFndnLRFD_S1aSLDG * Math.Tan(this.WallStructure.FoundationSoil.Phi) * this.WallStructure.LoadFactors.RfGsl[(int)limitStateCase.Extreme1];
+                    FndnLRFD = rs.SumVFndnLRFD_S1aSLDG * Math.Tan(this.WallStructure.FoundationSoil.Phi) * this.WallStructure.LoadFactors.RfGsl[(int)TRFTypes.rfSeismic];
                 }
                 else
                 {
-                    FndnLRFD = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(this.WallStructure.FoundationSoil.Phi) + this.WallStructure.FoundationSoil.Coh * TotalLength) * this.WallStructure.LoadFactors.RfGsl[(int)limitStateCase.Extreme1];
+                    FndnLRFD = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(this.WallStructure.FoundationSoil.Phi) + this.WallStructure.FoundationSoil.Coh * TotalLength) * this.WallStructure.LoadFactors.RfGsl[(int)TRFTypes.rfSeismic];
                 }
-                FndnLRFD = FndnLRFD - rs.Horiz[cHorzLoads.Seismic];
+                FndnLRFD = FndnLRFD - rs.Horiz[(int)TLoads.HydroResistingW23];
 
-                double PadLRFD = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(this.WallStructure.LevelingPadSoil.Phi) + this.WallStructure.LevelingPadSoil.Coh * TotalLength) * this.WallStructure.LoadFactors.RfGsl[(int)limitStateCase.Extreme1];
-                PadLRFD = PadLRFD - rs.Horiz[cHorzLoads.Seismic];
+                double PadLRFD = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(this.WallStructure.LevelingPadSoil.Phi) + this.WallStructure.LevelingPadSoil.Coh * TotalLength) * this.WallStructure.LoadFactors.RfGsl[(int)TRFTypes.rfSeismic];
+                PadLRFD = PadLRFD - rs.Horiz[(int)TLoads.HydroResistingW23];
 
                 // The weaker of the two interfaces, foundation or pad soil, governs. This replaces
                 // the resistance built in the lines above, including any passive term added there.
@@ -249,7 +249,7 @@ namespace AnalysisLibrary
                 // above, so passive resistance is always added.
                 if (this.WallStructure.LevelingPad == LevelingPdTypes.lpConcrete || GlobalVar.Preferences.SlidingOnFoundation)
                 {
-                    rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)limitStateCase.Extreme1]);
+                    rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a + (ep.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfSeismic]);
                 }
 
                 // SlidingBase reads SumForcesReLRFD_S1a, not the foundation sum just computed.

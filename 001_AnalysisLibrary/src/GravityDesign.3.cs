@@ -192,7 +192,7 @@ namespace AnalysisLibrary
              
                 // BlockOrigin is read from intIndex on every pass, not from row i, and is not used
                 // further in this method.
-                Point BlockOrigin = WallStructure.WallRows[intIndex].Blocks[0].BlockOrigin;
+                PointF BlockOrigin = WallStructure.WallRows[intIndex].Blocks[0].BlockOrigin;
                 
                
                 // Only the first 12 characters of the upper-cased vendor name are compared here.

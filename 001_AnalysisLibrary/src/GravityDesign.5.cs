@@ -127,8 +127,8 @@ namespace AnalysisLibrary
             {
                 // For a negative face angle the external height becomes the equivalent back height
                 // of the sloping interface.
-                Double EqHt = Routines.Routines.GetHeightWithSlopingInterface(Section, wallStructure, wallStructure.Geometry.DesignHt).EqHt;
-                Double EqBackHt = Routines.Routines.GetHeightWithSlopingInterface(Section, wallStructure, wallStructure.Geometry.DesignHt).EqBackHt;
+                Double EqHt = Routines.Routines.GetHeightWithSlopingInterface(Section, wallStructure, wallStructure.Geometry.DesignHt).Item1;
+                Double EqBackHt = Routines.Routines.GetHeightWithSlopingInterface(Section, wallStructure, wallStructure.Geometry.DesignHt).Item2;
                 wallStructure.Geometry.DesignHtExt = EqBackHt;
             }
 

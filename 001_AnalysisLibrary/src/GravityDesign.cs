@@ -367,7 +367,7 @@ namespace AnalysisLibrary
                     }
                 else
                     {
-                    rho = eP.CalcFailurePlane(wallStructure, wallStructure.Geometry);
+                    rho = eP.CalcFailurePlane(wallStructure, wallStructure.Geometry, false);
                     }
 
                 // could be internal surface, but not match external surface
@@ -401,7 +401,7 @@ namespace AnalysisLibrary
                     }
                 else
                     {
-                    rho = eP.CalcFailurePlane(wallStructure, wallStructure.Geometry);
+                    rho = eP.CalcFailurePlane(wallStructure, wallStructure.Geometry, false);
                     }
 
                 external_point = Util.FindSlopeIntercept(wallStructure, wallStructure.Geometry.DesignHt, rho);
@@ -487,17 +487,17 @@ namespace AnalysisLibrary
                     {
                     // Seismic always redraws the failure lines. Statically they are redrawn only
                     // for a positive FRho, otherwise the previous lines stay.
-                    wallStructure.GeoPts.FPLinesExt = eP.FindSlopeIntercept(wallStructure, eP.FRho_S);
+                    wallStructure.GeoPts.FPLinesExt = eP.FindSlopeIntercept(wallStructure, eP.FRho_S, false);
                     }
                 else
                     {
                     if (eP.FRho > 0)
-                        wallStructure.GeoPts.FPLinesExt = eP.FindSlopeIntercept(wallStructure, eP.FRho);
+                        wallStructure.GeoPts.FPLinesExt = eP.FindSlopeIntercept(wallStructure, eP.FRho, false);
                     }
                 }
             else
                 {
-                wallStructure.GeoPts.FPLinesExt = eP.FindSlopeIntercept(wallStructure, eP.FRho);
+                wallStructure.GeoPts.FPLinesExt = eP.FindSlopeIntercept(wallStructure, eP.FRho, false);
                 }
             }
 

@@ -47,10 +47,10 @@ namespace AnalysisLibrary
 
             // Remove the surcharge on top of the Wall when sliding. This does not apply since the 
             // wall has a surcharge and in theory is sliding both together
-            resultsData.SumForcesReLRFD_S1a -= resultsData.Horiz[(int)Routines.Routines.HorzResults.fSx];
+            resultsData.SumForcesReLRFD_S1a -= resultsData.Horiz[(int)TLoads.HydroResistingW23];
             this.WallStructure.OFoS.Sliding = resultsData.SumForcesReLRFD_S1a / resultsData.SumForcesDrLRFD_S1a;
-            resultsData.SumForcesReLRFD_S1a -= resultsData.Horiz[(int)Routines.Routines.HorzResults.fSx];
-            resultsData.SumForcesReLRFD_Service -= resultsData.Horiz[(int)Routines.Routines.HorzResults.fSx];
+            resultsData.SumForcesReLRFD_S1a -= resultsData.Horiz[(int)TLoads.HydroResistingW23];
+            resultsData.SumForcesReLRFD_Service -= resultsData.Horiz[(int)TLoads.HydroResistingW23];
 
             if (!this.WallStructure.Seismic.SeismicOn)
             {
@@ -121,8 +121,8 @@ namespace AnalysisLibrary
 
             // Remove the surcharge on top of the Wall when sliding. This does not apply since the 
             // wall has a surcharge and in theory is sliding both together
-            resultsData.SumForcesReLRFD_S1a -= resultsData.Horiz[(int)Routines.Routines.HorzResults.fSx];
-            resultsData.SumForcesReLRFD_Service -= resultsData.Horiz[(int)Routines.Routines.HorzResults.fSx];
+            resultsData.SumForcesReLRFD_S1a -= resultsData.Horiz[(int)TLoads.HydroResistingW23];
+            resultsData.SumForcesReLRFD_Service -= resultsData.Horiz[(int)TLoads.HydroResistingW23];
 
             // Passive resistance in front of the wall is added only when the PassiveDepth
             // preference is on. Each limit state uses its own RfPs factor.
@@ -196,8 +196,8 @@ namespace AnalysisLibrary
 
             // Remove the surcharge on top of the Wall when sliding. This does not apply since the 
             // wall has a surcharge and in theory is sliding both together
-            resultsData.SumForcesReS_Pae_LRFD_S1a -= resultsData.Horiz[(int)Routines.Routines.HorzResults.fSx];
-            resultsData.SumForcesReS_Pir_LRFD_S1a -= resultsData.Horiz[(int)Routines.Routines.HorzResults.fSx];
+            resultsData.SumForcesReS_Pae_LRFD_S1a -= resultsData.Horiz[(int)TLoads.HydroResistingW23];
+            resultsData.SumForcesReS_Pir_LRFD_S1a -= resultsData.Horiz[(int)TLoads.HydroResistingW23];
 
             if (GlobalVar.Preferences.PassiveDepth)
             {
@@ -252,7 +252,7 @@ namespace AnalysisLibrary
             double mu_2;
             // The weight of the break-back soil and the surcharge is taken out of the vertical
             // load before foundation friction is computed.
-            double Wch_Fnd = resultsData.Weight[(int)Routines.Routines.Weights.BreakBack] + resultsData.Weight[(int)Routines.Routines.Weights.Surcharge];
+            double Wch_Fnd = resultsData.Weight[(int)TLoads.MSESoil5] + resultsData.Weight[(int)TLoads.MSESoil6];
 
             // A given friction factor is converted to an angle with Atan, so tan(mu_2) later
             // returns the same factor. Otherwise the weaker of the foundation and leveling pad
@@ -273,7 +273,7 @@ namespace AnalysisLibrary
                 (this.WallStructure.Geometry.LpWidthFront + this.WallStructure.Geometry.LpWidthRear)))
                 * this.WallStructure.LoadFactors.RfGsl[1];
 
-            resultsData.SumForcesReS_Pae_LRFD_S1aF -= resultsData.Horiz[(int)Routines.Routines.HorzResults.fSx];
+            resultsData.SumForcesReS_Pae_LRFD_S1aF -= resultsData.Horiz[(int)TLoads.HydroResistingW23];
             // Passive resistance from the external earth pressure object is added without a
             // resistance factor.
             resultsData.SumForcesReS_Pae_LRFD_S1aF += externalEP.CalcPp(this.WallStructure);
@@ -284,7 +284,7 @@ namespace AnalysisLibrary
                 (this.WallStructure.Geometry.LpWidthFront + this.WallStructure.Geometry.LpWidthRear)))
                 * this.WallStructure.LoadFactors.RfGsl[1];
 
-            resultsData.SumForcesReS_Pir_LRFD_S1aF -= resultsData.Horiz[(int)Routines.Routines.HorzResults.fSx];
+            resultsData.SumForcesReS_Pir_LRFD_S1aF -= resultsData.Horiz[(int)TLoads.HydroResistingW23];
             resultsData.SumForcesReS_Pir_LRFD_S1aF += externalEP.CalcPp(this.WallStructure);
             double tempPirCalc1 = resultsData.SumForcesReS_Pir_LRFD_S1aF / resultsData.SumForcesDrS_Pir_LRFD_S1a;
             this.WallStructure.seisOFoS.SlidingFndn = Math.Min(tempPaeCalc1, tempPirCalc1);

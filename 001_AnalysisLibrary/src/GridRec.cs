@@ -295,7 +295,7 @@ namespace AnalysisLibrary
             // With null items the record keeps its current values.
             if (items == null) return;
 
-            RevisionDate = items.GetValue<DateTime>("Modified", DateTime.Today);
+            RevisionDate = items.GetValue("Modified", DateTime.Today);
             GridId = items.GetValue("GridID", 0);
             GeogridKey = items.GetValue("GeogridKey", "");
             Name = items.GetValue("Name", "");

@@ -158,7 +158,7 @@ public class Preferences
         // Enum values are stored as text. Any text other than the name of Inches, including a
         // renamed or unknown value, loads as Foot.
         string raw = items.GetEnumValue("DrawingUnitsUS", TDrawingUnitsUS.Inches.ToString());
-        DrawingUnitsUS = raw == TDrawingUnitsUS.Inches.ToString() ? TDrawingUnitsUS.Inches : TDrawingUnitsUS.Foot;
+        DrawingUnitsUS = raw == TDrawingUnitsUS.Inches.ToString() ? TDrawingUnitsUS.Inches : TDrawingUnitsUS.Feet;
         // Any text other than the name of Millimeter loads as Meter.
         raw = items.GetEnumValue("DrawingUnitsSI", TDrawingUnitsSI.Millimeter.ToString());
         DrawingUnitsSI = raw == TDrawingUnitsSI.Millimeter.ToString() ? TDrawingUnitsSI.Millimeter : TDrawingUnitsSI.Meter;
@@ -529,7 +529,7 @@ public class Preferences
         preferences.DrawingUnitsUS =
             ini.IniReadValue("Preference", "DrawingUnitsUS", "Inches") == "Inches"
                 ? TDrawingUnitsUS.Inches
-                : TDrawingUnitsUS.Foot;
+                : TDrawingUnitsUS.Feet;
         // As with US units, only the exact text "Millimeter" selects millimetres. Anything else
         // selects Meter.
         preferences.DrawingUnitsSI =

@@ -411,7 +411,7 @@ namespace AnalysisLibrary
                     // For strips, a failing layer keeps its product and tightens the spacing by
                     // one block height, but not below one block height. With fixed spacing it is
                     // accepted as is.
-                    if (WallStructure.Reinforcing[Idx].Reintype == TReinforceType.rtStrip)
+                    if (WallStructure.Reinforcing[Idx].Reintype == TReinTypes.rfprimary)
                     {
                         if (GlobalVar.Preferences.FixedReinforcingSpacing)
                             return true;
@@ -431,7 +431,7 @@ namespace AnalysisLibrary
                         continue;
                     }
 
-                    if (WallStructure.Reinforcing[Idx].Reintype == TReinforceType.rtStrip)
+                    if (WallStructure.Reinforcing[Idx].Reintype == TReinTypes.rfprimary)
                         return false;
                 }
                 else

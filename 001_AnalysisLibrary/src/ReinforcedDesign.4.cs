@@ -15,8 +15,8 @@ namespace AnalysisLibrary
 			double slidingReFndn;
 
 			var cohesion = GlobalVar.Preferences.NoCohesionOnSliding ? 0 : this.WallStructure.InternalSoil.Coh;
-			var VerticalZero = this.WallStructure.ResultData.Vert[(int)LoadFactor.Earth_Slope] + this.WallStructure.ResultData.Vert[(int)LoadFactor.Earth];
-			var verticalHSlope = this.WallStructure.ResultData.Vert[(int)LoadFactor.Backfill] + this.WallStructure.ResultData.Vert[(int)LoadFactor.HBackfill];
+			var VerticalZero = this.WallStructure.ResultData.Vert[(int)TLoads.InfillSoilW0] + this.WallStructure.ResultData.Vert[(int)TLoads.BlockFaceW1];
+			var verticalHSlope = this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoadOverMassW7] + this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoad2OverMassW26];
 			// Internal sliding drops the earth and backfill verticals. Cohesion acts only over the
 			// reinforced length, from BottomBack to the reinforcement end.
 			slidingRe = (this.WallStructure.ResultData.SumV - VerticalZero - verticalHSlope
@@ -90,11 +90,11 @@ namespace AnalysisLibrary
 
 			this.WallStructure.OFoS.EccentricityNoSurcharge =
 				(Math.Abs(this.WallStructure.ResultData.SumMomReC) -
-				 Math.Abs(this.WallStructure.ResultData.MomYC[(int)LoadFactor.Backfill]) -
-				 Math.Abs(this.WallStructure.ResultData.MomYC[(int)LoadFactor.HBackfill]) -
+				 Math.Abs(this.WallStructure.ResultData.MomYC[(int)TLoads.LiveLoadOverMassW7]) -
+				 Math.Abs(this.WallStructure.ResultData.MomYC[(int)TLoads.LiveLoad2OverMassW26]) -
 				 Math.Abs(this.WallStructure.ResultData.SumMomDrC)) /
-				(this.WallStructure.ResultData.SumV - Math.Abs(this.WallStructure.ResultData.Vert[(int)LoadFactor.Backfill]) -
-				 Math.Abs(this.WallStructure.ResultData.Vert[(int)LoadFactor.HBackfill]));
+				(this.WallStructure.ResultData.SumV - Math.Abs(this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoadOverMassW7]) -
+				 Math.Abs(this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoad2OverMassW26]));
 
 			if (this.WallStructure.Seismic.SeismicOn)
 			{
@@ -198,20 +198,20 @@ namespace AnalysisLibrary
 				                           0.5 * this.WallStructure.FoundationSoil.Gamma * footWSurcharge * this.WallStructure.ResultData.Ngm * this.WallStructure.ResultData.Cwg;
 
 				this.WallStructure.ResultData.SumVsBrg =
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.Earth_Slope] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.Earth] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.Surcharge_Slope] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.Surcharge] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.HA_Strip] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.HA_Strip_Combo] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.Leveling] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.WallWeight] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.Facing] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.Moment] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.SeismicVert] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.EarthQ_Temp] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.SeismicSurcharge] +
-					this.WallStructure.ResultData.Vert[(int)LoadFactor.SurchargeQ_Temp];
+					this.WallStructure.ResultData.Vert[(int)TLoads.InfillSoilW0] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.BlockFaceW1] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.SoilWedgeW2] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.MSESoil3] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.MSESoil4] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.MSESoil5] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.MSESoil6] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.DeadLoadOverMassW8] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.ExtEarthPressureW9] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.ExtDeadLoadW11] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.UniformExtDLW19] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.SeisimcPae16] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.Seismic1W14] +
+					this.WallStructure.ResultData.Vert[(int)TLoads.ExtDeadLoad2W30];
 
 				double BearingFndn = this.WallStructure.ResultData.SumVsBrg / footWSurcharge;
 
@@ -228,27 +228,27 @@ namespace AnalysisLibrary
 				this.WallStructure.seisOFoS.Bearing_GR = this.WallStructure.Qults / BearingFndn;
 			}
 
-			this.WallStructure.ResultData.SumVBrg = this.WallStructure.ResultData.Vert[(int)LoadFactor.Earth_Slope] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.Earth] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.Surcharge_Slope] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.Surcharge] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.HA_Strip] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.HA_Strip_Combo] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.Leveling] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.Backfill] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.WallWeight] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.WallGuideBlock] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.Facing] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.Strip_Other] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.Moment_Other] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.Moment] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.SeismicVert] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.HBackfill] +
-			                                        this.WallStructure.ResultData.Vert[(int)LoadFactor.SurchargeQ_Temp];
+			this.WallStructure.ResultData.SumVBrg = this.WallStructure.ResultData.Vert[(int)TLoads.InfillSoilW0] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.BlockFaceW1] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.SoilWedgeW2] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.MSESoil3] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.MSESoil4] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.MSESoil5] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.MSESoil6] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoadOverMassW7] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.DeadLoadOverMassW8] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.ExtLiveLoadW10] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.ExtEarthPressureW9] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.UniformIntDLW20] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoad2W25] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.ExtDeadLoadW11] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.UniformExtDLW19] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoad2OverMassW26] +
+			                                        this.WallStructure.ResultData.Vert[(int)TLoads.ExtDeadLoad2W30];
 
 			double bearing = (this.WallStructure.ResultData.SumVBrg -
-			                  this.WallStructure.ResultData.Vert[(int)LoadFactor.Backfill] -
-			                  this.WallStructure.ResultData.Vert[(int)LoadFactor.HBackfill]) / footingWidth;
+			                  this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoadOverMassW7] -
+			                  this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoad2OverMassW26]) / footingWidth;
 
 			double bearingWSurcharge = this.WallStructure.ResultData.SumVBrg / footLength;
 			this.WallStructure.Bearing = bearing;
@@ -320,7 +320,7 @@ namespace AnalysisLibrary
 			}
 
 			// A gravity wall on a footing-type pad gains the pad thickness in width.
-			if (GlobalVar.Gravity && this.WallStructure.LevelingPad == LevelingPad.Footing)
+			if (GlobalVar.Gravity && this.WallStructure.LevelingPad == LevelingPdTypes.lpConcrete)
 			{
 				footingWidth = footingWidth + this.WallStructure.Geometry.LpThickness;
 			}

@@ -213,7 +213,7 @@ public partial class ReinforcedDesign : GravityDesign
                                 // height, and the caller is expected to rebuild the layout and
                                 // test again. Example: spacing 0.6 with block 0.2 becomes 0.4,
                                 // then 0.2, then stays at 0.2.
-                                if (Section.WallStructure.Reinforcing[Idx].Reintype == TReinTypes.rfPrim)
+                                if (Section.WallStructure.Reinforcing[Idx].Reintype == TReinTypes.rfprimary)
                                 {
                                     // With fixed spacing the preference wins, and the failing
                                     // layer is accepted as it stands.
@@ -258,7 +258,7 @@ public partial class ReinforcedDesign : GravityDesign
                                 }
                                 else
                                 {
-                                    if (Section.WallStructure.Reinforcing[Idx].Reintype == TReinTypes.rfPrim)
+                                    if (Section.WallStructure.Reinforcing[Idx].Reintype == TReinTypes.rfprimary)
                                         throw new System.Exception("no stronger grid available");
                                 }
                             }
@@ -286,7 +286,7 @@ public partial class ReinforcedDesign : GravityDesign
                 return ThirdGrid;
             else if (renRecord.Reintype == TReinTypes.rfthird)
                 return SecGrid;
-            else if (renRecord.Reintype == TReinTypes.rfsec)
+            else if (renRecord.Reintype == TReinTypes.rfsecondary)
                 return PrimGrid;
             else
                 return PrimGrid;

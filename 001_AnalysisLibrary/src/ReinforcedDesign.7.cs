@@ -28,7 +28,7 @@ namespace AnalysisLibrary
             {
                 // Only new calculations with a combined batter and tilt under 20 degrees take this
                 // branch; other walls keep their lengths and only have their embedment read back.
-                if (wallStructure.CalcMode == AnalysisLibrary.Global.Enums.TCalcMode.cmNewCalc &&
+                if (wallStructure.CalcMode == TCalcMode.cmNewCalc &&
                     (wallStructure.Geometry.Batter + wallStructure.Geometry.Tilt) < Util.Radians(20)) //grid is tilted towards the back so it has less resistance 
                 {                                                                                   //have to calc each grid pullout as set or move and recalc
                     if (wallStructure.Reinforcing[i].Intermediate == false)
@@ -66,7 +66,7 @@ namespace AnalysisLibrary
 
                 // When equal lengths are requested, layer i takes the largest length seen so far,
                 // and that value can still grow as later layers are compared.
-                if (wallStructure.CalcMode == AnalysisLibrary.Global.Enums.TCalcMode.cmNewCalc &&
+                if (wallStructure.CalcMode == TCalcMode.cmNewCalc &&
                     GlobalVar.Preferences.MakeGridsEqualLength) //need all to be same lenngth
                 {
                     foreach (Reinforcing item in wallStructure.Reinforcing)
@@ -118,7 +118,7 @@ namespace AnalysisLibrary
             // With equal lengths, FreinLength is the running maximum. Otherwise it is the last
             // layer's length. An empty Reinforcing list makes the else branch index at -1 and
             // throw.
-            if (wallStructure.CalcMode == AnalysisLibrary.Global.Enums.TCalcMode.cmNewCalc &&
+            if (wallStructure.CalcMode == TCalcMode.cmNewCalc &&
                 GlobalVar.Preferences.MakeGridsEqualLength) //need all to be same lenngth
             {
                 this.WallStructure.ResultData.FreinLength = mTmax;

@@ -264,7 +264,7 @@ namespace AnalysisLibrary
             WallStructure.LevelingPadSoil.InteractionCoef = interactionParameters.Item3;
             int iLastRow = WallStructure.WallRows.Count - 1;
             double value;
-            if ((int)WallStructure.LevelingPad == ((int)GlobalEnums.TLevelingPad.Concrete))
+            if (WallStructure.LevelingPad == LevelingPdTypes.lpConcrete)
             {
                 value = (WallStructure.ResultData.Vert[0] + WallStructure.ResultData.Vert[1]) * WallStructure.LevelingPadSoil.InteractionCoef * Math.Tan(WallStructure.LevelingPadSoil.Phi) + WallStructure.WallRows[iLastRow].StoneIntercept_M;
             }

@@ -1617,18 +1617,18 @@ namespace AnalysisLibrary
             {
                 if (Gravity)
                 {
-                    var length2 = CalcLenSurchargeOffset(true, wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.UniformWidth.X, breakPt0);
-                    var length3 = CalcLenSurchargeSlope(true, wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.UniformWidth.X, breakPt0, breakPt1);
+                    var offsetLength2 = CalcLenSurchargeOffset(true, wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.UniformWidth.X, breakPt0);
+                    var slopeLength3 = CalcLenSurchargeSlope(true, wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.UniformWidth.X, breakPt0, breakPt1);
                     var length4 = CalcLenSurchargeTop(true, wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.UniformWidth.X, breakPt1);
                     // The three strips are summed region by region, then multiplied by the single
                     // uniform pressure.
-                    var length2bis = length2 + CalcLenSurchargeOffset(true, wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.UniformWidth2.X, breakPt0);
-                    length3 += CalcLenSurchargeSlope(true, wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.UniformWidth2.X, breakPt0, breakPt1);
+                    var length2bis = offsetLength2 + CalcLenSurchargeOffset(true, wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.UniformWidth2.X, breakPt0);
+                    slopeLength3 += CalcLenSurchargeSlope(true, wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.UniformWidth2.X, breakPt0, breakPt1);
                     length4 += CalcLenSurchargeTop(true, wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.UniformWidth2.X, breakPt1);
                     var length2tris = length2bis + CalcLenSurchargeOffset(true, wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.UniformWidth3.X, breakPt0);
-                    length3 += CalcLenSurchargeSlope(true, wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.UniformWidth3.X, breakPt0, breakPt1);
+                    slopeLength3 += CalcLenSurchargeSlope(true, wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.UniformWidth3.X, breakPt0, breakPt1);
                     length4 += CalcLenSurchargeTop(true, wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.UniformWidth3.X, breakPt1);
-                    return (length2tris + length3 + length4) * wallStructureRef.Geometry.UniformLoad;
+                    return (length2tris + slopeLength3 + length4) * wallStructureRef.Geometry.UniformLoad;
                 }
                 // If all three strips end inside the reinforced zone and start beyond the plane,
                 // there is no contribution.

@@ -65,11 +65,7 @@ namespace AnalysisLibrary
         public static string tlbs => (EngUnits) ? " lbf" : " kN";
         public static string tPpf => (EngUnits) ? " lbf/ft" : " kN/m";
         public static string tPsf => (EngUnits) ? " lbf/ft2" : " kN/m2";
-        /// <summary>
-        /// In SI mode this label reads kN/cm, while the converters for the same quantity return
-        /// kN/m3.
-        /// </summary>
-        public static string tPcf => (EngUnits) ? " lbf/ft3" : " kN/cm";
+        public static string tPcf => (EngUnits) ? " lbf/ft3" : " kN/m3";
         public static string tFtLbf => (EngUnits) ? " ft-lbf" : " kN-m";
         public static string tWt => (EngUnits) ? " lbf" : " kN";
         public static string tDeg = " deg";
@@ -253,7 +249,7 @@ namespace AnalysisLibrary
 		public static double mt3_ft3(double x)
 		{
 			if (EngUnits)
-				return x * 10.764f;
+				return x * 35.313;
 			else
 				return x;
 		}
@@ -286,7 +282,7 @@ namespace AnalysisLibrary
 		public static double mt3(double x)
 		{
 			if (EngUnits)
-				return x / 10.764f;
+				return x / 35.313;
 			else
 				return x;
 		}
@@ -328,7 +324,7 @@ namespace AnalysisLibrary
 			if (EngUnits)
 				return x * psitopsf;
 			else
-				return x * 6.98475;
+				return x * 6.89475;
 		}
 
 		/// <summary>
@@ -1096,7 +1092,7 @@ namespace AnalysisLibrary
 			{
                 // The value is converted only when architectural drawing units are chosen, or euro
                 // meters in SI. Otherwise it is returned as it is.
-                if ((int)GlobalVar.Preferences.DrawingUnitsUS ==(int)TDrawingUnitsUS.tArchitectural)
+                if ((int)GlobalVar.Preferences.DrawingUnitsUS ==(int)TDrawingUnitsUS.Inches)
                 {
                     return ft_in(value);
                 }
@@ -1104,7 +1100,7 @@ namespace AnalysisLibrary
 			}
 			else
 			{
-				if ((int)GlobalVar.Preferences.DrawingUnitsSI ==(int)TDrawingUnitsSI.tEuroMeters)
+				if ((int)GlobalVar.Preferences.DrawingUnitsSI ==(int)TDrawingUnitsSI.Millimeter)
 				{
 					return mt_mm(value);
 				}
@@ -1121,7 +1117,7 @@ namespace AnalysisLibrary
 		{
 			if (EngUnits)
 			{
-                if ((int)GlobalVar.Preferences.DrawingUnitsUS ==(int)TDrawingUnitsUS.tArchitectural)
+                if ((int)GlobalVar.Preferences.DrawingUnitsUS ==(int)TDrawingUnitsUS.Inches)
                 {
                     return in_ft(value);
                 }
@@ -1129,7 +1125,7 @@ namespace AnalysisLibrary
 			}
 			else
 			{
-				if ((int)GlobalVar.Preferences.DrawingUnitsSI ==(int)TDrawingUnitsSI.tEuroMeters)
+				if ((int)GlobalVar.Preferences.DrawingUnitsSI ==(int)TDrawingUnitsSI.Millimeter)
 				{
 					return mm_mt(value);
 				}
@@ -1146,7 +1142,7 @@ namespace AnalysisLibrary
 		{
             // In euro-meter drawing units the value is returned unchanged. In every other case it
             // is divided by 1000.
-            if ((int)GlobalVar.Preferences.DrawingUnitsSI ==(int)TDrawingUnitsSI.tEuroMeters)
+            if ((int)GlobalVar.Preferences.DrawingUnitsSI ==(int)TDrawingUnitsSI.Millimeter)
 			{
 				return value;
 			}
