@@ -15,7 +15,7 @@ namespace AnalysisLibrary
     /// <summary>
     /// The backing field for WallStructures. It starts as null and no constructor shown assigns it.
     /// </summary>
-    private List<WallStructure> wallStructures;
+    private List<WallStructure> wallStructures = new List<WallStructure>();
 
     //  Properties
     public bool                NCMAVerticalForceZero { get; set; }
