@@ -21,6 +21,8 @@ namespace AnalysisLibrary
         OutsideCornerLeft = 12,
         OutsideCornerRight = 13,
         LeftEndCapUpper = 14,
-        RightEndCapUpper = 15
+        RightEndCapUpper = 15,
+        LeftCorner = 16,
+        RightCorner = 17
     }
 }

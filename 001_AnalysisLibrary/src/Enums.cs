@@ -46,7 +46,7 @@ namespace AnalysisLibrary
     /// </summary>
     public enum TSoils { Clay = 4, Silt_SandyClay = 3, Sand = 2, SandGravel = 1, CrushedStone = 0, LevelingPad = 5}
     public enum TLayerTypes { lyFndn, lyLevelingPad, lyBlock, Reinforced, lyRetained}
-    public enum TCalcMode {cmNone, cmNewCalc, cmReCalc}
+    public enum TCalcMode {cmNone, cmNewCalc, cmReCalc, Normal = cmReCalc, Text = cmReCalc, Design = cmReCalc, BallastCheck = cmReCalc}
 
     // Soil Layers
     public enum TSoilZones { Reinforced, Retained, Foundation, InFill, SoilWedge, LevelingPad }
@@ -117,7 +117,9 @@ namespace AnalysisLibrary
         TopRight = 11,              // Top right justified
         Middle = 12                 // True middle -- with rotate operations
     }
-    public enum TagEnum { Dash, C00, CH0, C0U, CHl, CHr, C0D, CDC, CDL, CDR, COL, COR, F00, FH0, T00, TH0, T2, TH2, T1, TH1, B00, BH0 }
+    public enum TagEnum { Dash, C00, CH0, C0U, CHl, CHr, C0D, CDC, CDL, CDR, COL, COR, F00, FH0, T00, TH0, T2, TH2, T1, TH1, B00, BH0,
+        BaseBlock = Dash, TopBlock = C00, TopBlockEnd = CH0, TopBlockOutLeft = CHl, TopBlockOutRight = CHr, TopBlockDouble = CDC, BaseClosedCapLeftUp = CDL, BaseClosedCapRightUp = CDR,
+        DashBlock = F00, DashBlockEnd = FH0, BaseFullTop = T00, BaseFullTopEnd = TH0, StraightBaseBlock = B00, StraightBaseBlockEnd = BH0 }
     public delegate void dChangeSectionName(string text);
     public delegate bool dSetProgessBar(int value);
     public delegate void dSetDesignLabel(TDesignMethod method);
@@ -145,7 +147,7 @@ namespace AnalysisLibrary
         /// </summary>
         AS_4678 = 0x0200, AASHTO_AASHTO = AASHTO_17th_Ed | LRFD_6th_Ed | LRFD_7th_Ed | LRFD_9th_Ed_App_B | LRFD_9th_Ed | LRFD_10th_Ed_App_B | LRFD_10th_Ed | CAN_CSA_S6_6th_Ed, AASHTO_LRFD = LRFD_6th_Ed | LRFD_7th_Ed |LRFD_9th_Ed_App_B |LRFD_9th_Ed |LRFD_10th_Ed_App_B | LRFD_10th_Ed | CAN_CSA_S6_6th_Ed, AASHTO_LRFD_Stiffness = LRFD_9th_Ed | LRFD_10th_Ed,
         Stiffness = AASHTO_LRFD_Stiffness, SimplifiedStiffness = AASHTO_LRFD_Stiffness, AASHTO = AASHTO_AASHTO, LRFD = AASHTO_LRFD, Ledge = 0x0400, LRFD_8th_Ed = 0x0800 }
-    public enum TStackMethod { None, SRW, VELNONOR, PRIROLIO, GVX, OPT }
+    public enum TStackMethod { None, SRW, VELNONOR, PRIROLIO, GVX, OPT, SRW_API_Windows }
 
     public enum TStructuralClassification { C, B, A }
     public enum TLFTypes { lfStrMax, lfStrMin, lfEQMax, lfEQMin, lfService }

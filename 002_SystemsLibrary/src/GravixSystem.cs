@@ -21,16 +21,16 @@ namespace SystemsLibrary
 			// AdjustForMinLH and NewCalcMethod then return without changing anything.
 			Design = null;
 			GlobalVar.Gravity = true;
-			if (section.DesignMethod == TDesignMethod.ASD)
+			if (section.DesignMethod == TDesignMethod.NCMA_09_3rd_Ed)
             {
 				Design = new GravityNCMA97Gravix(section);
 			}
-            else if (section.DesignMethod == TDesignMethod.LRFD_Seismic)
+            else if (section.DesignMethod == TDesignMethod.LRFD_9th_Ed_App_B)
 			{
 				// LRFD seismic and seismic ASD both use the same Appendix B calculation class.
 				Design = new Gravity_LRFD_9th_Ed_App_B_Gravix(section);
 			}
-			else if (section.DesignMethod == TDesignMethod.Seismic_ASD)
+			else if (section.DesignMethod == TDesignMethod.LRFD_9th_Ed_App_B)
 			{
                 Design = new Gravity_LRFD_9th_Ed_App_B_Gravix(section);
             }
@@ -279,7 +279,7 @@ namespace SystemsLibrary
                     PointD pt = new PointD((float)gscr.LeftX, (float)thisy);
                     string blockname = br.DrawingName;
                     string blocklayer = br.LayerName;
-                    BlockLabelType blocklabel = BlockLabelType.UCase;
+                    BlockLabelType blocklabel = BlockLabelType.Normal;
                     if (gscr.BlockLayouts != null)
                     {
                         BlockLayout blureal = new BlockLayout(br.Blktype, blockname, blocklayer, pt, blocklabel, code);

@@ -482,11 +482,11 @@ namespace SystemsLibrary
         public OptimaSystem(Section section): base()
         {
             GlobalVar.Gravity = false; // no gravity stacking
-            if (section.DesignMethod == TDesignMethod.ndNCMA09)
+            if (section.DesignMethod == TDesignMethod.NCMA_09_3rd_Ed)
             {
                 Design = new ReinDesignNCMA09(section);
             }
-            else if (section.DesignMethod == TDesignMethod.dmAASHTO_Std_LRFD9th)
+            else if (section.DesignMethod == TDesignMethod.LRFD_9th_Ed_App_B)
             {
                 Design = new ReinDesignAASHTO_LRFD_9th_Ed_App_B(section);
             }

@@ -68,7 +68,7 @@ namespace SystemsLibrary
 
           if (!string.IsNullOrEmpty(select))
           {
-              CheckBoxControl x = new CheckBoxControl(select, name, false, cb);
+              CheckBoxControl x = new CheckBoxControl(select, name, false, cb, null);
               StackedSystemRoutines.CheckBoxControls.Add(x);
           }
 

@@ -215,7 +215,7 @@ namespace SystemsLibrary
                     // whenever it differs.
                     if (layerstr != lname)
                         lname = layerstr;
-                    BlockLabelType lt = BlockLabelType.None;
+                    BlockLabelType lt = BlockLabelType.Normal;
                     // Layouts are recorded only when a list is supplied. CreateLayoutBlocks passes
                     // null, so it only builds the code string.
                     if (bscr.BlockLayouts != null)
@@ -691,7 +691,7 @@ namespace SystemsLibrary
             double bh = Util.ConvertUnits_ft_in(GlobalVar.FaceBlockHeight);
             double bw = Util.ConvertUnits_ft_in(GlobalVar.FaceBlockWidth);
             bscr.Inches = (GlobalVar.Preferences.DrawingUnitsUS == TDrawingUnitsUS.Inches ) && Util.EngUnits;
-            bscr.Millimeters = (GlobalVar.Preferences.DrawingUnitsSI == TDrawingUnitsSI.Millimeters) && !Util.EngUnits;
+            bscr.Millimeters = (GlobalVar.Preferences.DrawingUnitsSI == TDrawingUnitsSI.Millimeter) && !Util.EngUnits;
             bscr.BlockHeight = bh;
             bscr.BlockWidth = bw;
             bscr.VerticalOffset = 0;

@@ -5,6 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 
 using AnalysisLibrary;
+using AnalysisLibrary.Routines;
 
 namespace SystemsLibrary
 {
@@ -177,8 +178,8 @@ namespace SystemsLibrary
                                 double xoff, double thisy, int index, SRWLayer layer) {
             sscr.StackCode += "," + code;
 
-            BlockLabelType labelType = BlockLabelType.Standalone;
-            BlockLabelType otherLabelType = BlockLabelType.Standalone;
+            BlockLabelType labelType = BlockLabelType.Normal;
+            BlockLabelType otherLabelType = BlockLabelType.Normal;
 
             if (index >= 0) {
                 // Face blocks at an outside corner are replaced by the corner block tag when that
@@ -211,7 +212,7 @@ namespace SystemsLibrary
                     PointD blockPoint = new PointD((float)(sscr.LeftX + xoff), (float)thisy);
                     string drawingName = br.DrawingName;
                     string layername = br.LayerName;
-                    BlockLabelType thisLabelType = BlockLabelType.Standalone;
+                    BlockLabelType thisLabelType = BlockLabelType.Normal;
 
                     string defaultLayerName = GetLayerName(layer, layername);
 
@@ -225,14 +226,14 @@ namespace SystemsLibrary
                     // is tested last. Outside-corner matches record the Default label type rather
                     // than the option's own.
                     foreach (LabelOption option in br.LabelOptions) {
-                        if (sscr.InsideCornerLeft && option.LabelType == BlockLabelType.InsideLeftCorner) {
+                        if (sscr.InsideCornerLeft && option.LabelType == BlockLabelType.InsideCornerLeft) {
                             drawingName = option.DrawingName;
                             layername = option.LayerName;
                             thisLabelType = option.LabelType;
                             break;
                         }
 
-                        if (sscr.InsideCornerRight && option.LabelType == BlockLabelType.InsideRightCorner) {
+                        if (sscr.InsideCornerRight && option.LabelType == BlockLabelType.InsideCornerRight) {
                             drawingName = option.DrawingName;
                             layername = option.LayerName;
                             thisLabelType = option.LabelType;
@@ -242,19 +243,19 @@ namespace SystemsLibrary
                         if (sscr.OutsideCornerLeft && option.LabelType == otherLabelType) {
                             drawingName = option.DrawingName;
                             layername = option.LayerName;
-                            thisLabelType = BlockLabelType.Default;
+                            thisLabelType = BlockLabelType.Normal;
                             break;
                         }
 
                         if (sscr.OutsideCornerRight && option.LabelType == labelType) {
                             drawingName = option.DrawingName;
                             layername = option.LayerName;
-                            thisLabelType = BlockLabelType.Default;
+                            thisLabelType = BlockLabelType.Normal;
                             break;
                         }
 
                         if (layername != defaultLayerName && defaultLayerName == option.LayerName &&
-                            option.LabelType == BlockLabelType.Standalone) {
+                            option.LabelType == BlockLabelType.Normal) {
                             drawingName = option.DrawingName;
                             layername = option.LayerName;
                             thisLabelType = option.LabelType;
@@ -339,7 +340,7 @@ namespace SystemsLibrary
                     sscr.SHeight += bhd1;
                     spacer = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Standalone, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-"
                     };
@@ -368,7 +369,7 @@ namespace SystemsLibrary
                         }
                     }
                     else if (thisy1 > sscr.LeftYTop && thisy1 > sscr.RightYTop) {
-                        if (sscr.TopOption == StackedTopOptionType.NoCaps)
+                        if (sscr.TopOption == StackedTopOptionType.NoneCap)
                             PlaceBlock(ref sscr, "FH", drawcallback, 0, thisy, fh_index, SRWLayer.Top);
                         else if (sscr.TopOption == StackedTopOptionType.FullCap)
                             PlaceBlock(ref sscr, "CH", drawcallback, 0, thisy, ch_index, SRWLayer.Cap);
@@ -397,7 +398,7 @@ namespace SystemsLibrary
             }
 
             // These top options end the column without an extra cap.
-            if (sscr.TopOption == StackedTopOptionType.NoCaps)
+            if (sscr.TopOption == StackedTopOptionType.NoneCap)
                 return;
 
             if (sscr.TopOption == StackedTopOptionType.FullCap)
@@ -445,7 +446,7 @@ namespace SystemsLibrary
                     spacer = false;
                     bbase = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Standalone, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-",
                     };
@@ -475,7 +476,7 @@ namespace SystemsLibrary
                     else if (b && c) {
                         if (sscr.TopOption == StackedTopOptionType.FullCap)
                             PlaceBlock(ref sscr, "CD", drawcallback, 0, thisy, SRWStackedRoutines.Tags.C0D, SRWLayer.Cap);
-                        else if (sscr.TopOption == StackedTopOptionType.NoCaps) {
+                        else if (sscr.TopOption == StackedTopOptionType.NoneCap) {
                             PlaceBlock(ref sscr, "F", drawcallback, 0, thisy, f00_index, SRWLayer.Top);
                             sscr.TopStackY += bhd1;
                             sscr.SHeight += bhd1;
@@ -518,7 +519,7 @@ namespace SystemsLibrary
                     bbase = false;
                     dobottom = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Standalone, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-"
                     };
@@ -618,7 +619,7 @@ namespace SystemsLibrary
                     bbase = false;
                     dobottom = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Standalone, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-"
                     };
@@ -722,7 +723,7 @@ namespace SystemsLibrary
                     bbase = false;
                     dobottom = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Standalone, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-"
                     };
@@ -823,7 +824,7 @@ namespace SystemsLibrary
                     bbase = false;
                     dobottom = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Standalone, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-"
                     };
@@ -961,7 +962,7 @@ namespace SystemsLibrary
                     spacer = false;
                     dobottom = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Standalone, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-"
                     };
@@ -1014,7 +1015,7 @@ namespace SystemsLibrary
                 dobottom = false;
             }
 
-            if (sscr.TopOption == StackedTopOptionType.NoCaps)
+            if (sscr.TopOption == StackedTopOptionType.NoneCap)
                 return;
 
             if (sscr.TopOption == StackedTopOptionType.FullCap)
@@ -1054,8 +1055,8 @@ namespace SystemsLibrary
             // themselves.
             needcap = sscr.TopOption == StackedTopOptionType.HalfOpenCap;
             // TopOption is tested as a bit set here. Any option that shares a bit with
-            // HalfCapModeSet switches the first and last columns to half blocks.
-            halfcaps = (sscr.TopOption & StackedTopOptionType.HalfCapModeSet) > 0;
+            // HalfCaps switches the first and last columns to half blocks.
+            halfcaps = (sscr.TopOption & StackedTopOptionType.HalfCaps) > 0;
             // Every new column starts with base blocks (bbase, dobottom). The first spacer, or a
             // course that straddles a stepping base, turns them off.
             bbase = true;
@@ -1122,7 +1123,7 @@ namespace SystemsLibrary
 
             // Matching correction to SHeight for a trailing spacer. NoCaps is excluded and keeps
             // the spacer height.
-            if (sscr.TopOption != StackedTopOptionType.NoCaps && sscr.StackCode.EndsWith("-"))
+            if (sscr.TopOption != StackedTopOptionType.NoneCap && sscr.StackCode.EndsWith("-"))
                 sscr.SHeight -= sscr.BlockHeight;
         }
 
@@ -1144,7 +1145,7 @@ namespace SystemsLibrary
             double width = Util.ConvertUnits_ft_in(GlobalVar.FaceBlockWidth);
 
             record.Inches = GlobalVar.Preferences.DrawingUnitsUS == TDrawingUnitsUS.Inches && Util.EngUnits;
-            record.Millimeters = GlobalVar.Preferences.DrawingUnitsSI == TDrawingUnitsSI.Milimeter && !Util.EngUnits;
+            record.Millimeters = GlobalVar.Preferences.DrawingUnitsSI == TDrawingUnitsSI.Millimeter && !Util.EngUnits;
             record.BlockHeight = height;
             record.BlockWidth = width;
             record.VerticalOffset = 0;
@@ -1243,7 +1244,7 @@ namespace SystemsLibrary
             else if ((SRWStackedRoutines.Tags.C00 < 0) && (SRWStackedRoutines.Tags.C0D >= 0)) {
                 // With only a deep cap and an exact fit, the last F becomes C0D. Removing one
                 // character turns ",F" into ",C0D".
-                if (Routines.Routines.EQ(height, k * bheight)) {
+                if (Routines.EQ(height, k * bheight)) {
                     if (code.EndsWith("F"))
                         code = code.Remove(code.Length - 1, 1) + "C0D";
                     else
@@ -1253,7 +1254,7 @@ namespace SystemsLibrary
                     code += code == "" ? "C0D" : ",C0D";
                 }
             }
-            else if (Routines.Routines.GT(height, k * bheight)) {
+            else if (Routines.GT(height, k * bheight)) {
                 code += code == "" ? "T" : ",T";
             }
 

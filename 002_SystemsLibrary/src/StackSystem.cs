@@ -83,19 +83,19 @@ namespace SystemsLibrary
                     PointD PProp = new PointD(((float)scr.LeftX + offset), (double)((float)thisy));
                     string sDrawingName = blkr.DrawingName;
                     string sDrawingLayer = blkr.LayerName;
-                    BlockLabelType labeltype = BlockLabelType.DefaultBlock;
+                    BlockLabelType labeltype = BlockLabelType.Normal;
                     string side_layer = GetLayerName(layer, blkr.LayerName);
                     // SwapCorners mirrors which short variant counts as the left outside corner;
                     // swap_right is always the other one.
-                    BlockLabelType swap_left = (GlobalVar.SwapCorners) ? BlockLabelType.ShortLeft : BlockLabelType.ShortRight;
-                    BlockLabelType swap_right = (GlobalVar.SwapCorners) ? BlockLabelType.ShortRight : BlockLabelType.ShortLeft;
+                    BlockLabelType swap_left = (GlobalVar.SwapCorners) ? BlockLabelType.LeftCorner : BlockLabelType.RightCorner;
+                    BlockLabelType swap_right = (GlobalVar.SwapCorners) ? BlockLabelType.RightCorner : BlockLabelType.LeftCorner;
                     // The first matching label option wins, and corner variants are tested before
                     // the plain layer default on each option.
                     foreach (LabelOption lo in blkr.LabelOptions)
                     {
                         if (scr.InsideCornerLeft)
                         {
-                            if ((lo.LabelType == BlockLabelType.SShortLeft) || (lo.LabelType == BlockLabelType.EShortLeft))
+                            if ((lo.LabelType == BlockLabelType.InsideCornerLeft) || (lo.LabelType == BlockLabelType.InsideCornerLeftSB))
                             {
                                 sDrawingName = lo.DrawingName;
                                 sDrawingLayer = lo.LayerName;
@@ -105,7 +105,7 @@ namespace SystemsLibrary
                         }
                         if (scr.InsideCornerRight)
                         {
-                            if ((lo.LabelType == BlockLabelType.SShortRight) || (lo.LabelType == BlockLabelType.EShortRight))
+                            if ((lo.LabelType == BlockLabelType.InsideCornerRight) || (lo.LabelType == BlockLabelType.InsideCornerRightSB))
                             {
                                 sDrawingName = lo.DrawingName;
                                 sDrawingLayer = lo.LayerName;
@@ -115,27 +115,27 @@ namespace SystemsLibrary
                         }
                         if (scr.OutsideCornerLeft)
                         {
-                            if ((lo.LabelType == swap_left) || (lo.LabelType == BlockLabelType.OutSideCornerLeft))
+                            if ((lo.LabelType == swap_left) || (lo.LabelType == BlockLabelType.OutsideCornerLeft))
                             {
                                 sDrawingName = lo.DrawingName;
                                 sDrawingLayer = lo.LayerName;
-                                labeltype = BlockLabelType.OutSideCorner;
+                                labeltype = BlockLabelType.Normal;
                                 break;
                             }
                         }
                         if (scr.OutsideCornerRight)
                         {
-                            if ((lo.LabelType == swap_right) || (lo.LabelType == BlockLabelType.OutSideCornerRight))
+                            if ((lo.LabelType == swap_right) || (lo.LabelType == BlockLabelType.OutsideCornerRight))
                             {
                                 sDrawingName = lo.DrawingName;
                                 sDrawingLayer = lo.LayerName;
-                                labeltype = BlockLabelType.OutSideCorner;
+                                labeltype = BlockLabelType.Normal;
                                 break;
                             }
                         }
                         if (sDrawingLayer != side_layer)
                         {
-                            if ((side_layer == lo.LayerName) && (lo.LabelType == BlockLabelType.DefaultBlock))
+                            if ((side_layer == lo.LayerName) && (lo.LabelType == BlockLabelType.Normal))
                             {
                                 sDrawingName = lo.DrawingName;
                                 sDrawingLayer = lo.LayerName;
@@ -573,7 +573,7 @@ namespace SystemsLibrary
                 if (tag.StackCode == "-")
                 {
                     // A dash places no drawing and has a null position and block index -1.
-                    BlockLayout BL = new BlockLayout("-", "", "", null, BlockLabelType.DefaultBlock, "-", -1);
+                    BlockLayout BL = new BlockLayout("-", "", "", null, BlockLabelType.Normal, "-", -1);
                     scr.BlockLayouts.Add(BL);
                 }
                 else

@@ -161,24 +161,24 @@ namespace SystemsLibrary
                     BlockLabelType labelType = 0;
                     string requiredLayer = GetLayerName(layer, layerName);
                     // SwapCorners exchanges which label marks a left or right outside corner.
-                    BlockLabelType outsideCornerRequired = GlobalVar.SwapCorners ? BlockLabelType.SvLabel : BlockLabelType.SmLabel;
-                    outLayer = GlobalVar.SwapCorners ? BlockLabelType.SmLabel : BlockLabelType.SvLabel;
+                    BlockLabelType outsideCornerRequired = GlobalVar.SwapCorners ? BlockLabelType.LeftCorner : BlockLabelType.RightCorner;
+                    outLayer = GlobalVar.SwapCorners ? BlockLabelType.RightCorner : BlockLabelType.LeftCorner;
                     // The first matching label wins. Inside corners are checked before outside
                     // ones, and the layer match comes last.
                     foreach (LabelOption label in blk.LabelOptions) {
-                        if (pscr.InsideCornerLeft && label.LabelType == BlockLabelType.InLeftLabel) {
+                        if (pscr.InsideCornerLeft && label.LabelType == BlockLabelType.InsideCornerLeft) {
                             blockName = label.DrawingName; layerName = label.LayerName; labelType = label.LabelType; break;
                         }
-                        if (pscr.InsideCornerRight && label.LabelType == BlockLabelType.InRightLabel) {
+                        if (pscr.InsideCornerRight && label.LabelType == BlockLabelType.InsideCornerRight) {
                             blockName = label.DrawingName; layerName = label.LayerName; labelType = label.LabelType; break;
                         }
-                        if (pscr.OutsideCornerLeft && (label.LabelType == outsideCornerRequired || label.LabelType == BlockLabelType.OmLabel)) {
+                        if (pscr.OutsideCornerLeft && (label.LabelType == outsideCornerRequired || label.LabelType == BlockLabelType.OutsideCornerLeft)) {
                             blockName = label.DrawingName; layerName = label.LayerName;
-                            labelType = BlockLabelType.SI_Label; break;
+                            labelType = BlockLabelType.Normal; break;
                         }
-                        if (pscr.OutsideCornerRight && (label.LabelType == outLayer || label.LabelType == BlockLabelType.OrLabel)) {
+                        if (pscr.OutsideCornerRight && (label.LabelType == outLayer || label.LabelType == BlockLabelType.OutsideCornerRight)) {
                             blockName = label.DrawingName; layerName = label.LayerName;
-                            labelType = BlockLabelType.SI_Label; break;
+                            labelType = BlockLabelType.Normal; break;
                         }
                         // Falls back to a label drawn on the layer this role needs when the
                         // block's own layer differs.
@@ -488,8 +488,8 @@ namespace SystemsLibrary
             double bh = Util.ConvertUnits_ft_in(GlobalVar.FaceBlockHeight);
             double bw = Util.ConvertUnits_ft_in(GlobalVar.FaceBlockWidth);
 
-            pscr.Inches = (GlobalVar.Preferences.DrawingUnitsUS == TDrawingUnitsUS.EnSI_Inches) && Util.EngUnits;
-            pscr.Millimeters = (GlobalVar.Preferences.DrawingUnitsSI == TDrawingUnitsSI.SI_Milimeters_mm) && !Util.EngUnits;
+            pscr.Inches = (GlobalVar.Preferences.DrawingUnitsUS == TDrawingUnitsUS.Inches) && Util.EngUnits;
+            pscr.Millimeters = (GlobalVar.Preferences.DrawingUnitsSI == TDrawingUnitsSI.Millimeter) && !Util.EngUnits;
             pscr.BlockHeight = bh;
             pscr.BlockWidth = bw;
             pscr.VerticalOffset = 0;
@@ -527,8 +527,8 @@ namespace SystemsLibrary
             double bh = Util.ConvertUnits_ft_in(GlobalVar.FaceBlockHeight);
             double bw = Util.ConvertUnits_ft_in(GlobalVar.FaceBlockWidth);
             if (bh == 0) throw new Exception("Face Block Height is zero.");
-            pscr.Inches = (GlobalVar.Preferences.DrawingUnitsUS == TDrawingUnitsUS.EnSI_Inches) && Util.EngUnits;
-            pscr.Millimeters = (GlobalVar.Preferences.DrawingUnitsSI == TDrawingUnitsSI.SI_Milimeters_mm) && !Util.EngUnits;
+            pscr.Inches = (GlobalVar.Preferences.DrawingUnitsUS == TDrawingUnitsUS.Inches) && Util.EngUnits;
+            pscr.Millimeters = (GlobalVar.Preferences.DrawingUnitsSI == TDrawingUnitsSI.Millimeter) && !Util.EngUnits;
             pscr.BlockHeight = bh;
             pscr.BlockWidth = bw;
             pscr.VerticalOffset = 0;
@@ -584,7 +584,7 @@ namespace SystemsLibrary
                 capblockheight = GetBlockHeight(VELNONORStackedRoutines.Tags.C00);
                 capblockend = GetBlockHeight(VELNONORStackedRoutines.Tags.C0D);
             } else if (VELNONORStackedRoutines.Tags.T00 >= 0) {
-                topop = VELNONORStackedRoutines.Tags.F0H >= 0 ? VELNONORStackedTopOptionType.TopBlock2412 : VELNONORStackedTopOptionType.TopBlock1224;
+                topop = VELNONORStackedRoutines.Tags.F0H >= 0 ? VELNONORStackedTopOptionType.TopBlock2412 : VELNONORStackedTopOptionType.TopBlock24;
                 GetBlockHeight(VELNONORStackedRoutines.Tags.T00);
                 halfblockheight = GetBlockHeight(VELNONORStackedRoutines.Tags.T0H);
             }
