@@ -227,8 +227,8 @@ namespace SystemsLibrary
                                 i++;
                                 temp = GlobalVar.BlocksAvailable[i];
                             }
-                            break;
                         }
+                        break;
                     }
                     if (i >= GlobalVar.BlocksAvailable.Count - 1)
                     {
@@ -257,8 +257,8 @@ namespace SystemsLibrary
 
         /// <summary>
         /// Appends code to the comma-separated stack code. If the index is non-negative and layouts
-        /// are being collected, it also records a layout at LeftX and thisy. The rotation,
-        /// drawcallback and baseblock arguments are not used here.
+        /// are being collected, it also records a layout at LeftX and thisy, and it draws the block
+        /// through drawcallback when one is given. The baseblock argument is not used here.
         /// </summary>
         private void PlaceBlock(ref GravixStackCodeRecord gscr, string code, DrawGravixBlock drawcallback,
                                 double thisy, double rotation, int index, bool baseblock)
@@ -284,6 +284,10 @@ namespace SystemsLibrary
                     {
                         BlockLayout blureal = new BlockLayout(br.Blktype, blockname, blocklayer, pt, blocklabel, code);
                         gscr.BlockLayouts.Add(blureal);
+                    }
+                    if (drawcallback != null)
+                    {
+                        drawcallback(pt, rotation, blockname, blocklayer, 0.09f, gscr.Hashcode);
                     }
                 }
             }
@@ -549,7 +553,7 @@ namespace SystemsLibrary
                 {
                     // The stack entry is the prefix plus the mean height, scaled by 1/12 when in
                     // inches or by 1/1000 when in millimetres. For example, SHeight 18 in gives
-                    // T001.50. The hashcode is not used.
+                    // T001.50. The hashcode names the T or L unit made for this column.
                     hashcode = "T" + (gscr.Index + 1).ToString("000");
                     if (gscr.Inches)
                     {
@@ -580,13 +584,21 @@ namespace SystemsLibrary
                         txt = "L" + gscr.SHeight.ToString("000.00");
                     }
                 }
+                // The T or L unit is made for this column's heights and drawn under the hashcode,
+                // only when both callbacks are given.
+                if (createcallback != null && drawcallback != null)
+                {
+                    GravixSystemRoutines.AddStem(ref lines, gscr.BlockWidth, gscr.LeftSHeight, gscr.RightSHeight, gscr.TopBlock == GravixTopBlockType.TopLevel);
+                    createcallback(hashcode, "_BlockTop", gscr.BlockWidth, gscr.LeftSHeight, gscr.RightSHeight, lines, null);
+                    drawcallback(new PointD((float)gscr.LeftX, (float)newy), 0.0, hashcode, "_BlockTop", 0.09f, gscr.Hashcode);
+                }
                 if (gscr.TopBlock == GravixTopBlockType.TopLevel)
                 {
-                    PlaceBlock(ref gscr, txt, drawcallback, newy, 0.0, GravixSystemRoutines.Tags.T00, false);
+                    PlaceBlock(ref gscr, txt, null, newy, 0.0, GravixSystemRoutines.Tags.T00, false);
                 }
                 else
                 {
-                    PlaceBlock(ref gscr, txt, drawcallback, newy, 0.0, GravixSystemRoutines.Tags.L00, false);
+                    PlaceBlock(ref gscr, txt, null, newy, 0.0, GravixSystemRoutines.Tags.L00, false);
                 }
                 if (gscr.BlockLayouts != null)
                 {
@@ -749,14 +761,41 @@ namespace SystemsLibrary
 			GlobalVar.StackCode = gscr.StackCode;
             try
             {
-                section.Design.Section.BlockStackCode = gscr.StackCode;
+                section.BlockStackCode = gscr.StackCode;
             }
             catch (Exception e)
             {
-                // A null section.Design, or a null Design.Section, shows up here as a wrapped
-                // exception.
                 throw new Exception("Error: section.Design is null, " + e);
             }
+		}
+
+		/// <summary>
+		/// Lays the wall out with the design engine. For a new design each stage k, from the top
+		/// down, then gets the unit of its bottom row k: the top row a T unit (an L unit under a
+		/// barrier), sized for the face block height, the rows below F units; each the unit that
+		/// meets MinLh at the stage's design height, deepened until the stage passes. The row is
+		/// carried into the later stages, and the last, full-height stage is left current.
+		/// </summary>
+		public override void SystemLayout(TCalcMode calc)
+		{
+			if (Design == null)
+				return;
+			Design.Layout(calc);
+			if (calc != TCalcMode.cmNewCalc)
+				return;
+			UpdateAvailableTBlocks(GlobalVar.FaceBlockHeight);
+			UpdateAvailableLBlocks(GlobalVar.FaceBlockHeight);
+			string top = GravixSystemRoutines.IsBarrier(GlobalVar.BlocksAvailable[0].Blktype) ? "L" : "T";
+			for (int k = 0; k < Design.Section.WallStructures.Count; k++)
+			{
+				string prefix = k == 0 ? top : "F";
+				Design.WallStructure = Design.Section.WallStructure = Design.Section.WallStructures[k];
+				Row newRow = FindBlock(prefix, GlobalVar.FaceBlocks[0].Depth_M);
+				int blocki = AdjustForMinLH(prefix, k, newRow, Design.Section.WallStructures[k].Geometry.DesignHt, GlobalVar.FaceBlocks[0].Depth_M);
+				NewCalcMethod(prefix, blocki, k, 0);
+				for (int m = k + 1; m < Design.Section.WallStructures.Count; m++)
+					Design.Section.WallStructures[m].WallRows[k] = Design.Section.WallStructures[k].WallRows[k];
+			}
 		}
 
 		/// <summary>

@@ -610,7 +610,7 @@ namespace SystemsLibrary
                     string[] strarray = (group.Controls[ctr] as ComboBox).SelectedItem.ToString().Split(':');
 
                     if (strarray.Length == 2)
-                        exposedText = strarray[1];
+                        exposedText = strarray[1].Trim();
                 }
 
                 if (group.Controls[ctr] is RadioButton)

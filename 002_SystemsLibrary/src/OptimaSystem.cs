@@ -808,6 +808,19 @@ namespace SystemsLibrary
             bscr.LastY = bscr.Bottom;
         }
 
+        /// <summary>
+        /// Lays the wall out with the reinforced design engine, which also designs the geogrid
+        /// layers and their lengths and leaves current the full-height wall that holds them. The
+        /// panels are the facing, one unit per type (FindPanel ignores depth), so there is no
+        /// deeper unit to size for MinLh.
+        /// </summary>
+        public override void SystemLayout(TCalcMode calc)
+        {
+            if (Design == null)
+                return;
+            Design.Layout(calc);
+        }
+
         public override string SectionStackCode(double designht)
         {
             return ("");
@@ -822,8 +835,8 @@ namespace SystemsLibrary
             bool drawAll)
         {
             var bscr = new OptimaStackCodeRecord();
-            bscr.Inches = false;
-            bscr.Millimeters = false;
+            bscr.Inches = GlobalVar.Preferences.DrawingUnitsUS == TDrawingUnitsUS.Inches && Util.EngUnits;
+            bscr.Millimeters = GlobalVar.Preferences.DrawingUnitsSI == TDrawingUnitsSI.Millimeter && !Util.EngUnits;
             bscr.PanelHeightStd =
                 Util.ConvertUnits_ft_in(OptimaSystemRoutines.GetPanelHeight("FS"));
             bscr.PanelHeightHalf =
@@ -866,7 +879,7 @@ namespace SystemsLibrary
                 bscr.TopBlock = OptimaTopBlockType.TopLevel;
             }
             // The cap offset is the part of the cap below its exposed top.
-            bscr.TopBlockOffset = Util.ft_mt(GlobalVar.BlocksAvailable[0].Height_M -
+            bscr.TopBlockOffset = Util.ConvertUnits_ft_in(GlobalVar.BlocksAvailable[0].Height_M -
                 GlobalVar.BlocksAvailable[0].TopExpose);
             bscr.TopBlockHeight = Util.ft_mt(GlobalVar.BlocksAvailable[0].Height_M);
             bscr.BlockGap = Util.ConvertUnits_ft_in(0.0625);
@@ -887,14 +900,14 @@ namespace SystemsLibrary
             bscr.BottomPanel = bscr.FirstPanel;
             bscr.LeftX = 0;
             bscr.RightX = bscr.PanelWidth;
-            bscr.LeftYTop = ((EarthStructure)section.WallStructure).Geometry.Ht;
+            bscr.LeftYTop = Util.ConvertUnits_ft_in(((EarthStructure)section.WallStructure).Geometry.Ht);
             bscr.RightYTop = bscr.LeftYTop;
             bscr.MinBase = 0;
             bscr.DesignHeight = 0;
             bscr.Index = 0;
             CreateStackCode(ref bscr, null, null);
             section.BlockStackCode = bscr.StackCode;
-            ((EarthStructure)section.WallStructure).Geometry.Ht = bscr.DesignHeight;
+            ((EarthStructure)section.WallStructure).Geometry.Ht = Util.ConvertUnits_in_ft(bscr.DesignHeight);
         }
     }
 }

@@ -778,6 +778,31 @@ namespace SystemsLibrary
             return retstr;
         }
 
+        /// <summary>
+        /// Lays the wall out with the design engine. For a new design, each stage below the top
+        /// row then gets the face unit for its bottom row that meets MinLh at the stage's design
+        /// height, deepened until the stage passes; the row is carried into the later stages, and
+        /// the last, full-height stage is left current.
+        /// </summary>
+        public override void SystemLayout(TCalcMode calc)
+        {
+            if (Design == null)
+                return;
+            Design.Layout(calc);
+            if (calc != TCalcMode.cmNewCalc || !GlobalVar.Gravity)
+                return;
+            for (int k = 1; k < Design.Section.WallStructures.Count; k++)
+            {
+                Design.WallStructure = Design.Section.WallStructure = Design.Section.WallStructures[k];
+                Row newRow = FindBlock("F", GlobalVar.FaceBlocks[0].Depth_M);
+                int blocki = AdjustForMinLH("F", k, newRow, Design.Section.WallStructures[k].Geometry.DesignHt,
+                    GlobalVar.FaceBlocks[0].Depth_M);
+                NewCalcMethod("F", blocki, k, 0);
+                for (int m = k + 1; m < Design.Section.WallStructures.Count; m++)
+                    Design.Section.WallStructures[m].WallRows[k] = Design.Section.WallStructures[k].WallRows[k];
+            }
+        }
+
         private void NewCalcMethod(string prefix, int blocki, int k, int j)
         {
             if (Design == null)

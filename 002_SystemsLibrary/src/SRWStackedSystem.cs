@@ -104,7 +104,7 @@ namespace SystemsLibrary
 
             // When the row's length-to-height ratio is under MinLh, the scan walks forward through
             // consecutive valid blocks of the same prefix. It stops at the first invalid type and
-            // keeps the last block whose depth ratio is still under MinLh.
+            // keeps the first block whose depth ratio meets MinLh.
             if (newRow.Length / designHt < GlobalVar.Preferences.MinLh) {
                 for (int j = blocki + 1; j < blocks.Count; j++) {
                     WallBlocks block = blocks[j];
@@ -112,7 +112,7 @@ namespace SystemsLibrary
                     if (!BlockTypeValid(block.Blktype, prefix))
                         break;
 
-                    if (block.Depth_M / designHt < GlobalVar.Preferences.MinLh)
+                    if (blocks[blocki].Depth_M / designHt < GlobalVar.Preferences.MinLh)
                         blocki = j;
                 }
             }
@@ -1259,6 +1259,33 @@ namespace SystemsLibrary
             }
 
             return code;
+        }
+
+        /// <summary>
+        /// Lays the wall out with the design engine. For a new design, each stage below the top
+        /// row then gets the face unit for its bottom row that meets MinLh at the stage's design
+        /// height, deepened until the stage passes; the row is carried into the later stages, and
+        /// the last, full-height stage is left current.
+        /// </summary>
+        public override void SystemLayout(TCalcMode calc) {
+            if (Design == null)
+                return;
+
+            Design.Layout(calc);
+
+            if (calc != TCalcMode.cmNewCalc || !GlobalVar.Gravity)
+                return;
+
+            for (int k = 1; k < Design.Section.WallStructures.Count; k++) {
+                Design.WallStructure = Design.Section.WallStructure = Design.Section.WallStructures[k];
+                Row newRow = FindBlock("F", GlobalVar.FaceBlocks[0].Depth_M, GlobalVar.BlocksAvailable);
+                int blocki = AdjustForMinLH("F", k, newRow, Design.Section.WallStructures[k].Geometry.DesignHt,
+                                            GlobalVar.FaceBlocks[0].Depth_M, GlobalVar.BlocksAvailable);
+                NewCalcMethod("F", blocki, k, 0, GlobalVar.BlocksAvailable);
+
+                for (int m = k + 1; m < Design.Section.WallStructures.Count; m++)
+                    Design.Section.WallStructures[m].WallRows[k] = Design.Section.WallStructures[k].WallRows[k];
+            }
         }
 
         /// <summary>

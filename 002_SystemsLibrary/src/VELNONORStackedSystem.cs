@@ -74,8 +74,8 @@ namespace SystemsLibrary
                                 newBlockIndex++;
                                 br = GlobalVar.BlocksAvailable[newBlockIndex];
                             }
-                            break;
                         }
+                        break;
                     }
                     if (newBlockIndex >= GlobalVar.BlocksAvailable.Count - 1) break;
                 }
@@ -624,6 +624,27 @@ namespace SystemsLibrary
                 if (GT(height, index * bh)) stackcode += stackcode == "" ? "T" : ",T";
             }
             return stackcode;
+        }
+
+        // -------------------------------------------------------------------------
+        // SystemLayout - engine layout, then for a new design each stage below the top row gets
+        // the face unit for its bottom row that meets MinLh at the stage's design height,
+        // deepened until the stage passes. The row is carried into the later stages, and the
+        // last, full-height stage is left current.
+        // -------------------------------------------------------------------------
+        public override void SystemLayout(TCalcMode calc)
+        {
+            if (Design == null) return;
+            Design.Layout(calc);
+            if (calc != TCalcMode.cmNewCalc || !GlobalVar.Gravity) return;
+            for (int k = 1; k < Design.Section.WallStructures.Count; k++) {
+                Design.WallStructure = Design.Section.WallStructure = Design.Section.WallStructures[k];
+                Row newRow = FindBlock("F", GlobalVar.FaceBlocks[0].Depth_M);
+                int blocki = AdjustForMinLH("F", k, newRow, Design.Section.WallStructures[k].Geometry.DesignHt, GlobalVar.FaceBlocks[0].Depth_M);
+                NewCalcMethod("F", blocki, k, 0);
+                for (int m = k + 1; m < Design.Section.WallStructures.Count; m++)
+                    Design.Section.WallStructures[m].WallRows[k] = Design.Section.WallStructures[k].WallRows[k];
+            }
         }
 
         // -------------------------------------------------------------------------
