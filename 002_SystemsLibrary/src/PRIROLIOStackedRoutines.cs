@@ -96,6 +96,7 @@ namespace SystemsLibrary
       {
           int Y = 0;
 
+          StackedSystemRoutines.CheckBoxes = grpbox1;
           ButtonBox1 = grpbox1;
           ButtonBox2 = grpbox2;
 

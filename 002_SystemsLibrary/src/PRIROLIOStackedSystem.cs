@@ -677,7 +677,7 @@ namespace SystemsLibrary
         }
         public override string SectionStackCode(double designht)
         {
-            return "";
+            return SingleColumnStackCode(designht);
         }
 
         /// <summary>
@@ -755,9 +755,6 @@ namespace SystemsLibrary
 
         #endregion
         #region "Other Functions"
-        /// <summary>
-        /// not used
-        /// </summary>
         private string SingleColumnStackCode(double height)
         {
             string retstr = "";

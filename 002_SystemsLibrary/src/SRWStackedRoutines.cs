@@ -435,10 +435,9 @@ namespace SystemsLibrary
 
                             // The face block with the lowest index from
                             // StackedSystemRoutines.GetBlockIndex wins. faceBlockIndex holds the
-                            // BlocksAvailable position of the current winner, and that position is
-                            // what gets compared against the next candidate's index. Every other
+                            // BlocksAvailable position of the current winner. Every other
                             // face block is still added to BlocksAvailable.
-                            if (GlobalVar.FirstFace == "" || fblockIndex < faceBlockIndex)
+                            if (GlobalVar.FirstFace == "" || fblockIndex < StackedSystemRoutines.GetBlockIndex(GlobalVar.FirstFace))
                             {
                                 faceBlockIndex = AssignBlock(wb);
                                 GlobalVar.FirstFace = wb.Blktype;

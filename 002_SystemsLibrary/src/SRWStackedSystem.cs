@@ -1024,7 +1024,7 @@ namespace SystemsLibrary
             if (sscr.TopOption == StackedTopOptionType.DualSteppedCap)
                 return;
 
-            if (needcap && !sscr.StackCode.EndsWith(",F")) {
+            if (needcap && !sscr.StackCode.EndsWith(",FH")) {
                 thisy2 = thisy - bhd2;
                 bool a = thisy2 < sscr.CenterYTop;
                 bool b = (thisy > sscr.LeftYTop && thisy2 < sscr.LeftYTop);
@@ -1128,7 +1128,7 @@ namespace SystemsLibrary
         }
 
         public override string SectionStackCode(double designht) {
-            return "";
+            return SingleColumnStackCode(designht);
         }
 
         /// <summary>

@@ -20,10 +20,10 @@ namespace SystemsLibrary
         public static double lefty2;
         public static double righty2;
         public static double maxtop;
-        public static TagEnum TagCapTopFull;
-        public static TagEnum TagCapTopFullEnd;
-        public static TagEnum TagCapTopHalf;
-        public static TagEnum TagCapTopHalfEnd;
+        public static TagEnum TagCapTopFull = TagEnum.T2;
+        public static TagEnum TagCapTopFullEnd = TagEnum.TH2;
+        public static TagEnum TagCapTopHalf = TagEnum.T1;
+        public static TagEnum TagCapTopHalfEnd = TagEnum.TH1;
 
         /// <summary>
         /// Maps a wall layer to its drawing layer name; End and Corner share the cap layer, and
@@ -349,7 +349,7 @@ namespace SystemsLibrary
             }
         }// ConvertFullCap//
         /// <summary>
-        /// Uses the configurable TagCap fields, which must be assigned before this runs.
+        /// Uses the configurable TagCap fields, which start at the full and half top tags.
         /// </summary>
         public static void ConvertSteppedCap(ref StackCodeRecord scr, ref StackBlock topcode, bool wallend)
         {
@@ -486,9 +486,7 @@ namespace SystemsLibrary
                     topcode.Set(eindex, TagEnum.DashBlock, thisy, scr.TopYL, scr.TopYR, scr.TopYL2, scr.TopYR2, scr.TopYC);
                 }
             }
-            // Uses the top option on StackedSystemRoutines, not this class's TopOption field,
-            // which ConvertFullCap reads instead.
-            switch (StackedSystemRoutines.TopOption)
+            switch (TopOption)
             {
                 case StackedTopOptionType.FullTop:
                 case StackedTopOptionType.FullCap:
@@ -598,7 +596,7 @@ namespace SystemsLibrary
             }
             // With no cap the count is simply every level from base to top, replacing the counts
             // gathered above.
-            if (StackedSystemRoutines.TopOption == StackedTopOptionType.NoneCap)
+            if (TopOption == StackedTopOptionType.NoneCap)
             {
                 scr.StackCount = (top_index - bot_index) + 1;
             }

@@ -199,30 +199,29 @@ namespace SystemsLibrary
             }
         }
 
-        public void PlaceLeftRightCap(ref VELNONORStackedCodeRecord pscr, string code, double xoff, double thisy)
+        public void PlaceLeftRightCap(ref VELNONORStackedCodeRecord pscr, string code, DrawVELNONORStackedBlock drawcallback, double xoff, double thisy)
         {
             // Uses the half cap CH0 when present, otherwise a full C0D, which then appears as C0D
             // in the code. Nothing is placed and no code is added when neither exists.
             if (code == "CHr") {
                 if (VELNONORStackedRoutines.Tags.CH0 >= 0)
-                    PlaceBlock(ref pscr, "CHr", null, xoff, thisy, VELNONORStackedRoutines.Tags.CH0, SRWLayer.Cap);
+                    PlaceBlock(ref pscr, "CHr", drawcallback, xoff, thisy, VELNONORStackedRoutines.Tags.CH0, SRWLayer.Cap);
                 else if (VELNONORStackedRoutines.Tags.C0D >= 0)
-                    PlaceBlock(ref pscr, "C0D", null, xoff, thisy, VELNONORStackedRoutines.Tags.C0D, SRWLayer.Cap);
+                    PlaceBlock(ref pscr, "C0D", drawcallback, xoff, thisy, VELNONORStackedRoutines.Tags.C0D, SRWLayer.Cap);
             }
             if (code == "CHl") {
                 if (VELNONORStackedRoutines.Tags.CH0 >= 0)
-                    PlaceBlock(ref pscr, "CHl", null, xoff, thisy, VELNONORStackedRoutines.Tags.CH0, SRWLayer.Cap);
+                    PlaceBlock(ref pscr, "CHl", drawcallback, xoff, thisy, VELNONORStackedRoutines.Tags.CH0, SRWLayer.Cap);
                 else if (VELNONORStackedRoutines.Tags.C0D >= 0)
-                    PlaceBlock(ref pscr, "C0D", null, xoff, thisy, VELNONORStackedRoutines.Tags.C0D, SRWLayer.Cap);
+                    PlaceBlock(ref pscr, "C0D", drawcallback, xoff, thisy, VELNONORStackedRoutines.Tags.C0D, SRWLayer.Cap);
             }
         }
 
         // -------------------------------------------------------------------------
         // CreateStackCode - core algorithm
         // -------------------------------------------------------------------------
-        public void CreateStackCode(ref VELNONORStackedCodeRecord pscr, bool analysis)
+        public void CreateStackCode(ref VELNONORStackedCodeRecord pscr, DrawVELNONORStackedBlock drawcallback, bool analysis)
         {
-            DrawVELNONORStackedBlock drawcallback = null;
             // Analysis codes show a spacer as F, drawing codes as -.
             string space = analysis ? "F" : "-";
             double blockHeight = pscr.BlockHeight;
@@ -272,7 +271,7 @@ namespace SystemsLibrary
                         double xoff = pscr.OutsideCornerLeft ? pscr.BlockWidth / 2.0 : 0.0;
                         if (pscr.TopOption == VELNONORStackedTopOptionType.TopCap) {
                             if (pscr.LeftYTop < checky + capheight && pscr.RightYTop < checky + capheight)
-                                PlaceLeftRightCap(ref pscr, "CHr", xoff, checky);
+                                PlaceLeftRightCap(ref pscr, "CHr", drawcallback, xoff, checky);
                             else {
                                 if ((somflag && VELNONORStackedRoutines.Tags.BH0 >= 0))
                                     PlaceBlock(ref pscr, "BH", drawcallback, xoff, checky, VELNONORStackedRoutines.Tags.BH0, SRWLayer.Base);
@@ -377,7 +376,7 @@ namespace SystemsLibrary
                         if (pscr.Last) {
                             if (pscr.TopOption == VELNONORStackedTopOptionType.TopCap) {
                                 if (pscr.LeftYTop < checky + capheight && pscr.RightYTop < checky + capheight)
-                                    PlaceLeftRightCap(ref pscr, "CHl", 0.0, checky);
+                                    PlaceLeftRightCap(ref pscr, "CHl", drawcallback, 0.0, checky);
                                 else {
                                     if (somflag && VELNONORStackedRoutines.Tags.BH0 >= 0)
                                         PlaceBlock(ref pscr, "BH", drawcallback, 0, checky, VELNONORStackedRoutines.Tags.BH0, SRWLayer.Base);
@@ -447,9 +446,9 @@ namespace SystemsLibrary
                     dolefttop = (cap2 || cap1) && pscr.CenterYTop <= check && !cap4 && !cap5;
                     dorighttop = !cap2 && !cap1 && pscr.CenterYTop <= check && (cap4 || cap5);
                     if (pscr.First || pscr.Last || dolefttop)
-                        PlaceLeftRightCap(ref pscr, "CHl", 0.0, checky);
+                        PlaceLeftRightCap(ref pscr, "CHl", drawcallback, 0.0, checky);
                     else if (dorighttop)
-                        PlaceLeftRightCap(ref pscr, "CHr", pscr.BlockWidth / 2.0, checky);
+                        PlaceLeftRightCap(ref pscr, "CHr", drawcallback, pscr.BlockWidth / 2.0, checky);
                     else if (VELNONORStackedRoutines.Tags.C00 >= 0)
                         PlaceBlock(ref pscr, "C00", drawcallback, 0, checky, VELNONORStackedRoutines.Tags.C00, SRWLayer.Cap);
                     else if (VELNONORStackedRoutines.Tags.C0D >= 0)
@@ -514,7 +513,7 @@ namespace SystemsLibrary
             pscr.OutsideCornerLeft = false; pscr.OutsideCornerRight = false;
             pscr.NextOutsideCornerLeft = false; pscr.PrevOutsideCornerRight = false;
             pscr.DesignHeight = 0; pscr.Index = 0; pscr.BlockLayouts = null; pscr.ElevationIndex = 0;
-            CreateStackCode(ref pscr, true);
+            CreateStackCode(ref pscr, null, true);
             return pscr.StackCode;
         }
 
@@ -554,8 +553,8 @@ namespace SystemsLibrary
             pscr.OutsideCornerLeft = false; pscr.OutsideCornerRight = false;
             pscr.NextOutsideCornerLeft = false; pscr.PrevOutsideCornerRight = false;
             pscr.DesignHeight = 0; pscr.Index = 0; pscr.BlockLayouts = null; pscr.ElevationIndex = 0;
-            CreateStackCode(ref pscr, true);
-            section.BlockSystem.Design.Section.BlockStackCode = pscr.StackCode;
+            CreateStackCode(ref pscr, null, true);
+            GlobalVar.StackCode = section.BlockStackCode = pscr.StackCode;
             PrintStackCode(pscr);
         }
 

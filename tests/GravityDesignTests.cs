@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using AnalysisLibrary;
+using Example;
+using SystemsLibrary;
+using Xunit;
+
+namespace Tests
+{
+    // J1 and J2: a gravity wall designs through the block system, as the example calls it, and a
+    // re-check of the rows it made gives the same factors.
+    public class GravityDesignTests
+    {
+        private static BlockSystem Layout(double height, TDesignMethod method, Func<Section, BlockSystem> system)
+        {
+            Program.SetUp(Path.GetTempPath());
+            BlockSystem blockSystem = system(Program.MakeSection(height, method));
+            blockSystem.Design.Layout(TCalcMode.cmNewCalc);
+            return blockSystem;
+        }
+
+        [Theory]
+        [InlineData(TDesignMethod.NCMA_09_3rd_Ed, false)]
+        [InlineData(TDesignMethod.AASHTO_17th_Ed, false)]
+        [InlineData(TDesignMethod.LRFD_6th_Ed, false)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed, false)]
+        [InlineData(TDesignMethod.CAN_CSA_S6_6th_Ed, false)]
+        [InlineData(TDesignMethod.NCMA_09_3rd_Ed, true)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed_App_B, true)]
+        public void LowWallPassesTallWallFailsAndRecheckGivesTheSameFactors(TDesignMethod method, bool gravix)
+        {
+            Func<Section, BlockSystem> system = s => gravix ? new GravixSystem(s) : (BlockSystem)new SRWStackedSystem(s, true);
+            BlockSystem low = Layout(3, method, system);
+            WallStructure wall = low.Design.Section.WallStructure;
+            Assert.Equal(5, wall.WallRows.Count);
+            Assert.InRange(wall.OFoS.Sliding, 1.0, 100.0);
+            Assert.True(low.Design.Calculate(TCalcMode.cmReCalc));
+
+            double[] designed = { wall.OFoS.Sliding, wall.OFoS.Overturning, wall.OFoS.EccLRFD_S1a, wall.OFoS.Bearing };
+            low.Design.Layout(TCalcMode.cmReCalc);
+            FactorsOfSafety rechecked = low.Design.Section.WallStructure.OFoS;
+            double[] again = { rechecked.Sliding, rechecked.Overturning, rechecked.EccLRFD_S1a, rechecked.Bearing };
+            for (int i = 0; i < designed.Length; i++)
+                Assert.Equal(designed[i], again[i], 3);
+
+            BlockSystem tall = Layout(12, method, system);
+            Assert.False(tall.Design.Calculate(TCalcMode.cmReCalc));
+        }
+
+        [Fact]
+        public void MagnumStoneEngineDesignsWhenConstructed()
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(3, TDesignMethod.NCMA_09_3rd_Ed);
+            var design = new GravityNCMA97MagnumStone(section);
+            design.Layout(TCalcMode.cmNewCalc);
+            Assert.Equal(5, section.WallStructure.WallRows.Count);
+            Assert.True(design.Calculate(TCalcMode.cmReCalc));
+        }
+    }
+}
