@@ -65,6 +65,7 @@ namespace Example
             GlobalVar.BlocksAvailable = new List<WallBlocks> { face12, face24, cap };
             GlobalVar.AllBlocksAvailable = new List<WallBlocks>(GlobalVar.BlocksAvailable);
             GlobalVar.FaceBlocks = new List<WallBlocks> { face12, face24 };
+            GlobalVar.CapBlocks = new List<WallBlocks> { cap };
             GlobalVar.TrunkBlocks = new List<WallBlocks>();
             GlobalVar.AnchorBlocks = new List<WallBlocks>();
             GlobalVar.BaseBlocks = new List<WallBlocks>();
@@ -72,12 +73,12 @@ namespace Example
             GlobalVar.FaceBlockWidth = face12.Depth_M;
 
             GlobalVar.GridVendor = vendor.CompanyName;
-            var grid = new GridRec(1, "Grid 2000", 2000, 1.6, 1.1, 1.1, 1.1, 1.1, 1.1, 0.8, 0.8, 0.8, 0.8, 0.8, 0.8, 0.8, 0.8, 0.8, vendor, 1.0, 1500, 0) { Ltds = 1100 };
-            var connection = new ConnectionRec(1, Util.Radians(20), 800, 2000, Util.Radians(5), 1200, 4000, 1500) { BlkRec = face12, GridRec = grid };
+            var grid = new GridRec(1, "Grid 2000", 2000, 1.6, 1.1, 1.1, 1.1, 1.1, 1.1, 0.8, 0.8, 0.8, 0.8, 0.8, 0.8, 0.8, 0.8, 0.8, vendor, 1.0, 1500, 20000) { Ltds = 1100 };
+            var connection = new ConnectionRec(1, Util.Radians(20), 800, 2000, Util.Radians(5), 1200, 4000, 1500) { BlkRec = face12, GridRec = grid, ConnCreep = 1.0 };
             var shear = new ShearRec(1, Util.Radians(30), 600, 5000, grid, face12);
             GlobalVar.AllConnections = new List<ConnectionRec> { connection };
             GlobalVar.AllShear = new List<ShearRec> { shear };
-            GlobalVar.GridsAvailable = new List<Reinforcing> { new Reinforcing(new Reinforcing(grid), connection, shear) };
+            GlobalVar.GridsAvailable = new List<Reinforcing> { new Reinforcing(new Reinforcing(grid), connection, shear) { Ci = 0.8, Cd = 0.8, RF_d = 1.1, RF_id = 1.1 } };
             GlobalVar.AllGridsAvailable = new List<Reinforcing>(GlobalVar.GridsAvailable);
         }
 
@@ -104,6 +105,7 @@ namespace Example
             geometry.Increment = 0.5;
             geometry.MaxGridSpacing = 2;
             geometry.Rc = 1;
+            geometry.MinEmbedmentLength = 3;
             foreach (Soils soil in new[] { wall.InternalSoil, wall.ExternalSoil, wall.FoundationSoil, wall.InFillSoil, wall.LevelingPadSoil, wall.SurchargeSoil, wall.SoilWedgeSoil })
             {
                 soil.Phi = Util.Radians(30);

@@ -975,6 +975,7 @@ namespace AnalysisLibrary
 
 					GlobalVar.global_rho = wallStructure.InternalEP.FRho;
 					GlobalVar.global_lf_p = eep.FindSlopeIntercept(wallStructure, wallStructure.InternalEP.FRho, true).X;
+					GlobalVar.global_local_Ka = eep.FKa;
 					eep.FKaTrialWedge = false; // sure, its not trial wedge anymore.
 				}
 				else // backfill up to the reinforced volume height

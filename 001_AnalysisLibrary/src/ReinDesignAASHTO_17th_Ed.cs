@@ -598,6 +598,7 @@ namespace AnalysisLibrary {
             this.CalcGeometry(this.WallStructure.Geometry.Ht);
             // 1000 starts each minimum search so that any real factor replaces it.
             this.Section.WallStructure.OFoS.SlidingRein = 1000.0;
+            this.Section.WallStructure.OFoS.ConnPeak = 1000.0;
             this.Section.WallStructure.seisOFoS.SlidingRein = 1000.0;
             this.Section.WallStructure.seisOFoS.SlidingReinPae = 1000.0;
             this.Section.WallStructure.seisOFoS.SlidingReinPir = 1000.0;
@@ -627,7 +628,7 @@ namespace AnalysisLibrary {
                     this.Section.WallStructure.TotalPulloutS += this.Section.WallStructure.GetBaseShear(this.WallStructure.ResultData.Vert[1]);
                 }
                 double connRatio = ((this.Section.DesignMethod == TDesignMethod.AASHTO_17th_Ed) ? (this.WallStructure.Reinforcing[j].Conn * this.WallStructure.IFoS.ConnPeak / this.WallStructure.Reinforcing[j].Tmax) : (this.WallStructure.Reinforcing[j].Conn / this.WallStructure.Reinforcing[j].Tmax));
-                if (connRatio < this.Section.WallStructure.OFoS.SlidingRein) {
+                if (connRatio < this.Section.WallStructure.OFoS.ConnPeak) {
                     this.Section.WallStructure.OFoS.ConnPeak = connRatio;
                 }
             }

@@ -2,7 +2,7 @@ using System;
 
 namespace AnalysisLibrary
 {
-    public partial class ReinDesignAASHTO_LRFD_6th_Ed : ReinDesignAASHTO_17th_Ed
+    public partial class ReinforcedDesign : GravityDesign
     {
         /// <summary>
         /// Runs the base weights first and then replaces the soil wedge and surcharge entries of
@@ -360,7 +360,10 @@ namespace AnalysisLibrary
                 }
             }
         }
+    }
 
+    public partial class ReinDesignAASHTO_LRFD_6th_Ed : ReinDesignAASHTO_17th_Ed
+    {
         /// <summary>
         /// Vertical components of the external thrusts are the thrust times sin(ResultAngle). They
         /// are set only when the external soil has no cohesion; otherwise the base values remain.

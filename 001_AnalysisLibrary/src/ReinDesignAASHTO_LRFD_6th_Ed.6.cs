@@ -481,9 +481,7 @@ namespace AnalysisLibrary
                 else if (WallStructure.Geometry.DesignHt > waterDepth)
                 {
                     WallStructure.Reinforcing[Idx].Tmax_Paw1 = upperSoilPressure * fKa;
-                    // The seismic submerged term adds waterTopPressure a second time, on top of a
-                    // submergedPressure that already includes it.
-                    WallStructure.Reinforcing[Idx].Tmax_Paw3 = (waterTopPressure + submergedPressure) * fKa;
+                    WallStructure.Reinforcing[Idx].Tmax_Paw3 = submergedPressure * fKa;
                 }
                 WallStructure.Reinforcing[Idx].Tmax_Pqll = liveLoadPressure * fKa;
                 WallStructure.Reinforcing[Idx].TmaxCn_Pqll = localLiveLoadPressure * fKa;

@@ -456,6 +456,7 @@ namespace AnalysisLibrary
 					Routines.Routines.UpdateReinforcing(lyr);
 				}
 
+				WallStructure.CalcMode = TCalcMode.cmNewCalc;
 				Calculate(TCalcMode.cmNewCalc, WallStructure.Reinforcing);
 
 			}

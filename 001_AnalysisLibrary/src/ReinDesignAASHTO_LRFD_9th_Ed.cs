@@ -164,7 +164,7 @@ namespace AnalysisLibrary
         (WallStructure.InternalEP as EarthPressureSStiffness).Sglobal = GetSglobal();
         (WallStructure.InternalEP as EarthPressureSStiffness).Ff = GetFacingStiffnessParameter();
         (WallStructure.InternalEP as EarthPressureSStiffness).PHIfs = GetFacingStiffness();
-        // GetJi is not called on this path, so Slocal uses whatever Ji the layers already hold.
+        GetJi();
         GetSLocal();
         (WallStructure.InternalEP as EarthPressureSStiffness).PHIg = GetPHIglobal();
         (WallStructure.InternalEP as EarthPressureSStiffness).PHIfb = GetPHIFacingBatter();
@@ -819,7 +819,7 @@ namespace AnalysisLibrary
             CalcFrontPullout(wallStructure, i);
 
           if (wallStructure.OFoS.Pullout < 0)
-            wallStructure.seisOFoS.Pullout = 0;
+            wallStructure.OFoS.Pullout = 0;
 
           if (wallStructure.seisOFoS.Pullout < 0)
             wallStructure.seisOFoS.Pullout = 0;
@@ -1195,8 +1195,10 @@ namespace AnalysisLibrary
         switch (Section.DesignMethod)
         {
           case TDesignMethod.LRFD_9th_Ed:
-          case TDesignMethod.LRFD_10th_Ed:
             design = new Gravity_LRFD_9th_Ed(Section);
+            break;
+          case TDesignMethod.LRFD_10th_Ed:
+            design = new Gravity_LRFD_10th_Ed(Section);
             break;
         }
 
@@ -1378,7 +1380,7 @@ namespace AnalysisLibrary
 
         WallStructure.Reinforcing[idx].Tmax_po =
           WallStructure.Reinforcing[idx].Tmax_Pa + WallStructure.Reinforcing[idx].Tmax_Pqslp +
-          WallStructure.Reinforcing[idx].Tmax_Pqdl + WallStructure.Reinforcing[idx].Tmax_Pqdl +
+          WallStructure.Reinforcing[idx].Tmax_Pqdl +
           WallStructure.Reinforcing[idx].Tmax_Pqdl2 + WallStructure.Reinforcing[idx].Tmax_PqUnformdl;
       }
 
@@ -1398,11 +1400,11 @@ namespace AnalysisLibrary
 
       WallStructure.Reinforcing[idx].Srs_tn = WallStructure.Reinforcing[idx].Tmax_Pa +
         WallStructure.Reinforcing[idx].Tmax_Pqslp + WallStructure.Reinforcing[idx].Tult_Pqll + WallStructure.Reinforcing[idx].Tult_Pqll2 +
-        WallStructure.Reinforcing[idx].Tmax_Pqdl + WallStructure.Reinforcing[idx].Tmax_Pqdl + WallStructure.Reinforcing[idx].Tmax_PqUnformdl;
+        WallStructure.Reinforcing[idx].Tmax_Pqdl + WallStructure.Reinforcing[idx].Tmax_Pqdl2 + WallStructure.Reinforcing[idx].Tmax_PqUnformdl;
 
       WallStructure.Reinforcing[idx].Srs_po = WallStructure.Reinforcing[idx].Tmax_Pa +
         WallStructure.Reinforcing[idx].Tmax_Pqslp +
-        WallStructure.Reinforcing[idx].Tmax_Pqdl + WallStructure.Reinforcing[idx].Tmax_Pqdl + WallStructure.Reinforcing[idx].Tmax_Pqdl2 + WallStructure.Reinforcing[idx].Tmax_PqUnformdl;
+        WallStructure.Reinforcing[idx].Tmax_Pqdl + WallStructure.Reinforcing[idx].Tmax_Pqdl2 + WallStructure.Reinforcing[idx].Tmax_PqUnformdl;
     }
 
     public override Boolean TestLayer()

@@ -151,7 +151,7 @@ namespace AnalysisLibrary
                             Paseis = WallStructure.ExternalEP.FPae * Math.Cos(WallStructure.ExternalEP.ResultAngle);
                             PaLL = WallStructure.ExternalEP.FPqLL * Math.Cos(WallStructure.ExternalEP.ResultAngle);
                             PaDL = WallStructure.ExternalEP.FPqDL * Math.Cos(WallStructure.ExternalEP.ResultAngle);
-                            PaDL = WallStructure.ExternalEP.FPqDL2 * Math.Cos(WallStructure.ExternalEP.ResultAngle);
+                            PaDL2 = WallStructure.ExternalEP.FPqDL2 * Math.Cos(WallStructure.ExternalEP.ResultAngle);
                             Pac = WallStructure.ExternalEP.FPaC * Math.Cos(WallStructure.ExternalEP.ResultAngle);
 
                             SFact = Pa + Paseis / 2f + PaLL + PaDL + PaDL2 - Pac;

@@ -102,9 +102,7 @@ namespace AnalysisLibrary
             }
             else
             {
-                // The test here still uses the clipped midpoint while both results use the
-                // unclipped one, so the sign can follow a different point than the magnitude.
-                results.LenXC[7] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LLOffset.X) + WallStructure.GeoPts.LLOffset.X > CenterY / 2 ? (CenterY / 2) - (WallStructure.GeoPts.LLWidth.X + WallStructure.GeoPts.LLOffset.X) / 2 : (WallStructure.GeoPts.LLWidth.X + WallStructure.GeoPts.LLOffset.X) / 2 - (CenterY / 2);
+                results.LenXC[7] = (WallStructure.GeoPts.LLWidth.X + WallStructure.GeoPts.LLOffset.X) / 2 > CenterY / 2 ? (CenterY / 2) - (WallStructure.GeoPts.LLWidth.X + WallStructure.GeoPts.LLOffset.X) / 2 : (WallStructure.GeoPts.LLWidth.X + WallStructure.GeoPts.LLOffset.X) / 2 - (CenterY / 2);
 
                 results.LenYC[7] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
@@ -115,9 +113,7 @@ namespace AnalysisLibrary
             {
                 results.LenXC[26] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LL2Offset.X) + WallStructure.GeoPts.LL2Offset.X > CenterY / 2 ? (CenterY / 2) - (0.5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LL2Offset.X) + WallStructure.GeoPts.LL2Offset.X) : 0.5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LL2Offset.X) + WallStructure.GeoPts.LL2Offset.X - (CenterY / 2);
 
-                // This height subtracts from CenterY/2, unlike the other load heights, which are
-                // the raw mid-height between CalcReinEndTop and CalcSlopeInt.
-                results.LenYC[26] = CenterY / 2 - (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
+                results.LenYC[26] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
             else
             {
@@ -199,9 +195,8 @@ namespace AnalysisLibrary
             results.LenYC[18] = (WallStructure.GeoPts.UniformOffset.Y + WallStructure.GeoPts.UniformWidth.Y) / 2;
 
 
-            // Slot 19 is measured from an arm that is already relative to the centre, so the
-            // centre is subtracted twice. The order matters, because slot 9 must already be set.
-            results.LenXC[19] = results.LenXC[9] > CenterY / 2 ? CenterY / 2 - results.LenXC[9] : results.LenXC[9] - CenterY / 2;
+            // Slot 19 takes the arm of slot 9, so slot 9 must already be set.
+            results.LenXC[19] = results.LenXC[9];
             results.LenYC[19] = results.LenYC[10];
 
 
@@ -415,16 +410,6 @@ namespace AnalysisLibrary
                 }
             }
 
-
-            //added line load 12/12/2014
-            WallStructure.ResultData.SumH = WallStructure.ResultData.SumH + WallStructure.ResultData.Horiz[30];
-
-            //added cls traffic barrier load 11/02/2016
-            WallStructure.ResultData.SumH = WallStructure.ResultData.SumH + WallStructure.ResultData.Horiz[19] + WallStructure.ResultData.Horiz[25];
-
-            // Slots 30, 19, 25 and 22 are already inside the 18 to 30 loop, so these lines add
-            // them a second time.
-            WallStructure.ResultData.SumH = WallStructure.ResultData.SumH + WallStructure.ResultData.Horiz[22];
 
 
             // The seismic vertical sum removes the live loads in slots 7 and 26 and adds slot 10

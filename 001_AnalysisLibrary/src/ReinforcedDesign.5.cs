@@ -193,7 +193,7 @@ public partial class ReinforcedDesign : GravityDesign
                 // static to seismic uncertainty and the connection capacity reduced by the seismic
                 // peak factor.
                 if (Ta * Section.WallStructure.IFoS.Uncertainty / Section.WallStructure.seisIFoS.Uncertainty < Section.WallStructure.Reinforcing[Idx].Conn * Section.WallStructure.IFoS.ConnPeak / Section.WallStructure.seisIFoS.ConnPeak)
-                    TsDesign = Ta * Section.WallStructure.IFoS.Uncertainty * Section.WallStructure.IFoS.Uncertainty / Section.WallStructure.seisIFoS.Uncertainty;
+                    TsDesign = Ta * Section.WallStructure.IFoS.Uncertainty / Section.WallStructure.seisIFoS.Uncertainty;
                 else
                     TsDesign = Section.WallStructure.Reinforcing[Idx].Conn / Section.WallStructure.seisIFoS.ConnPeak;
 
@@ -329,11 +329,11 @@ public partial class ReinforcedDesign : GravityDesign
                     if (LayerSpacing > 0) {
                         if(Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y>= LayerSpacing)
                     bottom = Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y - LayerSpacing / 2; }
-            }
-            // A layer within one spacing of the base gets a band that reaches down to the base.
+            // A last layer within one spacing of the base gets a band that reaches down to the base.
             if (Routines.Routines.LTE(Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y , LayerSpacing))
             {
                 bottom = 0; ;
+            }
             }
 
             if (bottomFoundation)

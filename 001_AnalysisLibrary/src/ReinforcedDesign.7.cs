@@ -300,9 +300,10 @@ namespace AnalysisLibrary
 
                         if (dInfluenceWidth == 0)
                         {
-                            // This divides by dLH with no zero guard. dLH is zero when the water
-                            // reaches the top.
-                            reinforcing.Tmax_Paw1 = 2 * WallStructure.InternalEP.FPaw1 / dLH * Math.Cos(WallStructure.InternalEP.ResultAngle);
+                            if (dLH > 0)
+                                reinforcing.Tmax_Paw1 = 2 * WallStructure.InternalEP.FPaw1 / dLH * Math.Cos(WallStructure.InternalEP.ResultAngle);
+                            else
+                                reinforcing.Tmax_Paw1 = 0;
                             reinforcing.Tmax_Paw2 = 0;
                             reinforcing.Tmax_Paw3 = 0;
                         }

@@ -141,9 +141,6 @@ namespace AnalysisLibrary
                         // the layer.
                         normal = GetNormal(i);
                         FR = ((Section.WallStructure.Reinforcing[i].Rc * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi)) * Section.WallStructure.Reinforcing[i].Cd) + ((1 - Section.WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi));
-                        // exclude face shear: don't include face shear for any layer except the bottom.
-                        if (!GlobalVar.Preferences.ExcludeFaceShear || i == 0)
-                            FR += GetShear(i);
 
                         if (Section.WallStructure.Geometry.Water && Section.WallStructure.GeoPts.W_ElevBack.Y >= 0)
                         {

@@ -1760,6 +1760,15 @@ namespace AnalysisLibrary.Routines
 			case TDesignMethod.LRFD_9th_Ed_App_B:
 				design = new Gravity_LRFD_9th_Ed_App_B(section);
 				break;
+			case TDesignMethod.LRFD_9th_Ed:
+				design = new Gravity_LRFD_9th_Ed(section);
+				break;
+			case TDesignMethod.LRFD_10th_Ed:
+				design = new Gravity_LRFD_10th_Ed(section);
+				break;
+			case TDesignMethod.LRFD_10th_Ed_App_B:
+				design = new Gravity_LRFD_10th_Ed_App_B(section);
+				break;
 			case TDesignMethod.CAN_CSA_S6_6th_Ed:
 				design = new GravityCsa_LRFD_6th_Ed(section);
 				break;

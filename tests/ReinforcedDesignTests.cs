@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using AnalysisLibrary;
+using Example;
+using SystemsLibrary;
+using Xunit;
+
+namespace Tests
+{
+    // J3 and J4: a wall too tall for a gravity wall designs its geogrid layers through the block
+    // system (gravity = false), as the example calls it, and a re-check of those layers gives the
+    // same factors. One method of each engine family: NCMA, AASHTO 17th, LRFD 6th/7th, App B,
+    // the 9th/10th stiffness method and CSA.
+    public class ReinforcedDesignTests
+    {
+        private static Section Layout(TDesignMethod method)
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, method);
+            new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmNewCalc);
+            return section;
+        }
+
+        private static double[] Factors(WallStructure wall)
+        {
+            FactorsOfSafety f = wall.OFoS;
+            return wall.Reinforcing.SelectMany(l => new[] { l.ReinOrigin.Y, l.Lngth, l.Tmax, l.Pullout, l.Conn })
+                .Concat(new[] { f.Sliding, f.Overturning, f.Eccentricity, f.Bearing, f.ConnPeak, f.Eccentricity_S1a, f.BearingLRFD_S1b, f.Gr_Overturning })
+                .ToArray();
+        }
+
+        [Theory]
+        [InlineData(TDesignMethod.NCMA_09_3rd_Ed)]
+        [InlineData(TDesignMethod.AASHTO_17th_Ed)]
+        [InlineData(TDesignMethod.LRFD_6th_Ed)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed_App_B)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed)]
+        [InlineData(TDesignMethod.LRFD_10th_Ed)]
+        [InlineData(TDesignMethod.CAN_CSA_S6_6th_Ed)]
+        public void TallWallGetsLayersThatMeetTheRequiredFactors(TDesignMethod method)
+        {
+            WallStructure wall = Layout(method).WallStructure;
+            FactorsOfSafety fos = wall.OFoS, required = wall.IFoS;
+            // LRFD checks factored capacity over factored demand against 1; NCMA and AASHTO 17th
+            // check factors of safety against the section's required values.
+            bool lrfd = (method & TDesignMethod.AASHTO_LRFD) != 0;
+
+            Assert.InRange(wall.Reinforcing.Count, 6, 10);
+            foreach (Reinforcing layer in wall.Reinforcing)
+            {
+                Assert.InRange(layer.ReinOrigin.Y, 0.5, 13.0);
+                Assert.InRange(layer.Lngth, wall.Geometry.MinLh * 14, 14.0);
+                Assert.InRange(layer.Tmax, 1.0, layer.TAllow);
+                Assert.True(layer.Pullout >= (lrfd ? 1 : required.Pullout) * layer.Tmax);
+                Assert.True(layer.Conn >= (lrfd ? 1 : required.ConnPeak) * layer.Tmax);
+            }
+            if (lrfd)
+            {
+                Assert.InRange(fos.Sliding, 1.0, 10.0);
+                Assert.InRange(fos.Eccentricity_S1a, 0.0, required.Eccentricity);
+                Assert.InRange(fos.BearingLRFD_S1b, 1.0, 100.0);
+            }
+            else
+            {
+                Assert.InRange(fos.Sliding, required.Sliding, 100.0);
+                Assert.InRange(fos.Overturning, required.Overturning, 100.0);
+                Assert.InRange(fos.Bearing, required.Bearing, 100.0);
+                Assert.InRange(Math.Abs(fos.Eccentricity) / wall.Reinforcing.Last().Lngth, 0.0, required.Eccentricity);
+                Assert.InRange(fos.Gr_Overturning, required.Gr_Overturning, 99.0);
+            }
+        }
+
+        [Theory]
+        [InlineData(TDesignMethod.NCMA_09_3rd_Ed)]
+        [InlineData(TDesignMethod.AASHTO_17th_Ed)]
+        [InlineData(TDesignMethod.LRFD_6th_Ed)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed_App_B)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed)]
+        [InlineData(TDesignMethod.CAN_CSA_S6_6th_Ed)]
+        public void RecheckOfTheLayersGivesTheSameFactors(TDesignMethod method)
+        {
+            Section section = Layout(method);
+            double[] designed = Factors(section.WallStructure);
+
+            new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmReCalc);
+
+            Assert.Equal(designed, Factors(section.WallStructure));
+        }
+    }
+}
