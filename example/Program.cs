@@ -38,7 +38,7 @@ namespace Example
                 Console.WriteLine($"  layer {layer.Name} at {layer.ReinOrigin.Y:F2} ft, length {layer.Lngth:F2} ft");
             FactorsOfSafety fos = wall.OFoS;
             if ((section.DesignMethod & TDesignMethod.AASHTO_LRFD) != 0)
-                Console.WriteLine($"  sliding {fos.Sliding:F2}  eccentricity {fos.EccLRFD_S1a:F2}  bearing {fos.BearingLRFD_S1b:F2}");
+                Console.WriteLine($"  sliding {fos.Sliding:F2}  eccentricity {fos.Eccentricity_S1a:F2}  bearing {fos.BearingLRFD_S1b:F2}");
             else
                 Console.WriteLine($"  sliding {fos.Sliding:F2}  overturning {fos.Overturning:F2}  eccentricity {fos.Eccentricity:F2}  bearing {fos.Bearing:F2}");
             return 0;

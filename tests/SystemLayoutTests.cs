@@ -38,6 +38,21 @@ namespace Tests
         }
 
         [Theory]
+        [InlineData("Optima", TDesignMethod.NCMA_09_3rd_Ed)]
+        [InlineData("Optima", TDesignMethod.LRFD_9th_Ed_App_B)]
+        [InlineData("SRW", TDesignMethod.NCMA_09_3rd_Ed)]
+        public void ReinforcedWallsGetLayersAndKeepTheirFaceUnits(string name, TDesignMethod method)
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, method);
+            BlockSystem system = name == "SRW" ? new SRWStackedSystem(section, false) : (BlockSystem)new OptimaSystem(section);
+            system.SystemLayout(TCalcMode.cmNewCalc);
+            Assert.InRange(section.WallStructure.Reinforcing.Count, 7, 8);
+            Assert.All(section.WallStructure.WallRows.Skip(1), row => Assert.Equal("Face 12", row.BlockName));
+            Assert.InRange(section.WallStructure.OFoS.Sliding, 1.5, 100.0);
+        }
+
+        [Theory]
         [InlineData(TDesignMethod.NCMA_09_3rd_Ed)]
         [InlineData(TDesignMethod.LRFD_9th_Ed_App_B)]
         public void GravixSizesTheTopUnitAndDeepensTheRowsUntilTheBallastCheckPasses(TDesignMethod method)
