@@ -48,6 +48,21 @@ namespace Tests
         }
 
         [Fact]
+        public void SeismicSlidingStaysFiniteInEveryStage()
+        {
+            BlockSystem system = Layout(6, TDesignMethod.NCMA_09_3rd_Ed, s =>
+            {
+                GlobalVar.BlockVendor.BlockType = new BlockType("SRW", "SRW", "1", "Example", "Example", TStackMethod.SRW);
+                s.WallStructure.Seismic.SeismicOn = true;
+                s.WallStructure.Seismic.FKhext = 0.1;
+                s.WallStructure.Seismic.FKhint = 0.1;
+                return new SRWStackedSystem(s, true);
+            });
+            foreach (WallStructure stage in system.Design.Section.WallStructures)
+                Assert.False(double.IsInfinity(stage.seisOFoS.Sliding) || double.IsNaN(stage.seisOFoS.Sliding));
+        }
+
+        [Fact]
         public void MagnumStoneEngineDesignsWhenConstructed()
         {
             Program.SetUp(Path.GetTempPath());

@@ -89,11 +89,8 @@ namespace AnalysisLibrary
                     Fv = 0.6;
                     double Fc = 0;
                     this.WallStructure.ResultData.SumForcesReSLRFD_S1a = (this.WallStructure.ResultData.SumVsLRFD_S1aSldng * Fv + Fc * this.WallStructure.GeoPts.BottomBack.X) * this.WallStructure.LoadFactors.RfGsl[(int)TRFTypes.rfStatic];
-                    // The seismic horizontal load is subtracted here and again two lines below, so
-                    // it is deducted twice from the resistance.
                     this.WallStructure.ResultData.SumForcesReSLRFD_S1a = this.WallStructure.ResultData.SumForcesReSLRFD_S1a - this.WallStructure.ResultData.Horiz[(int)TLoads.HydroResistingW23];
                     this.WallStructure.ResultData.SumForcesReSLRFD_S1a = this.WallStructure.ResultData.SumForcesReSLRFD_S1a + (this.WallStructure.ExternalEP.CalcPpWall(this.WallStructure, false) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfStatic]);
-                    this.WallStructure.ResultData.SumForcesReSLRFD_S1a = this.WallStructure.ResultData.SumForcesReSLRFD_S1a - this.WallStructure.ResultData.Horiz[(int)TLoads.HydroResistingW23];
                     this.WallStructure.seisOFoS.SlidingBase = (this.WallStructure.ResultData.SumForcesReSLRFD_S1a / this.WallStructure.ResultData.SumForcesDrSLRFD_S1a);
                     // Sliding mirrors SlidingBase, so readers of either see the same value.
                     this.WallStructure.seisOFoS.Sliding = this.WallStructure.seisOFoS.SlidingBase;

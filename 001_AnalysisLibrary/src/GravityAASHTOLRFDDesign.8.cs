@@ -53,8 +53,8 @@ namespace AnalysisLibrary
                             WallStructure.seisOFoS.EccLRFD_S1aF = CalcEcc(data.SumMomReCSLRFD_S1a, data.SumMomDrCSLRFD_S1a, data.SumVsFndnLRFD_S1aSldg);
                             WallStructure.seisOFoS.EccLRFD_S1bF = CalcEcc(data.SumMomReCSLRFD_S1b, data.SumMomDrCSLRFD_S1b, data.SumVsFndnLRFD_S1b);
                             WallStructure.seisOFoS.EccLRFD_Service = CalcEcc(data.SumMomReCSLRFD_Service, data.SumMomDrCSLRFD_Service, data.SumVsFndnLRFD_Service);
-                            WallStructure.seisOFoS.Eccentricity_S1aF = WallStructure.seisOFoS.EccLRFD_S1a / lpArea;
-                            WallStructure.seisOFoS.Eccentricity_S1bF = WallStructure.seisOFoS.EccLRFD_S1b / lpArea;
+                            WallStructure.seisOFoS.Eccentricity_S1aF = WallStructure.seisOFoS.EccLRFD_S1aF / lpArea;
+                            WallStructure.seisOFoS.Eccentricity_S1bF = WallStructure.seisOFoS.EccLRFD_S1bF / lpArea;
                             WallStructure.seisOFoS.Eccentricity_ServiceF = WallStructure.seisOFoS.EccLRFD_Service / lpArea;
                             // The active and inertial seismic cases add the resisting and driving
                             // moments and take the absolute value of the quotient. This means the

@@ -121,9 +121,6 @@ namespace AnalysisLibrary
                     results.SumMrS += results.MomY[i];
                     results.SumMoS += results.MomX[i];
                 }
-                // MomX[18] goes into the seismic overturning sum again. With a pad it is counted
-                // twice in SumMoS, because SumMo already holds it.
-                results.SumMoS += results.MomX[18];
             }
 
             // Top-of-wall values reuse the toe moments. Slot 30 is never assigned in CalcMoments,
@@ -336,8 +333,6 @@ namespace AnalysisLibrary
                     results.SumMrSC += ResistingMoment(results.MomYC[i]);
                     results.SumMoSC += DrivingMoment(results.MomXC[i]);
                 }
-                // MomXC[18] is added twice here. With no pad it is 0, so the repeat has no effect.
-                results.SumMoSC += DrivingMoment(results.MomXC[18]);
                 results.SumMoSC += DrivingMoment(results.MomXC[18]);
             }
 
@@ -426,7 +421,7 @@ namespace AnalysisLibrary
                     results.SumHs = 0;
                 }
 
-                results.SumForcesDrS = results.SumHs;
+                results.SumForcesDrS = results.SumHs > 0 ? results.SumHs : 0.1f;
             }
 
             // SumForcesDr is kept above 0. A zero total becomes 0.1 (a float literal widened to
@@ -500,11 +495,9 @@ namespace AnalysisLibrary
                 results.SumMomReS += results.MomY[9] + results.MomY[11] + results.MomY[30] + results.MomY[13] +
                                      results.MomY[16] + results.MomY[19] + results.MomY[20] + results.MomY[21] + results.MomY[24] + results.MomY[25];
 
-                // MomX[22] is added once directly and again as its absolute value. A positive
-                // value counts twice.
                 results.SumMomDrS = results.MomX[9] + results.MomX[11] + results.MomX[30] + results.MomX[12] + results.MomX[13] + results.MomX[14] + results.MomX[15] + results.MomX[16]
                     + results.MomX[19] + results.MomX[20] + results.MomX[22]
-                    + results.MomX[25] + Math.Abs(results.MomX[22]) - Math.Abs(results.MomX[23]);
+                    + results.MomX[25] - Math.Abs(results.MomX[23]);
             }
 
             // With a pad, the totals go only to ResultData_LvlPd. Otherwise they go only to
@@ -572,7 +565,7 @@ namespace AnalysisLibrary
             // positive moments are ignored on the resisting side
             results.SumMomReC = ResistingMoment(results.MomYC[0]) + ResistingMoment(results.MomYC[1]) + ResistingMoment(results.MomYC[2]) + ResistingMoment(results.MomYC[3]) + ResistingMoment(results.MomYC[4]) +
                    ResistingMoment(results.MomYC[5]) + ResistingMoment(results.MomYC[6]) + ResistingMoment(results.MomYC[7]) + ResistingMoment(results.MomYC[8]) + ResistingMoment(results.MomYC[9]) + ResistingMoment(results.MomYC[10]) + ResistingMoment(results.MomYC[11]) + ResistingMoment(results.MomYC[30]) + ResistingMoment(results.MomYC[19]) + ResistingMoment(results.MomYC[20])
-                   + ResistingMoment(results.MomYC[21]) + ResistingMoment(results.MomXC[24]) + ResistingMoment(results.MomYC[25]) + ResistingMoment(results.MomYC[26]);
+                   + ResistingMoment(results.MomYC[21]) + ResistingMoment(results.MomYC[24]) + ResistingMoment(results.MomYC[25]) + ResistingMoment(results.MomYC[26]);
 
             // The driving total also takes the positive parts of vertical slots 0 to 8 and 26, so
             // a vertical load on the far side of the centre adds to overturning.
@@ -590,14 +583,12 @@ namespace AnalysisLibrary
                                       + ResistingMoment(results.MomYC[13]) + ResistingMoment(results.MomYC[16]) + ResistingMoment(results.MomYC[19]) + ResistingMoment(results.MomYC[20]) + ResistingMoment(results.MomYC[21])
                                       + ResistingMoment(results.MomYC[24]) + ResistingMoment(results.MomYC[25]);
 
-                // DrivingMoment(MomXC[22]) and the 22 + 23 term both count slot 22, so a positive
-                // CSF moment enters this sum twice.
                 results.SumMomDrSC = DrivingMoment(results.MomYC[0]) + DrivingMoment(results.MomYC[1]) + DrivingMoment(results.MomYC[2]) + DrivingMoment(results.MomYC[3]) +
                    DrivingMoment(results.MomYC[4]) + DrivingMoment(results.MomYC[5]) + DrivingMoment(results.MomYC[6]) + DrivingMoment(results.MomYC[7]) + DrivingMoment(results.MomYC[8]) +
                    DrivingMoment(results.MomXC[9]) + DrivingMoment(results.MomXC[11]) + DrivingMoment(results.MomXC[30]) + DrivingMoment(results.MomXC[12])
                                        + DrivingMoment(results.MomXC[13]) + DrivingMoment(results.MomXC[14]) + DrivingMoment(results.MomXC[15])
                                        + DrivingMoment(results.MomXC[16]) + DrivingMoment(results.MomXC[19]) + DrivingMoment(results.MomXC[20])
-                                       + DrivingMoment(results.MomXC[21]) + DrivingMoment(results.MomXC[22]) + DrivingMoment(results.MomXC[25]) + DrivingMoment(results.MomYC[26])
+                                       + DrivingMoment(results.MomXC[21]) + DrivingMoment(results.MomXC[25]) + DrivingMoment(results.MomYC[26])
                     + DrivingMoment(results.MomXC[22] + results.MomXC[23]);
             }
 
