@@ -56,7 +56,7 @@ namespace Example
             GlobalVar.Preferences = new Preferences();
             GlobalVar.Preferences.ReadDefaults(GlobalVar.Preferences);
 
-            var vendor = new Vendor("Example", 'S');
+            var vendor = new Vendor("Example", 'S') { BlockType = new BlockType("SRW", "SRW", "1", "Example", "Example", TStackMethod.SRW) };
             GlobalVar.BlockVendor = vendor;
             GlobalVar.AllVendors = new List<Vendor> { vendor };
             WallBlocks face12 = Unit("F12", "Face 12", 12, 8, vendor);

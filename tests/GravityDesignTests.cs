@@ -52,7 +52,6 @@ namespace Tests
         {
             BlockSystem system = Layout(6, TDesignMethod.NCMA_09_3rd_Ed, s =>
             {
-                GlobalVar.BlockVendor.BlockType = new BlockType("SRW", "SRW", "1", "Example", "Example", TStackMethod.SRW);
                 s.WallStructure.Seismic.SeismicOn = true;
                 s.WallStructure.Seismic.FKhext = 0.1;
                 s.WallStructure.Seismic.FKhint = 0.1;

@@ -30,7 +30,6 @@ namespace Tests
         {
             Directory.CreateDirectory(Dir);
             Example.Program.SetUp(Dir);
-            GlobalVar.BlockVendor.BlockType = new BlockType("SRW", "SRW", "1", "Example", "Example", TStackMethod.SRW);
             GlobalVar.AllBlocksAvailable = new List<WallBlocks>
             {
                 Unit("C00", "Cap", 4, 18, "3"), Unit("CH0", "Half cap", 4, 9, "4", "C00"), Unit("C0D", "Deep cap", 8, 18, "5"),
