@@ -100,9 +100,7 @@ namespace AnalysisLibrary
 				}
 				else
 				{
-					// The previous step's value is at index Count - 1; Count - 2 reads the entry
-					// two steps back.
-					lastPs = PsItems[PsItems.Count - 2].ps;
+					lastPs = PsItems[PsItems.Count - 1].ps;
 					currentPs = CalcPs(wallStructureRef.Geometry.LiveLoad);
 				}
 				int iBaseRow = Routines.Routines.GetBaseIndex(wallStructureRef);
@@ -180,7 +178,7 @@ namespace AnalysisLibrary
 					}
 					else
 					{
-						lastPs = PsItems2[PsItems2.Count - 2].ps;
+						lastPs = PsItems2[PsItems2.Count - 1].ps;
 						currentPs = CalcPs(wallStructureRef.Geometry.LiveLoad2);
 					}
 

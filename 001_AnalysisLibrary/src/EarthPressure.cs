@@ -804,14 +804,14 @@ namespace AnalysisLibrary
 			double a_h = Math.Atan(wallStructure.Seismic.FKh_d / (1 - wallStructure.Seismic.FKvext));				// tan^-1  kh/(1 - kv)
 
 			double r1 = Util.Square(1.0 + Math.Sqrt(Math.Sin(fi + delta) * Math.Sin(fi - a_h - i)
-											   / (Math.Cos(delta + i + a_h) *
+											   / (Math.Cos(delta + beta + a_h) *
 												   Math.Cos(i - beta))));
 			x1 = Util.Square(Math.Cos(fi - a_h - beta));
 
 			x2 = Math.Cos(a_h) * Util.Square(Math.Cos(beta)) * Math.Cos(delta + beta + a_h);
 			try
 			{
-				kae = x1 / x2 * r1;
+				kae = x1 / (x2 * r1);
 			}
 			catch { }
 

@@ -444,7 +444,7 @@ namespace AnalysisLibrary
                     if (GlobalVar.Preferences.FullDepthTMax == false)
                     {
                         intr = FindSlopeIntercept(wallStructure, wallStructure.InternalEP.FRho, true).X;
-                        rein_Ka = wallStructure.InternalEP.FRho;
+                        rein_Ka = wallStructure.InternalEP.FKa;
                     }
                 }
                 // Example: FGamma 120, height 10 and K 0.3 give 0.5 × 120 × 100 × 0.3 = 1800. The
@@ -860,6 +860,7 @@ namespace AnalysisLibrary
                     }
                     FPaSUniform = pr[i].pasUniform;
                     FPqDL = pr[i].pasd;
+                    FPqDL2 = pr[i].pasd2;
                     FPaC = pr[i].pac;
                     FRho = pr[i].angle;
                     if (wallStructure.Seismic.SeismicOn == true)
@@ -871,6 +872,7 @@ namespace AnalysisLibrary
                     if (wallStructure.Seismic.SeismicOn == true)
                     {
                         FKae = pr[i].kae;
+                        FPae = pr[i].pae;
                         FPaTSeismic = pr[i].totalSeismic;
                     }
                 }
@@ -889,7 +891,7 @@ namespace AnalysisLibrary
                 if (wallStructure.GeoPts.W_ElevBack.Y > 0)
                 {
                     GetWaterValues(wallStructure, FKa, FPa);
-                    FPaT = FPaw1 + FPaw2 + FPaw3 + FPqLL + FPqLL2 + FPqDL + FPqDL2 + FPaSUniform - FPaC + FPwd + FPwr - FPaC;
+                    FPaT = FPaw1 + FPaw2 + FPaw3 + FPqLL + FPqLL2 + FPqDL + FPqDL2 + FPaSUniform - FPaC + FPwd + FPwr;
                 }
                 else
                 {

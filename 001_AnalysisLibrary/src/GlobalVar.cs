@@ -228,10 +228,7 @@ namespace AnalysisLibrary
         }
         
 
-        /// <summary>
-        /// Null until assigned elsewhere.
-        /// </summary>
-        public static trialWedgeFlag trialWedge;
+        public static trialWedgeFlag trialWedge = new trialWedgeFlag();
 
         /// <summary>
         /// Same shape as trialWedgeFlag, with its own separate instance and the same pairing rule
@@ -249,7 +246,7 @@ namespace AnalysisLibrary
             }
         }
 
-        public static TrialWedgeFlagExt trialWedgeExt;
+        public static TrialWedgeFlagExt trialWedgeExt = new TrialWedgeFlagExt();
 
         /// <summary>
         /// The header values are fixed once constructed. Only the detail rows in TwDetails grow as

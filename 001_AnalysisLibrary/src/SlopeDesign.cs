@@ -67,6 +67,7 @@ namespace AnalysisLibrary
             }
 
             Section = design.Section;
+            GlobalVar.SlopeDesign = this;
             SlopeStructure = new SlopeStructure(design.WallStructure, design.Section.DesignMethod);
             SlopeStructure.Slices = new List<List<Slices>>();
             SlopeStructure.SliceData = new List<Slices>();
@@ -313,7 +314,7 @@ namespace AnalysisLibrary
                 do
                 {
                     //Check for user defined input and output points
-                    if (GlobalVar.SlopeDesign.SelectedInput >= 0)
+                    if (GlobalVar.SlopeDesign.SelectedInput > 0)
                     {
                         // When an entry filter is set, entry points outside it are skipped by
                         // running j to the end of the exits, not by changing i.
@@ -328,7 +329,7 @@ namespace AnalysisLibrary
                             continue;
                         }
                     }
-                    if (GlobalVar.SlopeDesign.SelectedOutput >= 0)
+                    if (GlobalVar.SlopeDesign.SelectedOutput > 0)
                     {
                         // SelectedOutput and SelectedOutputTo are 1-based, hence the -1 against
                         // the 0-based j.
@@ -1987,6 +1988,7 @@ namespace AnalysisLibrary
             // if the arc radius goes beyond the maximum radius...stop!
             if ((GlobalVar.SlopeDesign.SelectedRadiusMax > -1) && (GlobalVar.arc.Radius > GlobalVar.SlopeDesign.SelectedRadiusMax))
             {
+                GlobalVar.arc.Radius = 0;
                 return false;
             }
             // if we have a selected minimum radius of the arc and the current arc radius is less than the minimum radius
@@ -3334,6 +3336,8 @@ namespace AnalysisLibrary
                 h2 = 0;
 
             } while (v1 < EnterPts.Count);
+
+            SlopeStructure.GlobalData.Sort(delegate (FailurePointData p1, FailurePointData p2) { return p1.MinBishopFs.CompareTo(p2.MinBishopFs); });
         }
     }
 }

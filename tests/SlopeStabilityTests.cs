@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using AnalysisLibrary;
+using Xunit;
+
+namespace Tests
+{
+    // J10: compound and global slope stability of a designed gravity wall, with the search
+    // settings a caller sets on the SlopeDesign it makes.
+    public class SlopeStabilityTests
+    {
+        private static SlopeDesign Search(Design design, double maxRadius = -1)
+        {
+            var slope = new SlopeDesign(design)
+            {
+                SearchIncrements = 0.5,
+                SelectedInput = 0,          // entry and exit numbers are 1-based; 0 takes them all
+                SelectedOutput = 0,
+                SelectedRadiusMin = -1,
+                SelectedRadiusMax = maxRadius,
+            };
+            slope.SlopeStructure.DepthOfSearch = 2;
+            slope.SlopeStructure.PercentRotation = 1;
+            slope.MakeRegions();
+            slope.DefineRegions();
+            slope.DefineInputPoints(20);
+            slope.DefineExitPoints();
+            var progress = new List<int>();
+            slope.Calc_Compound_Stability(p => { progress.Add(p); return true; });
+            Assert.Equal(slope.EnterPts.Count, progress.Count);
+            slope.DefineExitPoints(20);
+            slope.Calc_Global_Stability(p => true);
+            return slope;
+        }
+
+        private static void AssertFiniteLowestFirst(List<FailurePointData> arcs)
+        {
+            Assert.NotEmpty(arcs);
+            foreach (FailurePointData arc in arcs)
+            {
+                Assert.True(arc.Radius > 0);
+                Assert.True(arc.MinBishopFs > 0 && !double.IsInfinity(arc.MinBishopFs) && !double.IsNaN(arc.MinBishopFs));
+                Assert.True(arc.MinNormalFs > 0 && !double.IsInfinity(arc.MinNormalFs) && !double.IsNaN(arc.MinNormalFs));
+            }
+            for (int i = 1; i < arcs.Count; i++)
+                Assert.True(arcs[i - 1].MinBishopFs <= arcs[i].MinBishopFs);
+        }
+
+        [Fact]
+        public void CompoundAndGlobalSearchesGiveFiniteFactorsLowestFirst()
+        {
+            SlopeDesign slope = Search(DesignedWall.Make(6));
+
+            AssertFiniteLowestFirst(slope.SlopeStructure.CompoundData);
+            AssertFiniteLowestFirst(slope.SlopeStructure.GlobalData);
+            Assert.InRange(slope.SlopeStructure.GlobalData[0].MinBishopFs, 1.0, 3.0);
+            Assert.All(slope.SlopeStructure.GlobalData, a => Assert.NotEmpty(a.Slices));
+        }
+
+        [Fact]
+        public void MaximumRadiusEndsTheSearchOfEachPair()
+        {
+            Design design = DesignedWall.Make(6);
+            int unlimited = Search(design).SlopeStructure.GlobalData.Count;
+
+            Task<SlopeDesign> limited = Task.Run(() => Search(design, 12));
+            Assert.True(limited.Wait(TimeSpan.FromSeconds(60)), "the search went on past the maximum radius");
+            List<FailurePointData> arcs = limited.Result.SlopeStructure.GlobalData;
+            AssertFiniteLowestFirst(arcs);
+            Assert.True(arcs.Count < unlimited);
+        }
+
+        [Fact]
+        public void WaterAndSeismicLowerTheFactors()
+        {
+            double dry = Search(DesignedWall.Make(6)).SlopeStructure.GlobalData[0].MinBishopFs;
+
+            Design wet = DesignedWall.Make(6, s =>
+            {
+                Geometry g = s.WallStructure.Geometry;
+                g.Water = true; g.ElevFront = 1; g.ElevBack = 3; g.ElevDrain = 3; g.ElevMSEBack = 3; g.DepthDrain = 1;
+            });
+            SlopeDesign water = Search(wet);
+            AssertFiniteLowestFirst(water.SlopeStructure.GlobalData);
+            AssertFiniteLowestFirst(water.SlopeStructure.CompoundData);
+            Assert.InRange(water.SlopeStructure.GlobalData[0].MinBishopFs, 0.5 * dry, 0.95 * dry);
+
+            Design shaken = DesignedWall.Make(6);
+            Seismic seismic = shaken.Section.WallStructure.Seismic;
+            seismic.SeismicOn = true;
+            seismic.FKh_global = 0.15;
+            seismic.SeismicAm = 0.3;
+            SlopeDesign quake = Search(shaken);
+            AssertFiniteLowestFirst(quake.SlopeStructure.GlobalData);
+            AssertFiniteLowestFirst(quake.SlopeStructure.CompoundData);
+            Assert.InRange(quake.SlopeStructure.GlobalData[0].MinBishopFs, 0.5 * dry, 0.95 * dry);
+        }
+    }
+}
