@@ -83,7 +83,7 @@ namespace Example
         }
 
         /// <summary>
-        /// A wall of the given height on level ground: one soil for every zone, a gravel leveling
+        /// A wall of the given height on level ground: one soil for every zone, a concrete leveling
         /// pad, the required factors of safety and the AASHTO LRFD load and resistance factors.
         /// </summary>
         public static Section MakeSection(double height, TDesignMethod method)
