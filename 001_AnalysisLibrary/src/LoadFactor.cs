@@ -343,12 +343,9 @@ namespace AnalysisLibrary
                 return;
             GdSf = items.GetValue("GdSf", new float[5]);
             GdEvCon = items.GetValue("GdEvCon", new float[5]);
-            // RfCr and RfRr read the same key, so both load with equal values.
-            RfCr = items.GetValue("RfRr", new[] { 1.0f, 1.0f, 1.0f });
+            RfCr = items.GetValue("RfCr", new[] { 1.0f, 1.0f, 1.0f });
             RfRr = items.GetValue("RfRr", new[] { 1.0f, 1.0f, 1.0f });
-            // Reads "rf_sf", but SaveObjectData writes "RfSf"; unless the key lookup ignores case,
-            // RfSf loads with the 1.0 default.
-            RfSf = items.GetValue("rf_sf", new[] { 1.0f, 1.0f, 1.0f });
+            RfSf = items.GetValue("RfSf", new[] { 1.0f, 1.0f, 1.0f });
         }
         public override void SaveObjectData(cSaveItems items)
         {
@@ -357,9 +354,7 @@ namespace AnalysisLibrary
             {
                 items.AddValue("GdSf", GdSf);
                 items.AddValue("GdEvCon", GdEvCon);
-                // Both writes use the "RfRr" key, and what items keeps for a repeated key decides
-                // which value survives.
-                items.AddValue("RfRr", RfCr);
+                items.AddValue("RfCr", RfCr);
                 items.AddValue("RfRr", RfRr);
                 items.AddValue("RfSf", RfSf);
             }

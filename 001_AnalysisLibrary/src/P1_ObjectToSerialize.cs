@@ -124,10 +124,7 @@ namespace AnalysisLibrary
             items.AddValue("GridForth", GridForth);
             items.AddValue("GridFifth", GridFifth);
             GlobalVar.ConnectionNotSaved = false;
-            // The count includes deleted sections, while the loop skips them. With 3 sections, one
-            // deleted, it writes 3 but only Section_0 and Section_1, so loading asks for a missing
-            // Section_2.
-            items.AddValue("NumOfSections", (short)Sections.Count);
+            items.AddValue("NumOfSections", (short)Sections.FindAll(s => !s.Deleted).Count);
             count = 0;
             foreach (Section section in Sections)
             {

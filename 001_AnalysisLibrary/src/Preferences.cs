@@ -371,6 +371,8 @@ public class Preferences
             preferences.IntermediateLength.ToString(CultureInfo.InvariantCulture));
         ini.IniWriteValue("Preference", "TurnOffHints", preferences.TurnOffHints.ToString());
         ini.IniWriteValue("Preference", "PrintColor", preferences.PrintColor.ToString());
+        ini.IniWriteValue("Preference", "DrawBlockLabels", preferences.DrawBlockLabels.ToString());
+        ini.IniWriteValue("Preference", "DrawImageBlockLabels", preferences.DrawImageBlockLabels.ToString());
         // The vendor is taken from GlobalVar, not from the preferences argument, so whatever is in
         // preferences.SoftwareVendor is not written here.
         ini.IniWriteValue("Preference", "SoftwareVendor", GlobalVar.SoftwareVendor);

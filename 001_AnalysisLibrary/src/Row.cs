@@ -57,6 +57,7 @@ namespace AnalysisLibrary
             HollowUnit = vrec.HollowUnit;
             DesignedByUnitMass = vrec.DesignedByUnitMass;
             BlockModel = vrec.BlockModel;
+            Vendor = vrec.Vendor;
         }
 
         /// <summary>
@@ -656,8 +657,8 @@ namespace AnalysisLibrary
         }
 
         /// <summary>
-        /// Adds the weighted densities on top of the current Density_M before dividing by the new
-        /// Length, so the starting Density_M is counted in the result.
+        /// Appends the two blocks side by side from vpty; Density_M becomes the depth-weighted
+        /// mean over all the blocks.
         /// </summary>
         public void SubtractBlocks(BlockRec vblock1, BlockRec vblock2, PointF vpty)
         {
@@ -667,6 +668,7 @@ namespace AnalysisLibrary
             vblock2.BlockOrigin = new PointF(dx, (float)vpty.Y);
             Blocks.Add(vblock2);
             Length = Length + vblock1.Depth_M + vblock2.Depth_M;
+            Density_M = 0;
             for (var r = 0; r < Blocks.Count; r++)
             {
                 Density_M += Blocks[r].Density_M * Blocks[r].Depth_M;

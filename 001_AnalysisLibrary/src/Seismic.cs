@@ -50,9 +50,7 @@ namespace AnalysisLibrary
       FKhext = seismic.FKhext;
       FKh_global = seismic.FKh_global;
       FKhint = seismic.FKhint;
-      // SeismicAm takes FKhint's value here, while Copy takes SeismicAm from SeismicAm, so the two
-      // ways of copying can give different results.
-      SeismicAm = seismic.FKhint;
+      SeismicAm = seismic.SeismicAm;
       FKvext = seismic.FKvext;
       FKvint = seismic.FKvint;
       PGA = seismic.PGA;

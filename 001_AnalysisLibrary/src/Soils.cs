@@ -170,8 +170,8 @@ namespace AnalysisLibrary
             // The default specific gravity of 2.68 matches the default used throughout
             // ReadDefaults.
             SpecificGravity = items.GetValue("SpecificGravity", 2.68);
-            AllowableBearing = items.GetValue("AllowableBearing", 0.0f);
-            AllowableBearingSeis = items.GetValue("AllowableBearingSeis", 0.0f);
+            AllowableBearing = items.GetValue("AllowableBearing", 0.0);
+            AllowableBearingSeis = items.GetValue("AllowableBearingSeis", 0.0);
             SelectedSoilItemIndex = items.GetValue("SelectedSoilItemIndex", 0);
         }
 
@@ -359,7 +359,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of levelingPadSoil SelectedSoilItemIndex from the defaults file
                     //
-                    SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "LevelingPadSoilItemIndex", "5"));
+                    soil.SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "LevelingPadSoilItemIndex", "5"));
                     //
                     //Restore the value of levelingPadSoil SpecificGravity from the defaults file
                     //
@@ -367,7 +367,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of levelingPadSoil VoidRatio from the defaults file
                     //
-                    soil.VoidRatio = Parser.CodeParser(fIni.IniReadValue("Soils", "levelingPadSoilVoidRatio", "0.4"));
+                    soil.VoidRatio = Parser.CodeParser(fIni.IniReadValue("Soils", "levelingPadSoilsVoidRatio", "0.4"));
                     break;
 
                 // A concrete leveling pad has its own Concrete-suffixed keys, so that its values
@@ -388,7 +388,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of levelingPadSoil VoidRatio from the defaults file
                     //
-                    soil.VoidRatio = Parser.CodeParser(fIni.IniReadValue("Soils", "levelingPadSoilVoidRatio", "0.4"));
+                    soil.VoidRatio = Parser.CodeParser(fIni.IniReadValue("Soils", "levelingPadSoilsVoidRatio", "0.4"));
                     //
                     //Restore the value of concreteSoil SelectedSoilItemIndex from the defaults file
                     //
@@ -456,7 +456,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of drainZoneSoil SelectedSoilItemIndex from the defaults file
                     //
-                    SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "drainZoneSoilType", "4"));
+                    soil.SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "drainZoneType", "4"));
                     //
                     //Restore the value of drainZoneSoil SpecificGravity from the defaults file
                     //
@@ -490,7 +490,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of internalSoil SelectedSoilItemIndex from the defaults file
                     //
-                    SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultInternalSoilsSoilType", "1"));
+                    soil.SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultInternalSoilsType", "1"));
                     //
                     //Restore the value of CrushedStoneAngle from the defaults file
                     //
@@ -522,7 +522,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of defaultExternalSoil SelectedSoilItemIndex from the defaults file
                     //
-                    SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultExternalSoilsSoilType", "1"));
+                    soil.SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultExternalSoilsType", "1"));
                     //
                     //Restore the value of defaultExternalSoil SpecificGravity from the defaults file
                     //
@@ -549,7 +549,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of defaultFoundationSoil SelectedSoilItemIndex from the defaults file
                     //
-                    SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultFoundationSoilsSoilType", "1"));
+                    soil.SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultFoundationSoilsType", "1"));
                     //
                     //Restore the value of defaultFoundationSoil FrictionFactors from the defaults file
                     //
@@ -583,7 +583,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of defaultInFillSoil SelectedSoilItemIndex from the defaults file
                     //
-                    SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultInFillSoilsSoilType", "4"));
+                    soil.SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultInFillSoilsType", "4"));
                     //
                     //Restore the value of defaultInFillSoil SpecificGravity from the defaults file
                     //
@@ -610,7 +610,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of defaultLevelingSoil SelectedSoilItemIndex from the defaults file
                     //
-                    SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultLevelingSoilType", "5"));
+                    soil.SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultLevelingPadSoilsType", "5"));
                     break;
 
                 case "defaultLevelingPadConcrete":
@@ -633,7 +633,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of defaultLevelingSoil SelectedSoilItemIndex from the defaults file
                     //
-                    SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultLevelingSoilType", "5"));
+                    soil.SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultLevelingPadSoilsType", "5"));
                     break;
 
                 // This case reads specific gravity from defaultSpecificGravity, not from the
@@ -658,7 +658,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of defaultdrainZoneSoil SelectedSoilItemIndex from the defaults file
                     //
-                    SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultdrainZoneSoilType", "5"));
+                    soil.SelectedSoilItemIndex = int.Parse(fIni.IniReadValue("Soils", "defaultdrainZoneType", "5"));
                     //
                     //Restore the value of defaultdrainZoneSoil SpecificGravity from the defaults file
                     //
@@ -725,11 +725,11 @@ namespace AnalysisLibrary
                     //
                     //Save the value of CrushedStoneAngle to the defaults file
                     //
-                    fIni.IniWriteValue("Soils", "CrushedStoneAngle", CrushedStoneAngle.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    fIni.IniWriteValue("Soils", "CrushedStoneAngle", soil.CrushedStoneAngle.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     //
                     //Save the value of CrushedStoneOffset to the defaults file
                     //
-                    fIni.IniWriteValue("Soils", "CrushedStoneOffset", CrushedStoneOffset.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    fIni.IniWriteValue("Soils", "CrushedStoneOffset", soil.CrushedStoneOffset.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                     // This writes the key that ReadDefaults reads back for the internalSoil index.
                     // The internalSoilsType key above holds the same number.

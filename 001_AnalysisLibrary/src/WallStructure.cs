@@ -88,6 +88,7 @@ namespace AnalysisLibrary
                 this.ExternalEP = new EarthPressure(wallStructure, true);
                 this.ExternalEP_lvlpad = new EarthPressure(wallStructure, true);
                 this.SurchargeEP = new EarthPressure(wallStructure, true);
+                LoadFactors = new LoadFactors(wallStructure.LoadFactors);
             }
             // Calced 
 
@@ -236,7 +237,7 @@ namespace AnalysisLibrary
         /// Load from the repository
         /// </summary>
         /// <param name="items"></param>
-        public WallStructure(cSaveItems items) : base()
+        public WallStructure(cSaveItems items) : this()
         {
            LoadObjectData(items);
         }
@@ -275,6 +276,7 @@ namespace AnalysisLibrary
             seisOFoS = new FactorsOfSafety(items.GetObjectItems("seisOFoS"));
 
             this.Seismic = new Seismic(items.GetObjectItems("Seismic"));
+            LoadFactors = new LoadFactorsStiffness(items.GetObjectItems("LoadFactors"));
             WallRows = new List<Row>();
             int Num = items.GetValue("WallBlocks", 0);
             for (int idxBlock = 0; idxBlock < Num; idxBlock++)
@@ -337,6 +339,7 @@ namespace AnalysisLibrary
             OFoS.SaveObjectData(items.AddObject("OFoS"));
             seisOFoS.SaveObjectData(items.AddObject("seisOFoS"));
             this.Seismic.SaveObjectData(items.AddObject("Seismic"));
+            LoadFactors.SaveObjectData(items.AddObject("LoadFactors"));
 
             items.AddValue("WallBlocks", this.WallRows.Count);
             String label;

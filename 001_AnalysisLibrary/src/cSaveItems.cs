@@ -315,15 +315,15 @@ namespace AnalysisLibrary
 				// Numbers are written with the current culture's ToString. Load parses with the
 				// current culture too, so a file may not read back on a machine with different
 				// number settings.
-				case "FS": file.WriteLine((float) item.Value); break;
-				case "FD": file.WriteLine((double) item.Value); break;
+				case "FS": file.WriteLine(((float) item.Value).ToString("R")); break;
+				case "FD": file.WriteLine(((double) item.Value).ToString("R")); break;
                 case "DT": file.WriteLine((DateTime)item.Value); break;
                 case "SA":
                     {
                         float[] arr = (float[])item.Value;
                         string str5 = "";
                         for (int sj = 0; sj < arr.Length; sj++)
-                            str5 = str5 + arr[sj].ToString() + " ";
+                            str5 = str5 + arr[sj].ToString("R") + " ";
                         file.WriteLine(str5);
                         break;
                     }
@@ -332,7 +332,7 @@ namespace AnalysisLibrary
                         double[] arr = (double[])item.Value;
                         string str5 = "";
                         for (int sj = 0; sj < arr.Length; sj++)
-                            str5 = str5 + arr[sj].ToString() + " ";
+                            str5 = str5 + arr[sj].ToString("R") + " ";
                         file.WriteLine(str5);
                         break;
                     }
@@ -351,8 +351,8 @@ namespace AnalysisLibrary
                         file.WriteLine(str5);
                         break;
                     }
-                case "PT": PointF pt = (PointF)item.Value; file.WriteLine(pt.X.ToString() + " " + pt.Y.ToString()); break;
-                case "PD": PointD ptd = (PointD)item.Value; file.WriteLine(ptd.X.ToString() + " " + ptd.Y.ToString()); break;
+                case "PT": PointF pt = (PointF)item.Value; file.WriteLine(pt.X.ToString("R") + " " + pt.Y.ToString("R")); break;
+                case "PD": PointD ptd = (PointD)item.Value; file.WriteLine(ptd.X.ToString("R") + " " + ptd.Y.ToString("R")); break;
 				// Casts the value to string. AddValue(string, Version) stores a Version object, so
 				// a "VS" item added that way throws here.
 				case "VS": file.WriteLine((string) item.Value); break;
@@ -508,8 +508,7 @@ namespace AnalysisLibrary
                             break;
                         // Array items write a header record holding only the element count. The
                         // raw elements follow outside any record, with their own trailing checksum
-                        // over the element bytes. An empty array has no trailing checksum, and
-                        // Load still reads one.
+                        // over the element bytes. An empty array has no trailing checksum.
                         case "SA":
                             {
                                 float[] arr = (float[])item.Value;
@@ -831,9 +830,7 @@ namespace AnalysisLibrary
                             for (int sj2 = 0; sj2 < bytes2.Length; sj2++)
                                 sum += bytes2[sj2];
                         }
-                        // This checksum byte is read even when the count is 0, although Save
-                        // writes none then, so the rest of the stream is misread.
-                        sum += br.ReadByte();
+                        if (count > 0) sum += br.ReadByte();
                         if ((sum & 0xFF) != 0) 
                             return false;
                         AddValue(name, arr);
@@ -851,7 +848,7 @@ namespace AnalysisLibrary
                             for (int sj2 = 0; sj2 < bytes2.Length; sj2++)
                                 sum += bytes2[sj2];
                         }
-                        sum += br.ReadByte();
+                        if (count > 0) sum += br.ReadByte();
                         if ((sum & 0xFF) != 0) return false;
                         AddValue(name, arr);
                     }
