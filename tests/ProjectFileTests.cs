@@ -43,6 +43,7 @@ namespace Tests
                 wall.WallRows.Add(row);
             }
             wall.Reinforcing.Add(new Reinforcing(GlobalVar.GridsAvailable[0]) { ReinOrigin = new PointF(0.5f, 0.667f), Lngth = 4.5, Sv = 0.667 });
+            wall.Reinforcing[0].OFoS.Pullout = 2.5;
             return section;
         }
 
@@ -72,7 +73,7 @@ namespace Tests
             project.Project.WallData.Add(new WallData { ReferenceElevation = 101.5 });
             Section deleted = Wall.Make("Deleted", TDesignMethod.NCMA_09_3rd_Ed);
             deleted.SetDeleted();
-            project.Sections.AddRange(new[] { Wall.Make("A", TDesignMethod.LRFD_9th_Ed), deleted, Wall.Make("B", TDesignMethod.NCMA_09_3rd_Ed) });
+            project.Sections.AddRange(new[] { Wall.Make("A", TDesignMethod.LRFD_9th_Ed), deleted, Wall.Make("B", TDesignMethod.CAN_CSA_S6_6th_Ed) });
             GlobalVar.NoFines = true;
             GlobalVar.NoFinesLength = 2.5;
             return project;
@@ -157,6 +158,7 @@ namespace Tests
                     Assert.Equal(wl.ReinOrigin, gl.ReinOrigin);
                     Assert.Equal(wl.Lngth, gl.Lngth);
                     Assert.Equal(wl.Sv, gl.Sv);
+                    Assert.Equal(2.5, gl.OFoS.Pullout);
                     Assert.Equal(wl.Tult_M, gl.Tult_M, 9);
                     Assert.Equal(wl.ConnRec.PeakSlope1, gl.ConnRec.PeakSlope1);
                     Assert.Equal(wl.ShearRec.Slope, gl.ShearRec.Slope);

@@ -410,9 +410,6 @@ namespace AnalysisLibrary
             RF_id = items.GetValue("RF_id", 1.0);
             Ci = items.GetValue("Ci_r", 1.0);
             Cd = items.GetValue("Cd_r", 1.0);
-            // Factors of safety and vendor are read here but SaveObjectData never writes "FoS",
-            // "SeisFoS" or "Vendor", so a save then load passes them whatever the record
-            // constructors build from absent items.
             OFoS = new FactorsOfSafety(items.GetObjectItems("FoS"));
             SeisOFoS = new FactorsOfSafety(items.GetObjectItems("SeisFoS"));
             Vendor = new Vendor(items.GetObjectItems("Vendor"));
@@ -444,6 +441,8 @@ namespace AnalysisLibrary
             // Rc is saved after the factors but read by key, so the order of these entries does
             // not matter to loading.
             items.AddValue("Rc", Rc);
+            OFoS.SaveObjectData(items.AddObject("FoS"));
+            SeisOFoS.SaveObjectData(items.AddObject("SeisFoS"));
             items.AddValue("Intermediate", Intermediate);
             items.AddValue("IsOnBlockLayer", IsOnBlockLayer);
         }

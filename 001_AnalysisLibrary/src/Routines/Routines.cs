@@ -3458,6 +3458,10 @@ namespace AnalysisLibrary.Routines
 				{
 					"LRFD_10th_Ed_App_B",
 					TDesignMethod.LRFD_10th_Ed_App_B
+				},
+				{
+					"CAN_CSA_S6_6th_Ed",
+					TDesignMethod.CAN_CSA_S6_6th_Ed
 				}
 			})
 			{
