@@ -219,6 +219,22 @@ namespace Tests
         }
 
         [Fact]
+        public void DeadLoadAcrossHalfTheHeightAddsItsInertiaUpToHalfTheHeightInside()
+        {
+            Section section = DesignedWall.Make(6).Section;
+            WallStructure wall = section.WallStructure;
+            wall.Seismic.SeismicOn = true;
+            wall.Seismic.FKhext = wall.Seismic.FKhint = wall.Seismic.FKh_d = 0.1;
+            wall.Geometry.DeadLoad = 200;
+            wall.Geometry.DeadOffset = 1;
+            wall.Geometry.DeadWidth = 5;
+            EarthPressure ep = Soil(new EarthPressure(section, false), section, 30);
+            ep.CalcEarthPressure(6);
+            ep.CalcSeismicPa();
+            Assert.Equal(200 * (3 - 1) * 0.1, ep.FPidl, 6);
+        }
+
+        [Fact]
         public void AashtoWedgeKeepsTheChosenWedgesSecondDeadLoadAndItsReinforcementThrustUsesKa()
         {
             Section section = DesignedWall.Make(6, s =>
