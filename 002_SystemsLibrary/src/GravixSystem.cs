@@ -17,7 +17,7 @@ namespace SystemsLibrary
 	{
 		public GravixSystem(Section section)
 		{
-			// Design stays null when the design method is none of the three handled here.
+			// Design stays null when the design method is none of the two handled here.
 			// AdjustForMinLH and NewCalcMethod then return without changing anything.
 			Design = null;
 			GlobalVar.Gravity = true;
@@ -27,13 +27,9 @@ namespace SystemsLibrary
 			}
             else if (section.DesignMethod == TDesignMethod.LRFD_9th_Ed_App_B)
 			{
-				// LRFD seismic and seismic ASD both use the same Appendix B calculation class.
+				// LRFD seismic and seismic ASD both stand for this method and its Appendix B class.
 				Design = new Gravity_LRFD_9th_Ed_App_B_Gravix(section);
 			}
-			else if (section.DesignMethod == TDesignMethod.LRFD_9th_Ed_App_B)
-			{
-                Design = new Gravity_LRFD_9th_Ed_App_B_Gravix(section);
-            }
 			GravixSystemRoutines.InitLines();
         }
         /// <summary>
