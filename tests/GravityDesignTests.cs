@@ -47,6 +47,20 @@ namespace Tests
             Assert.False(tall.Design.Calculate(TCalcMode.cmReCalc));
         }
 
+        [Theory]
+        [InlineData(5.0, true, 8)]   // 7 face units of 8 in and the 4 in cap reach 5 ft exactly
+        [InlineData(4.0, false, 6)]  // 6 face units reach 4 ft exactly, no cap
+        public void UnitsThatReachTheWallHeightExactlyGetNoExtraRow(double height, bool cap, int rows)
+        {
+            BlockSystem system = Layout(height, TDesignMethod.NCMA_09_3rd_Ed, s =>
+            {
+                if (!cap)
+                    GlobalVar.BlocksAvailable.RemoveAll(b => b.Blktype.StartsWith("C"));
+                return new SRWStackedSystem(s, true);
+            });
+            Assert.Equal(rows, system.Design.Section.WallStructure.WallRows.Count);
+        }
+
         [Fact]
         public void SeismicSlidingStaysFiniteInEveryStage()
         {

@@ -112,8 +112,8 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(StackedTopOptionType.NoneCap, "0.00,-,FH,-,FH,-,FH|0.00,B,-,F,-,F|0.00,-,F,-,F,-|0.00,BH,-,FH,-", "40,48,40,32")]
-        [InlineData(StackedTopOptionType.FullCap, "0.00,-,FH,-,FH,-,CH|0.00,B,-,F,-,CD|0.00,-,F,-,F,-|0.00,BH,-,FH,-", "40,40,32,24")]
+        [InlineData(StackedTopOptionType.NoneCap, "0.00,-,FH,-,FH,-,FH|0.00,B,-,F,-,F|0.00,-,F,-,F,-|0.00,BH,-,FH,-", "40,40,40,32")]
+        [InlineData(StackedTopOptionType.FullCap, "0.00,-,FH,-,FH,-,CH|0.00,B,-,F,-,CD|0.00,-,F,-,F,-|0.00,BH,-,FH,-", "40,32,32,24")]
         [InlineData(StackedTopOptionType.DoubleCap, "0.00,-,FH,-,FH,-,CHr|0.00,B,-,F,-,C,C|0.00,-,F,-,F,-|0.00,BH,-,FH,-,CHl", "40,32,32,32")]
         [InlineData(StackedTopOptionType.HalfOpenCap, "0.00,-,FH,-,FH,-,CHr|0.00,B,-,F,-,T|0.00,-,F,-,T,-|0.00,BH,-,FH,-,CHl", "40,40,32,32")]
         [InlineData(StackedTopOptionType.HalfClosedCap, "0.00,-,FH,-,FH,-,CHr|0.00,B,-,F,-,C,CHl|0.00,-,F,-,F,-|0.00,BH,-,FH,-,CHl", "40,32,32,32")]
@@ -152,6 +152,18 @@ namespace Tests
                 return end.StackCode;
             }).ToList();
             Assert.Equal(ends[0].Replace("CHr", "CHl"), ends[1]);
+        }
+
+        [Fact]
+        public void J5_SelectionWithTheDeepCapSizesTheWall()
+        {
+            Select();
+            Section section = Example.Program.MakeSection(5, TDesignMethod.NCMA_09_3rd_Ed);
+            new SRWStackedSystem(section, true).SystemLayout(TCalcMode.cmNewCalc);
+            // Both caps are offered; 7 courses of 8 in and the 4 in cap reach 5 ft exactly.
+            Assert.Equal(new[] { "C00", "C0D" }, GlobalVar.CapBlocks.Select(b => b.Blktype));
+            Assert.Equal("Cap", section.WallStructure.WallRows[0].BlockName);
+            Assert.Equal(8, section.WallStructure.WallRows.Count);
         }
 
         [Theory]

@@ -773,10 +773,9 @@ namespace AnalysisLibrary
             // Truncation rounds down: a 2.0 m wall with 0.2 m blocks and no cap offset gives 10
             // rows, and 2.05 m also gives 10 before the check below.
             int totalCount = (int)Math.Truncate((wallHeight + capOffset) / blkHt); //rounds down
-            // Keep the rounded-down count only when it already exceeds the wall height; otherwise
-            // add a row. For 2.0 m with 0.2 m blocks, 10 × 0.2 = 2.0 is not greater, so 11 rows
-            // are used and the stack is 2.2 m.
-            if ((totalCount * blkHt) + capOffset > wallHeight)
+            // Keep the rounded-down count when it already reaches the wall height; otherwise add
+            // a row. For 2.0 m with 0.2 m blocks, 10 × 0.2 = 2.0 reaches it, so 10 rows are used.
+            if (Routines.Routines.GTE((totalCount * blkHt) + capOffset, wallHeight))
             {
                 trueWallHeight = totalCount * blkHt;
             }

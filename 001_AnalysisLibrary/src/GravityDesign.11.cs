@@ -24,7 +24,7 @@ namespace AnalysisLibrary
             // The offset counts toward reaching wallHeight but is left out of the returned height.
             // In the example, 13 * 0.2 + 0.3 = 2.9 < 3.0, so a 14th block is added and the built
             // height is 14 * 0.2 + 0.2 = 3.0.
-            if (btnBlockCnt * blkHt + capHeight + capOffset >= wallHeight)
+            if (GTE(btnBlockCnt * blkHt + capHeight + capOffset, wallHeight))
             {
                 btnBlkAdj = new Tuple<int, int, double>(0, btnBlockCnt, btnBlockCnt * blkHt + capHeight);
             }
@@ -52,7 +52,7 @@ namespace AnalysisLibrary
             // only the short cap is tested.
             if (EQ(GlobalVar.CapBlocks[capShort].Height_M, GlobalVar.CapBlocks[capTall].Height_M))
             {
-                if (btnBlockCnt * blkHt + GlobalVar.CapBlocks[capShort].Height_M + capOffset >= wallHeight)
+                if (GTE(btnBlockCnt * blkHt + GlobalVar.CapBlocks[capShort].Height_M + capOffset, wallHeight))
                 {
                     btnBlkAdj = new Tuple<int, int, double>(capShort, btnBlockCnt, (btnBlockCnt * blkHt) + GlobalVar.CapBlocks[capShort].Height_M);
                 }
@@ -63,11 +63,11 @@ namespace AnalysisLibrary
             }
             else
             {
-                if (btnBlockCnt * blkHt + GlobalVar.CapBlocks[capShort].Height_M + capOffset >= wallHeight)
+                if (GTE(btnBlockCnt * blkHt + GlobalVar.CapBlocks[capShort].Height_M + capOffset, wallHeight))
                 {
                     btnBlkAdj = new Tuple<int, int, double>(capShort, btnBlockCnt, btnBlockCnt * blkHt + GlobalVar.CapBlocks[capShort].Height_M);
                 }
-                else if (btnBlockCnt * blkHt + GlobalVar.CapBlocks[capTall].Height_M + capOffset >= wallHeight)
+                else if (GTE(btnBlockCnt * blkHt + GlobalVar.CapBlocks[capTall].Height_M + capOffset, wallHeight))
                 {
                     btnBlkAdj = new Tuple<int, int, double>(capTall, btnBlockCnt, btnBlockCnt * blkHt + GlobalVar.CapBlocks[capTall].Height_M);
                 }

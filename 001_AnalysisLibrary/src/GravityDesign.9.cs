@@ -340,15 +340,15 @@ namespace AnalysisLibrary
                 // Caps are picked by Blktype code: a leading letter followed by a one- or
                 // two-digit number, which is parsed as h. For this vendor the codes start with "C"
                 // or "T"; for other vendors they start with "C" but not "CH". A code that is not
-                // numeric after its first letter makes int.Parse throw.
+                // numeric after its first letter, such as the deep cap C0D, leaves h at 0.
                 if (AnalysisLibrary.Routines.Routines.CheckName(GlobalVar.BlockVendor.CompanyName.ToUpper(), 0, 11, "MAGNUMSTONE"))
                 {
                     if (cap.Blktype.Substring(0, 1) == "C" || cap.Blktype.Substring(0, 1) == "T")
                     {
                         if (cap.Blktype.Length == 2)
-                            h = int.Parse(cap.Blktype.Substring(1, 1));
+                            int.TryParse(cap.Blktype.Substring(1, 1), out h);
                         else
-                            h = int.Parse(cap.Blktype.Substring(1, 2));
+                            int.TryParse(cap.Blktype.Substring(1, 2), out h);
 
                         capsNames.Add(AnalysisLibrary.Routines.Routines.GetCapName(h, GlobalVar.BlocksAvailable));
                         OutCaps.Add(cap);
@@ -357,9 +357,9 @@ namespace AnalysisLibrary
                 else if (cap.Blktype.Substring(0, 1) == "C" && cap.Blktype.Substring(1, 1) != "H")
                 {
                     if (cap.Blktype.Length == 2)
-                        h = int.Parse(cap.Blktype.Substring(1, 1));
+                        int.TryParse(cap.Blktype.Substring(1, 1), out h);
                     else
-                        h = int.Parse(cap.Blktype.Substring(1, 2));
+                        int.TryParse(cap.Blktype.Substring(1, 2), out h);
 
                     capsNames.Add(AnalysisLibrary.Routines.Routines.GetCapName(h, GlobalVar.BlocksAvailable));
                     OutCaps.Add(cap);

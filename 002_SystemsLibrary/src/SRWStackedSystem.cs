@@ -470,8 +470,6 @@ namespace SystemsLibrary
 
                     if (bbase) {
                         PlaceBlock(ref sscr, "B", drawcallback, 0, thisy, f00_index, SRWLayer.Base);
-                        sscr.TopStackY += bhd1;
-                        sscr.SHeight += bhd1;
                     }
                     else if (b && c) {
                         if (sscr.TopOption == StackedTopOptionType.FullCap)
