@@ -131,13 +131,16 @@ namespace Tests
             strip.CalcBoussinesqLL1();
             strip.CalcBoussinesqLL2();
 
-            // Resultant of 2q/pi (beta - sin beta cos 2 alpha) from the surface to depth z:
-            // q/90 z (theta2 - theta1), angles in degrees from the vertical to the strip edges.
-            double z = strip.PsItems.Last().depth;
-            Func<double, double, double, double> hand = (q, a, b) => q / 90 * z * (Util.Degrees(Math.Atan((a + b) / z)) - Util.Degrees(Math.Atan(a / z)));
-            Assert.Equal(5.9, z, 6);
-            Assert.Equal(hand(250, 2, 4), ep.FPqLL, 0);
-            Assert.Equal(hand(100, 1, 3), ep.FPqLL2, 0);
+            // Resultant of 2q/pi (beta - sin beta cos 2 alpha) from the surface to the wall height
+            // H: q/90 H (theta2 - theta1), angles in degrees from the vertical to the strip edges.
+            // The 0.1 ft trapezoid sum runs to H and comes within 0.1 of it (442.65 and 161.44).
+            const double H = 6;
+            Func<double, double, double, double> exact = (q, a, b) => q / 90 * H * (Util.Degrees(Math.Atan((a + b) / H)) - Util.Degrees(Math.Atan(a / H)));
+            Assert.Equal(H, strip.PsItems.Last().depth, 6);
+            Assert.Equal(H, strip.PsItems2.Last().depth, 6);
+            Assert.Equal(442.75, exact(250, 2, 4), 2);
+            Assert.Equal(exact(250, 2, 4), ep.FPqLL, 0.15);
+            Assert.Equal(exact(100, 1, 3), ep.FPqLL2, 0.15);
             double table = 0;
             for (int i = 1; i < strip.PsItems.Count; i++)
                 table += (strip.PsItems[i - 1].ps + strip.PsItems[i].ps) / 2 * strip.increment;

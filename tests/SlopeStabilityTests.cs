@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using AnalysisLibrary;
+using Example;
+using SystemsLibrary;
 using Xunit;
 
 namespace Tests
@@ -96,6 +99,19 @@ namespace Tests
             AssertFiniteLowestFirst(quake.SlopeStructure.GlobalData);
             AssertFiniteLowestFirst(quake.SlopeStructure.CompoundData);
             Assert.InRange(quake.SlopeStructure.GlobalData[0].MinBishopFs, 0.5 * dry, 0.95 * dry);
+        }
+
+        [Fact]
+        public void AnUndesignedSectionIsRefusedWithoutASlopeStructure()
+        {
+            Program.SetUp(Path.GetTempPath());
+            Design design = new SRWStackedSystem(Program.MakeSection(6, TDesignMethod.NCMA_09_3rd_Ed), true).Design;
+            Assert.Empty(design.Section.WallStructures);
+
+            var slope = new SlopeDesign(design);
+
+            Assert.Null(slope.Section);
+            Assert.Null(slope.SlopeStructure);
         }
     }
 }

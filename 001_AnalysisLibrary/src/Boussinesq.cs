@@ -55,8 +55,8 @@ namespace AnalysisLibrary
 			PsItems = new List<PsList>();
 
 			double Ht = wallStructureRef.Geometry.DesignHt;
-			// Steps are rounded, so a 4.6 height with increment 1 gives 5 steps at depths 0 to 4;
-			// the last slice may not end at DesignHt.
+			// Steps are rounded, so a 4.6 height with increment 1 gives 5 slices at depths 0 to 5;
+			// the last slice ends at DesignHt only when the increment divides it.
 			count = (int)Math.Round(Ht / increment, 0);
 			string fileName = "BoussinesqLL1 Row " + wallStructureRef.WallRows.Count.ToString();
 
@@ -67,7 +67,7 @@ namespace AnalysisLibrary
 			PrintHeader(writer, wallStructureRef.WallRows.Count);
 			double ly = 0;
 
-			for (int i =0; i < count; i++)
+			for (int i =0; i <= count; i++)
 			{
 				double currentDepth = i * increment;
 				Tuple<double, double, double,double, int> fOffsets = GetOffsetLengths(wallStructureRef.Geometry.LiveOffset, wallStructureRef.Geometry.LiveWidth, currentDepth);
@@ -147,7 +147,7 @@ namespace AnalysisLibrary
 				PrintHeader(writer, wallStructureRef.WallRows.Count);
 				double mmy = 0;
 
-				for (int i = 0; i < count; i++)
+				for (int i = 0; i <= count; i++)
 				{
 					double currentDepth = i * increment;
 					Tuple<double, double, double, double, int> fOffsets = GetOffsetLengths(wallStructureRef.Geometry.LiveLoad2Offset, wallStructureRef.Geometry.LiveLoad2Width, currentDepth);

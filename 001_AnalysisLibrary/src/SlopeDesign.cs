@@ -55,9 +55,8 @@ namespace AnalysisLibrary
 
         public SlopeDesign(Design design)
         {
-            // Takes the last wall structure in the section. An empty WallStructures list makes the
-            // index -1 and throws before the null check.
-            WallStructure wallStructure = design.Section.WallStructures[design.Section.WallStructures.Count - 1];
+            // Takes the last wall structure in the section; an empty WallStructures list gives null.
+            WallStructure wallStructure = design.Section.WallStructures.LastOrDefault();
 
             if (wallStructure == null || wallStructure.WallRows.Count == 0)
             {
