@@ -55,6 +55,8 @@ namespace Tests
                 Assert.True(layer.Pullout >= (lrfd ? 1 : required.Pullout) * layer.Tmax);
                 Assert.True(layer.Conn >= (lrfd ? 1 : required.ConnPeak) * layer.Tmax);
             }
+            // The wall's pullout factor is the lowest layer pullout over its demand.
+            Assert.Equal(wall.Reinforcing.Min(l => l.Pullout / l.Tmax_po), fos.Pullout, 6);
             if (lrfd)
             {
                 Assert.InRange(fos.Sliding, 1.0, 10.0);
@@ -69,6 +71,23 @@ namespace Tests
                 Assert.InRange(Math.Abs(fos.Eccentricity) / wall.Reinforcing.Last().Lngth, 0.0, required.Eccentricity);
                 Assert.InRange(fos.Gr_Overturning, required.Gr_Overturning, 99.0);
             }
+        }
+
+        [Fact]
+        public void StiffnessTmaxIsTheDemandTheLayoutChecks()
+        {
+            Program.SetUp(Path.GetTempPath());
+            GlobalVar.GridsAvailable[0].Ltds = 250;
+            Section section = Program.MakeSection(16, TDesignMethod.LRFD_9th_Ed);
+            new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmNewCalc);
+            // At the widest spacing the stiffness Tmax of the middle layers is 232 against 225 allowed,
+            // so the layers are placed one course closer.
+            Assert.All(section.WallStructure.Reinforcing, layer =>
+            {
+                Assert.InRange(layer.Tmax, 1.0, layer.TAllow);
+                Assert.Equal(layer.Tmax, layer.Tmax_po);
+                Assert.Equal(layer.Tmax, layer.Tmax_cn);
+            });
         }
 
         [Theory]

@@ -599,6 +599,7 @@ namespace AnalysisLibrary {
             // 1000 starts each minimum search so that any real factor replaces it.
             this.Section.WallStructure.OFoS.SlidingRein = 1000.0;
             this.Section.WallStructure.OFoS.ConnPeak = 1000.0;
+            this.Section.WallStructure.OFoS.Pullout = 1000.0;
             this.Section.WallStructure.seisOFoS.SlidingRein = 1000.0;
             this.Section.WallStructure.seisOFoS.SlidingReinPae = 1000.0;
             this.Section.WallStructure.seisOFoS.SlidingReinPir = 1000.0;
@@ -618,6 +619,9 @@ namespace AnalysisLibrary {
                     if (this.Section.WallStructure.Reinforcing[j].SeisOFoS != null && this.Section.WallStructure.Reinforcing[j].SeisOFoS.SlidingReinPir < this.Section.WallStructure.seisOFoS.SlidingReinPir) {
                         this.Section.WallStructure.seisOFoS.SlidingReinPir = this.Section.WallStructure.Reinforcing[j].SeisOFoS.SlidingReinPir;
                     }
+                }
+                if (!this.Section.WallStructure.Reinforcing[j].Intermediate && this.Section.WallStructure.Reinforcing[j].Pullout / this.Section.WallStructure.Reinforcing[j].Tmax_po < this.Section.WallStructure.OFoS.Pullout) {
+                    this.Section.WallStructure.OFoS.Pullout = this.Section.WallStructure.Reinforcing[j].Pullout / this.Section.WallStructure.Reinforcing[j].Tmax_po;
                 }
                 this.Section.WallStructure.TotalPullout += this.Section.WallStructure.Reinforcing[j].Pullout;
                 if (GlobalVar.Preferences.BlockShearInTotalPullout) {

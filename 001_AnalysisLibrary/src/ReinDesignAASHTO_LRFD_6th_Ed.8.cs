@@ -480,6 +480,7 @@ namespace AnalysisLibrary
 			// 1000 acts as "no governing value yet", and each loop below only lowers it.
 			WallStructure.OFoS.SlidingRein = 1000;
 			WallStructure.OFoS.ConnPeak = 1000;
+			WallStructure.OFoS.Pullout = 1000;
 			WallStructure.seisOFoS.SlidingRein = 1000;
 			WallStructure.seisOFoS.SlidingReinPae = 1000;
 			WallStructure.seisOFoS.SlidingReinPir = 1000;
@@ -491,6 +492,8 @@ namespace AnalysisLibrary
 				{
 					if (WallStructure.Reinforcing[i].OFoS.SlidingRein < WallStructure.OFoS.SlidingRein)
 						WallStructure.OFoS.SlidingRein = WallStructure.Reinforcing[i].OFoS.SlidingRein;
+					if (WallStructure.Reinforcing[i].Pullout / WallStructure.Reinforcing[i].Tmax_po < WallStructure.OFoS.Pullout)
+						WallStructure.OFoS.Pullout = WallStructure.Reinforcing[i].Pullout / WallStructure.Reinforcing[i].Tmax_po;
 				}
 				if (WallStructure.Seismic.SeismicOn)
 				{

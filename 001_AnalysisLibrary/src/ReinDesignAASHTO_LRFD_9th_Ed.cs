@@ -150,30 +150,43 @@ namespace AnalysisLibrary
         GetBaseShear();
 
         SetSlidingLength();
-        SetGeogridLayout();
 
-        // Sv must be set on every layer before the stiffness terms below, because GetSLocal,
-        // GetSLocalAvg and GetPHILocal all divide by it.
-        for (int i = 0; i < WallStructure.Reinforcing.Count; i++)
-          WallStructure.Reinforcing[i].Sv = GetReinforcingSv(i);
+        // The stiffness Tmax is known only once every layer is placed. While it overstresses a
+        // layer, the layers are placed again one course closer, as TestLayer does for a failing
+        // primary layer.
+        while (true)
+        {
+          SetGeogridLayout();
 
-        (WallStructure.InternalEP as EarthPressureSStiffness).Kavh = (WallStructure.InternalEP as EarthPressureSStiffness).CalcKavh(); 
-        (WallStructure.InternalEP as EarthPressureSStiffness).Ka = (WallStructure.InternalEP as EarthPressureSStiffness).CalcKa(); 
-        (WallStructure.InternalEP as EarthPressureSStiffness).Kabh = (WallStructure.InternalEP as EarthPressureSStiffness).CalcKabh(); 
+          // Sv must be set on every layer before the stiffness terms below, because GetSLocal,
+          // GetSLocalAvg and GetPHILocal all divide by it.
+          for (int i = 0; i < WallStructure.Reinforcing.Count; i++)
+            WallStructure.Reinforcing[i].Sv = GetReinforcingSv(i);
 
-        (WallStructure.InternalEP as EarthPressureSStiffness).Sglobal = GetSglobal();
-        (WallStructure.InternalEP as EarthPressureSStiffness).Ff = GetFacingStiffnessParameter();
-        (WallStructure.InternalEP as EarthPressureSStiffness).PHIfs = GetFacingStiffness();
-        GetJi();
-        GetSLocal();
-        (WallStructure.InternalEP as EarthPressureSStiffness).PHIg = GetPHIglobal();
-        (WallStructure.InternalEP as EarthPressureSStiffness).PHIfb = GetPHIFacingBatter();
-        GetSLocalAvg();
-        GetPHILocal();
-        (WallStructure.InternalEP as EarthPressureSStiffness).PHIc = GetPHIc();
-        (WallStructure.InternalEP as EarthPressureSStiffness).zb = Getzb();
-        GetDtmax(WallStructure.Reinforcing);
-        GetTmax(WallStructure.Reinforcing);
+          (WallStructure.InternalEP as EarthPressureSStiffness).Kavh = (WallStructure.InternalEP as EarthPressureSStiffness).CalcKavh(); 
+          (WallStructure.InternalEP as EarthPressureSStiffness).Ka = (WallStructure.InternalEP as EarthPressureSStiffness).CalcKa(); 
+          (WallStructure.InternalEP as EarthPressureSStiffness).Kabh = (WallStructure.InternalEP as EarthPressureSStiffness).CalcKabh(); 
+
+          (WallStructure.InternalEP as EarthPressureSStiffness).Sglobal = GetSglobal();
+          (WallStructure.InternalEP as EarthPressureSStiffness).Ff = GetFacingStiffnessParameter();
+          (WallStructure.InternalEP as EarthPressureSStiffness).PHIfs = GetFacingStiffness();
+          GetJi();
+          GetSLocal();
+          (WallStructure.InternalEP as EarthPressureSStiffness).PHIg = GetPHIglobal();
+          (WallStructure.InternalEP as EarthPressureSStiffness).PHIfb = GetPHIFacingBatter();
+          GetSLocalAvg();
+          GetPHILocal();
+          (WallStructure.InternalEP as EarthPressureSStiffness).PHIc = GetPHIc();
+          (WallStructure.InternalEP as EarthPressureSStiffness).zb = Getzb();
+          GetDtmax(WallStructure.Reinforcing);
+          GetTmax(WallStructure.Reinforcing);
+
+          if (GlobalVar.Preferences.FixedReinforcingSpacing || LTE(WMaxSpacing, blockHeight) ||
+            WallStructure.Reinforcing.TrueForAll(rein => rein.Intermediate || rein.Tmax < Math.Min(rein.TAllow, rein.Conn)))
+            break;
+
+          WMaxSpacing -= blockHeight;
+        }
 
         // Lengths and checks below index the last layer, so an empty list cannot continue.
         if (WallStructure.Reinforcing.Count == 0)
@@ -920,6 +933,9 @@ namespace AnalysisLibrary
           reinforceing.PHIlocal * (Section.WallStructure.InternalEP as EarthPressureSStiffness).PHIc;
 
         reinforceing.Tmax *= 1000;
+
+        // The stiffness Tmax is also the demand of the pullout and connection checks.
+        reinforceing.Tmax_po = reinforceing.Tmax_cn = reinforceing.Tmax;
       }
     }
 
@@ -1247,6 +1263,7 @@ namespace AnalysisLibrary
       // 1000 is a sentinel for the minimum searches below; it stays if no layer lowers it.
       WallStructure.OFoS.SlidingRein = 1000;
       WallStructure.OFoS.ConnPeak = 1000;
+      WallStructure.OFoS.Pullout = 1000;
 
       WallStructure.seisOFoS.SlidingRein = 1000;
       WallStructure.seisOFoS.SlidingReinPae = 1000;
@@ -1259,6 +1276,9 @@ namespace AnalysisLibrary
       {
         if (!WallStructure.Reinforcing[i].Intermediate && WallStructure.Reinforcing[i].OFoS.SlidingRein < WallStructure.OFoS.SlidingRein)
           WallStructure.OFoS.SlidingRein = WallStructure.Reinforcing[i].OFoS.SlidingRein;
+
+        if (!WallStructure.Reinforcing[i].Intermediate && WallStructure.Reinforcing[i].Pullout / WallStructure.Reinforcing[i].Tmax_po < WallStructure.OFoS.Pullout)
+          WallStructure.OFoS.Pullout = WallStructure.Reinforcing[i].Pullout / WallStructure.Reinforcing[i].Tmax_po;
 
         if (WallStructure.Seismic.SeismicOn)
         {
