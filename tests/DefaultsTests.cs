@@ -24,6 +24,7 @@ namespace Tests
             Directory.Delete(dir, true);
             GlobalVar.DefaultPath = Saved[0];
             GlobalVar.SoftwareVendor = Saved[1];
+            Util.EngUnits = true;
         }
 
         [Fact]
@@ -141,6 +142,7 @@ namespace Tests
                 Assert.Equal(0.4, soil.VoidRatio, 1e-6);
                 Assert.Equal(2.68, soil.SpecificGravity, 1e-6);
                 Assert.Equal(1, soil.SelectedSoilItemIndex);
+                Assert.Equal(Util.Radians(45), soil.CrushedStoneAngle, 1e-6);
                 var pad = new Soils();
                 pad.ReadDefaults(pad, "levelingPadGravel");
                 Assert.Equal(Util.Radians(40), pad.Phi, 1e-6);
@@ -149,6 +151,28 @@ namespace Tests
                 var foundation = new Soils();
                 foundation.ReadDefaults(foundation, "foundationSoil");
                 Assert.Equal(0.7, foundation.FrictionFactors, 1e-6);
+                foreach (string zone in new[] { "levelingPadConcrete", "defaultLevelingPadConcrete" })
+                {
+                    pad.ReadDefaults(pad, zone);
+                    Assert.Equal(Util.Radians(40), pad.Phi, 1e-6);
+                }
+                soil.ReadDefaults(soil, "defaultInternalSoil");
+                Assert.Equal(Util.Radians(45), soil.CrushedStoneAngle, 1e-6);
+
+                // In SI the coded defaults are the US ones converted.
+                Util.EngUnits = false;
+                prefs.ReadDefaults(prefs);
+                Assert.Equal(new[] { Util.pcf_kNm3(100), Util.pcf_kNm3(100) }, new[] { prefs.SoilWedgeDensity, prefs.NoFinesConcreteDensity }, new FloatTolerance());
+                foreach (string zone in new[] { "internalSoil", "defaultFoundationSoil" })
+                {
+                    soil.ReadDefaults(soil, zone);
+                    Assert.Equal(18.85, soil.Gamma, 1e-5);
+                }
+                foreach (string zone in new[] { "levelingPadConcrete", "defaultLevelingPadConcrete" })
+                {
+                    pad.ReadDefaults(pad, zone);
+                    Assert.Equal(new[] { Util.pcf_kNm3(140), Util.psf_kNm2(28800) }, new[] { pad.Gamma, pad.Coh }, new FloatTolerance());
+                }
 
                 var section = new Section("S");
                 GlobalVar.UpdateCap = false;

@@ -74,6 +74,8 @@ namespace Tests
             Section deleted = Wall.Make("Deleted", TDesignMethod.NCMA_09_3rd_Ed);
             deleted.SetDeleted();
             project.Sections.AddRange(new[] { Wall.Make("A", TDesignMethod.LRFD_9th_Ed), deleted, Wall.Make("B", TDesignMethod.CAN_CSA_S6_6th_Ed) });
+            project.Sections[0].WallStructure.LevelingPad = LevelingPdTypes.lpNone;   // B keeps its concrete pad
+            project.Sections[0].WallStructure.Reinforcing[0].Reintype = TReinTypes.rfsecondary;
             GlobalVar.NoFines = true;
             GlobalVar.NoFinesLength = 2.5;
             return project;
@@ -128,6 +130,7 @@ namespace Tests
                     Assert.Equal(want.BlockList, got.BlockList);
                     Assert.Equal(w.Geometry.Batter, g.Geometry.Batter);
                     Assert.Equal(w.Geometry.LiveLoad, g.Geometry.LiveLoad);
+                    Assert.Equal(w.LevelingPad, g.LevelingPad);
                     Assert.Equal(w.InternalSoil.Phi, g.InternalSoil.Phi);
                     Assert.Equal(4000, g.FoundationSoil.AllowableBearing);
                     Assert.Equal(5000, g.FoundationSoil.AllowableBearingSeis);
@@ -158,6 +161,7 @@ namespace Tests
                     Assert.Equal(wl.ReinOrigin, gl.ReinOrigin);
                     Assert.Equal(wl.Lngth, gl.Lngth);
                     Assert.Equal(wl.Sv, gl.Sv);
+                    Assert.Equal(wl.Reintype, gl.Reintype);
                     Assert.Equal(2.5, gl.OFoS.Pullout);
                     Assert.Equal(wl.Tult_M, gl.Tult_M, 9);
                     Assert.Equal(wl.ConnRec.PeakSlope1, gl.ConnRec.PeakSlope1);
@@ -199,6 +203,13 @@ namespace Tests
                 Assert.Equal(new[] { "F12", "F24" }, back.Sections[0].BlockList);
                 Assert.Equal("Grid 2000", back.Sections[0].PrimaryGrid);
                 Assert.True(back.Sections[1].Deleted);
+                WallStructure w = saved.Sections[0].WallStructure, g = back.Sections[0].WallStructure;
+                Assert.Equal(2, g.Geometry.Ht);
+                Assert.Equal(w.InternalSoil.Phi, g.InternalSoil.Phi);
+                Assert.Equal(LevelingPdTypes.lpNone, g.LevelingPad);
+                Assert.Equal(3, g.WallRows.Count);
+                Assert.Equal(new[] { "Face 12", "Face 24" }, g.WallRows[2].Blocks.ConvertAll(b => b.BlockName));
+                Assert.Equal(4.5, Assert.Single(g.Reinforcing).Lngth);
             }
             finally
             {

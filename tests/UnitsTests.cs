@@ -20,6 +20,7 @@ namespace Tests
                 Assert.Equal(0.5, Util.in_ft(6.0), 9);
                 Assert.Equal(2.0, Util.ft_mt(2.0), 9);
                 Assert.Equal(35.313, Util.mt3_ft3(1.0), 3);
+                Assert.Equal(0.0254, Util.intomt);
                 Assert.Equal(1.0, Util.mt3(35.313), 6);
                 Assert.Equal(" ft", Util.tLen);
                 Assert.Equal(" lbf/ft3", Util.tPcf);

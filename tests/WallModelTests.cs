@@ -16,6 +16,9 @@ namespace Tests
         public void SectionCopyIsIndependentOfItsSource(TDesignMethod method)
         {
             Section source = Wall.Make("A", method);
+            source.ZeroDelta = true;
+            source.UniformDesign = true;
+            source.Width = 2.5;
             WallStructure src = source.WallStructure;
             var copy = new Section("B", source);
             WallStructure wall = copy.WallStructure;
@@ -23,6 +26,7 @@ namespace Tests
             Assert.Equal("B", copy.SectionName);
             Assert.Equal(method, copy.DesignMethod);
             Assert.Equal("Grid 2000", copy.PrimaryGrid);
+            Assert.Equal(new object[] { true, true, 2.5 }, new object[] { copy.ZeroDelta, copy.UniformDesign, copy.Width });
             Assert.Same(source.BlockList, copy.BlockList);   // the code shares the block list
             Assert.Equal(src.Geometry.Batter, wall.Geometry.Batter);
             Assert.Equal(4000, wall.FoundationSoil.AllowableBearing);
@@ -74,10 +78,15 @@ namespace Tests
 
             // ReplaceBlock: F12 becomes a 24 in. unit, the unit behind it moves back.
             WallBlocks f24 = Wall.Unit(1, 120);
+            f24.ConcreteSlope = Util.Radians(20);
+            f24.ConcreteIntercept_M = 700;
             row.ReplaceBlock(row.Blocks[0], f24, row.BlockOrigin, section);
             Assert.Equal(new[] { "Face 24", "Face 24" }, row.Blocks.ConvertAll(b => b.BlockName));
             Assert.NotSame(f24, row.Blocks[0]);
+            Assert.Equal(Util.Radians(20), row.Blocks[0].ConcreteSlope);
+            Assert.Equal(700, row.Blocks[0].ConcreteIntercept_M, 9);
             Assert.Equal(2 * d24, row.Length, 9);
+            Assert.Equal(125, row.Density_M, 9);
             Assert.Equal(d24, row.CenterOfGravity_M, 9);
             Assert.Equal(row.BlockOrigin.X + d24, row.Blocks[1].BlockOrigin.X, 5);
             Assert.Equal("Face 24", row.BlockName);
@@ -113,9 +122,22 @@ namespace Tests
             Assert.Equal(row.RowID, third.RowID);
             Assert.Equal(row.Length, third.Length);
             Assert.Equal(120, third.Density_M, 9);
+            Assert.Equal(Util.Radians(20), third.ConcreteSlope);
             Assert.Equal(row.BlockOrigin, third.BlockOrigin);
             var shortRow = new Row(Wall.Unit(0)) { Blocks = new List<BlockRec> { Wall.Unit(0) } };
             Assert.Equal("Block Counts do not match", Assert.Throws<Exception>(() => shortRow.CopyRow(row)).Message);
+        }
+
+        [Fact]
+        public void BlockCopyAndUpdateKeepTheConcreteLine()
+        {
+            WallBlocks source = Wall.Unit(0);
+            source.ConcreteSlope = Util.Radians(20);
+            var copied = new BlockRec();
+            copied.Copy(source);
+            var updated = new BlockRec();
+            updated.Update(updated, source);
+            Assert.Equal(new[] { Util.Radians(20), Util.Radians(20) }, new[] { copied.ConcreteSlope, updated.ConcreteSlope });
         }
     }
 }

@@ -301,6 +301,8 @@ namespace AnalysisLibrary
             maxshearnormal_m = blocks.maxshearnormal_m;
             StoneSlope = blocks.StoneSlope;
             stoneintercept_m = blocks.stoneintercept_m;
+            ConcreteSlope = blocks.ConcreteSlope;
+            concreteintercept_m = blocks.concreteintercept_m;
             granular_v = blocks.granular_v;
             granular_m = blocks.granular_m;
             _granularCg = blocks._granularCg;
@@ -376,7 +378,7 @@ namespace AnalysisLibrary
                 maxshearnormal_m = source.maxshearnormal_m;
                 StoneSlope = source.StoneSlope;
                 stoneintercept_m = source.stoneintercept_m;
-                ConcreteSlope = source.StoneSlope;
+                ConcreteSlope = source.ConcreteSlope;
                 concreteintercept_m = source.concreteintercept_m;
                 BlockFlags = source.BlockFlags;
                 voidarea_m = source.voidarea_m;
@@ -442,7 +444,7 @@ namespace AnalysisLibrary
             original.maxshearnormal_m = source.maxshearnormal_m;
             original.StoneSlope = source.StoneSlope;
             original.stoneintercept_m = source.stoneintercept_m;
-            original.ConcreteSlope = source.StoneSlope;
+            original.ConcreteSlope = source.ConcreteSlope;
             original.concreteintercept_m = source.concreteintercept_m;
             original.BlockFlags = source.BlockFlags;
             original.voidarea_m = source.voidarea_m;

@@ -472,7 +472,7 @@ public class Preferences
         preferences.SoilWedgeCohesion =
             parser.CodeParser(ini.IniReadValue("Preference", prefix + "SoilWedgeCohesion", "0"));
         preferences.SoilWedgeDensity =
-            parser.CodeParser(ini.IniReadValue("Preference", prefix + "SoilWedgeDensity", "100"));
+            parser.CodeParser(ini.IniReadValue("Preference", prefix + "SoilWedgeDensity", Util.pcf_kNm3(100d).ToString(CultureInfo.InvariantCulture)));
         // Density must stay positive. A stored value of 0 or less falls back to 100 pcf, converted
         // through Util.pcf_kNm3.
         if (preferences.SoilWedgeDensity <= 0d) preferences.SoilWedgeDensity = Util.pcf_kNm3(100d);
@@ -483,7 +483,7 @@ public class Preferences
         preferences.NoFinesCohesion =
             parser.CodeParser(ini.IniReadValue("Preference", prefix + "NoFinesCohesion", "1000"));
         preferences.NoFinesConcreteDensity =
-            parser.CodeParser(ini.IniReadValue("Preference", prefix + "NoFinesConcrete", "100"));
+            parser.CodeParser(ini.IniReadValue("Preference", prefix + "NoFinesConcrete", Util.pcf_kNm3(100d).ToString(CultureInfo.InvariantCulture)));
         // Same positivity rule as the soil wedge density, with the same 100 pcf fallback.
         if (preferences.NoFinesConcreteDensity <= 0d) preferences.NoFinesConcreteDensity = Util.pcf_kNm3(100d);
 

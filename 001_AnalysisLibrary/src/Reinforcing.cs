@@ -417,6 +417,7 @@ namespace AnalysisLibrary
             // on a block layer.
             Intermediate = items.GetValue("Intermediate", false);
             IsOnBlockLayer = items.GetValue("IsOnBlockLayer", false);
+            Reintype = (TReinTypes)items.GetValue("Reintype", 0);
         }
 
         public override void SaveObjectData(cSaveItems items)
@@ -445,6 +446,7 @@ namespace AnalysisLibrary
             SeisOFoS.SaveObjectData(items.AddObject("SeisFoS"));
             items.AddValue("Intermediate", Intermediate);
             items.AddValue("IsOnBlockLayer", IsOnBlockLayer);
+            items.AddValue("Reintype", (int)Reintype);
         }
     }
 }

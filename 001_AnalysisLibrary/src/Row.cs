@@ -395,13 +395,16 @@ namespace AnalysisLibrary
 
             double ln = 0;
             double gr = 0;
+            double dn = 0;
             for (var r = 0; r < Blocks.Count; r++)
             {
                 ln += Blocks[r].Depth_M;
                 gr += Blocks[r].VoidArea_M;
+                dn += Blocks[r].Density_M * Blocks[r].Depth_M;
             }
 
             Length = ln;
+            Density_M = dn / ln;
             Granular_V = gr;
             // With several blocks the centre of gravity is half the total length, e.g. depths 0.6
             // and 0.3 give 0.45; a single block keeps its own concrete centre of gravity.

@@ -79,6 +79,7 @@ namespace AnalysisLibrary
             // either section changes both.
             BlockList = section.BlockList;
             BlockWidth = section.BlockWidth;
+            Width = section.Width;
 
             // Units come from the global setting at the time of the copy, not from the source
             // section.
@@ -87,6 +88,8 @@ namespace AnalysisLibrary
             VertInterface = section.VertInterface;
             NCMAVerticalForceActive = section.NCMAVerticalForceActive;
             NCMAVerticalForceZero = section.NCMAVerticalForceZero;
+            ZeroDelta = section.ZeroDelta;
+            UniformDesign = section.UniformDesign;
             ForceReinforcing = section.ForceReinforcing;
             SelectFill = section.SelectFill;
             PrimaryGrid = section.PrimaryGrid;

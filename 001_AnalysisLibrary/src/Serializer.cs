@@ -18,11 +18,10 @@ namespace AnalysisLibrary
         {
             var options = new JsonSerializerOptions
             {
-                WriteIndented = true
+                WriteIndented = true,
+                IncludeFields = true
             };
 
-            // System.Text.Json writes only public properties by default, so public fields on the
-            // saved types are left out.
             var jsonString = JsonSerializer.Serialize(objectToSerialize, options);
             // Replaces any existing file with the same name.
             File.WriteAllText(filename, jsonString);
@@ -39,7 +38,7 @@ namespace AnalysisLibrary
                 // open file and read all text
                 var jsonString = File.ReadAllText(filename);
 
-                objectToSerialize = JsonSerializer.Deserialize<ObjectToSerialize>(jsonString);
+                objectToSerialize = JsonSerializer.Deserialize<ObjectToSerialize>(jsonString, new JsonSerializerOptions { IncludeFields = true });
             }
             catch (System.Exception excep)
             {

@@ -255,7 +255,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "internalSoilsGamma", "120"));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "internalSoilsGamma", externalSoilMetricGamma.ToString()));
                     //
                     //Restore the value of internalSoil VoidRatio from the defaults file
                     //
@@ -267,7 +267,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of CrushedStoneAngle from the defaults file
                     //
-                    soil.CrushedStoneAngle = Parser.CodeParser(fIni.IniReadValue("Soils", "CrushedStoneAngle", Util.Radians(45).ToString("F1")));
+                    soil.CrushedStoneAngle = Parser.CodeParser(fIni.IniReadValue("Soils", "CrushedStoneAngle", Util.Radians(45).ToString(System.Globalization.CultureInfo.InvariantCulture)));
                     //
                     //Restore the value of CrushedStoneOffset from the defaults file
                     //
@@ -376,15 +376,15 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Phi from the defaults file
                     //
-                    soil.Phi = Parser.CodeParser(fIni.IniReadValue("Soils", "levelingPadSoilsPhiConcrete", Util.Radians(40).ToString("F2")));
+                    soil.Phi = Parser.CodeParser(fIni.IniReadValue("Soils", "levelingPadSoilsPhiConcrete", Util.Radians(40).ToString(System.Globalization.CultureInfo.InvariantCulture)));
                     //
                     //Restore the value of Coh from the defaults file
                     //
-                    soil.Coh = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "levelingPadSoilsCohConcrete", "28800"));
+                    soil.Coh = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "levelingPadSoilsCohConcrete", Util.psf_kNm2(28800).ToString(System.Globalization.CultureInfo.InvariantCulture)));
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "levelingPadSoilsGammaConcrete", "140"));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "levelingPadSoilsGammaConcrete", Util.pcf_kNm3(140).ToString(System.Globalization.CultureInfo.InvariantCulture)));
                     //
                     //Restore the value of levelingPadSoil VoidRatio from the defaults file
                     //
@@ -494,7 +494,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of CrushedStoneAngle from the defaults file
                     //
-                    soil.CrushedStoneAngle = Parser.CodeParser(fIni.IniReadValue("Soils", "CrushedStoneAngle", Util.Radians(45).ToString("F1")));
+                    soil.CrushedStoneAngle = Parser.CodeParser(fIni.IniReadValue("Soils", "CrushedStoneAngle", Util.Radians(45).ToString(System.Globalization.CultureInfo.InvariantCulture)));
                     //
                     //Restore the value of CrushedStoneOffset from the defaults file
                     //
@@ -541,7 +541,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultFoundationSoilsGamma", "120"));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultFoundationSoilsGamma", externalSoilMetricGamma.ToString()));
                     //
                     //Restore the value of defaultFoundationSoil VoidRatio from the defaults file
                     //
@@ -617,15 +617,15 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Phi from the defaults file
                     //
-                    soil.Phi = Parser.CodeParser(fIni.IniReadValue("Soils", "defaultLevelingPadSoilsPhiConcrete", Util.Radians(40).ToString("F2")));
+                    soil.Phi = Parser.CodeParser(fIni.IniReadValue("Soils", "defaultLevelingPadSoilsPhiConcrete", Util.Radians(40).ToString(System.Globalization.CultureInfo.InvariantCulture)));
                     //
                     //Restore the value of Coh from the defaults file
                     //
-                    soil.Coh = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultLevelingPadSoilsCohConcrete", "28800"));
+                    soil.Coh = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultLevelingPadSoilsCohConcrete", Util.psf_kNm2(28800).ToString(System.Globalization.CultureInfo.InvariantCulture)));
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultLevelingPadSoilsGammaConcrete", "140"));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultLevelingPadSoilsGammaConcrete", Util.pcf_kNm3(140).ToString(System.Globalization.CultureInfo.InvariantCulture)));
                     //
                     //Restore the value of defaultLevelingSoil VoidRatio from the defaults file
                     //

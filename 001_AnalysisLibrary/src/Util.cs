@@ -23,7 +23,7 @@ namespace AnalysisLibrary
         public const Double ft3tomt3 = 0.02831657935721365;			  //You need to divide rather than multiple
         public const Double pcftoknm3 = 0.1570874638527647;
 
-		public const Double intomt = 3.65760000001463;                //	By use and standard is 3.657599999999999768e-2
+		public const Double intomt = 0.0254;
 		public const Double intomm = 25.4;						      //	By definition is 25.39995000181486
 		public const Double in2tomm2 = 645.16;
 		public const Double psitoMPa = 0.006894744825494008;

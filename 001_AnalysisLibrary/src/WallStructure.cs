@@ -259,12 +259,7 @@ namespace AnalysisLibrary
             InFillSoil = new Soils(items.GetObjectItems("InFillSoil"));
             SoilWedgeSoil = new Soils(items.GetObjectItems("SoilWedgeSoil"));
 
-            int nLevelingPad = items.GetValue("LevelingPad", 0);
-
-            if (nLevelingPad == 0)
-                this.LevelingPad = LevelingPdTypes.lpGravel;
-            else
-                this.LevelingPad = LevelingPdTypes.lpConcrete;
+            this.LevelingPad = (LevelingPdTypes)items.GetValue("LevelingPad", 0);
 
             SelectFill = items.GetValue("SelectFill", false);
             CrushStoneOverBlock = items.GetValue("CrushStoneOverBlock", false);
@@ -324,10 +319,7 @@ namespace AnalysisLibrary
             InFillSoil.SaveObjectData(items.AddObject("InFillSoil"));
             SoilWedgeSoil.SaveObjectData(items.AddObject("SoilWedgeSoil"));
 
-            if (this.LevelingPad == LevelingPdTypes.lpConcrete)
-                items.AddValue("LevelingPad", 1);
-            else
-                items.AddValue("LevelingPad", 0);
+            items.AddValue("LevelingPad", (int)this.LevelingPad);
             items.AddValue("SelectFill", SelectFill);
             items.AddValue("CrushStoneOverBlock", CrushStoneOverBlock);
 
