@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using AnalysisLibrary;
@@ -86,6 +87,23 @@ namespace Tests
             new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmReCalc);
 
             Assert.Equal(designed, Factors(section.WallStructure));
+        }
+
+        // The unreinforced stack above the top layer is checked as a small gravity wall, and an
+        // LRFD stack by its own LRFD checks: the designed 1.33 ft stack passes, while a 7.33 ft
+        // stack left by moving the top layer down to 6.67 ft flags the row under that layer.
+        [Fact]
+        public void LrfdTopStackFlagsTheRowUnderTheTopLayerOnlyWhenItFails()
+        {
+            Section section = Layout(TDesignMethod.LRFD_6th_Ed);
+            WallStructure wall = section.WallStructure;
+            Assert.All(wall.WallRows, row => Assert.True(row.Gr_Overturning));
+
+            PointF top = wall.Reinforcing[0].ReinOrigin;
+            wall.Reinforcing[0].ReinOrigin = new PointF(top.X, wall.WallRows[11].BlockOrigin.Y);
+            AnalysisLibrary.Routines.Routines.CheckTopOfWall(section, wall);
+
+            Assert.Equal(new[] { wall.WallRows[12] }, wall.WallRows.Where(row => !row.Gr_Overturning));
         }
     }
 }

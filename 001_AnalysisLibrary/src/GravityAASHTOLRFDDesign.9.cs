@@ -43,8 +43,9 @@ namespace AnalysisLibrary
             bool bearingOK = true;
             // The pad checks run only when rows exist and the design height is within half a block
             // of the full height. For example, with Ht 3.0 and a block height of 0.2, any DesignHt
-            // of at least 2.9 counts as the bottom of the wall.
-            if (this.WallStructure.WallRows.Count > 0 && Routines.Routines.GTE(this.WallStructure.Geometry.DesignHt, (this.WallStructure.Geometry.Ht - (Routines.Routines.GetBlockHeight() / 2.0))))
+            // of at least 2.9 counts as the bottom of the wall. A top-of-wall check stands on the
+            // top layer, not on the pad, so it skips them, as the NCMA gravity check does.
+            if (this.WallStructure.WallRows.Count > 0 && Routines.Routines.GTE(this.WallStructure.Geometry.DesignHt, (this.WallStructure.Geometry.Ht - (Routines.Routines.GetBlockHeight() / 2.0))) && (!GlobalVar.CheckTopOfWall))
             {
                 // Turns on the flag for the pad calculations. It is cleared again after this
                 // block, so later passes go back to base-of-wall behaviour.

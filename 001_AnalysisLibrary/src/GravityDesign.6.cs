@@ -512,6 +512,15 @@ namespace AnalysisLibrary
                 resultsData.LenYC[10] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
                 resultsData.LenYC[11] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
                 resultsData.LenYC[25] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
+                // In a top-of-wall check GradeTop.Y is the stack height but BottomBack.Y is the
+                // elevation of the top layer, so the arms come from DesignHt, as the toe arms do.
+                if (GlobalVar.CheckTopOfWall)
+                {
+                    resultsData.LenYC[9] = WallStructure.Geometry.DesignHt / 3.0;
+                    resultsData.LenYC[10] = WallStructure.Geometry.DesignHt / 2.0;
+                    resultsData.LenYC[11] = WallStructure.Geometry.DesignHt / 2.0;
+                    resultsData.LenYC[25] = WallStructure.Geometry.DesignHt / 2.0;
+                }
                 // This is the same -|a - b| form, with a = GradeTop.Y / 2 and b = halfWidth. With
                 // a grade top of 5 and a half width of 2, the result is -0.5.
                 resultsData.LenXC[12] = (WallStructure.GeoPts.GradeTop.Y / 2f > halfWidth) ? (halfWidth - WallStructure.GeoPts.GradeTop.Y / 2f) : (WallStructure.GeoPts.GradeTop.Y / 2f - halfWidth);

@@ -1717,7 +1717,8 @@ namespace AnalysisLibrary.Routines
 				wallStructure.OFoS = new FactorsOfSafety(false);
 			}
 			// 100 is a placeholder value. The recalculation overwrites it, so a method without a
-			// gravity design keeps 100.
+			// gravity design keeps 100; the LRFD and CSA designs write none, and their top stack is
+			// judged by the result of their own checks.
 			wallStructure.OFoS.Gr_Overturning = 100.0;
 			ResetGravityOverturning(wallStructure);
 			wallStructure.TopDesignCheck = true;
@@ -1779,9 +1780,10 @@ namespace AnalysisLibrary.Routines
 			Soils savedSoil = new Soils(wallStructure.ExternalSoil);
 			wallStructure.ExternalSoil.Copy(wallStructure.InternalSoil);
 			wallStructure.Geometry.Ht = wallStructure.Geometry.DesignHt;
+			bool topStackOk = true;
 			if (design != null)
 			{
-				design.Calculate(TCalcMode.cmReCalc);
+				topStackOk = design.Calculate(TCalcMode.cmReCalc);
 			}
 			wallStructure.TopDesignCheck = false;
 			GlobalVar.Gravity = false;
@@ -1790,7 +1792,7 @@ namespace AnalysisLibrary.Routines
 			section.WallStructure.OFoS.Gr_Overturning = wallStructure.OFoS.Gr_Overturning;
 			wallStructure.ResultData.TW_FS_Overturning = wallStructure.OFoS.Gr_Overturning;
 			// Marks the first row below the top reinforcement when the top overturning factor
-			// falls under the required value.
+			// falls under the required value, or when an LRFD or CSA top stack fails its checks.
 			for (int i = 0; i < wallStructure.WallRows.Count; i++)
 			{
 				if (!(wallStructure.WallRows[i].BlockOrigin.Y >= topReinY))
@@ -1799,7 +1801,7 @@ namespace AnalysisLibrary.Routines
 					break;
 				}
 			}
-			if (wallStructure.OFoS.Gr_Overturning < section.WallStructure.IFoS.Gr_Overturning)
+			if (wallStructure.OFoS.Gr_Overturning < section.WallStructure.IFoS.Gr_Overturning || ((section.DesignMethod & TDesignMethod.AASHTO_LRFD) != 0 && !topStackOk))
 			{
 				wallStructure.WallRows[rowIndex].Gr_Overturning = false;
 			}
