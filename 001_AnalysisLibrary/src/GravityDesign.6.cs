@@ -504,14 +504,6 @@ namespace AnalysisLibrary
                     num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
                     resultsData.LenXC[25] = halfWidth - num;
                 }
-                // The no-pad water case also requires the base to lie below the front elevation.
-                if (WallStructure.Geometry.Water && WallStructure.GeoPts.W_ElevBack.Y >= 0f && WallStructure.GeoPts.BottomBack.Y < WallStructure.Geometry.ElevFront)
-                    resultsData.LenYC[9] = CalcEquivalentHt();
-                else
-                    resultsData.LenYC[9] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 3f;
-                resultsData.LenYC[10] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
-                resultsData.LenYC[11] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
-                resultsData.LenYC[25] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
                 // In a top-of-wall check GradeTop.Y is the stack height but BottomBack.Y is the
                 // elevation of the top layer, so the arms come from DesignHt, as the toe arms do.
                 if (GlobalVar.CheckTopOfWall)
@@ -520,6 +512,17 @@ namespace AnalysisLibrary
                     resultsData.LenYC[10] = WallStructure.Geometry.DesignHt / 2.0;
                     resultsData.LenYC[11] = WallStructure.Geometry.DesignHt / 2.0;
                     resultsData.LenYC[25] = WallStructure.Geometry.DesignHt / 2.0;
+                }
+                else
+                {
+                    // The no-pad water case also requires the base to lie below the front elevation.
+                    if (WallStructure.Geometry.Water && WallStructure.GeoPts.W_ElevBack.Y >= 0f && WallStructure.GeoPts.BottomBack.Y < WallStructure.Geometry.ElevFront)
+                        resultsData.LenYC[9] = CalcEquivalentHt();
+                    else
+                        resultsData.LenYC[9] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 3f;
+                    resultsData.LenYC[10] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
+                    resultsData.LenYC[11] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
+                    resultsData.LenYC[25] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
                 }
                 // This is the same -|a - b| form, with a = GradeTop.Y / 2 and b = halfWidth. With
                 // a grade top of 5 and a half width of 2, the result is -0.5.
