@@ -124,5 +124,24 @@ namespace Tests
 
             Assert.Equal(new[] { wall.WallRows[12] }, wall.WallRows.Where(row => !row.Gr_Overturning));
         }
+
+        // With seismic on, the stack's seismic arms are measured within the stack as its static
+        // ones are: a 3.33 ft stack gets a seismic overturning factor below its static one, not
+        // the 100 that negative arms fell back to.
+        [Fact]
+        public void SeismicTopStackOverturningIsTakenWithinTheStack()
+        {
+            Section section = Layout(TDesignMethod.NCMA_09_3rd_Ed);
+            WallStructure wall = section.WallStructure;
+            wall.Seismic.SeismicOn = true;
+            wall.Seismic.FKhext = wall.Seismic.FKhint = 0.15;
+
+            PointF top = wall.Reinforcing[0].ReinOrigin;
+            wall.Reinforcing[0].ReinOrigin = new PointF(top.X, wall.WallRows[5].BlockOrigin.Y);
+            AnalysisLibrary.Routines.Routines.CheckTopOfWall(section, wall);
+
+            Assert.Equal(3.33, wall.ResultData.TW_Height, 2);
+            Assert.InRange(wall.seisOFoS.Gr_Overturning, 0.1, wall.OFoS.Gr_Overturning);
+        }
     }
 }

@@ -218,8 +218,10 @@ namespace AnalysisLibrary
             //H/2, average back soil height (below slope)
             tmpResults.LenX[16] = wallStructure.WallRows[baseIdx].Length +
                                     (wallStructure.Geometry.DesignHt / 2) * Math.Tan(externalEP.FFaceAngle);
-            // Half the back soil height up to the slope intersection.
-            tmpResults.LenY[16] = .5f * (wallStructure.GeoPts.SlopeInt.Y - wallStructure.GeoPts.BottomBack.Y);
+            // Half the back soil height up to the slope intersection; in a top-of-wall check
+            // SlopeInt.Y is already measured in the stack, while BottomBack.Y is the top layer's
+            // elevation.
+            tmpResults.LenY[16] = .5f * (wallStructure.GeoPts.SlopeInt.Y - (GlobalVar.CheckTopOfWall ? 0 : wallStructure.GeoPts.BottomBack.Y));
 
             //H/2, back height above slope
             tmpResults.LenX[17] = tmpResults.LenX[9] / 2f;

@@ -505,7 +505,9 @@ namespace AnalysisLibrary
                     resultsData.LenXC[25] = halfWidth - num;
                 }
                 // In a top-of-wall check GradeTop.Y is the stack height but BottomBack.Y is the
-                // elevation of the top layer, so the arms come from DesignHt, as the toe arms do.
+                // elevation of the top layer, so the arms come from DesignHt, as the toe arms do;
+                // the seismic arms below are measured within the stack too, up to DesignHt and to
+                // the stack's slope intersection SlopeInt.Y.
                 if (GlobalVar.CheckTopOfWall)
                 {
                     resultsData.LenYC[9] = WallStructure.Geometry.DesignHt / 3.0;
@@ -524,21 +526,23 @@ namespace AnalysisLibrary
                     resultsData.LenYC[11] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
                     resultsData.LenYC[25] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
                 }
+                double seismicHt = GlobalVar.CheckTopOfWall ? WallStructure.Geometry.DesignHt : WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y;
+                double seismicSlopeHt = WallStructure.GeoPts.SlopeInt.Y - (GlobalVar.CheckTopOfWall ? 0 : WallStructure.GeoPts.BottomBack.Y);
                 // This is the same -|a - b| form, with a = GradeTop.Y / 2 and b = halfWidth. With
                 // a grade top of 5 and a half width of 2, the result is -0.5.
                 resultsData.LenXC[12] = (WallStructure.GeoPts.GradeTop.Y / 2f > halfWidth) ? (halfWidth - WallStructure.GeoPts.GradeTop.Y / 2f) : (WallStructure.GeoPts.GradeTop.Y / 2f - halfWidth);
-                resultsData.LenYC[12] = 0.5 * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y);
+                resultsData.LenYC[12] = 0.5 * seismicHt;
                 resultsData.LenXC[13] = (WallStructure.GeoPts.GradeTop.Y / 2f > halfWidth) ? (halfWidth - WallStructure.GeoPts.GradeTop.Y / 2f) : (WallStructure.GeoPts.GradeTop.Y / 2f - halfWidth);
                 // Indices 13 to 16 act at 0.6 of the height. Index 12 acts at 0.5.
-                resultsData.LenYC[13] = 0.6 * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y);
+                resultsData.LenYC[13] = 0.6 * seismicHt;
                 num = WallStructure.GeoPts.GradeTop.Y / 2f;
                 resultsData.LenXC[14] = halfWidth - num;
-                resultsData.LenY[14] = 0.6 * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y);
+                resultsData.LenY[14] = 0.6 * seismicHt;
                 num = WallStructure.GeoPts.GradeTop.Y / 2f;
                 resultsData.LenXC[15] = halfWidth - num;
-                resultsData.LenYC[15] = 0.6 * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y);
+                resultsData.LenYC[15] = 0.6 * seismicHt;
                 resultsData.LenXC[16] = resultsData.LenXC[9];
-                resultsData.LenYC[16] = 0.6 * (WallStructure.GeoPts.SlopeInt.Y - WallStructure.GeoPts.BottomBack.Y);
+                resultsData.LenYC[16] = 0.6 * seismicSlopeHt;
                 resultsData.LenXC[17] = resultsData.LenXC[9] / 2.0;
                 resultsData.LenYC[17] = WallStructure.GeoPts.SlopeInt.Y;
             }
