@@ -505,44 +505,36 @@ namespace AnalysisLibrary
                     resultsData.LenXC[25] = halfWidth - num;
                 }
                 // In a top-of-wall check GradeTop.Y is the stack height but BottomBack.Y is the
-                // elevation of the top layer, so the arms come from DesignHt, as the toe arms do;
-                // the seismic arms below are measured within the stack too, up to DesignHt and to
-                // the stack's slope intersection SlopeInt.Y.
+                // elevation of the top layer, so the arms, the seismic ones included, are measured
+                // within the stack: up to DesignHt, as the toe arms are, and to its slope
+                // intersection SlopeInt.Y. Outside it, the no-pad water case of arm 9 also requires
+                // the base to lie below the front elevation.
+                double stackHt = GlobalVar.CheckTopOfWall ? WallStructure.Geometry.DesignHt : WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y;
+                double stackSlopeHt = WallStructure.GeoPts.SlopeInt.Y - (GlobalVar.CheckTopOfWall ? 0 : WallStructure.GeoPts.BottomBack.Y);
                 if (GlobalVar.CheckTopOfWall)
-                {
                     resultsData.LenYC[9] = WallStructure.Geometry.DesignHt / 3.0;
-                    resultsData.LenYC[10] = WallStructure.Geometry.DesignHt / 2.0;
-                    resultsData.LenYC[11] = WallStructure.Geometry.DesignHt / 2.0;
-                    resultsData.LenYC[25] = WallStructure.Geometry.DesignHt / 2.0;
-                }
+                else if (WallStructure.Geometry.Water && WallStructure.GeoPts.W_ElevBack.Y >= 0f && WallStructure.GeoPts.BottomBack.Y < WallStructure.Geometry.ElevFront)
+                    resultsData.LenYC[9] = CalcEquivalentHt();
                 else
-                {
-                    // The no-pad water case also requires the base to lie below the front elevation.
-                    if (WallStructure.Geometry.Water && WallStructure.GeoPts.W_ElevBack.Y >= 0f && WallStructure.GeoPts.BottomBack.Y < WallStructure.Geometry.ElevFront)
-                        resultsData.LenYC[9] = CalcEquivalentHt();
-                    else
-                        resultsData.LenYC[9] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 3f;
-                    resultsData.LenYC[10] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
-                    resultsData.LenYC[11] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
-                    resultsData.LenYC[25] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 2f;
-                }
-                double seismicHt = GlobalVar.CheckTopOfWall ? WallStructure.Geometry.DesignHt : WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y;
-                double seismicSlopeHt = WallStructure.GeoPts.SlopeInt.Y - (GlobalVar.CheckTopOfWall ? 0 : WallStructure.GeoPts.BottomBack.Y);
+                    resultsData.LenYC[9] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) / 3f;
+                resultsData.LenYC[10] = stackHt / 2.0;
+                resultsData.LenYC[11] = stackHt / 2.0;
+                resultsData.LenYC[25] = stackHt / 2.0;
                 // This is the same -|a - b| form, with a = GradeTop.Y / 2 and b = halfWidth. With
                 // a grade top of 5 and a half width of 2, the result is -0.5.
                 resultsData.LenXC[12] = (WallStructure.GeoPts.GradeTop.Y / 2f > halfWidth) ? (halfWidth - WallStructure.GeoPts.GradeTop.Y / 2f) : (WallStructure.GeoPts.GradeTop.Y / 2f - halfWidth);
-                resultsData.LenYC[12] = 0.5 * seismicHt;
+                resultsData.LenYC[12] = 0.5 * stackHt;
                 resultsData.LenXC[13] = (WallStructure.GeoPts.GradeTop.Y / 2f > halfWidth) ? (halfWidth - WallStructure.GeoPts.GradeTop.Y / 2f) : (WallStructure.GeoPts.GradeTop.Y / 2f - halfWidth);
                 // Indices 13 to 16 act at 0.6 of the height. Index 12 acts at 0.5.
-                resultsData.LenYC[13] = 0.6 * seismicHt;
+                resultsData.LenYC[13] = 0.6 * stackHt;
                 num = WallStructure.GeoPts.GradeTop.Y / 2f;
                 resultsData.LenXC[14] = halfWidth - num;
-                resultsData.LenY[14] = 0.6 * seismicHt;
+                resultsData.LenY[14] = 0.6 * stackHt;
                 num = WallStructure.GeoPts.GradeTop.Y / 2f;
                 resultsData.LenXC[15] = halfWidth - num;
-                resultsData.LenYC[15] = 0.6 * seismicHt;
+                resultsData.LenYC[15] = 0.6 * stackHt;
                 resultsData.LenXC[16] = resultsData.LenXC[9];
-                resultsData.LenYC[16] = 0.6 * seismicSlopeHt;
+                resultsData.LenYC[16] = 0.6 * stackSlopeHt;
                 resultsData.LenXC[17] = resultsData.LenXC[9] / 2.0;
                 resultsData.LenYC[17] = WallStructure.GeoPts.SlopeInt.Y;
             }
