@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -106,6 +107,29 @@ namespace Tests
             new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmReCalc);
 
             Assert.Equal(designed, Factors(section.WallStructure));
+        }
+
+        // A re-check with no layers has no top stack to check and leaves no top-of-wall state
+        // behind: a gravity wall designed after it gets the factors it had before it.
+        [Fact]
+        public void RecheckWithNoLayersLeavesTheNextGravityDesignAsItWas()
+        {
+            Func<FactorsOfSafety> gravity = () =>
+            {
+                Section wall = Program.MakeSection(4, TDesignMethod.NCMA_09_3rd_Ed);
+                new SRWStackedSystem(wall, true).Design.Layout(TCalcMode.cmNewCalc);
+                return wall.WallStructure.OFoS;
+            };
+            Section section = Layout(TDesignMethod.AASHTO_17th_Ed);
+            FactorsOfSafety before = gravity();
+            section.WallStructure.Reinforcing = new List<Reinforcing>();
+
+            Exception refused = Assert.Throws<Exception>(() => new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmReCalc));
+
+            Assert.Equal("No reinforcing, aborting calc", refused.Message);
+            FactorsOfSafety after = gravity();
+            Assert.InRange(before.Bearing, 1.0, 100.0);
+            Assert.Equal(new[] { before.Sliding, before.Overturning, before.Bearing }, new[] { after.Sliding, after.Overturning, after.Bearing });
         }
 
         // The unreinforced stack above the top layer is checked as a small gravity wall, and an

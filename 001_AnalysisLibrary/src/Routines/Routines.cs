@@ -1721,15 +1721,14 @@ namespace AnalysisLibrary.Routines
 			// judged by the result of their own checks.
 			wallStructure.OFoS.Gr_Overturning = 100.0;
 			ResetGravityOverturning(wallStructure);
-			wallStructure.TopDesignCheck = true;
-			GlobalVar.CheckTopOfWall = wallStructure.TopDesignCheck;
-			GlobalVar.Gravity = true;
-			double originalHt = wallStructure.Geometry.Ht;
-			// Leaves the Gravity and CheckTopOfWall globals set to true on this early return.
 			if (wallStructure.Reinforcing.Count == 0)
 			{
 				return;
 			}
+			wallStructure.TopDesignCheck = true;
+			GlobalVar.CheckTopOfWall = wallStructure.TopDesignCheck;
+			GlobalVar.Gravity = true;
+			double originalHt = wallStructure.Geometry.Ht;
 			double topReinY = wallStructure.Reinforcing[0].ReinOrigin.Y;
 			int rowIndex = 0;
 			if (GlobalVar.BlockVendor.CompanyName == "ReCon" && GlobalVar.GridVendor == "Tensar-R")
