@@ -247,14 +247,14 @@ namespace AnalysisLibrary
                 BlkTypeOutside = items.GetValue("BlkTypeOutside", "") ?? "";
                 DrawingName = items.GetValue("DrawingName", "") ?? "";
                 LayerName = items.GetValue("LayerName", "") ?? "";
-                LeftHeight = items.GetValue("LeftHeight", 0);
-                RightHeight = items.GetValue("RightHeight", 0);
-                Rotation = items.GetValue("Rotation", 0);
+                LeftHeight = items.GetValue("LeftHeight", 0.0);
+                RightHeight = items.GetValue("RightHeight", 0.0);
+                Rotation = items.GetValue("Rotation", 0.0);
                 // The X and Y values are written into the existing Location object, which every
                 // constructor creates. If Location has been set to null, this throws.
                 Location.X = items.GetValue("LocationX", 0.0);
                 Location.Y = items.GetValue("LocationY", 0.0);
-                CutWidth = items.GetValue("Width", 0);
+                CutWidth = items.GetValue("Width", 0.0);
                 // The label type is saved as its enum name and parsed back here. A name that does
                 // not match a BlockLabelType member makes Enum.Parse throw.
                 string scode = items.GetEnumValue("LabelType", BlockLabelType.Normal.ToString());
