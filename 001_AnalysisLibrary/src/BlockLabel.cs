@@ -34,18 +34,18 @@ namespace AnalysisLibrary
         }
 
         /// <summary>
-        /// This reads the keys "Name", "LongName", "MetricName" and "PictureName", which are not
-        /// the keys that SaveObjectData writes. Null values become empty strings.
+        /// This reads the keys "BlockVendor", "BlockType", "Block_Label" and "Description", which
+        /// are the keys that SaveObjectData writes. Null values become empty strings.
         /// </summary>
         public virtual void LoadObjectData(cSaveItems items)
         {
             if (items != null)
             {
                 BlockLabelID = items.GetValue("BlockLabelID", 0);
-                BlockVendor = items.GetValue("Name", "") ?? "";
-                BlockType = items.GetValue("LongName", "") ?? "";
-                Block_Label = items.GetValue("MetricName", "") ?? "";
-                Description = items.GetValue("PictureName", "") ?? "";
+                BlockVendor = items.GetValue("BlockVendor", "") ?? "";
+                BlockType = items.GetValue("BlockType", "") ?? "";
+                Block_Label = items.GetValue("Block_Label", "") ?? "";
+                Description = items.GetValue("Description", "") ?? "";
             }
         }
 
