@@ -21,11 +21,12 @@ namespace AnalysisLibrary
 		public abstract void Layout(TCalcMode calc);
 
 		/// <summary>
-		/// Section is still null at this point, so setting its design method throws.
+		/// Sets the section's design method to none when a section is present.
 		/// </summary>
 		protected Design()
 		{
-			Section.DesignMethod = TDesignMethod.None;
+			if (Section != null)
+				Section.DesignMethod = TDesignMethod.None;
 		}
 
 		protected Design(Section section)
