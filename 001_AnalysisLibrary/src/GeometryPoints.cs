@@ -118,13 +118,13 @@ namespace AnalysisLibrary
 
         /// <summary>
         /// Copies only the points listed. GradeTopBackHt, GradeZeroPt, the FailurePlane and Crack
-        /// points, the DL2 points and the water flag and elevations keep their old values in the
-        /// target.
+        /// points and the water flag and elevations keep their old values in the target.
         /// </summary>
         public void Copy(GeometryPoints source)
         {
             // Calling this on a struct returned by a property changes only a temporary copy.
             R_BottomBack = source.R_BottomBack;
+            BottomFront = source.BottomFront;
             BottomBack = source.BottomBack;
             BottomFrontLvlPd = source.BottomFrontLvlPd;
             BottomBackLvlPd = source.BottomBackLvlPd;
@@ -136,6 +136,7 @@ namespace AnalysisLibrary
             LLWidth = source.LLWidth;
             DLWidth = source.DLWidth;
             LL2Width = source.LL2Width;
+            DL2Width = source.DL2Width;
             UniformWidth = source.UniformWidth;
             UniformWidth2 = source.UniformWidth2;
             UniformWidth3 = source.UniformWidth3;
@@ -144,6 +145,7 @@ namespace AnalysisLibrary
             LLOffset = source.LLOffset;
             DLOffset = source.DLOffset;
             LL2Offset = source.LL2Offset;
+            DL2Offset = source.DL2Offset;
             UniformOffset = source.UniformOffset;
             UniformOffset2 = source.UniformOffset2;
             UniformOffset3 = source.UniformOffset3;
