@@ -76,6 +76,23 @@ namespace Tests
         }
 
         [Fact]
+        public void SeismicSlidingSumCountsTheWallWeightOnce()
+        {
+            BlockSystem system = Layout(4, TDesignMethod.LRFD_9th_Ed, s =>
+            {
+                s.WallStructure.Seismic.SeismicOn = true;
+                s.WallStructure.Seismic.FKhext = 0.1;
+                return new SRWStackedSystem(s, true);
+            });
+            WallStructure wall = system.Design.Section.WallStructure;
+            Results r = wall.ResultData;
+            LoadFactors f = wall.LoadFactors;
+            // Level wall, no surcharge and no vertical acceleration: units, infill, Pa and Pae.
+            double once = r.Vert[1] * f.GdDc[3] + r.Vert[2] * f.GdEv[3] + (r.Vert[9] + r.Vert[16]) * f.GdEh[2];
+            Assert.Equal(once, r.SumVsLRFD_S1aSldng, 6);
+        }
+
+        [Fact]
         public void MagnumStoneEngineDesignsWhenConstructed()
         {
             Program.SetUp(Path.GetTempPath());

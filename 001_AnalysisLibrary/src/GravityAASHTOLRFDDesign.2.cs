@@ -16,16 +16,16 @@ namespace AnalysisLibrary
         void SumForcesSeismic()
         {
             // The vertical terms below use (1 + FkvExt), not FkvExt. With seismic off, that
-            // multiplier is 2.0. With seismic on and FKvext = 0.1, FkvExt is 1.1 and the
-            // multiplier is 2.1.
-            double FkvExt = 1.0;
+            // multiplier is 1.0. With seismic on and FKvext = 0.1, FkvExt is 0.1 and the
+            // multiplier is 1.1.
+            double FkvExt = 0.0;
 
             // If seismic is on, static loads use an increasing VAeff 
             if (WallStructure.Seismic.SeismicOn)
             {
-                // This replaces the default of 1.0 rather than adding to it. A FKvext of 0
+                // This replaces the default of 0.0. A FKvext of 0
                 // therefore gives the same multiplier as seismic off.
-                FkvExt = (1 + WallStructure.Seismic.FKvext);
+                FkvExt = (WallStructure.Seismic.FKvext);
             }
 
             // This stays 0 for the whole method. The sums that add it get no foundation soil
@@ -127,20 +127,18 @@ namespace AnalysisLibrary
             // the value from the assignment just before it, so moving a block changes what the
             // following sums receive.
             double _Pir_;
-            // This is the factored Horiz[9] load. The branch below and the later horizontal Pir
-            // term both build on it.
+            // This is the factored Horiz[9] load, which the later horizontal Pir term builds on.
             double _Pir_Horiz_Load_ = (WallStructure.ResultData.Horiz[9] * WallStructure.LoadFactors.GdEh[2]);
 
-            // The compared value equals _Pir_Horiz_Load_, so the test is x > 0.5x. For a positive
-            // load the first branch runs. For zero or a negative load the else branch runs. Both
-            // branches give half of the factored Horiz[9].
-            if ((WallStructure.ResultData.Horiz[9] * WallStructure.LoadFactors.GdEh[2]) > (0.5 * _Pir_Horiz_Load_))
+            // As for the foundation sum below, this takes the larger of the factored Vert[9] and
+            // half the factored sum of Vert[9] and Vert[16].
+            if ((WallStructure.ResultData.Vert[9] * WallStructure.LoadFactors.GdEh[2]) > 0.5 * (WallStructure.ResultData.Vert[9] * WallStructure.LoadFactors.GdEh[2] + WallStructure.ResultData.Vert[16] * WallStructure.LoadFactors.GdEh[2]))
             {
-                _Pir_ = 0.5 * WallStructure.ResultData.Horiz[9] * WallStructure.LoadFactors.GdEh[2];
+                _Pir_ = (WallStructure.ResultData.Vert[9] * WallStructure.LoadFactors.GdEh[2]);
             }
             else
             {
-                _Pir_ = 0.5 * _Pir_Horiz_Load_;
+                _Pir_ = 0.5 * (WallStructure.ResultData.Vert[9] * WallStructure.LoadFactors.GdEh[2] + WallStructure.ResultData.Vert[16] * WallStructure.LoadFactors.GdEh[2]);
             }
 
             // In this sum, _Pir_ replaces the Vert[9], Vert[13] and Vert[16] terms, and the
@@ -353,14 +351,12 @@ namespace AnalysisLibrary
                 _Pir_ = (_Pir_Horiz_Load_ / 2) + WallStructure.ResultData.Horiz[12];
             }
 
-            // Horiz[11] appears twice, once factored by GdEs[2] and once unfactored, so it is
-            // counted at (GdEs[2] + 1) times its value.
+            // Horiz[11] is counted once, factored by GdEs[2].
             WallStructure.ResultData.SumForcesDrS_Pir_LRFD_S1a = (
                 WallStructure.ResultData.Horiz[10] * WallStructure.LoadFactors.GdLl[2] +
                 WallStructure.ResultData.Horiz[25] * WallStructure.LoadFactors.GdLl[2] +
                 WallStructure.ResultData.Horiz[11] * WallStructure.LoadFactors.GdEs[2] +
                 _Pir_ +
-                WallStructure.ResultData.Horiz[11] +
                 WallStructure.ResultData.Horiz[22] * 1 +
                 WallStructure.ResultData.Horiz[23] * 1
                 );
@@ -384,10 +380,10 @@ namespace AnalysisLibrary
             }
 
 
-            // This is the value left in SumVsLRFD_S1b and replaces the earlier assignment. Vert[0]
-            // is factored by GdDc here, not GdEv, and _Pir_ replaces Vert[9] and Vert[16].
+            // This is the value left in SumVsLRFD_S1b and replaces the earlier assignment.
+            // _Pir_ replaces Vert[9] and Vert[16].
             WallStructure.ResultData.SumVsLRFD_S1b = (
-                WallStructure.ResultData.Vert[0] * (1 + FkvExt) * WallStructure.LoadFactors.GdDc[2] +
+                WallStructure.ResultData.Vert[0] * (1 + FkvExt) * WallStructure.LoadFactors.GdEv[2] +
                 WallStructure.ResultData.Vert[1] * (1 + FkvExt) * WallStructure.LoadFactors.GdDc[2] +
                 WallStructure.ResultData.Vert[2] * (1 + FkvExt) * WallStructure.LoadFactors.GdEv[2] +
                 WallStructure.ResultData.Vert[5] * (1 + FkvExt) * WallStructure.LoadFactors.GdEv[2] +
