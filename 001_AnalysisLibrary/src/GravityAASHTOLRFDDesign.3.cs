@@ -212,14 +212,13 @@ namespace AnalysisLibrary
                     rData.Vert[20] * WallStructure.LoadFactors.GdEv[0] +
                     rData.Vert[21] * WallStructure.LoadFactors.GdDc[0];
 
-                // Vert[5] and Vert[6] take index 0 here, while the other service terms take index
-                // 4.
+                // Vert[5] and Vert[6] take index 4 here, like the other service terms.
                 rData.SumVFndnLRFD_Service =
                     rData.Vert[0] * WallStructure.LoadFactors.GdEv[4] +
                     rData.Vert[1] * WallStructure.LoadFactors.GdDc[4] +
                     rData.Vert[2] * WallStructure.LoadFactors.GdEv[4] +
-                    rData.Vert[5] * WallStructure.LoadFactors.GdEv[0] +
-                    rData.Vert[6] * WallStructure.LoadFactors.GdEv[0] +
+                    rData.Vert[5] * WallStructure.LoadFactors.GdEv[4] +
+                    rData.Vert[6] * WallStructure.LoadFactors.GdEv[4] +
                     rData.Vert[7] * WallStructure.LoadFactors.GdLl[4] +
                     rData.Vert[26] * WallStructure.LoadFactors.GdLl[4] +
                     rData.Vert[8] * WallStructure.LoadFactors.GdEs[4] +
@@ -360,11 +359,10 @@ namespace AnalysisLibrary
 
             rData.SumForcesReLRFD_S1a -= rData.Horiz[23];
 
-            // The sliding ratio is stored at this point, before the resisting sums are changed
-            // again by the lines below.
+            // The sliding ratio is stored at this point, before the service resisting sum is
+            // changed by the line below.
             WallStructure.OFoS.Sliding = rData.SumForcesReLRFD_S1a / rData.SumForcesDrLRFD_S1a;
 
-            rData.SumForcesReLRFD_S1a -= rData.Horiz[23];
             rData.SumForcesReLRFD_Service -= rData.Horiz[23];
 
             bool flagNotSeismic = !WallStructure.Seismic.SeismicOn;
