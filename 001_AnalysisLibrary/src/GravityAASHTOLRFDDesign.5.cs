@@ -210,19 +210,18 @@ namespace AnalysisLibrary
                                                             + WallStructure.ResultData.MomY[19] * WallStructure.LoadFactors.GdEv[3]
                                                             + WallStructure.ResultData.MomY[21] * WallStructure.LoadFactors.GdDc[3];
 
-                // The seismic S1a driving sum mixes MomX and MomY arrays. It takes MomY[13],
-                // MomY[16] and MomY[19] rather than their MomX counterparts, so changing the array
-                // for one term changes only that term.
+                // The seismic S1a driving sum takes MomX for every term, including MomX[13],
+                // MomX[16], MomX[19] and MomX[21].
                 WallStructure.ResultData.SumMomDrSLRFD_S1a = WallStructure.ResultData.MomX[9] *
                                             WallStructure.LoadFactors.GdEh[2]
                                             + WallStructure.ResultData.MomX[10] * WallStructure.LoadFactors.GdLl[2] //Surcahrge
                                             + WallStructure.ResultData.MomX[25] * WallStructure.LoadFactors.GdLl[2] //Wall fh
                                             + WallStructure.ResultData.MomX[11] * WallStructure.LoadFactors.GdEs[2]
-                                            + WallStructure.ResultData.MomY[13] * WallStructure.LoadFactors.GdDc[2]
-                                            + WallStructure.ResultData.MomY[16] * WallStructure.LoadFactors.GdEh[2]
+                                            + WallStructure.ResultData.MomX[13] * WallStructure.LoadFactors.GdDc[2]
+                                            + WallStructure.ResultData.MomX[16] * WallStructure.LoadFactors.GdEh[2]
                                             + WallStructure.ResultData.MomX[18] * WallStructure.LoadFactors.GdDc[3]
-                                            + WallStructure.ResultData.MomY[19] * WallStructure.LoadFactors.GdEv[2]
-                                            + WallStructure.ResultData.MomY[21] * WallStructure.LoadFactors.GdDc[3]
+                                            + WallStructure.ResultData.MomX[19] * WallStructure.LoadFactors.GdEv[2]
+                                            + WallStructure.ResultData.MomX[21] * WallStructure.LoadFactors.GdDc[3]
                                             + WallStructure.ResultData.MomX[22]
                                             + WallStructure.ResultData.MomX[23];
                 // The Pae driving sum uses MomX for every term. MomX[13] is halved with GdDc[2],
@@ -284,17 +283,17 @@ namespace AnalysisLibrary
                                                             + WallStructure.ResultData.MomY[19] * WallStructure.LoadFactors.GdEv[2]
                                                             + WallStructure.ResultData.MomY[21] * WallStructure.LoadFactors.GdDc[2];
                 // This has the same term pattern as the seismic S1a driving sum, with GdDc[2] in
-                // place of GdDc[3] on MomX[18] and MomY[21].
+                // place of GdDc[3] on MomX[18] and MomX[21].
                 WallStructure.ResultData.SumMomDrSLRFD_S1b = WallStructure.ResultData.MomX[9] *
                                             WallStructure.LoadFactors.GdEh[2] 
                                             + WallStructure.ResultData.MomX[10] * WallStructure.LoadFactors.GdLl[2] //Surcahrge
                                             + WallStructure.ResultData.MomX[25] * WallStructure.LoadFactors.GdLl[2] //Wall fh
                                             + WallStructure.ResultData.MomX[11] * WallStructure.LoadFactors.GdEs[2]
-                                            + WallStructure.ResultData.MomY[13] * WallStructure.LoadFactors.GdDc[2]
-                                            + WallStructure.ResultData.MomY[16] * WallStructure.LoadFactors.GdEh[2]
+                                            + WallStructure.ResultData.MomX[13] * WallStructure.LoadFactors.GdDc[2]
+                                            + WallStructure.ResultData.MomX[16] * WallStructure.LoadFactors.GdEh[2]
                                             + WallStructure.ResultData.MomX[18] * WallStructure.LoadFactors.GdDc[2]
-                                            + WallStructure.ResultData.MomY[19] * WallStructure.LoadFactors.GdEv[2]
-                                            + WallStructure.ResultData.MomY[21] * WallStructure.LoadFactors.GdDc[2]
+                                            + WallStructure.ResultData.MomX[19] * WallStructure.LoadFactors.GdEv[2]
+                                            + WallStructure.ResultData.MomX[21] * WallStructure.LoadFactors.GdDc[2]
                                             + WallStructure.ResultData.MomX[22]
                                             + WallStructure.ResultData.MomX[23];
             }
