@@ -75,10 +75,10 @@ namespace AnalysisLibrary
                 ResistingMoment(r.MomXC[11]) * WallStructure.LoadFactors.GdEs[0] +
                 ResistingMoment(r.MomYC[11]) * WallStructure.LoadFactors.GdEs[0] +
 
-                ResistingMoment(r.MomXC[18]) * WallStructure.LoadFactors.GdEv[1] +
-                ResistingMoment(r.MomYC[18]) * WallStructure.LoadFactors.GdEv[1] +
-                ResistingMoment(r.MomXC[19]) * WallStructure.LoadFactors.GdEs[1] +
-                ResistingMoment(r.MomYC[19]) * WallStructure.LoadFactors.GdEs[1] +
+                ResistingMoment(r.MomXC[18]) * WallStructure.LoadFactors.GdDc[1] +
+                ResistingMoment(r.MomYC[18]) * WallStructure.LoadFactors.GdDc[1] +
+                ResistingMoment(r.MomXC[19]) * WallStructure.LoadFactors.GdEv[0] +
+                ResistingMoment(r.MomYC[19]) * WallStructure.LoadFactors.GdEv[0] +
                 ResistingMoment(r.MomXC[21]) * WallStructure.LoadFactors.GdDc[1] +
                 ResistingMoment(r.MomYC[21]) * WallStructure.LoadFactors.GdDc[1];
 
@@ -279,7 +279,7 @@ namespace AnalysisLibrary
                 // This combines the full component 16 term with half of the component 13 term,
                 // both with the seismic factors at index 2. It is added only to the Pae S1a
                 // resisting sum.
-                double tempR3 = ResistingMoment(r.MomY[16]) * WallStructure.LoadFactors.GdEh[2] +
+                double tempR3 = ResistingMoment(r.MomYC[16]) * WallStructure.LoadFactors.GdEh[2] +
                 0.5 * ResistingMoment(r.MomYC[13]) * WallStructure.LoadFactors.GdDc[2];
 
                 // For the Pae S1a case, the weight and dead-load terms take the factors at index
@@ -315,7 +315,7 @@ namespace AnalysisLibrary
                 }
                 else
                 {
-                    tempR4 = 0.5 * ResistingMoment(r.MomY[16])
+                    tempR4 = 0.5 * ResistingMoment(r.MomYC[16])
                         * WallStructure.LoadFactors.GdEh[2] + ResistingMoment(r.MomYC[12]) * WallStructure.LoadFactors.GdDc[2];
                 }
 
