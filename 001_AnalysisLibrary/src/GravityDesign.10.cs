@@ -432,8 +432,8 @@ namespace AnalysisLibrary
                         throw new Exception(" " + Section.WallStructures[j].WallRows[i].Blocks[l].LongName + " block not found.");
                     }
 
-                    Section.WallStructures[j].WallRows[i].Blocks[l].Slope = GlobalVar.AllBlocksAvailable[index].Slope;
-                    Section.WallStructures[j].WallRows[i].Blocks[l].Intercept_M = GlobalVar.AllBlocksAvailable[index].Intercept_M;
+                    Section.WallStructures[j].WallRows[i].Blocks[l].Slope = GlobalVar.BlocksAvailable[index].Slope;
+                    Section.WallStructures[j].WallRows[i].Blocks[l].Intercept_M = GlobalVar.BlocksAvailable[index].Intercept_M;
 
                     slopeTransBlks += Math.Tan(Section.WallStructures[j].WallRows[i].Blocks[l].Slope);
                     inteptTransBlks += Section.WallStructures[j].WallRows[i].Blocks[l].Intercept_M * Section.WallStructures[j].WallRows[i].Blocks[l].Depth_M;
