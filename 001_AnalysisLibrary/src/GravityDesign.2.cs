@@ -25,7 +25,7 @@ namespace AnalysisLibrary
             }
             // All base X values are taken relative to the base block origin, so the front of the
             // base lands at X = 0.
-            var baseBlockOriginX = WallStructure.WallRows[baseIndex].Blocks[0].BlockOrigin.X;
+            var baseBlockOriginX = WallStructure.WallRows.Count > 0 ? WallStructure.WallRows[baseIndex].Blocks[0].BlockOrigin.X : 0;
 
             // The leveling pad corners are set here only when designing for the full wall height.
             // Lower design heights keep the pad points from an earlier pass, unless the concrete
@@ -209,7 +209,11 @@ namespace AnalysisLibrary
                 }
 
                 WallStructure.GeoPts.DLWidth.X = (float)(WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth);
-                if (WallStructure.GeoPts.DLWidth.X > WallStructure.GeoPts.SlopeOff.X)
+                if (WallStructure.GeoPts.DLWidth.X <= WallStructure.GeoPts.SlopeToe.X)
+                {
+                    WallStructure.GeoPts.DLWidth.Y = WallStructure.GeoPts.SlopeToe.Y;
+                }
+                else if (WallStructure.GeoPts.DLWidth.X > WallStructure.GeoPts.SlopeOff.X)
                 {
                     WallStructure.GeoPts.DLWidth.Y = WallStructure.GeoPts.SlopeOff.Y;
                 }
@@ -285,7 +289,11 @@ namespace AnalysisLibrary
                 }
 
                 WallStructure.GeoPts.DL2Width.X = (float)(WallStructure.GeoPts.DL2Offset.X + WallStructure.Geometry.Dead2Width);
-                if (WallStructure.GeoPts.DL2Width.X > WallStructure.GeoPts.SlopeOff.X)
+                if (WallStructure.GeoPts.DL2Width.X <= WallStructure.GeoPts.SlopeToe.X)
+                {
+                    WallStructure.GeoPts.DL2Width.Y = WallStructure.GeoPts.SlopeToe.Y;
+                }
+                else if (WallStructure.GeoPts.DL2Width.X > WallStructure.GeoPts.SlopeOff.X)
                 {
                     WallStructure.GeoPts.DL2Width.Y = WallStructure.GeoPts.SlopeOff.Y;
                 }
