@@ -542,9 +542,12 @@ namespace AnalysisLibrary
                 wallResults.Vert[18] = 0;
             }
 
-            // Vert[31] ends up as the undistributed cohesion force FPaC on every path, whatever
-            // value the cohesion branches above assigned to it.
-            wallResults.Vert[31] = groundForces.FPaC;
+            // Without cohesion, Vert[31] is set to the undistributed cohesion force FPaC. With
+            // cohesion, the value assigned by the cohesion branches above is kept.
+            if (groundForces.FPaC <= 0)
+            {
+                wallResults.Vert[31] = groundForces.FPaC;
+            }
 
             //Parapet CALCS
 
@@ -790,7 +793,7 @@ namespace AnalysisLibrary
                         }
                         else
                         {
-                            wallResults.Horiz[10] = ExternalEPFPqLL * Math.Cos(groundForces.ResultAngle);
+                            wallResults.Horiz[10] = ExternalEPFPqLL;
                         }
 
                         if (!this.WallStructure.Geometry.LiveLoad2Boussinesq)
@@ -799,7 +802,7 @@ namespace AnalysisLibrary
                         }
                         else
                         {
-                            wallResults.Horiz[25] = ExternalEPFPqLL2 * Math.Cos(groundForces.ResultAngle);
+                            wallResults.Horiz[25] = ExternalEPFPqLL2;
                         }
                         // Boussinesq Check - End
                     }
