@@ -86,7 +86,7 @@ namespace AnalysisLibrary
             }
             else
             {
-                deltaY = (((xLen - wallStructure.GeoPts.SlopeToe.X) * Math.Tan(wallStructure.Geometry.SlopeAngle)));
+                deltaY = (((wallStructure.GeoPts.SlopeOff.X - wallStructure.GeoPts.SlopeToe.X) * Math.Tan(wallStructure.Geometry.SlopeAngle)));
                 // When xLen reaches past the crest, the horizontal arm uses the run only as far as
                 // SlopeOff.X.
                 tmpResults.LenX[5] = 2 * ((wallStructure.GeoPts.SlopeOff.X) - wallStructure.GeoPts.SlopeToe.X) / 3f + wallStructure.GeoPts.SlopeToe.X;
@@ -191,7 +191,7 @@ namespace AnalysisLibrary
                     tmpResults.LenX[10] = wallStructure.WallRows[baseIdx].Length + (wallStructure.Geometry.DesignHt / 2) * Math.Tan(externalEP.FFaceAngle);
                     tmpResults.LenY[10] = wallStructure.Geometry.DesignHt / 2;
                 }
-                if (WallStructure.Geometry.LiveLoad2Boussinesq)
+                if (!WallStructure.Geometry.LiveLoad2Boussinesq)
                 {//H/2, external live load
                     tmpResults.LenX[25] = wallStructure.WallRows[baseIdx].Length + (wallStructure.Geometry.DesignHt / 2) * Math.Tan(externalEP.FFaceAngle);
                     tmpResults.LenY[25] = wallStructure.Geometry.DesignHt / 2;
@@ -256,7 +256,7 @@ namespace AnalysisLibrary
                 tmpResults.LenY[22] = wallStructure.Geometry.Ht / 3f;
                 tmpResults.LenY[23] = wallStructure.Geometry.Ht / 3f;
             }
-            tmpResults.LenX[23] = WallStructure.GeoPts.BottomFront.Y;
+            tmpResults.LenX[23] = WallStructure.GeoPts.BottomFront.X;
             // The front water arm follows the same one-third rule and cap, using the front water
             // elevation.
             if (WallStructure.GeoPts.W_ElevFront.Y <= WallStructure.Geometry.Ht)
