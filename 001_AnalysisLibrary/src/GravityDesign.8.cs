@@ -340,7 +340,7 @@ namespace AnalysisLibrary
                     (results.SumV - results.Vert[0]);
                 double wall_Weight = results.Vert[0];
                 double wallBaseWeight = results.Weight[7] + results.Weight[26];
-                results.SumForcesRe = (phi_Sliding + wallBaseWeight) * WallStructure.LevelingPadSoil.InteractionCoef *
+                results.SumForcesRe = (phi_Sliding - wallBaseWeight) * WallStructure.LevelingPadSoil.InteractionCoef *
                     Math.Tan(phi);
 
                 results.SumForcesRe += wall_Weight *
@@ -649,9 +649,9 @@ namespace AnalysisLibrary
                 results.SumForcesRe1 = (results.SumVs1 - wallBaseWeight) *
                                        Math.Tan(WallStructure.FoundationSoil.Phi) +
                                        WallStructure.FoundationSoil.Coh *
-                                       (WallStructure.GeoPts.BottomBack.X *
-                                        (WallStructure.Geometry.LpWidthFront +
-                                         WallStructure.Geometry.LpWidthRear));
+                                       (WallStructure.GeoPts.BottomBack.X +
+                                        WallStructure.Geometry.LpWidthFront +
+                                        WallStructure.Geometry.LpWidthRear);
 
                 results.SumForcesRe1 -= results.Horiz[23];
                 results.SumForcesRe1 += ep.CalcPp(WallStructure);
@@ -701,10 +701,6 @@ namespace AnalysisLibrary
             // A single-row wall always passes this check.
             if (WallStructure.WallRows.Count > 1)
             {
-                if (WallStructure.OFoS.Eccentricity > 0)
-                {
-                    return true;
-                }
                 return (WallStructure.OFoS.Eccentricity <= WallStructure.IFoS.Eccentricity);
             }
 
@@ -814,7 +810,7 @@ namespace AnalysisLibrary
                     Cwq = 1;
                     // Example: D = 0.5, B = 1.0, h = 1.25 gives Cwg = 0.5 + 0.5 * 0.75 / 1.5 =
                     // 0.75.
-                    Cwg = h > 1.5 * pad_width
+                    Cwg = h > 1.5 * pad_width + depthOfPad
                         ? 1
                         : 0.5 + 0.5 * (h - depthOfPad) / (1.5 * pad_width);
                 }
