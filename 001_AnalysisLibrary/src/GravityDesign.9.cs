@@ -241,10 +241,10 @@ namespace AnalysisLibrary
             bool useCap;
             double vertY;
 
-            // A recalculation, or a missing wall, rebuilds the stages from the current rows.
-            // Otherwise reinforcing is cleared, because a gravity wall has none.
+            // A recalculation rebuilds the stages from the current rows; a missing wall leaves
+            // the stages as they are. Otherwise reinforcing is cleared, because a gravity wall has none.
             if ((calc == TCalcMode.cmReCalc) || (Section.WallStructure == null))
-            { ReBuildWall(Section.WallStructure); }
+            { if (Section.WallStructure != null) ReBuildWall(Section.WallStructure); }
             else
             {
                 Section.WallStructure.Reinforcing.Clear();
