@@ -178,7 +178,7 @@ namespace AnalysisLibrary
                     // height.
                     if (WallStructure.WallRows[0].Blocks[0].Depth_M > WallStructure.WallRows[1].Blocks[0].Depth_M)
                         {
-                        load = WallStructure.WallRows[1].Blocks[0].Depth_M;
+                        load = WallStructure.WallRows[1].Blocks[0].BlockOrigin.X + WallStructure.WallRows[1].Blocks[0].Depth_M;
                         dispToKeyway -=
                                 WallStructure.WallRows[0].Blocks[0].Height_M; // back drops on the row of depth 2 for 3-in-1
                         }
