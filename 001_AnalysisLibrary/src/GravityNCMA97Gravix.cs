@@ -45,8 +45,8 @@ namespace AnalysisLibrary
 
             resultsData.SumForceOnConcrete = 0.25 * resultsData.SumV;
             resultsData.SumForceOnInfill = 0.75 * resultsData.SumV;
-            resultsData.SumForcesReConcrete = (resultsData.SumForceOnConcrete - floatFactor) * taperFactor;
-            resultsData.SumForcesReInfill = (resultsData.SumForceOnInfill - floatFactor) * Math.Tan(WallStructure.InFillSoil.Phi);
+            resultsData.SumForcesReConcrete = (resultsData.SumForceOnConcrete - 0.25 * floatFactor) * taperFactor;
+            resultsData.SumForcesReInfill = (resultsData.SumForceOnInfill - 0.75 * floatFactor) * Math.Tan(WallStructure.InFillSoil.Phi);
             resultsData.SumForcesRe = resultsData.SumForcesReConcrete + resultsData.SumForcesReInfill + geogridOnX;
 
             // this next line was NOT in original NCMA AnalysisLibrary...add 2007/07/26
