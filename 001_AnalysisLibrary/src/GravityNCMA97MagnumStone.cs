@@ -224,13 +224,13 @@ namespace AnalysisLibrary
             double adhesion = GlobalVar.Preferences.NoCohesionOnSliding ? 0.0 : WallStructure.FoundationSoil.Coh;
             double floatFactor = resultsData.Weight[7] + resultsData.Weight[26];
 
-            // Cohesion acts over BottomBack.X times the sum of the front and rear pad widths. It
+            // Cohesion acts over BottomBack.X plus the front and rear pad widths. It
             // is set to zero when the preference turns cohesion off.
             resultsData.SumForcesRe1 = (resultsData.SumV1 - floatFactor) * Math.Tan(WallStructure.FoundationSoil.Phi) +
             (
                 adhesion * 
                 (
-                    WallStructure.GeoPts.BottomBack.X * 
+                    WallStructure.GeoPts.BottomBack.X + 
                     (WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear)
                 )
             );
@@ -415,7 +415,7 @@ namespace AnalysisLibrary
                     resultsData.SumForcesRe += earthPressureExternal.CalcPpWall(WallStructure, false);
                     this.WallStructure.ResultData_LvlPd.SumForcesRe1 -= this.WallStructure.ResultData_LvlPd.Horiz[23];
                     this.WallStructure.ResultData_LvlPd.SumForcesRe1 += earthPressureExternal.CalcPp(WallStructure);
-                    this.WallStructure.seisOFoS.SlidingFndn = this.WallStructure.ResultData_LvlPd.SumForcesRe1 / this.WallStructure.ResultData_LvlPd.SumForcesDr;
+                    this.WallStructure.seisOFoS.SlidingFndn = this.WallStructure.ResultData_LvlPd.SumForcesRe1 / this.WallStructure.ResultData_LvlPd.SumForcesDrS;
                 }
                 else
                 {
@@ -454,7 +454,7 @@ namespace AnalysisLibrary
                 resultsData.SumForcesRe1 -= resultsData.Horiz[23];
 
                 resultsData.SumForcesRe1 += earthPressureExternal.CalcPp(WallStructure);
-                WallStructure.seisOFoS.SlidingFndn = resultsData.SumForcesRe1 / resultsData.SumForcesDr;
+                WallStructure.seisOFoS.SlidingFndn = resultsData.SumForcesRe1 / resultsData.SumForcesDrS;
             }
 
             // Only this method compares the foundation result against seisIFoS.SlidingFndn.
