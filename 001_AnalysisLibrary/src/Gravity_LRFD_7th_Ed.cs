@@ -114,9 +114,6 @@ namespace AnalysisLibrary
                     // the seismic factor RfBr[1], with surcharge depth lpThickness + embed.
                     WallStructure.Qrs_Pae_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * ful * WallStructure.ResultData.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
 
-                    // Pir always uses the pad eccentricity here, even when ful was based on the
-                    // block eccentricity.
-                    fuIr = blmknbHt - 2.0 * WallStructure.seisOFoS.EccLRFD_Pir_S1bF;
                     WallStructure.Qrs_Pir_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * fuIr * WallStructure.ResultData.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
                 }
 
