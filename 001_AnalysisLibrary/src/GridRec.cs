@@ -158,16 +158,16 @@ namespace AnalysisLibrary
         /// <param name="data"></param>
         public GridRec(GridRec data)
         {
-            // Ltds, TAllow and STAllow are not copied here, so they stay 0 in the new record.
+            // Ltds, TAllow and STAllow are copied as raw kN/m fields, so they go through no conversion.
             RevisionDate = data.RevisionDate;
             GridId = data.GridId;
             GeogridKey = data.GeogridKey;
             Name = data.Name;
             Tult_M = data.Tult_M;     //kN/m/m
             RFcr = data.RFcr;
-            // The RFd array reference is shared with the source. The other arrays are copied
+            // The RFd array is cloned from the source. The other arrays are copied
             // element by element into this record's own arrays.
-            RFd = data.RFd;
+            RFd = (double[])data.RFd?.Clone();
             RFid[0] = data.RFid[0];
             RFid[1] = data.RFid[1];
             RFid[2] = data.RFid[2];
@@ -184,6 +184,9 @@ namespace AnalysisLibrary
             ConnCreep = data.ConnCreep;
             TLot = data.TLot;
             TStrain_2prcnt = data.TStrain_2prcnt;
+            _ltds = data._ltds;         //kN/m
+            _tAllow = data._tAllow;     //kN/m
+            _stAllow = data._stAllow;   //kN/m
         }
 
         /// <summary>
