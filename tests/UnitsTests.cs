@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.Threading;
 using AnalysisLibrary;
@@ -46,7 +47,7 @@ namespace Tests
         [Theory]
         [InlineData("en-US")]
         [InlineData("de-DE")]
-        public void CodeParserTakesEitherDecimalMarkAndFallsBackOnBadText(string culture)
+        public void CodeParserTakesEitherDecimalMarkAndRefusesBadText(string culture)
         {
             CultureInfo saved = Thread.CurrentThread.CurrentCulture;
             try
@@ -55,7 +56,7 @@ namespace Tests
                 var parser = new ParserClass();
                 Assert.Equal(2.5f, parser.CodeParser("2.5"));
                 Assert.Equal(2.5f, parser.CodeParser("2,5"));
-                Assert.Equal(123.45f, parser.CodeParser("not a number"));
+                Assert.Throws<FormatException>(() => parser.CodeParser("not a number"));
             }
             finally
             {

@@ -15,15 +15,15 @@ namespace AnalysisLibrary
         {
             // Sets a static field, so every instance shares the culture format captured by the
             // last construction. Calling CodeParser before any instance exists throws inside the
-            // try and returns the fallback.
+            // try and the error is rethrown to the caller.
             _ni = CultureInfo.CurrentCulture.NumberFormat;
         }
 
         public float CodeParser(string number)
         {
             CultureInfo ci = CultureInfo.CurrentCulture;
-            // Null, empty or unparsable input returns this sentinel, 123.45, because the catch
-            // swallows the error.
+            // Null, empty or unparsable input makes the catch rethrow the error, so no value is
+            // returned for it.
             float val = 123.45f;
             try
             {
@@ -41,6 +41,7 @@ namespace AnalysisLibrary
             }
             catch (Exception)
             {
+                throw;
                
             }
             return val;
