@@ -53,7 +53,7 @@ namespace AnalysisLibrary
                 }
                 else
                 {
-                    WallStructure.ResultData.Weight[2] = 0.5 * Util.Square(WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.BottomBack.X - WallStructure.WallRows[0].Height_M) * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt) * WallStructure.InternalSoil.Gamma;
+                    WallStructure.ResultData.Weight[2] = 0.5 * Util.Square(WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y - WallStructure.WallRows[0].Height_M) * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt) * WallStructure.InternalSoil.Gamma;
                 }
             }
             else if (0.0 == WallStructure.Geometry.Tilt)
@@ -125,9 +125,9 @@ namespace AnalysisLibrary
             }
             else if (WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt > Util.Radians(10.0))
             {
-                if (WallStructure.Geometry.Water)
+                if (WallStructure.Geometry.Water && WallStructure.GeoPts.W_ElevMSEBack.Y > WallStructure.GeoPts.BottomBack.Y)
                 {
-                    WallStructure.ResultData.Weight[4] = 0.5 * wedgeWidth * (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y) * WallStructure.InternalSoil.Gamma;
+                    WallStructure.ResultData.Weight[4] = 0.5 * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt) * Util.Square(WallStructure.Geometry.Ht - WallStructure.GeoPts.W_ElevMSEBack.Y) * WallStructure.InternalSoil.Gamma;
                     WallStructure.ResultData.Weight[4] += (0.5 * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt) * Util.Square(WallStructure.GeoPts.W_ElevMSEBack.Y - WallStructure.GeoPts.BottomBack.Y) + (WallStructure.GeoPts.W_ElevMSEBack.Y - WallStructure.GeoPts.BottomBack.Y) * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt) * (WallStructure.Geometry.Ht - WallStructure.GeoPts.W_ElevMSEBack.Y)) * (WallStructure.InternalSoil.GammaSat - GlobalVar.GammaWater);
                 }
                 else
@@ -210,7 +210,7 @@ namespace AnalysisLibrary
                 {
                     WallStructure.ResultData.Weight[11] = (WallStructure.GeoPts.LL2Width.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
                 }
-                if (WallStructure.Geometry.LiveLoad > 0.0 && WallStructure.GeoPts.DLOffset.X < WallStructure.GeoPts.ReinEndTop.X)
+                if (WallStructure.Geometry.DeadLoad > 0.0 && WallStructure.GeoPts.DLOffset.X < WallStructure.GeoPts.ReinEndTop.X)
                 {
                     if (WallStructure.Geometry.SlopeAngle != 0.0)
                     {
@@ -247,7 +247,7 @@ namespace AnalysisLibrary
                             }
                             else
                             {
-                                WallStructure.ResultData.Weight[7] = (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LLOffset.X) - WallStructure.GeoPts.GradeTop.Y * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt) * WallStructure.Geometry.LiveLoad;
+                                WallStructure.ResultData.Weight[7] = ((WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LLOffset.X) - WallStructure.GeoPts.GradeTop.Y * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt)) * WallStructure.Geometry.LiveLoad;
                             }
                         }
                         else
@@ -281,7 +281,7 @@ namespace AnalysisLibrary
                         }
                         else
                         {
-                            WallStructure.ResultData.Weight[11] = (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LL2Offset.X) - WallStructure.GeoPts.GradeTop.Y * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt) * WallStructure.Geometry.LiveLoad2;
+                            WallStructure.ResultData.Weight[11] = ((WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LL2Offset.X) - WallStructure.GeoPts.GradeTop.Y * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt)) * WallStructure.Geometry.LiveLoad2;
                         }
                     }
                     else
