@@ -23,7 +23,7 @@ namespace AnalysisLibrary
                 ResistingMoment(WallStructure.ResultData.MomYC[5]) * (WallStructure.LoadFactors.GdEv[GetLoadFactorForEcc(WallStructure.ResultData.LenXC[5])]) +
                 ResistingMoment(WallStructure.ResultData.MomYC[6]) * (WallStructure.LoadFactors.GdEv[GetLoadFactorForEcc(WallStructure.ResultData.LenXC[6])]) +
                 ResistingMoment(WallStructure.ResultData.MomYC[7]) * (WallStructure.LoadFactors.GdLl[GetLoadFactorForEcc(WallStructure.ResultData.LenXC[7])]) +
-                DrivingMoment(WallStructure.ResultData.MomXC[26]) * (WallStructure.LoadFactors.GdLl[GetLoadFactorForEcc(WallStructure.ResultData.LenXC[26])]) +
+                ResistingMoment(WallStructure.ResultData.MomYC[26]) * (WallStructure.LoadFactors.GdLl[GetLoadFactorForEcc(WallStructure.ResultData.LenXC[26])]) +
                 ResistingMoment(WallStructure.ResultData.MomYC[8]) * (WallStructure.LoadFactors.GdEs[GetLoadFactorForEcc(WallStructure.ResultData.LenXC[8])]) +
                 ResistingMoment(WallStructure.ResultData.MomYC[9]) * (WallStructure.LoadFactors.GdEh[0]) +
                 ResistingMoment(WallStructure.ResultData.MomYC[10]) * (WallStructure.LoadFactors.GdLl[0]) +
@@ -118,6 +118,7 @@ namespace AnalysisLibrary
             }
 
             WallStructure.ResultData.SumMomDrCLRFD_S1b +=
+                DrivingMoment(WallStructure.ResultData.MomYC[8]) * (WallStructure.LoadFactors.GdEs[0]) +
                 DrivingMoment(WallStructure.ResultData.MomXC[9]) * (WallStructure.LoadFactors.GdEh[0]) +
                 DrivingMoment(WallStructure.ResultData.MomXC[10]) * (WallStructure.LoadFactors.GdLl[0]) +
                 DrivingMoment(WallStructure.ResultData.MomXC[25]) * (WallStructure.LoadFactors.GdLl[0]) +
