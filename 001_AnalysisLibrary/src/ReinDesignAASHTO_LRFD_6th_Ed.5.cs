@@ -120,7 +120,8 @@ namespace AnalysisLibrary
                 this.WallStructure.seisOFoS.SlidingFndn = this.WallStructure.ResultData.SumForcesReFndnSLRFD_S1a
                     / this.WallStructure.ResultData.SumForcesDrSLRFD_S1a;
                 // Factors are rounded to two decimals, so 0.995 rounds to 1.00 and passes.
-                if (Math.Round(this.WallStructure.seisOFoS.Sliding, 2) >= 1.0 && Math.Round(this.WallStructure.seisOFoS.SlidingFndn, 2) >= 1.0)
+                if (Math.Round(this.WallStructure.OFoS.Sliding, 2) >= 1.0 && Math.Round(this.WallStructure.OFoS.SlidingFndn, 2) >= 1.0
+                    && Math.Round(this.WallStructure.seisOFoS.Sliding, 2) >= 1.0 && Math.Round(this.WallStructure.seisOFoS.SlidingFndn, 2) >= 1.0)
                     return true;
                 else
                     return false;
