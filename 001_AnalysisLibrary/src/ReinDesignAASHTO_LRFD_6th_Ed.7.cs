@@ -32,7 +32,7 @@ namespace AnalysisLibrary
 
       // The soil term is depth times unit weight times Le. For example, depth 3 times Gamma 120
       // times Le 5 times a factor of 1.35 gives 2430.
-      sigma = (GetDepth(WallStructure.Reinforcing[idx].ReinOrigin.Y) * WallStructure.InternalSoil.Gamma * WallStructure.Reinforcing[idx].Le * WallStructure.LoadFactors.GdEv[1]);
+      sigma = (GetDepth(WallStructure.Reinforcing[idx].ReinOrigin.Y) * WallStructure.InternalSoil.Gamma * WallStructure.Reinforcing[idx].Le * WallStructure.LoadFactors.GdEv[WallStructure.Seismic.SeismicOn ? 3 : 1]);
 
       double DepthY = WallStructure.Reinforcing[idx].ReinOrigin.Y; //depth from the top
       // WedgeYb is the horizontal position of the failure line at this depth, and WedgeY is the
@@ -181,7 +181,7 @@ namespace AnalysisLibrary
             sigma += WallStructure.Geometry.UniformLoad * (WallStructure.GeoPts.UniformWidth.X - WedgeYb) * WallStructure.LoadFactors.GdEv[1];
           }
         }
-        else
+        else if (U < WedgeY)
         {
           if (WallStructure.Seismic.SeismicOn)
           {
