@@ -78,7 +78,7 @@ namespace AnalysisLibrary
 						WallStructure.Reinforcing[i].SeisOFoS.SlidingReinPir = loadHorz2 / loadHorz;
 					}
 
-					double Horz = WallStructure.Reinforcing[i].Rc * normal * Math.Tan(WallStructure.InternalSoil.Phi) * 0.9;
+					double Horz = WallStructure.Reinforcing[i].Rc * normal * Math.Tan(WallStructure.InternalSoil.Phi) * WallStructure.Reinforcing[i].Cd;
 					Horz += (1 - WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(WallStructure.InternalSoil.Phi);
 					if (!GlobalVar.Preferences.ExcludeFaceShear)
 						Horz += GetShear(i);
@@ -160,9 +160,9 @@ namespace AnalysisLibrary
 					PacHorz = WallStructure.ExternalEP.FPaC * Math.Cos(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdLl[0];
 					PqUnfHorz = WallStructure.ExternalEP.FPaSUniform * Math.Cos(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEv[0];
 
-					// The reported driving force leaves out the second live and dead surcharge
-					// terms, although they are still stored on the layer below.
-					tResisting = PaHorz + PqLLHorz + PqDLHorz - PacHorz + PqUnfHorz;
+					// The reported driving force includes the second live and dead surcharge
+					// terms, which are also stored on the layer below.
+					tResisting = PaHorz + PqLLHorz + PqLL2Horz + PqDLHorz + PqDL2Horz - PacHorz + PqUnfHorz;
 
 					WallStructure.Reinforcing[i].PaExt = PaHorz;
 					WallStructure.Reinforcing[i].PqExt = PqLLHorz;
@@ -221,9 +221,9 @@ namespace AnalysisLibrary
 			if ((tLngth - GridLngth) < minEmb)
 			{
 				tLngth = GridLngth + minEmb;
-				// Math.Round can round down, so the stored length may fall slightly short of
+				// Math.Ceiling rounds up, so the stored length reaches at least
 				// GridLngth + minEmb.
-				WallStructure.Reinforcing[idx].Lngth = WallStructure.Geometry.Increment * Math.Round((tLngth - WallStructure.Reinforcing[idx].ReinOrigin.Y * Math.Tan(WallStructure.Geometry.Batter)) / WallStructure.Geometry.Increment, 0);
+				WallStructure.Reinforcing[idx].Lngth = WallStructure.Geometry.Increment * Math.Ceiling((tLngth - WallStructure.Reinforcing[idx].ReinOrigin.Y * Math.Tan(WallStructure.Geometry.Batter)) / WallStructure.Geometry.Increment);
 			}
 
 			return (tLngth - GridLngth);
