@@ -319,10 +319,9 @@ namespace AnalysisLibrary
             {
 
                 // Other methods round MinLh × Ht up to the next Increment. For example, with MinLh
-                // 0.7, Ht 5 and Increment 0.3: 3.5/0.3 = 11.67, Math.Round gives 12, the remainder
-                // 0.2 is above zero, so the result is 13 × 0.3 = 3.9. When the remainder is
-                // nonzero and Round has already rounded up, this overshoots by one increment.
-                double iTmp = (int)Math.Round(wallStructure.Geometry.MinLh * wallStructure.Geometry.Ht / wallStructure.Geometry.Increment);
+                // 0.7, Ht 5 and Increment 0.3: 3.5/0.3 = 11.67, Math.Floor gives 11, the remainder
+                // 0.2 is above zero, so the result is 12 × 0.3 = 3.6.
+                double iTmp = (int)Math.Floor(wallStructure.Geometry.MinLh * wallStructure.Geometry.Ht / wallStructure.Geometry.Increment);
                 double val;
                 if (GlobalVar.Preferences.O7HDepth == true)
                 {
