@@ -108,8 +108,8 @@ namespace AnalysisLibrary
                 this.WallStructure.ResultData.LenY[29] = 0.5f * (this.WallStructure.GeoPts.CalcSlopeInt.Y - this.WallStructure.GeoPts.CalcReinEndTop.Y) + this.WallStructure.GeoPts.CalcReinEndTop.Y;
             }
             // The half-span from UniformOffset to the reinforced top end is measured from
-            // GradeTop.X rather than from UniformOffset.X.
-            this.WallStructure.ResultData.LenX[20] = (this.WallStructure.GeoPts.CalcReinEndTop.X - this.WallStructure.GeoPts.UniformOffset.X) / 2f + this.WallStructure.GeoPts.GradeTop.X;
+            // UniformOffset.X, giving the midpoint as for the other surcharge slots.
+            this.WallStructure.ResultData.LenX[20] = (this.WallStructure.GeoPts.CalcReinEndTop.X - this.WallStructure.GeoPts.UniformOffset.X) / 2f + this.WallStructure.GeoPts.UniformOffset.X;
             // Reuses slot 8's vertical arm, so slot 8 must be assigned before this line; both
             // branches above do so.
             this.WallStructure.ResultData.LenY[20] = this.WallStructure.ResultData.LenY[8];
