@@ -164,7 +164,7 @@ namespace AnalysisLibrary
                     o = 0;
                 else
                 { if (GlobalVar.Preferences.MaxBottomSpacing == 0)
-                        o = Math.Min(GlobalVar.Preferences.MaxBottomSpacing, Math.Min(WMaxSpacing, Util.ConvertUnits_in_ft(32)));
+                        o = Math.Min(WMaxSpacing, Util.ConvertUnits_in_ft(32));
                 else
                         o = Math.Min(GlobalVar.Preferences.MaxBottomSpacing, Math.Min(GlobalVar.Preferences.MaxBottomSpacing * BlockHt, Util.ConvertUnits_in_ft(32)));
                 }
