@@ -349,13 +349,16 @@ namespace AnalysisLibrary
         /// <param name="reinforcing">The reinforcing.</param>
         public Reinforcing(Reinforcing reinforcing, Vendor newVendor)
         {
-            // Unlike the copy constructor, RFd, RFid, CiIdx, CdIdx and Sv are not copied here, and
-            // a null source throws instead of returning.
+            // Unlike the copy constructor, a null source throws instead of returning.
             GridId = reinforcing.GridId;
             GeogridKey = reinforcing.GeogridKey;
             Name = reinforcing.Name;
             Tult_M = reinforcing.Tult_M;
             RFcr = reinforcing.RFcr;
+            RFd = reinforcing.RFd;
+            RFid = reinforcing.RFid;
+            CiIdx = reinforcing.CiIdx;
+            CdIdx = reinforcing.CdIdx;
             RF_d = reinforcing.RF_d;
             RF_id = reinforcing.RF_id;
             Ci = reinforcing.Ci;
@@ -370,6 +373,7 @@ namespace AnalysisLibrary
             ShearRec = reinforcing.ShearRec;
             ReinOrigin = reinforcing.ReinOrigin;
             Lngth = reinforcing.Lngth;
+            Sv = reinforcing.Sv;
             Reintype = reinforcing.Reintype;
             OFoS = new FactorsOfSafety(false);
             SeisOFoS = new FactorsOfSafety(true);
