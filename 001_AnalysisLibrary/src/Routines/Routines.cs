@@ -2125,9 +2125,9 @@ namespace AnalysisLibrary.Routines
 				{
 					return wallStructure.Geometry.DesignHt;
 				}
-				// This multiplies by the slope angle itself, not its tangent, unlike the
-				// non-gravity branch at the end.
-				return (wallStructure.WallRows[wallStructure.WallRows.Count - 1].Length - (double)wallStructure.GeoPts.SlopeToe.X) * wallStructure.Geometry.SlopeAngle;
+				// This multiplies by the tangent of the slope angle, as in the non-gravity branch
+				// at the end.
+				return (wallStructure.WallRows[wallStructure.WallRows.Count - 1].Length - (double)wallStructure.GeoPts.SlopeToe.X) * Math.Tan(wallStructure.Geometry.SlopeAngle);
 			}
 			else
 			{
@@ -2470,9 +2470,8 @@ namespace AnalysisLibrary.Routines
 			baseWidth = vht * Math.Tan(vtilt + Math.Abs(vFaceAngle));
 			double centroidX = baseWidth / 3.0;
 			centroidY = vht / 3.0;
-			// The triangle centroid is divided by 3 a second time, giving one ninth of the base
-			// and height.
-			return new PointF((float)(centroidX / 3.0), (float)(centroidY / 3.0));
+			// The triangle centroid sits at one third of the base and height.
+			return new PointF((float)centroidX, (float)centroidY);
 		}
 
 		public static List<BlockRec> CopyBlocks(Section _section, List<BlockRec> blocks, Preferences _preferences)
@@ -3137,9 +3136,9 @@ namespace AnalysisLibrary.Routines
 			}
 			else
 			{
-				double radius2 = Math.Sqrt(Math.Pow(wallStructure.SoilBlocks[i].Centroid.X + offsetX, 2.0) + Math.Pow((double)wallStructure.SoilBlocks[i].Centroid.Y, 2.0));
-				// Without a pad, offsetX is added to the radius but not to the horizontal arm,
-				// unlike the pad branch.
+				// Without a pad, the centroid already holds the row's offset (AddSoilBlocks), so
+				// neither the radius nor the horizontal arm adds offsetX.
+				double radius2 = Math.Sqrt(Math.Pow(wallStructure.SoilBlocks[i].Centroid.X, 2.0) + Math.Pow((double)wallStructure.SoilBlocks[i].Centroid.Y, 2.0));
 				horizontal = (double)wallStructure.SoilBlocks[i].Centroid.Y * Math.Sin(tilt) + (double)wallStructure.SoilBlocks[i].Centroid.X * Math.Cos(tilt);
 				vertical = Math.Sqrt(Math.Pow(radius2, 2.0) - Math.Pow(horizontal, 2.0));
 			}
