@@ -590,7 +590,7 @@ namespace AnalysisLibrary
                 }
                 else if (wallStructureRef.GeoPts.DL2Offset.X <= wallStructureRef.GeoPts.ReinEndBottom.X)
                 {
-                    breakAngle0 = Math.Atan(wallStructureRef.GeoPts.DL2Offset.Y / (wallStructureRef.GeoPts.DL2Offset.X - wallStructureRef.GeoPts.CalcReinEndBottom.X));
+                    breakAngle0 = 0.5 * Math.PI;
                 }
                 else if (wallStructureRef.GeoPts.DL2Offset.X > wallStructureRef.GeoPts.ReinEndBottom.X)
                 {
@@ -1660,15 +1660,14 @@ namespace AnalysisLibrary
                         }
                         else
                         {
-                            length = (FPLinesExtLocal.X - (wallStructureRef.GeoPts.CalcReinEndBottom.X +
-                                                         yDistance * wallStructureRef.Geometry.Batter)) *
+                            length = (FPLinesExtLocal.X - wallStructureRef.GeoPts.UniformOffset.X) *
                                      wallStructureRef.Geometry.UniformLoad;
                         }
                     }
                     else if (wallStructureRef.GeoPts.UniformWidth.X > wallStructureRef.GeoPts.CalcReinEndBottom.X +
                              yDistance * wallStructureRef.Geometry.Batter)
                     {
-                        length = (wallStructureRef.GeoPts.UniformWidth.X - (wallStructureRef.GeoPts.CalcReinEndBottom.X +
+                        length = (wallStructureRef.GeoPts.UniformWidth.X - Math.Max(wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.CalcReinEndBottom.X +
                                                                 wallStructureRef.Geometry.Batter * yDistance)) *
                                  wallStructureRef.Geometry.UniformLoad;
                     }
@@ -1692,14 +1691,13 @@ namespace AnalysisLibrary
                         }
                         else
                         {
-                            length2 = (FPLinesExtLocal.X - (wallStructureRef.GeoPts.CalcReinEndBottom.X +
-                                       yDistance * wallStructureRef.Geometry.Batter)) * wallStructureRef.Geometry.UniformLoad;
+                            length2 = (FPLinesExtLocal.X - wallStructureRef.GeoPts.UniformOffset2.X) * wallStructureRef.Geometry.UniformLoad;
                         }
                     }
                     else if (wallStructureRef.GeoPts.UniformWidth2.X > wallStructureRef.GeoPts.CalcReinEndBottom.X
                         + yDistance * wallStructureRef.Geometry.Batter)
                     {
-                        length2 = (wallStructureRef.GeoPts.UniformWidth2.X - (wallStructureRef.GeoPts.CalcReinEndBottom.X +
+                        length2 = (wallStructureRef.GeoPts.UniformWidth2.X - Math.Max(wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.CalcReinEndBottom.X +
                                      yDistance * wallStructureRef.Geometry.Batter)) * wallStructureRef.Geometry.UniformLoad;
                     }
                 }
@@ -1725,14 +1723,13 @@ namespace AnalysisLibrary
                             }
                             else
                             {
-                                length3 = (FPLinesExtLocal.X - (wallStructureRef.GeoPts.CalcReinEndBottom.X +
-                                           yDistance * wallStructureRef.Geometry.Batter)) * wallStructureRef.Geometry.UniformLoad;
+                                length3 = (FPLinesExtLocal.X - wallStructureRef.GeoPts.UniformOffset3.X) * wallStructureRef.Geometry.UniformLoad;
                             }
                         }
                         else if (wallStructureRef.GeoPts.UniformWidth3.X > wallStructureRef.GeoPts.CalcReinEndBottom.X
                                  + yDistance * wallStructureRef.Geometry.Batter)
                         {
-                            length3 = (wallStructureRef.GeoPts.UniformWidth3.X - (wallStructureRef.GeoPts.CalcReinEndBottom.X +
+                            length3 = (wallStructureRef.GeoPts.UniformWidth3.X - Math.Max(wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.CalcReinEndBottom.X +
                                             yDistance * wallStructureRef.Geometry.Batter)) * wallStructureRef.Geometry.UniformLoad;
                         }
                     }
@@ -1752,6 +1749,10 @@ namespace AnalysisLibrary
             if (wallStructureRef.GeoPts.UniformOffset.X > FPLinesIntLocal.X &&
                 wallStructureRef.GeoPts.UniformOffset2.X > FPLinesIntLocal.X &&
                     wallStructureRef.GeoPts.UniformOffset3.X > FPLinesIntLocal.X)
+            {
+                length = 0.0;
+            }
+            else if (wallStructureRef.GeoPts.UniformOffset.X >= FPLinesIntLocal.X)
             {
                 length = 0.0;
             }
@@ -1866,6 +1867,7 @@ namespace AnalysisLibrary
                 // both see this second value.
                 length = CalcLength();
                 Ep.Lngth = length;
+                this.length = length;
                 if (length > 0.0)
                 {
                     // Each surcharge total is spread over the horizontal length, scaled by Ka, and
@@ -1898,7 +1900,7 @@ namespace AnalysisLibrary
             }
             // This is the cohesion reduction 2·c·√Ka·H. It is stored positive, and the print
             // records negate it.
-            Ep.FPaC = 2.0 * Ep.FCoh * Math.Sqrt(Ep.FKa) * yDistance; // NOTE: fpaC is negative downward in output
+            Ep.FPaC = 2.0 * Ep.FCoh * Math.Sqrt(Math.Max(Ep.FKa, 0.0)) * yDistance; // NOTE: fpaC is negative downward in output
 
             if (Routines.Routines.CheckForWaterAboveBase(wallStructureRef))
             {
@@ -2032,7 +2034,7 @@ namespace AnalysisLibrary
                     fpaSd2 = Ep.FPqDL2,
                     fpaSUniform = Ep.FPaSUniform,
                     fpaC = -Ep.FPaC,
-                    FpaT = Ep.FPa + Ep.FPqLL + Ep.FPqLL2 + Ep.FPqDL + Ep.FPaSUniform - Ep.FPaC,
+                    FpaT = Ep.FPa + Ep.FPqLL + Ep.FPqLL2 + Ep.FPqDL + Ep.FPqDL2 + Ep.FPaSUniform - Ep.FPaC,
                     FKa = Ep.FKa
                 };
                 if (FZoneInternalLocal)
