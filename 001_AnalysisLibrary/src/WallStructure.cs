@@ -214,8 +214,9 @@ namespace AnalysisLibrary
             seisIFoS.Copy(source.seisIFoS);
 
             Seismic.Copy(source.Seismic);
+            WallRows = new List<Row>();
             for (int idxBlock = 0; idxBlock < source.WallRows.Count; idxBlock++)
-                WallRows[idxBlock] = source.WallRows[idxBlock];
+                WallRows.Add(new Row(source.WallRows[idxBlock]));
             HingeHeight = source.HingeHeight;
 
             BlkVendor = source.BlkVendor;
