@@ -522,8 +522,8 @@ namespace SystemsLibrary
                             }
                             else
                             {
-                                cxt = bscr.RightX;
-                                cyf3 = bscr.RightYBase;
+                                cxf = pt.X;
+                                cyf2 = pt.Y;
                             }
                         }
                         dx = cyf3 - cyf2;
