@@ -332,7 +332,7 @@ namespace SystemsLibrary
                 int l = cbr.CheckBox.Location.X;
                 int u = cbr.CheckBox.Location.Y;
                 if(cbr.BlkType == "F00")
-                    cb1tag = cb2tag = cb2tag + 1;
+                    cb1tag = cb2tag = Math.Max(cb1tag, cb2tag) + 1;
                 if (cbr.BlkType[0] == 'B')
                 {
                     cbr.CheckBox.Location = new Point(l + 60, (++cb2tag)*u);
