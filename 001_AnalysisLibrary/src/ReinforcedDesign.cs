@@ -349,15 +349,12 @@ namespace AnalysisLibrary {
                     wallStructure.ResultData.FreinLength = wallStructure.Geometry.MinLen;
             }
             else {
-                // Other methods round MinLh * Ht to a count of increments, then step up one when a
-                // remainder exists; with O7HDepth the last row's length is added.
-                iMod = (int)Math.Round((wallStructure.Geometry.MinLh * wallStructure.Geometry.Ht /
+                // Other methods round MinLh * Ht down to a count of increments, then step up one
+                // when a remainder exists; with O7HDepth the last row's length is added.
+                iMod = (int)Math.Floor((wallStructure.Geometry.MinLh * wallStructure.Geometry.Ht /
                                         wallStructure.Geometry.Increment));
 
                 if (GlobalVar.Preferences.O7HDepth) {
-                    // Because iMod is rounded rather than truncated, a remainder above half an
-                    // increment gives two steps up; e.g. 2.16 / 0.1 rounds to 22, remainder > 0,
-                    // so 23 increments = 2.3.
                     if (wallStructure.Geometry.MinLh * wallStructure.Geometry.Ht % wallStructure.Geometry.Increment >
                         0)
                         frl = (iMod + 1) * wallStructure.Geometry.Increment +
