@@ -152,10 +152,9 @@ namespace AnalysisLibrary
                 results.LenYC[29] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
 
-            // The uniform load uses the midpoint of its span past UniformOffset, shifted by
-            // GradeTop.X. Its height is copied from the dead load, so the dead load must be set
-            // first.
-            results.LenXC[20] = (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.GradeTop.X > CenterY / 2 ? (CenterY / 2) - ((WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.GradeTop.X) : ((WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.GradeTop.X) - (CenterY / 2);
+            // The uniform load uses the midpoint of its span past UniformOffset. Its height is
+            // copied from the dead load, so the dead load must be set first.
+            results.LenXC[20] = (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.UniformOffset.X > CenterY / 2 ? (CenterY / 2) - ((WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.UniformOffset.X) : ((WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.UniformOffset.X) - (CenterY / 2);
             results.LenYC[20] = results.LenYC[8];
 
             // W10 acts at one third of the slope intersection height, projected along the combined
