@@ -446,7 +446,7 @@ namespace AnalysisLibrary
                     (
                         WallStructure.FoundationSoil.Coh * 
                         (
-                            WallStructure.GeoPts.BottomBack.X * 
+                            WallStructure.GeoPts.BottomBack.X + 
                             (WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear)
                         )
                     );

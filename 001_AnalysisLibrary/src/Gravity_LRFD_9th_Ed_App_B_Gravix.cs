@@ -266,10 +266,10 @@ namespace AnalysisLibrary
                 mu_2 = Math.Min(this.WallStructure.FoundationSoil.Phi, this.WallStructure.LevelingPadSoil.Phi);
             }
 
-            // Cohesion acts over BottomBack.X times the combined front and rear leveling pad
+            // Cohesion acts over BottomBack.X plus the front and rear leveling pad
             // widths and is added to the friction resistance before factoring.
             resultsData.SumForcesReS_Pae_LRFD_S1aF = ((resultsData.SumVsLRFD_Pae_S1aSldg - Wch_Fnd) *
-                Math.Tan(mu_2) + this.WallStructure.FoundationSoil.Coh * (this.WallStructure.GeoPts.BottomBack.X *
+                Math.Tan(mu_2) + this.WallStructure.FoundationSoil.Coh * (this.WallStructure.GeoPts.BottomBack.X +
                 (this.WallStructure.Geometry.LpWidthFront + this.WallStructure.Geometry.LpWidthRear)))
                 * this.WallStructure.LoadFactors.RfGsl[1];
 
@@ -280,7 +280,7 @@ namespace AnalysisLibrary
             double tempPaeCalc1 = resultsData.SumForcesReS_Pae_LRFD_S1aF / resultsData.SumForcesDrS_Pae_LRFD_S1a;
 
             resultsData.SumForcesReS_Pir_LRFD_S1aF = ((resultsData.SumVsLRFD_Pir_S1aSldg - Wch_Fnd) *
-                Math.Tan(mu_2) + this.WallStructure.FoundationSoil.Coh * (this.WallStructure.GeoPts.BottomBack.X *
+                Math.Tan(mu_2) + this.WallStructure.FoundationSoil.Coh * (this.WallStructure.GeoPts.BottomBack.X +
                 (this.WallStructure.Geometry.LpWidthFront + this.WallStructure.Geometry.LpWidthRear)))
                 * this.WallStructure.LoadFactors.RfGsl[1];
 
