@@ -618,7 +618,7 @@ namespace AnalysisLibrary
                     WallStructure.ResultData_LvlPd.SumForcesRe1 += ep.CalcPp(WallStructure);
 
                     WallStructure.seisOFoS.SlidingFndn = WallStructure.ResultData_LvlPd.SumForcesRe1 /
-                                                         WallStructure.ResultData_LvlPd.SumForcesDr;
+                                                         WallStructure.ResultData_LvlPd.SumForcesDrS;
                 }
                 else
                 {
@@ -655,7 +655,7 @@ namespace AnalysisLibrary
 
                 results.SumForcesRe1 -= results.Horiz[23];
                 results.SumForcesRe1 += ep.CalcPp(WallStructure);
-                WallStructure.seisOFoS.SlidingFndn = results.SumForcesRe1 / results.SumForcesDr;
+                WallStructure.seisOFoS.SlidingFndn = results.SumForcesRe1 / results.SumForcesDrS;
             }
 
             // Equal to the minimum passes.
