@@ -43,7 +43,7 @@ namespace AnalysisLibrary
           Int32 idx = FindBlock(BlockVendor.CompanyName, block.LongName, GlobalVar.BlocksAvailable);
 
           if (idx >= 0)
-            block.Copy(GlobalVar.AllBlocksAvailable[idx]);
+            block.Copy(GlobalVar.BlocksAvailable[idx]);
         }
       }
 
