@@ -79,9 +79,9 @@ namespace AnalysisLibrary
                 else
                 {
                     // When the back depth reaches past the slope break, the triangle is cut at
-                    // SlopeOff.X. The horizontal term uses the toe-to-break length, while the
-                    // height still uses backDepth.
-                    double num5 = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
+                    // SlopeOff.X. The horizontal term and the height both use the toe-to-break
+                    // length.
+                    double num5 = ((double)WallStructure.GeoPts.SlopeOff.X - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
                     resultsData.LenXC[5] = (halfWidth - (double)((WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
                     resultsData.LenYC[5] = num5 / 3.0 + (double)WallStructure.Geometry.DesignHt;
                 }
@@ -615,7 +615,7 @@ namespace AnalysisLibrary
 
             // This block runs whether or not there is water. It sets the final LenYC[23] and
             // replaces the water and no-water values assigned above.
-            resultsData.LenXC[23] = 0.0 - WallStructure.GeoPts.BottomFront.Y;
+            resultsData.LenXC[23] = 0.0 - WallStructure.GeoPts.BottomFront.X;
             if ((double)WallStructure.GeoPts.W_ElevFront.Y <= WallStructure.Geometry.Ht)
             {
                 resultsData.LenYC[23] = (double)WallStructure.GeoPts.W_ElevFront.Y / 3.0;
