@@ -49,7 +49,6 @@ namespace AnalysisLibrary
             // wall has a surcharge and in theory is sliding both together
             resultsData.SumForcesReLRFD_S1a -= resultsData.Horiz[(int)TLoads.HydroResistingW23];
             this.WallStructure.OFoS.Sliding = resultsData.SumForcesReLRFD_S1a / resultsData.SumForcesDrLRFD_S1a;
-            resultsData.SumForcesReLRFD_S1a -= resultsData.Horiz[(int)TLoads.HydroResistingW23];
             resultsData.SumForcesReLRFD_Service -= resultsData.Horiz[(int)TLoads.HydroResistingW23];
 
             if (!this.WallStructure.Seismic.SeismicOn)
