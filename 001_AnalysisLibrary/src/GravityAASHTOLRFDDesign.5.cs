@@ -262,10 +262,9 @@ namespace AnalysisLibrary
                                             + WallStructure.ResultData.MomX[18] * WallStructure.LoadFactors.GdDc[3]
                                             + WallStructure.ResultData.MomX[19] * WallStructure.LoadFactors.GdEv[3]
                                             + WallStructure.ResultData.MomX[21] * WallStructure.LoadFactors.GdDc[3];
-                // Seismic S1b applies kvextmod to MomY[0], 1, 2, 5 and 6 with index-2 factors, and
-                // MomY[0] takes GdDc[2] rather than a GdEv factor. It uses MomY[18] where the
-                // other resisting sums use MomX[18].
-                WallStructure.ResultData.SumMomReSLRFD_S1b = WallStructure.ResultData.MomY[0] * kvextmod  * WallStructure.LoadFactors.GdDc[2]
+                // Seismic S1b applies kvextmod to MomY[0], 1, 2, 5 and 6 with index-2 factors. It
+                // uses MomY[18] where the other resisting sums use MomX[18].
+                WallStructure.ResultData.SumMomReSLRFD_S1b = WallStructure.ResultData.MomY[0] * kvextmod  * WallStructure.LoadFactors.GdEv[2]
                                                             + WallStructure.ResultData.MomY[1] * kvextmod * WallStructure.LoadFactors.GdDc[2]
                                                             + WallStructure.ResultData.MomY[2] * kvextmod * WallStructure.LoadFactors.GdEv[2]
                                                             + WallStructure.ResultData.MomY[5] * kvextmod * WallStructure.LoadFactors.GdEv[2]
