@@ -19,7 +19,7 @@ namespace AnalysisLibrary
 		/// </summary>
 		override public bool CalcSlidingRein()
 		{
-			double Sliding;
+			double minSlidingRatio;
 
 			if(WallStructure.Reinforcing.Count > 0)
 			{
@@ -40,20 +40,20 @@ namespace AnalysisLibrary
 						if(WallStructure.Reinforcing[i].Lngth < WallStructure.ResultData.FreinLength)
 							WallStructure.Reinforcing[i].Lngth = WallStructure.ResultData.FreinLength;
 					}
-					double tResisting = 0;
+					double drivingForce = 0;
 					CalcReactions(WallStructure.Reinforcing[i].ReinOrigin.Y, WallStructure.Reinforcing[i].Lngth);
 					double normal = GetNormal(i);
-					double loadVert;
-					double loadHorz;
+					double drivingPae;
+					double drivingPir;
 
 					// Seismic ratios divide the same resistance by two combinations. The first
 					// weights FPa fully and FPae by half, the second the other way round. Both use
 					// the extreme-event factors at index 2.
 					if(WallStructure.Seismic.SeismicOn)
 					{
-						double loadHorz2 = normal * Math.Tan(WallStructure.InternalSoil.Phi) * WallStructure.Reinforcing[i].Cd;
+						double seismicResisting = normal * Math.Tan(WallStructure.InternalSoil.Phi) * WallStructure.Reinforcing[i].Cd;
 						if(!GlobalVar.Preferences.ExcludeFaceShear)
-							loadHorz2 += GetShear(i) * WallStructure.LoadFactors.RfSlRein[1];
+							seismicResisting += GetShear(i) * WallStructure.LoadFactors.RfSlRein[1];
 
 						double PaH;
 						double PaeH;
@@ -71,17 +71,17 @@ namespace AnalysisLibrary
 						PqDLH = WallStructure.ExternalEP.FPqDL * Math.Cos(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEs[2];
 						PacH = WallStructure.ExternalEP.FPaC * Math.Cos(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdLl[2];
 
-						loadVert = PaH + PaeH / 2 + PirH + PifH + PqLLH + PqDLH - PacH;
-						loadHorz = PaH / 2 + PaeH + PirH + PifH + PqLLH + PqDLH - PacH;
+						drivingPae = PaH + PaeH / 2 + PirH + PifH + PqLLH + PqDLH - PacH;
+						drivingPir = PaH / 2 + PaeH + PirH + PifH + PqLLH + PqDLH - PacH;
 
-						WallStructure.Reinforcing[i].SeisOFoS.SlidingReinPae = loadHorz2 / loadVert;
-						WallStructure.Reinforcing[i].SeisOFoS.SlidingReinPir = loadHorz2 / loadHorz;
+						WallStructure.Reinforcing[i].SeisOFoS.SlidingReinPae = seismicResisting / drivingPae;
+						WallStructure.Reinforcing[i].SeisOFoS.SlidingReinPir = seismicResisting / drivingPir;
 					}
 
-					double Horz = WallStructure.Reinforcing[i].Rc * normal * Math.Tan(WallStructure.InternalSoil.Phi) * WallStructure.Reinforcing[i].Cd;
-					Horz += (1 - WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(WallStructure.InternalSoil.Phi);
+					double resistingForce = WallStructure.Reinforcing[i].Rc * normal * Math.Tan(WallStructure.InternalSoil.Phi) * WallStructure.Reinforcing[i].Cd;
+					resistingForce += (1 - WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(WallStructure.InternalSoil.Phi);
 					if (!GlobalVar.Preferences.ExcludeFaceShear)
-						Horz += GetShear(i);
+						resistingForce += GetShear(i);
 
 					double PaHorz;
 					double PqLLHorz;
@@ -99,11 +99,11 @@ namespace AnalysisLibrary
 					PacHorz = WallStructure.ExternalEP.FPaC * Math.Cos(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdLl[0];
 					PqUnfHorz = WallStructure.ExternalEP.FPaSUniform * Math.Cos(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEv[0];
 
-					tResisting = PaHorz + PqLLHorz + PqLL2Horz + PqDLHorz + PqDL2Horz - PacHorz + PqUnfHorz;
+					drivingForce = PaHorz + PqLLHorz + PqLL2Horz + PqDLHorz + PqDL2Horz - PacHorz + PqUnfHorz;
 
 					// Only lengthens when the driving force is positive. A zero or negative
 					// driving force would make the ratio meaningless and the loop might never end.
-					if (WallStructure.CalcMode == TCalcMode.cmNewCalc && tResisting > 0)
+					if (WallStructure.CalcMode == TCalcMode.cmNewCalc && drivingForce > 0)
 					{
 						// A FixedLen of 0 means no cap. Otherwise a layer already at or past
 						// FixedLen is left as it is.
@@ -111,7 +111,7 @@ namespace AnalysisLibrary
 						{
 							// Each pass adds one Increment and recomputes reactions, normal force
 							// and forces. Increment must be positive or this loop cannot end.
-							while (Horz / tResisting < 1)
+							while (resistingForce / drivingForce < 1)
 							{
 								WallStructure.Reinforcing[i].Lngth += WallStructure.Geometry.Increment;
 								LengthenReinforcing(i, WallStructure.Geometry.Increment);
@@ -127,10 +127,10 @@ namespace AnalysisLibrary
 								CalcReactions(WallStructure.Reinforcing[i].ReinOrigin.Y, WallStructure.Reinforcing[i].Lngth);
 								normal = GetNormal(i);
 
-								Horz = WallStructure.Reinforcing[i].Rc * normal * Math.Tan(WallStructure.InternalSoil.Phi) * WallStructure.Reinforcing[i].Cd;
-								Horz += (1 - WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(WallStructure.InternalSoil.Phi);
+								resistingForce = WallStructure.Reinforcing[i].Rc * normal * Math.Tan(WallStructure.InternalSoil.Phi) * WallStructure.Reinforcing[i].Cd;
+								resistingForce += (1 - WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(WallStructure.InternalSoil.Phi);
 								if (!GlobalVar.Preferences.ExcludeFaceShear)
-									Horz += GetShear(i);
+									resistingForce += GetShear(i);
 
 
 								PaHorz = WallStructure.ExternalEP.FPa * Math.Cos(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEh[0];
@@ -141,7 +141,7 @@ namespace AnalysisLibrary
 								PacHorz = WallStructure.ExternalEP.FPaC * Math.Cos(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdLl[0];
 								PqUnfHorz = WallStructure.ExternalEP.FPaSUniform * Math.Cos(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEv[0];
 
-								tResisting = PaHorz + PqLLHorz + PqLL2Horz + PqDLHorz + PqDL2Horz - PacHorz + PqUnfHorz;
+								drivingForce = PaHorz + PqLLHorz + PqLL2Horz + PqDLHorz + PqDL2Horz - PacHorz + PqUnfHorz;
 
 							}
 						}
@@ -149,8 +149,8 @@ namespace AnalysisLibrary
 
 					// Recomputes the final resistance with the layer's final length and its Cd,
 					// without face shear. Face shear is added after FaceShear is stored.
-					Horz = WallStructure.Reinforcing[i].Rc * normal * Math.Tan(WallStructure.InternalSoil.Phi) * WallStructure.Reinforcing[i].Cd;
-					Horz += (1 - WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(WallStructure.InternalSoil.Phi);
+					resistingForce = WallStructure.Reinforcing[i].Rc * normal * Math.Tan(WallStructure.InternalSoil.Phi) * WallStructure.Reinforcing[i].Cd;
+					resistingForce += (1 - WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(WallStructure.InternalSoil.Phi);
 
 					PaHorz = WallStructure.ExternalEP.FPa * Math.Cos(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEh[0];
 					PqLLHorz = WallStructure.ExternalEP.FPqLL * Math.Cos(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdLl[0];
@@ -162,7 +162,7 @@ namespace AnalysisLibrary
 
 					// The reported driving force includes the second live and dead surcharge
 					// terms, which are also stored on the layer below.
-					tResisting = PaHorz + PqLLHorz + PqLL2Horz + PqDLHorz + PqDL2Horz - PacHorz + PqUnfHorz;
+					drivingForce = PaHorz + PqLLHorz + PqLL2Horz + PqDLHorz + PqDL2Horz - PacHorz + PqUnfHorz;
 
 					WallStructure.Reinforcing[i].PaExt = PaHorz;
 					WallStructure.Reinforcing[i].PqExt = PqLLHorz;
@@ -171,16 +171,16 @@ namespace AnalysisLibrary
 					WallStructure.Reinforcing[i].Pqd2Ext = PqDL2Horz;
 					WallStructure.Reinforcing[i].PacExt = PacHorz;
 					WallStructure.Reinforcing[i].PqUniformExt = PqUnfHorz;
-					WallStructure.Reinforcing[i].FDriving = tResisting;
+					WallStructure.Reinforcing[i].FDriving = drivingForce;
 
 					WallStructure.Reinforcing[i].FaceShear = GetShear(i);
 					WallStructure.Reinforcing[i].NormalSliding = normal;
 					WallStructure.Reinforcing[i].DepthExternal = WallStructure.ExternalEP.DepthExternal;
 
 					if (!GlobalVar.Preferences.ExcludeFaceShear)
-						Horz += GetShear(i);
-					WallStructure.Reinforcing[i].FRresisting = Horz;
-					WallStructure.Reinforcing[i].OFoS.SlidingRein = Horz / tResisting;
+						resistingForce += GetShear(i);
+					WallStructure.Reinforcing[i].FRresisting = resistingForce;
+					WallStructure.Reinforcing[i].OFoS.SlidingRein = resistingForce / drivingForce;
 					// A negative ratio comes from a negative driving force, and 1000 marks that
 					// layer as not governing.
 					if (WallStructure.Reinforcing[i].OFoS.SlidingRein < 0)
@@ -189,14 +189,14 @@ namespace AnalysisLibrary
 				}
 			}
 
-			Sliding = 1000;
+			minSlidingRatio = 1000;
 			foreach (Reinforcing lyr in WallStructure.Reinforcing)
 			{
-				if (lyr.OFoS.SlidingRein < Sliding)
-					Sliding = lyr.OFoS.SlidingRein;
+				if (lyr.OFoS.SlidingRein < minSlidingRatio)
+					minSlidingRatio = lyr.OFoS.SlidingRein;
 			}
 
-			return Sliding >= 1;
+			return minSlidingRatio >= 1;
 
 		}
 
@@ -207,26 +207,26 @@ namespace AnalysisLibrary
 		/// </summary>
 		override public double SetGridPastFp(int idx)
 		{
-			double tLngth, GridLngth;
+			double layerEndX, failurePlaneX;
 
-			double cotRho = Math.Tan(WallStructure.InternalEP.FRho);
+			double tanRho = Math.Tan(WallStructure.InternalEP.FRho);
 
 			double minEmb = WallStructure.Geometry.MinEmbedmentLength;
 
 			// Horizontal reach of the layer, adding the batter offset at its height.
-			tLngth = WallStructure.Reinforcing[idx].Lngth + WallStructure.Reinforcing[idx].ReinOrigin.Y * Math.Tan(WallStructure.Geometry.Batter);
+			layerEndX = WallStructure.Reinforcing[idx].Lngth + WallStructure.Reinforcing[idx].ReinOrigin.Y * Math.Tan(WallStructure.Geometry.Batter);
 			// X of the failure plane at the layer's height. With Y = 2, Tan(FRho) = 1 and
 			// BottomBack.X = 0.5, this gives 2.5.
-			GridLngth = (WallStructure.Reinforcing[idx].ReinOrigin.Y) / cotRho + WallStructure.GeoPts.BottomBack.X;
-			if ((tLngth - GridLngth) < minEmb)
+			failurePlaneX = (WallStructure.Reinforcing[idx].ReinOrigin.Y) / tanRho + WallStructure.GeoPts.BottomBack.X;
+			if ((layerEndX - failurePlaneX) < minEmb)
 			{
-				tLngth = GridLngth + minEmb;
+				layerEndX = failurePlaneX + minEmb;
 				// Math.Ceiling rounds up, so the stored length reaches at least
-				// GridLngth + minEmb.
-				WallStructure.Reinforcing[idx].Lngth = WallStructure.Geometry.Increment * Math.Ceiling((tLngth - WallStructure.Reinforcing[idx].ReinOrigin.Y * Math.Tan(WallStructure.Geometry.Batter)) / WallStructure.Geometry.Increment);
+				// failurePlaneX + minEmb.
+				WallStructure.Reinforcing[idx].Lngth = WallStructure.Geometry.Increment * Math.Ceiling((layerEndX - WallStructure.Reinforcing[idx].ReinOrigin.Y * Math.Tan(WallStructure.Geometry.Batter)) / WallStructure.Geometry.Increment);
 			}
 
-			return (tLngth - GridLngth);
+			return (layerEndX - failurePlaneX);
 		}
 
 		/// <summary>
@@ -238,52 +238,52 @@ namespace AnalysisLibrary
 		{
 			if (calc == TCalcMode.cmNewCalc)
 			{
-				double Hgt;
+				double blockHeight;
 				// With more than one block type, a first entry whose type starts with "C" is
 				// skipped and the second entry sets the row height.
 				if (GlobalVar.BlocksAvailable.Count == 1)
 				{
-					Hgt = GlobalVar.BlocksAvailable[0].Height_M;
+					blockHeight = GlobalVar.BlocksAvailable[0].Height_M;
 				}
 				else
 				{
 					if (GlobalVar.BlocksAvailable[0].Blktype.Substring(0, 1) != "C")
 					{
-						Hgt = GlobalVar.BlocksAvailable[0].Height_M;
+						blockHeight = GlobalVar.BlocksAvailable[0].Height_M;
 					}
 					else
 					{
-						Hgt = GlobalVar.BlocksAvailable[1].Height_M;
+						blockHeight = GlobalVar.BlocksAvailable[1].Height_M;
 					}
 				}
 
-				int count;
-				bool eightInBase = false;
+				int rowCount;
+				bool topBlkIsCapBlk = false;
 
 				// Convert.ToInt32 rounds to the nearest integer, with halves going to even. For
-				// example, Ht 3.0, cap 0.1 and Hgt 0.2 give 14.5, which becomes 14 rows. When the
+				// example, Ht 3.0, cap 0.1 and blockHeight 0.2 give 14.5, which becomes 14 rows. When the
 				// height left over is more than CapOffset, a row is added in some branches.
 				if (Routines.Routines.CheckName(GlobalVar.BlockVendor.CompanyName, 0, 10, "ULTRABLOCK"))
 				{
 					if (GlobalVar.CapBlocks.Count > 0)
 					{
-						count = Convert.ToInt32((Section.WallStructure.Geometry.Ht - GlobalVar.CapBlocks[0].Height_M) / Hgt);
-						if (Section.WallStructure.Geometry.Ht - (Hgt * count + GlobalVar.CapBlocks[0].Height_M) > Section.WallStructure.Geometry.CapOffset)
+						rowCount = Convert.ToInt32((Section.WallStructure.Geometry.Ht - GlobalVar.CapBlocks[0].Height_M) / blockHeight);
+						if (Section.WallStructure.Geometry.Ht - (blockHeight * rowCount + GlobalVar.CapBlocks[0].Height_M) > Section.WallStructure.Geometry.CapOffset)
 						{
-							eightInBase = false;
+							topBlkIsCapBlk = false;
 						}
 						else
 						{
-							eightInBase = true;
+							topBlkIsCapBlk = true;
 						}
 					}
 					else
 					{
-						count = Convert.ToInt32((Section.WallStructure.Geometry.Ht - GlobalVar.FaceBlocks[0].Height_M) / Hgt);
-						if (Section.WallStructure.Geometry.Ht - (Hgt * count + GlobalVar.FaceBlocks[0].Height_M) > Section.WallStructure.Geometry.CapOffset)
+						rowCount = Convert.ToInt32((Section.WallStructure.Geometry.Ht - GlobalVar.FaceBlocks[0].Height_M) / blockHeight);
+						if (Section.WallStructure.Geometry.Ht - (blockHeight * rowCount + GlobalVar.FaceBlocks[0].Height_M) > Section.WallStructure.Geometry.CapOffset)
 						{
-							count += 1;
-							eightInBase = true;
+							rowCount += 1;
+							topBlkIsCapBlk = true;
 						}
 					}
 				}
@@ -291,25 +291,25 @@ namespace AnalysisLibrary
 				{
 					if (GlobalVar.CapBlocks.Count > 0)
 					{
-						count = Convert.ToInt32((Section.WallStructure.Geometry.Ht - GlobalVar.CapBlocks[0].Height_M) / Hgt);
-						if (Section.WallStructure.Geometry.Ht - (Hgt * count + GlobalVar.CapBlocks[0].Height_M) > Section.WallStructure.Geometry.CapOffset)
+						rowCount = Convert.ToInt32((Section.WallStructure.Geometry.Ht - GlobalVar.CapBlocks[0].Height_M) / blockHeight);
+						if (Section.WallStructure.Geometry.Ht - (blockHeight * rowCount + GlobalVar.CapBlocks[0].Height_M) > Section.WallStructure.Geometry.CapOffset)
 						{
-							count += 1;
+							rowCount += 1;
 						}
 					}
 					else
 					{
-						count = Convert.ToInt32((Section.WallStructure.Geometry.Ht - Hgt) / Hgt);
-						if (Section.WallStructure.Geometry.Ht - (Hgt * count + Hgt) > Section.WallStructure.Geometry.CapOffset)
+						rowCount = Convert.ToInt32((Section.WallStructure.Geometry.Ht - blockHeight) / blockHeight);
+						if (Section.WallStructure.Geometry.Ht - (blockHeight * rowCount + blockHeight) > Section.WallStructure.Geometry.CapOffset)
 						{
-							count += 1;
+							rowCount += 1;
 						}
 					}
 				}
 
 				// The cast to float keeps row heights at PointF precision, so the later
 				// subtractions stay consistent.
-				double tHt = (float)(count * Hgt);
+				double rowTop = (float)(rowCount * blockHeight);
 
 				Row topRow = new()
 				{
@@ -320,11 +320,11 @@ namespace AnalysisLibrary
 				{
 					// For this vendor the top row is a cap block only when the gap above the rows
 					// is less than half a face block.
-					if (eightInBase)
+					if (topBlkIsCapBlk)
 					{
 						if (GlobalVar.CapBlocks.Count > 0)
 						{
-							if (Section.WallStructure.Geometry.Ht - (count * Hgt + GlobalVar.CapBlocks[0].Height_M) < GlobalVar.FaceBlocks[0].Height_M / 2)
+							if (Section.WallStructure.Geometry.Ht - (rowCount * blockHeight + GlobalVar.CapBlocks[0].Height_M) < GlobalVar.FaceBlocks[0].Height_M / 2)
 								topRow.Blocks.Add(new WallBlocks(GlobalVar.CapBlocks[0]));
 							else
 								topRow.Blocks.Add(new WallBlocks(GlobalVar.FaceBlocks[0]));
@@ -361,21 +361,21 @@ namespace AnalysisLibrary
 				{
 					// The top row's X is set back by the wall inclination, Alpha measured from the
 					// vertical, at its height.
-					WallStructure.WallRows[0].Blocks[0].BlockOrigin = new PointF((float)(tHt * Math.Tan(WallStructure.Geometry.Alpha - Math.PI / 2)), (float)tHt);
+					WallStructure.WallRows[0].Blocks[0].BlockOrigin = new PointF((float)(rowTop * Math.Tan(WallStructure.Geometry.Alpha - Math.PI / 2)), (float)rowTop);
 				}
 				else
 				{
-					WallStructure.WallRows[0].Blocks[0].BlockOrigin = new PointF((float)(tHt * Math.Tan(WallStructure.Geometry.Alpha - Math.PI / 2)), (float)tHt);
+					WallStructure.WallRows[0].Blocks[0].BlockOrigin = new PointF((float)(rowTop * Math.Tan(WallStructure.Geometry.Alpha - Math.PI / 2)), (float)rowTop);
 				}
 
 				WallStructure.WallRows[0].Blocks[0].Vendor = topRow.Blocks[0].Vendor;
 				WallStructure.WallRows[0].CopyBlock(topRow.Blocks[0]);
 
-				tHt -= (float)Hgt;
+				rowTop -= (float)blockHeight;
 
-				// Adds count face rows below the top row, stepping down one block height each
+				// Adds rowCount face rows below the top row, stepping down one block height each
 				// time. The last row sits at or near zero.
-				for (int i = 1; i <= count; i++)
+				for (int i = 1; i <= rowCount; i++)
 				{
 					Row tRow = new()
 					{
@@ -386,17 +386,17 @@ namespace AnalysisLibrary
 					tRow.Blocks.Add(Fblk);
 
 					// adjust for floating point roundoff error
-					if (tHt < 0.001)
+					if (rowTop < 0.001)
 					{
-						tHt = 0;
+						rowTop = 0;
 					}
 
-					tRow.Blocks[0].BlockOrigin = new PointF((float)(tHt * Math.Tan(WallStructure.Geometry.Alpha - Math.PI / 2)), (float)tHt);
+					tRow.Blocks[0].BlockOrigin = new PointF((float)(rowTop * Math.Tan(WallStructure.Geometry.Alpha - Math.PI / 2)), (float)rowTop);
 					WallStructure.WallRows.Add(tRow);
 					Section.WallStructures.Add(WallStructure);
 					WallStructure.WallRows[i].Blocks[0].Vendor = tRow.Blocks[0].Vendor;
 					WallStructure.WallRows[i].CopyBlock(tRow.Blocks[0]);
-					tHt -= (float)Hgt;
+					rowTop -= (float)blockHeight;
 				}
 
 				// The design height runs from the bottom row's origin to the top of the wall.
