@@ -15,14 +15,14 @@ namespace AnalysisLibrary
         public override bool CalcSlidingInWall()
         {
             Results resultsData = Routines.Routines.GetResultsData(this.WallStructure);
-            bool bIsSliding = true;
-            double slideInfill = this.WallStructure.InFillSoil.Phi;
+            bool slidingOk = true;
+            double infillPhi = this.WallStructure.InFillSoil.Phi;
             // The shear intercept is read from the last entry in WallRows, so WallRows must not be
             // empty.
-            double slidePcs = this.WallStructure.WallRows[this.WallStructure.WallRows.Count - 1].Intercept_M;
+            double interUnitShear = this.WallStructure.WallRows[this.WallStructure.WallRows.Count - 1].Intercept_M;
             // When inter-unit shear is ignored, the unit intercept contributes nothing to the
             // resistance.
-            if (GlobalVar.Preferences.IgnoreInterUnitShear) slidePcs = 0;
+            if (GlobalVar.Preferences.IgnoreInterUnitShear) interUnitShear = 0;
 
             double mu_uf_c = 0.6;
             double mu_uf_u = 0.75;
@@ -35,14 +35,14 @@ namespace AnalysisLibrary
             resultsData.SumVLRFD_S1aSldngOnInfill = mu_uf_u * resultsData.SumVLRFD_S1aSldng;
             resultsData.SumForcesReLRFD_S1a_Concrete = resultsData.SumVLRFD_S1aSldngOnConcrete * mu_uf_c;
             // Math.Tan takes radians, so InFillSoil.Phi must already be stored in radians.
-            resultsData.SumForcesReLRFD_S1a_Infill = resultsData.SumVLRFD_S1aSldngOnInfill * Math.Tan(slideInfill);
+            resultsData.SumForcesReLRFD_S1a_Infill = resultsData.SumVLRFD_S1aSldngOnInfill * Math.Tan(infillPhi);
             resultsData.SumForcesReLRFD_S1a = (resultsData.SumForcesReLRFD_S1a_Concrete +
-                                                resultsData.SumForcesReLRFD_S1a_Infill + slidePcs) *
+                                                resultsData.SumForcesReLRFD_S1a_Infill + interUnitShear) *
                                                 this.WallStructure.LoadFactors.RfGsl[0];
             // The RfGsl index selects the limit state: [0] is strength, [1] is seismic, and [2] is
             // service.
             resultsData.SumForcesReLRFD_Service = (resultsData.SumVLRFD_S1aSldngOnConcrete * mu_uf_c +
-                                                    resultsData.SumVLRFD_S1aSldngOnInfill * Math.Tan(slideInfill) + slidePcs) *
+                                                    resultsData.SumVLRFD_S1aSldngOnInfill * Math.Tan(infillPhi) + interUnitShear) *
                                                     this.WallStructure.LoadFactors.RfGsl[2];
 
             // Remove the surcharge on top of the Wall when sliding. This does not apply since the 
@@ -53,7 +53,7 @@ namespace AnalysisLibrary
 
             if (!this.WallStructure.Seismic.SeismicOn)
             {
-                bIsSliding = resultsData.SumForcesReLRFD_S1a / resultsData.SumForcesDrLRFD_S1a > 1;
+                slidingOk = resultsData.SumForcesReLRFD_S1a / resultsData.SumForcesDrLRFD_S1a > 1;
             }
             else
             {
@@ -65,13 +65,13 @@ namespace AnalysisLibrary
                 resultsData.SumVsLRFD_S1aSldngOnInfillPir = (1 - delta_b) * resultsData.SumVsFndnLRFD_Pir_S1aSldg;
                 resultsData.SumForcesResLRFD_S1a_ConcretePae = resultsData.SumVsLRFD_S1aSldngOnConcretePae * mu_uf_c;
                 resultsData.SumForcesResLRFD_S1a_ConcretePir = resultsData.SumVsLRFD_S1aSldngOnConcretePir * mu_uf_c;
-                resultsData.SumForcesResLRFD_S1a_InfillPae = resultsData.SumVsLRFD_S1aSldngOnInfillPae * Math.Tan(slideInfill);
-                resultsData.SumForcesResLRFD_S1a_InfillPir = resultsData.SumVsLRFD_S1aSldngOnInfillPir * Math.Tan(slideInfill);
+                resultsData.SumForcesResLRFD_S1a_InfillPae = resultsData.SumVsLRFD_S1aSldngOnInfillPae * Math.Tan(infillPhi);
+                resultsData.SumForcesResLRFD_S1a_InfillPir = resultsData.SumVsLRFD_S1aSldngOnInfillPir * Math.Tan(infillPhi);
                 resultsData.SumForcesResLRFD_S1aPae = (resultsData.SumForcesResLRFD_S1a_ConcretePae +
-                                                       resultsData.SumForcesResLRFD_S1a_InfillPae + slidePcs) *
+                                                       resultsData.SumForcesResLRFD_S1a_InfillPae + interUnitShear) *
                                                        this.WallStructure.LoadFactors.RfGsl[1];
                 resultsData.SumForcesResLRFD_S1aPir = (resultsData.SumForcesResLRFD_S1a_ConcretePir +
-                                                       resultsData.SumForcesResLRFD_S1a_InfillPir + slidePcs) *
+                                                       resultsData.SumForcesResLRFD_S1a_InfillPir + interUnitShear) *
                                                        this.WallStructure.LoadFactors.RfGsl[1];
 
                 // This seismic sliding check can only fail when SumForcesReS_Pae_LRFD_S1a is
@@ -84,7 +84,7 @@ namespace AnalysisLibrary
                     double tempPir = resultsData.SumForcesResLRFD_S1aPir / resultsData.SumForcesDrS_Pir_LRFD_S1a;
                     if (Math.Min(tempPae, tempPir) < 1)
                     {
-                        bIsSliding = false;
+                        slidingOk = false;
                     }
                 }
                 // The seismic sliding factor is the lower of the Pae and Pir cases, so the
@@ -92,16 +92,16 @@ namespace AnalysisLibrary
                 this.WallStructure.seisOFoS.Sliding = Math.Min(resultsData.SumForcesResLRFD_S1aPae / resultsData.SumForcesDrS_Pae_LRFD_S1a,
                                                                 resultsData.SumForcesResLRFD_S1aPir / resultsData.SumForcesDrS_Pir_LRFD_S1a);
             }
-            return bIsSliding;
+            return slidingOk;
         }
 
         // Refer to other comments in the Gravity_LRFD_9th_Ed_App_A.cs for notes on this routine
         public override bool CalcSlidingAtBaseBlock()
         {
             Results resultsData = Routines.Routines.GetResultsData(this.WallStructure);
-            double slidePcs = 0;
+            double interUnitShear = 0;
             // The interface friction angle is the weaker of the infill and leveling pad angles.
-            double mu_ = Math.Min(this.WallStructure.InFillSoil.Phi, this.WallStructure.LevelingPadSoil.Phi);
+            double weakerPhi = Math.Min(this.WallStructure.InFillSoil.Phi, this.WallStructure.LevelingPadSoil.Phi);
             double fe_Safe = GlobalVar.Preferences.Theta;
             double mu_uf_c = 0.75;
             double mu_uf_u = 0.25;
@@ -111,12 +111,12 @@ namespace AnalysisLibrary
             // and both tangents equal to 0.5, the result is 100*0.25*0.8*0.5 + 100*0.75*0.5 = 10 +
             // 37.5 = 47.5, before the resistance factor is applied.
             resultsData.SumForcesReLRFD_S1a = (resultsData.SumVLRFD_S1aSldng * mu_uf_u * fe_Safe * Math.Tan(this.WallStructure.LevelingPadSoil.Phi)
-                                               + (resultsData.SumVLRFD_S1aSldng * mu_uf_c * Math.Tan(mu_))
-                                               + slidePcs) * this.WallStructure.LoadFactors.RfGsl[0];
+                                               + (resultsData.SumVLRFD_S1aSldng * mu_uf_c * Math.Tan(weakerPhi))
+                                               + interUnitShear) * this.WallStructure.LoadFactors.RfGsl[0];
 
             resultsData.SumForcesReLRFD_Service = (resultsData.SumVLRFD_S1aSldng * mu_uf_u * fe_Safe * Math.Tan(this.WallStructure.LevelingPadSoil.Phi)
-                                               + (resultsData.SumVLRFD_S1aSldng * mu_uf_c * Math.Tan(mu_))
-                                               + slidePcs) * this.WallStructure.LoadFactors.RfGsl[2];
+                                               + (resultsData.SumVLRFD_S1aSldng * mu_uf_c * Math.Tan(weakerPhi))
+                                               + interUnitShear) * this.WallStructure.LoadFactors.RfGsl[2];
 
             // Remove the surcharge on top of the Wall when sliding. This does not apply since the 
             // wall has a surcharge and in theory is sliding both together
@@ -177,8 +177,8 @@ namespace AnalysisLibrary
         public override bool CalcSlidingForSeismicBlockLevelingPad()
         {
             Results resultsData = Routines.Routines.GetResultsData(this.WallStructure);
-            double mu_ = Math.Min(this.WallStructure.InFillSoil.Phi, this.WallStructure.LevelingPadSoil.Phi);
-            double slidePcs = 0;
+            double weakerPhi = Math.Min(this.WallStructure.InFillSoil.Phi, this.WallStructure.LevelingPadSoil.Phi);
+            double interUnitShear = 0;
             // The seismic checks use a fixed 0.8 reduction in place of the Theta preference that
             // the static base check uses.
             double fe_Safe = 0.8;
@@ -187,11 +187,11 @@ namespace AnalysisLibrary
 
             resultsData.SumForcesReS_Pae_LRFD_S1a = ((resultsData.SumVsLRFD_Pae_S1aSldg * mu_uf_u * fe_Safe *
                 Math.Tan(this.WallStructure.LevelingPadSoil.Phi)) + (resultsData.SumVsLRFD_Pae_S1aSldg * mu_uf_c *
-                Math.Tan(mu_)) + slidePcs) * this.WallStructure.LoadFactors.RfGsl[1];
+                Math.Tan(weakerPhi)) + interUnitShear) * this.WallStructure.LoadFactors.RfGsl[1];
 
             resultsData.SumForcesReS_Pir_LRFD_S1a = ((resultsData.SumVsLRFD_Pir_S1aSldg * mu_uf_u * fe_Safe *
                 Math.Tan(this.WallStructure.LevelingPadSoil.Phi)) + (resultsData.SumVsLRFD_Pir_S1aSldg * mu_uf_c *
-                Math.Tan(mu_)) + slidePcs) * this.WallStructure.LoadFactors.RfGsl[1];
+                Math.Tan(weakerPhi)) + interUnitShear) * this.WallStructure.LoadFactors.RfGsl[1];
 
             // Remove the surcharge on top of the Wall when sliding. This does not apply since the 
             // wall has a surcharge and in theory is sliding both together
@@ -216,8 +216,8 @@ namespace AnalysisLibrary
         public override bool CalcSlidingForSeismicBlockBlock()
         {
             Results resultsData = Routines.Routines.GetResultsData(this.WallStructure);
-            double mu_ = Math.Min(this.WallStructure.InFillSoil.Phi, this.WallStructure.LevelingPadSoil.Phi);
-            double slidePcs = 0;
+            double weakerPhi = Math.Min(this.WallStructure.InFillSoil.Phi, this.WallStructure.LevelingPadSoil.Phi);
+            double interUnitShear = 0;
             double fe_Safe = 0.8;
             double mu_uf_c = 0.75;
             double mu_uf_u = 0.25;
@@ -226,11 +226,11 @@ namespace AnalysisLibrary
             // surcharge force is subtracted here, unlike in the leveling pad case.
             resultsData.SumForcesReS_Pae_LRFD_S1a = ((resultsData.SumVsLRFD_Pae_S1aSldg * mu_uf_u * fe_Safe *
                 Math.Tan(this.WallStructure.InFillSoil.Phi)) + (resultsData.SumVsLRFD_Pae_S1aSldg * mu_uf_c *
-                Math.Tan(mu_)) + slidePcs) * this.WallStructure.LoadFactors.RfGsl[1];
+                Math.Tan(weakerPhi)) + interUnitShear) * this.WallStructure.LoadFactors.RfGsl[1];
 
             resultsData.SumForcesReS_Pir_LRFD_S1a = ((resultsData.SumVsLRFD_Pir_S1aSldg * mu_uf_u * fe_Safe *
                 Math.Tan(this.WallStructure.InFillSoil.Phi)) + (resultsData.SumVsLRFD_Pir_S1aSldg * mu_uf_c *
-                Math.Tan(mu_)) + slidePcs) * this.WallStructure.LoadFactors.RfGsl[1];
+                Math.Tan(weakerPhi)) + interUnitShear) * this.WallStructure.LoadFactors.RfGsl[1];
 
             if (GlobalVar.Preferences.PassiveDepth)
             {
@@ -248,27 +248,27 @@ namespace AnalysisLibrary
             bool isStable = false;
             Results resultsData = Routines.Routines.GetResultsData(this.WallStructure);
             var externalEP = Routines.Routines.GetEarthPressureExternal(this.WallStructure);
-            double mu_2;
+            double foundationPhi;
             // The weight of the break-back soil and the surcharge is taken out of the vertical
             // load before foundation friction is computed.
             double Wch_Fnd = resultsData.Weight[(int)TLoads.MSESoil5] + resultsData.Weight[(int)TLoads.MSESoil6];
 
-            // A given friction factor is converted to an angle with Atan, so tan(mu_2) later
+            // A given friction factor is converted to an angle with Atan, so tan(foundationPhi) later
             // returns the same factor. Otherwise the weaker of the foundation and leveling pad
             // angles is used.
             if (this.WallStructure.FoundationSoil.UseFrictionFactors)
             {
-                mu_2 = Math.Atan(this.WallStructure.FoundationSoil.FrictionFactors);
+                foundationPhi = Math.Atan(this.WallStructure.FoundationSoil.FrictionFactors);
             }
             else
             {
-                mu_2 = Math.Min(this.WallStructure.FoundationSoil.Phi, this.WallStructure.LevelingPadSoil.Phi);
+                foundationPhi = Math.Min(this.WallStructure.FoundationSoil.Phi, this.WallStructure.LevelingPadSoil.Phi);
             }
 
             // Cohesion acts over BottomBack.X plus the front and rear leveling pad
             // widths and is added to the friction resistance before factoring.
             resultsData.SumForcesReS_Pae_LRFD_S1aF = ((resultsData.SumVsLRFD_Pae_S1aSldg - Wch_Fnd) *
-                Math.Tan(mu_2) + this.WallStructure.FoundationSoil.Coh * (this.WallStructure.GeoPts.BottomBack.X +
+                Math.Tan(foundationPhi) + this.WallStructure.FoundationSoil.Coh * (this.WallStructure.GeoPts.BottomBack.X +
                 (this.WallStructure.Geometry.LpWidthFront + this.WallStructure.Geometry.LpWidthRear)))
                 * this.WallStructure.LoadFactors.RfGsl[1];
 
@@ -279,7 +279,7 @@ namespace AnalysisLibrary
             double tempPaeCalc1 = resultsData.SumForcesReS_Pae_LRFD_S1aF / resultsData.SumForcesDrS_Pae_LRFD_S1a;
 
             resultsData.SumForcesReS_Pir_LRFD_S1aF = ((resultsData.SumVsLRFD_Pir_S1aSldg - Wch_Fnd) *
-                Math.Tan(mu_2) + this.WallStructure.FoundationSoil.Coh * (this.WallStructure.GeoPts.BottomBack.X +
+                Math.Tan(foundationPhi) + this.WallStructure.FoundationSoil.Coh * (this.WallStructure.GeoPts.BottomBack.X +
                 (this.WallStructure.Geometry.LpWidthFront + this.WallStructure.Geometry.LpWidthRear)))
                 * this.WallStructure.LoadFactors.RfGsl[1];
 
@@ -299,9 +299,9 @@ namespace AnalysisLibrary
         public override bool CalcOverturning()
         {
             Results resultsData = Routines.Routines.GetResultsData(this.WallStructure);
-            double tempPaeCalc1 = 0;
-            double tempPirCalc1 = 0;
-            tempPaeCalc1 = 0;
+            double overturning = 0;
+            double seismicOverturning = 0;
+            overturning = 0;
 
             // When the driving moment is zero or negative, overturning cannot govern, so the
             // factor is set to the cap of 100. Positive ratios are also capped at 100 so the
@@ -312,29 +312,29 @@ namespace AnalysisLibrary
                 {
                     // Abs keeps the factor positive when the resisting and driving moments carry
                     // opposite signs.
-                    tempPaeCalc1 = Math.Abs(resultsData.SumMomRe / resultsData.SumMomDr);
-                    if (tempPaeCalc1 > 100) tempPaeCalc1 = 100;
+                    overturning = Math.Abs(resultsData.SumMomRe / resultsData.SumMomDr);
+                    if (overturning > 100) overturning = 100;
                 }
                 else if (resultsData.SumMomDr > 0)
                 {
-                    tempPaeCalc1 = Math.Abs(resultsData.SumMomRe / resultsData.SumMomDr);
-                    if (tempPaeCalc1 > 100) tempPaeCalc1 = 100;
+                    overturning = Math.Abs(resultsData.SumMomRe / resultsData.SumMomDr);
+                    if (overturning > 100) overturning = 100;
                 }
             }
             else
             {
-                tempPaeCalc1 = 100;
+                overturning = 100;
             }
 
             if (GlobalVar.Gravity)
             {
-                this.WallStructure.OFoS.Gr_Overturning = tempPaeCalc1;
-                this.WallStructure.OFoS.Overturning = tempPaeCalc1;
+                this.WallStructure.OFoS.Gr_Overturning = overturning;
+                this.WallStructure.OFoS.Overturning = overturning;
             }
             else
-                this.WallStructure.OFoS.Overturning = tempPaeCalc1;
+                this.WallStructure.OFoS.Overturning = overturning;
 
-            tempPirCalc1 = 0;
+            seismicOverturning = 0;
 
             // The static factor stored above is still used by the seismic branch, which requires
             // both the seismic and the static factors to exceed their limits.
@@ -342,12 +342,12 @@ namespace AnalysisLibrary
             {
                 if (resultsData.SumMomDrS > 0)
                 {
-                    tempPirCalc1 = Math.Abs(resultsData.SumMomReS / resultsData.SumMomDrS);
-                    if (tempPirCalc1 > 100) tempPirCalc1 = 100;
+                    seismicOverturning = Math.Abs(resultsData.SumMomReS / resultsData.SumMomDrS);
+                    if (seismicOverturning > 100) seismicOverturning = 100;
                 }
                 else
                 {
-                    tempPirCalc1 = 100;
+                    seismicOverturning = 100;
                 }
 
                 resultsData.ResistingMomentS = resultsData.SumMomReS;
@@ -355,7 +355,7 @@ namespace AnalysisLibrary
 
                 if (GlobalVar.Gravity)
                 {
-                    this.WallStructure.seisOFoS.Gr_Overturning = tempPirCalc1;
+                    this.WallStructure.seisOFoS.Gr_Overturning = seismicOverturning;
                     // For these design methods, a BottomBack.Y above 0.1 selects the _Internal
                     // overturning limits and any other value selects the plain Gr_Overturning
                     // limits.
@@ -365,9 +365,9 @@ namespace AnalysisLibrary
                         {
                             // The seismic factor is rounded and compared with >=, while the static
                             // factor is compared unrounded with a strict >.
-                            if (Math.Round(tempPirCalc1, 2) >= this.WallStructure.seisIFoS.Gr_Overturning_Internal)
+                            if (Math.Round(seismicOverturning, 2) >= this.WallStructure.seisIFoS.Gr_Overturning_Internal)
                             {
-                                if (tempPaeCalc1 > this.WallStructure.IFoS.Gr_Overturning_Internal)
+                                if (overturning > this.WallStructure.IFoS.Gr_Overturning_Internal)
                                 {
                                     return true;
                                 }
@@ -375,9 +375,9 @@ namespace AnalysisLibrary
                         }
                         else
                         {
-                            if (Math.Round(tempPirCalc1, 2) >= this.WallStructure.seisIFoS.Gr_Overturning)
+                            if (Math.Round(seismicOverturning, 2) >= this.WallStructure.seisIFoS.Gr_Overturning)
                             {
-                                if (tempPaeCalc1 > this.WallStructure.IFoS.Gr_Overturning)
+                                if (overturning > this.WallStructure.IFoS.Gr_Overturning)
                                 {
                                     return true;
                                 }
@@ -386,9 +386,9 @@ namespace AnalysisLibrary
                     }
                     else   // The MSE method does not use external Overturning
                     {
-                        if (Math.Round(tempPirCalc1, 2) >= this.WallStructure.seisIFoS.Gr_Overturning)
+                        if (Math.Round(seismicOverturning, 2) >= this.WallStructure.seisIFoS.Gr_Overturning)
                         {
-                            if (tempPaeCalc1 > this.WallStructure.IFoS.Gr_Overturning)
+                            if (overturning > this.WallStructure.IFoS.Gr_Overturning)
                             {
                                 return true;
                             }
@@ -401,10 +401,10 @@ namespace AnalysisLibrary
                 {
                     // In the non-gravity case, the stored seismic overturning factor is the
                     // rounded value.
-                    this.WallStructure.seisOFoS.Overturning = Math.Round(tempPirCalc1, 2);
-                    if (Math.Round(tempPirCalc1, 2) >= this.WallStructure.seisIFoS.Overturning)
+                    this.WallStructure.seisOFoS.Overturning = Math.Round(seismicOverturning, 2);
+                    if (Math.Round(seismicOverturning, 2) >= this.WallStructure.seisIFoS.Overturning)
                     {
-                        if (Math.Round(tempPaeCalc1, 2) > this.WallStructure.IFoS.Overturning)
+                        if (Math.Round(overturning, 2) > this.WallStructure.IFoS.Overturning)
                         {
                             return true;
                         }
@@ -424,14 +424,14 @@ namespace AnalysisLibrary
                         // same 0.1 BottomBack.Y threshold as the seismic branch.
                         if (this.WallStructure.GeoPts.BottomBack.Y > 0.1)
                         {	// External is critical
-                            if (Math.Round(tempPaeCalc1, 2) >= this.WallStructure.IFoS.Gr_Overturning_Internal)
+                            if (Math.Round(overturning, 2) >= this.WallStructure.IFoS.Gr_Overturning_Internal)
                                 return true;
                             else
                                 return false;
                         }
                         else
                         {	// Internal is critical
-                            if (Math.Round(tempPaeCalc1, 2) >= this.WallStructure.IFoS.Gr_Overturning)
+                            if (Math.Round(overturning, 2) >= this.WallStructure.IFoS.Gr_Overturning)
                                 return true;
                             else
                                 return false;
@@ -441,7 +441,7 @@ namespace AnalysisLibrary
                     {
                         // Non-gravity walls compare the rounded factor against the general
                         // Overturning limit.
-                        if (Math.Round(tempPaeCalc1, 2) >= this.WallStructure.IFoS.Overturning)
+                        if (Math.Round(overturning, 2) >= this.WallStructure.IFoS.Overturning)
                             return true;
                         else
                             return false;
