@@ -142,7 +142,6 @@ namespace AnalysisLibrary
 
         public override bool CalcSlidingForSeismic()
         {
-            Results resultsData = Routines.Routines.GetResultsData(this.WallStructure);
             bool isStable = false;
             bool isCalcStableBaseBB = false;
             bool isCalcStableBaseLP = true;
@@ -301,7 +300,6 @@ namespace AnalysisLibrary
             Results resultsData = Routines.Routines.GetResultsData(this.WallStructure);
             double overturning = 0;
             double seismicOverturning = 0;
-            overturning = 0;
 
             // When the driving moment is zero or negative, overturning cannot govern, so the
             // factor is set to the cap of 100. Positive ratios are also capped at 100 so the
