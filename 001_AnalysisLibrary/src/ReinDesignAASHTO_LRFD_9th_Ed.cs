@@ -61,13 +61,13 @@ namespace AnalysisLibrary
         // 0.8128 cap gives 3 courses (0.9), which exceeds it, so 2 courses (0.6) are used.
         if (2.0 * blockDepth > Util.ft_mt(2.0 + 2.0 / 3.0))
         {
-          int pp = (int)Math.Round(Util.ft_mt(2.0 + 2.0 / 3.0) / blockHeight, 0);
+          int blockCount = (int)Math.Round(Util.ft_mt(2.0 + 2.0 / 3.0) / blockHeight, 0);
 
-          WMaxSpacing = pp * blockHeight;
+          WMaxSpacing = blockCount * blockHeight;
 
           // Rounding can land one course above the cap, so it steps back one course.
           if (WMaxSpacing > Util.ft_mt(2.0 + 2.0 / 3.0))
-            WMaxSpacing = (pp - 1) * blockHeight;
+            WMaxSpacing = (blockCount - 1) * blockHeight;
         }
         else
           WMaxSpacing = (int)Math.Round(2.0 * blockDepth / blockHeight, 0) * blockHeight;
@@ -75,14 +75,14 @@ namespace AnalysisLibrary
         // The grid spacing limit from the geometry takes precedence over the depth-based value.
         if (WMaxSpacing > WallStructure.Geometry.MaxGridSpacing)
         {
-          int hh = (int)Math.Round(WallStructure.Geometry.MaxGridSpacing / blockHeight, 0);
+          int blockCount = (int)Math.Round(WallStructure.Geometry.MaxGridSpacing / blockHeight, 0);
 
-          WMaxSpacing = hh * blockHeight;
+          WMaxSpacing = blockCount * blockHeight;
 
-          // Rounding to two places avoids a spurious step-down from float noise. hh > 1 keeps at
-          // least one course.
-          if (Math.Round(WMaxSpacing, 2) > WallStructure.Geometry.MaxGridSpacing && hh > 1)
-            WMaxSpacing = (hh - 1) * blockHeight;
+          // Rounding to two places avoids a spurious step-down from float noise. blockCount > 1
+          // keeps at least one course.
+          if (Math.Round(WMaxSpacing, 2) > WallStructure.Geometry.MaxGridSpacing && blockCount > 1)
+            WMaxSpacing = (blockCount - 1) * blockHeight;
 
           if (WMaxSpacing < blockHeight)
             WMaxSpacing = blockHeight;
@@ -432,138 +432,138 @@ namespace AnalysisLibrary
 
     public override Double CalcGridPressure(Double height, Boolean seismic)
     {
-      Double x, loadHeight, result = 0, lh1 = 0, lh2 = 0, deadLoad = 0, slopeLoad = 0, pU1 = 0, pU2;
+      Double offset, depth, result = 0, liveLoadPressure = 0, liveLoad2Pressure = 0, deadLoadPressure = 0, slopePressure = 0, uniformPressure = 0, deadLoad;
 
       CalcReactions(height, WallStructure.ResultData.FreinLength);
 
-      loadHeight = GetDepth(height);
+      depth = GetDepth(height);
 
-      pU2 = WallStructure.Geometry.DeadLoad;
+      deadLoad = WallStructure.Geometry.DeadLoad;
 
-      double pU3 = WallStructure.Geometry.LiveLoad;
-      double pU4 = WallStructure.Geometry.LiveLoad2;
+      double liveLoad = WallStructure.Geometry.LiveLoad;
+      double liveLoad2 = WallStructure.Geometry.LiveLoad2;
 
-      deadLoad = 0.0;
+      deadLoadPressure = 0.0;
 
-      double pU5 = WallStructure.Geometry.UniformLoad;
-      // RHt is the horizontal reach from the face to the failure plane at this depth. It is
-      // tan(90° − rho) times the depth, plus the block depth and the batter offset of the part
+      double uniformLoad = WallStructure.Geometry.UniformLoad;
+      // failureWidth is the horizontal reach from the face to the failure plane at this depth. It
+      // is tan(90° − rho) times the depth, plus the block depth and the batter offset of the part
       // above. Example: rho 60° and depth 3 give about 1.73 plus block depth.
-      double RHt = Math.Tan((Math.PI / 2.0) - WallStructure.InternalEP.FRho) * loadHeight + GetBlockDepth() + (WallStructure.Geometry.Ht - WallStructure.Geometry.DesignHt) * Math.Tan(WallStructure.Geometry.Batter);
+      double failureWidth = Math.Tan((Math.PI / 2.0) - WallStructure.InternalEP.FRho) * depth + GetBlockDepth() + (WallStructure.Geometry.Ht - WallStructure.Geometry.DesignHt) * Math.Tan(WallStructure.Geometry.Batter);
 
-      double qIntfSoil = loadHeight * WallStructure.InternalSoil.Gamma * WallStructure.InternalEP.FKa;
+      double soilPressure = depth * WallStructure.InternalSoil.Gamma * WallStructure.InternalEP.FKa;
 
       if (WallStructure.Geometry.SlopeAngle == 0)
       {
-        x = WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.GradeTop.X;
+        offset = WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.GradeTop.X;
 
         // An offset behind the grade top clamps to zero, so the load is measured from the face.
-        if (x <= 0.0)
-          x = 0.0;
+        if (offset <= 0.0)
+          offset = 0.0;
 
-        // A strip load contributes only the part of its width inside RHt, spread over RHt and
-        // scaled by Ka. A load that starts beyond RHt adds nothing.
-        if (WallStructure.GeoPts.LLOffset.X < RHt)
+        // A strip load contributes only the part of its width inside failureWidth, spread over
+        // failureWidth and scaled by Ka. A load that starts beyond failureWidth adds nothing.
+        if (WallStructure.GeoPts.LLOffset.X < failureWidth)
         {
-          if (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth > RHt)
-            lh1 = (pU3 * (RHt - x) / RHt * WallStructure.InternalEP.FKa);
+          if (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth > failureWidth)
+            liveLoadPressure = (liveLoad * (failureWidth - offset) / failureWidth * WallStructure.InternalEP.FKa);
           else
-            lh1 = (pU3 * (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth - x) / RHt * WallStructure.InternalEP.FKa);
+            liveLoadPressure = (liveLoad * (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth - offset) / failureWidth * WallStructure.InternalEP.FKa);
         }
 
-        double LLOffset2 = WallStructure.GeoPts.LL2Offset.X - WallStructure.GeoPts.GradeTop.X;
-        if (LLOffset2 <= 0.0)
-          LLOffset2 = 0.0;
+        double ll2Offset = WallStructure.GeoPts.LL2Offset.X - WallStructure.GeoPts.GradeTop.X;
+        if (ll2Offset <= 0.0)
+          ll2Offset = 0.0;
 
-        if (WallStructure.GeoPts.LL2Offset.X < RHt)
+        if (WallStructure.GeoPts.LL2Offset.X < failureWidth)
         {
-          if (WallStructure.GeoPts.LL2Offset.X + WallStructure.Geometry.LiveLoad2Width > RHt)
-            lh2 = (pU4 * (RHt - LLOffset2) / RHt * WallStructure.InternalEP.FKa);
+          if (WallStructure.GeoPts.LL2Offset.X + WallStructure.Geometry.LiveLoad2Width > failureWidth)
+            liveLoad2Pressure = (liveLoad2 * (failureWidth - ll2Offset) / failureWidth * WallStructure.InternalEP.FKa);
           else
-            lh2 = (pU4 * (WallStructure.GeoPts.LL2Offset.X + WallStructure.Geometry.LiveLoad2Width - LLOffset2) / RHt * WallStructure.InternalEP.FKa);
+            liveLoad2Pressure = (liveLoad2 * (WallStructure.GeoPts.LL2Offset.X + WallStructure.Geometry.LiveLoad2Width - ll2Offset) / failureWidth * WallStructure.InternalEP.FKa);
         }
 
-        double DLOffset = WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.GradeTop.X;
-        if (DLOffset <= 0.0)
-          DLOffset = 0.0;
+        double dlOffset = WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.GradeTop.X;
+        if (dlOffset <= 0.0)
+          dlOffset = 0.0;
 
-        if (WallStructure.GeoPts.DLOffset.X < RHt)
+        if (WallStructure.GeoPts.DLOffset.X < failureWidth)
         {
-          if ((WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth) > RHt)
-            deadLoad = pU2 * (RHt - DLOffset) / RHt * WallStructure.InternalEP.FKa;
+          if ((WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth) > failureWidth)
+            deadLoadPressure = deadLoad * (failureWidth - dlOffset) / failureWidth * WallStructure.InternalEP.FKa;
           else
-            deadLoad = (pU2 * (RHt - DLOffset) / RHt * WallStructure.InternalEP.FKa);
+            deadLoadPressure = (deadLoad * (failureWidth - dlOffset) / failureWidth * WallStructure.InternalEP.FKa);
         }
 
-        double UniformOffset = WallStructure.GeoPts.UniformOffset.X - WallStructure.GeoPts.GradeTop.X;
-        if (UniformOffset <= 0.0)
-          UniformOffset = 0.0;
+        double uniformOffset = WallStructure.GeoPts.UniformOffset.X - WallStructure.GeoPts.GradeTop.X;
+        if (uniformOffset <= 0.0)
+          uniformOffset = 0.0;
 
-        if (WallStructure.GeoPts.UniformOffset.X < RHt)
+        if (WallStructure.GeoPts.UniformOffset.X < failureWidth)
         {
-          if (WallStructure.GeoPts.UniformWidth.X > RHt)
-            pU1 = pU5 * (RHt - UniformOffset) / RHt * WallStructure.InternalEP.FKa;
+          if (WallStructure.GeoPts.UniformWidth.X > failureWidth)
+            uniformPressure = uniformLoad * (failureWidth - uniformOffset) / failureWidth * WallStructure.InternalEP.FKa;
           else
-            pU1 = pU5 * (RHt - UniformOffset) / RHt * WallStructure.InternalEP.FKa;
+            uniformPressure = uniformLoad * (failureWidth - uniformOffset) / failureWidth * WallStructure.InternalEP.FKa;
         }
       }
       else
       {
-        x = WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.GradeTop.X;
+        offset = WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.GradeTop.X;
 
-        if (x <= 0.0)
-          x = 0.0;
+        if (offset <= 0.0)
+          offset = 0.0;
 
-        if (WallStructure.GeoPts.LLOffset.X < RHt)
+        if (WallStructure.GeoPts.LLOffset.X < failureWidth)
         {
-          if (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth > RHt)
-            lh1 = pU3 * (RHt - x) / RHt * WallStructure.InternalEP.FKa;
+          if (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth > failureWidth)
+            liveLoadPressure = liveLoad * (failureWidth - offset) / failureWidth * WallStructure.InternalEP.FKa;
           else
-            lh1 = pU3 * (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth - x) / RHt * WallStructure.InternalEP.FKa;
+            liveLoadPressure = liveLoad * (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth - offset) / failureWidth * WallStructure.InternalEP.FKa;
         }
 
-        double DLOffset = WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.GradeTop.X;
-        if (DLOffset <= 0.0)
-          DLOffset = 0.0;
+        double dlOffset = WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.GradeTop.X;
+        if (dlOffset <= 0.0)
+          dlOffset = 0.0;
 
-        if (WallStructure.GeoPts.DLOffset.X < RHt)
+        if (WallStructure.GeoPts.DLOffset.X < failureWidth)
         {
-          if ((WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth) > RHt)
-            deadLoad = pU2 * (RHt - DLOffset) / RHt * WallStructure.InternalEP.FKa;
+          if ((WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth) > failureWidth)
+            deadLoadPressure = deadLoad * (failureWidth - dlOffset) / failureWidth * WallStructure.InternalEP.FKa;
           else
-            deadLoad = pU2 * (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth - DLOffset) / RHt * WallStructure.InternalEP.FKa;
+            deadLoadPressure = deadLoad * (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth - dlOffset) / failureWidth * WallStructure.InternalEP.FKa;
         }
 
-        double UniformOffset = WallStructure.GeoPts.UniformOffset.X;
-        if (UniformOffset <= 0.0)
-          UniformOffset = 0.0;
+        double uniformOffset = WallStructure.GeoPts.UniformOffset.X;
+        if (uniformOffset <= 0.0)
+          uniformOffset = 0.0;
 
-        if (WallStructure.GeoPts.UniformOffset.X < RHt)
+        if (WallStructure.GeoPts.UniformOffset.X < failureWidth)
         {
-          if (WallStructure.GeoPts.UniformWidth.X > RHt)
-            pU1 = pU5 * (RHt - UniformOffset) / RHt * WallStructure.InternalEP.FKa;
+          if (WallStructure.GeoPts.UniformWidth.X > failureWidth)
+            uniformPressure = uniformLoad * (failureWidth - uniformOffset) / failureWidth * WallStructure.InternalEP.FKa;
           else
-            pU1 = pU5 * (RHt - UniformOffset) / RHt * WallStructure.InternalEP.FKa;
+            uniformPressure = uniformLoad * (failureWidth - uniformOffset) / failureWidth * WallStructure.InternalEP.FKa;
         }
 
-        Double slopeHeight;
+        Double slopeReach;
 
         // The slope is considered out to 0.7·Ht. With O7HDepth the last row's length is added.
         // Example: Ht 6 gives 4.2.
         if (GlobalVar.Preferences.O7HDepth)
-          slopeHeight = 0.7 * WallStructure.Geometry.Ht + WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length;
+          slopeReach = 0.7 * WallStructure.Geometry.Ht + WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length;
         else
-          slopeHeight = 0.7 * WallStructure.Geometry.Ht;
+          slopeReach = 0.7 * WallStructure.Geometry.Ht;
 
         // When the slope runs past that distance, the load is a triangle up to it. Otherwise the
         // triangle plus the flat crest beyond it are averaged over the distance.
-        if (WallStructure.Geometry.SlopeLength + WallStructure.GeoPts.SlopeToe.X >= slopeHeight)
-          slopeLoad = 0.5 * (slopeHeight - WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle) *
+        if (WallStructure.Geometry.SlopeLength + WallStructure.GeoPts.SlopeToe.X >= slopeReach)
+          slopePressure = 0.5 * (slopeReach - WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle) *
             WallStructure.ExternalSoil.Gamma * WallStructure.InternalEP.FKa;
         else
-          slopeLoad = ((0.5 * WallStructure.Geometry.SlopeLength * Math.Tan(WallStructure.Geometry.SlopeAngle) * WallStructure.Geometry.SlopeLength +
+          slopePressure = ((0.5 * WallStructure.Geometry.SlopeLength * Math.Tan(WallStructure.Geometry.SlopeAngle) * WallStructure.Geometry.SlopeLength +
             (WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y) *
-            (slopeHeight - Util.ft_mt(1) - WallStructure.Geometry.SlopeLength)) / (slopeHeight - WallStructure.GeoPts.SlopeToe.X)) *
+            (slopeReach - Util.ft_mt(1) - WallStructure.Geometry.SlopeLength)) / (slopeReach - WallStructure.GeoPts.SlopeToe.X)) *
             WallStructure.ExternalSoil.Gamma * WallStructure.InternalEP.FKa;
       }
 
@@ -573,22 +573,22 @@ namespace AnalysisLibrary
       {
         // liveload gets added for service case
         if (GlobalVar.Preferences.NhiDesign)
-          result = qIntfSoil * WallStructure.LoadFactors.GdEv[0] + lh1 * WallStructure.LoadFactors.GdEv[0] +
-            lh2 * WallStructure.LoadFactors.GdEv[0] + deadLoad * WallStructure.LoadFactors.GdEs[0] + slopeLoad * WallStructure.LoadFactors.GdEv[0] + pU1 * WallStructure.LoadFactors.GdEv[0];
+          result = soilPressure * WallStructure.LoadFactors.GdEv[0] + liveLoadPressure * WallStructure.LoadFactors.GdEv[0] +
+            liveLoad2Pressure * WallStructure.LoadFactors.GdEv[0] + deadLoadPressure * WallStructure.LoadFactors.GdEs[0] + slopePressure * WallStructure.LoadFactors.GdEv[0] + uniformPressure * WallStructure.LoadFactors.GdEv[0];
         else
-          result = qIntfSoil * WallStructure.LoadFactors.GdEv[0] + lh1 * WallStructure.LoadFactors.GdLl[0] +
-            lh2 * WallStructure.LoadFactors.GdLl[0] + deadLoad * WallStructure.LoadFactors.GdEs[0] + slopeLoad * WallStructure.LoadFactors.GdEv[0] + pU1 * WallStructure.LoadFactors.GdEv[0];
+          result = soilPressure * WallStructure.LoadFactors.GdEv[0] + liveLoadPressure * WallStructure.LoadFactors.GdLl[0] +
+            liveLoad2Pressure * WallStructure.LoadFactors.GdLl[0] + deadLoadPressure * WallStructure.LoadFactors.GdEs[0] + slopePressure * WallStructure.LoadFactors.GdEv[0] + uniformPressure * WallStructure.LoadFactors.GdEv[0];
 
         return result;
       }
 
       // The seismic case uses the index-2 factors unless the NHI preference is set.
       if (GlobalVar.Preferences.NhiDesign)
-        result = qIntfSoil * WallStructure.LoadFactors.GdEv[0] + lh1 * WallStructure.LoadFactors.GdEv[0] +
-          lh2 * WallStructure.LoadFactors.GdEv[0] + deadLoad * WallStructure.LoadFactors.GdEs[0] + slopeLoad * WallStructure.LoadFactors.GdEv[0] + pU1 * WallStructure.LoadFactors.GdEv[0];
+        result = soilPressure * WallStructure.LoadFactors.GdEv[0] + liveLoadPressure * WallStructure.LoadFactors.GdEv[0] +
+          liveLoad2Pressure * WallStructure.LoadFactors.GdEv[0] + deadLoadPressure * WallStructure.LoadFactors.GdEs[0] + slopePressure * WallStructure.LoadFactors.GdEv[0] + uniformPressure * WallStructure.LoadFactors.GdEv[0];
       else
-        result = qIntfSoil * WallStructure.LoadFactors.GdEv[2] + lh1 * WallStructure.LoadFactors.GdLl[2] +
-          lh2 * WallStructure.LoadFactors.GdLl[2] + deadLoad * WallStructure.LoadFactors.GdEs[2] + slopeLoad * WallStructure.LoadFactors.GdEv[2] + pU1 * WallStructure.LoadFactors.GdEv[0];
+        result = soilPressure * WallStructure.LoadFactors.GdEv[2] + liveLoadPressure * WallStructure.LoadFactors.GdLl[2] +
+          liveLoad2Pressure * WallStructure.LoadFactors.GdLl[2] + deadLoadPressure * WallStructure.LoadFactors.GdEs[2] + slopePressure * WallStructure.LoadFactors.GdEv[2] + uniformPressure * WallStructure.LoadFactors.GdEv[0];
 
       return result;
     }
@@ -660,7 +660,7 @@ namespace AnalysisLibrary
       Double length = 0;
 
       // F* is taken as 0.67·tanφ of the reinforced soil. Example: φ = 30° gives about 0.387.
-      Double fb = 0.67 * Math.Tan(wallStructure.InternalSoil.Phi);
+      Double fStar = 0.67 * Math.Tan(wallStructure.InternalSoil.Phi);
 
       if (wallStructure.Reinforcing.Count > 0)
       {
@@ -721,9 +721,9 @@ namespace AnalysisLibrary
             wallStructure.Reinforcing[i].Alpha = 0.8;
 
           // The pullout resistance is 2 · confinement · F* · alpha · Rc · resistance factor.
-          // Example: confinement 20, fb 0.387 (0.67·tan30°), alpha 0.8, Rc 1 and factor 0.9 give
+          // Example: confinement 20, fStar 0.387 (0.67·tan30°), alpha 0.8, Rc 1 and factor 0.9 give
           // about 11.1. It is then capped at the layer's allowable tension.
-          wallStructure.Reinforcing[i].Pullout = 2.0 * confinement * fb * (wallStructure.Reinforcing[i].Alpha) *
+          wallStructure.Reinforcing[i].Pullout = 2.0 * confinement * fStar * (wallStructure.Reinforcing[i].Alpha) *
             wallStructure.Reinforcing[i].Rc * WallStructure.LoadFactors.RfPo[0];
 
           if (wallStructure.Reinforcing[i].Pullout > wallStructure.Reinforcing[i].TAllow)
@@ -737,30 +737,30 @@ namespace AnalysisLibrary
           if (wallStructure.CalcMode == TCalcMode.cmNewCalc)
           {
 
-            Double fres;
+            Double firstSPullout;
 
             if (wallStructure.Seismic.SeismicOn)
             {
               // Seismic sizing grows the layer by Increment until seismic pullout covers the
               // seismic demand or CheckPulloutValue refuses. FreinLength follows the last layer in
               // the list.
-              fres = GetSeismicPullout(wallStructure, fb, i);
+              firstSPullout = GetSeismicPullout(wallStructure, fStar, i);
 
-              Double FS_seismic = 2 * fres;
+              Double currentSPullout = 2 * firstSPullout;
 
               if (wallStructure.Reinforcing[i].Srs_po + wallStructure.Reinforcing[i].Srt_po > 0)
               {
                 while ((wallStructure.Reinforcing[i].SPullout / (wallStructure.Reinforcing[i].Srs_po * wallStructure.Geometry.Rc +
                   wallStructure.Reinforcing[i].Srt_po * wallStructure.Geometry.Rc)) < 1)
                 {
-                  if (CheckPulloutValue(wallStructure, i, fres, FS_seismic))
+                  if (CheckPulloutValue(wallStructure, i, firstSPullout, currentSPullout))
                   {
                     wallStructure.Reinforcing[i].Lngth = wallStructure.Reinforcing[i].Lngth + wallStructure.Geometry.Increment;
 
                     if (i == (WallStructure.Reinforcing.Count - 1))
                       WallStructure.ResultData.FreinLength = WallStructure.Reinforcing[i].Lngth;
 
-                    FS_seismic = GetSeismicPullout(wallStructure, fb, i);
+                    currentSPullout = GetSeismicPullout(wallStructure, fStar, i);
                   }
                   else
                     break;
@@ -803,7 +803,7 @@ namespace AnalysisLibrary
                 }
               }
 
-              wallStructure.Reinforcing[i].Pullout = 2 * confinement * fb * (wallStructure.Reinforcing[i].Alpha) * wallStructure.Reinforcing[i].Rc *
+              wallStructure.Reinforcing[i].Pullout = 2 * confinement * fStar * (wallStructure.Reinforcing[i].Alpha) * wallStructure.Reinforcing[i].Rc *
                 WallStructure.LoadFactors.RfPo[0];
 
               if (wallStructure.Reinforcing[i].Pullout >= wallStructure.Reinforcing[i].TAllow)
@@ -816,7 +816,7 @@ namespace AnalysisLibrary
             {
               // On recalculation, seismic pullout uses the seismic resistance factor. It is capped
               // at Ltds · RFcr rather than at TAllow.
-              wallStructure.Reinforcing[i].SPullout = 2 * confinement * fb * (wallStructure.Reinforcing[i].Alpha) * wallStructure.Reinforcing[i].Rc *
+              wallStructure.Reinforcing[i].SPullout = 2 * confinement * fStar * (wallStructure.Reinforcing[i].Alpha) * wallStructure.Reinforcing[i].Rc *
                 WallStructure.LoadFactors.RfPo[1];
 
               if (wallStructure.Reinforcing[i].SPullout >= (wallStructure.Reinforcing[i].Ltds * wallStructure.Reinforcing[i].RFcr))
@@ -875,14 +875,14 @@ namespace AnalysisLibrary
     /// </summary>
     private void GetDtmax(List<Reinforcing> reinforcings)
     {
-      foreach (Reinforcing reinforceing in reinforcings)
+      foreach (Reinforcing rein in reinforcings)
       {
-        double distance = WallStructure.Geometry.Ht - reinforceing.ReinOrigin.Y;
+        double distance = WallStructure.Geometry.Ht - rein.ReinOrigin.Y;
 
         if (distance < (Section.WallStructure.InternalEP as EarthPressureSStiffness).zb)
-          reinforceing.Dtmax = (Section.WallStructure.InternalEP as EarthPressureSStiffness).Dtmax0 + (distance / (Section.WallStructure.InternalEP as EarthPressureSStiffness).zb) * (1 - (Section.WallStructure.InternalEP as EarthPressureSStiffness).Dtmax0);
+          rein.Dtmax = (Section.WallStructure.InternalEP as EarthPressureSStiffness).Dtmax0 + (distance / (Section.WallStructure.InternalEP as EarthPressureSStiffness).zb) * (1 - (Section.WallStructure.InternalEP as EarthPressureSStiffness).Dtmax0);
         else
-          reinforceing.Dtmax = 1;
+          rein.Dtmax = 1;
       }
     }
 
@@ -1045,7 +1045,7 @@ namespace AnalysisLibrary
         else
           lift = GlobalVar.BlocksAvailable[1].Height_M;
 
-        Int32 i;
+        Int32 rowCount;
 
         Boolean topBlkIsCapBlk = false;
 
@@ -1055,20 +1055,20 @@ namespace AnalysisLibrary
           {
             // For these vendors, the top course becomes a cap only when the gap left after whole
             // courses fits within CapOffset.
-            i = Convert.ToInt32((WallStructure.Geometry.Ht - GlobalVar.CapBlocks[0].Height_M) / lift);
+            rowCount = Convert.ToInt32((WallStructure.Geometry.Ht - GlobalVar.CapBlocks[0].Height_M) / lift);
 
-            if (WallStructure.Geometry.Ht - (lift * i + GlobalVar.CapBlocks[0].Height_M) > WallStructure.Geometry.CapOffset)
+            if (WallStructure.Geometry.Ht - (lift * rowCount + GlobalVar.CapBlocks[0].Height_M) > WallStructure.Geometry.CapOffset)
               topBlkIsCapBlk = false;
             else
               topBlkIsCapBlk = true;
           }
           else
           {
-            i = Convert.ToInt32((WallStructure.Geometry.Ht - GlobalVar.FaceBlocks[0].Height_M) / lift);
+            rowCount = Convert.ToInt32((WallStructure.Geometry.Ht - GlobalVar.FaceBlocks[0].Height_M) / lift);
 
-            if (WallStructure.Geometry.Ht - (lift * i + GlobalVar.FaceBlocks[0].Height_M) > WallStructure.Geometry.CapOffset)
+            if (WallStructure.Geometry.Ht - (lift * rowCount + GlobalVar.FaceBlocks[0].Height_M) > WallStructure.Geometry.CapOffset)
             {
-              i++;
+              rowCount++;
               topBlkIsCapBlk = true;
             }
           }
@@ -1080,16 +1080,16 @@ namespace AnalysisLibrary
             // Convert.ToInt32 rounds to the nearest whole number, ties to even. A course is added
             // when the remaining gap exceeds CapOffset, which keeps the wall top within the
             // offset.
-            i = Convert.ToInt32((WallStructure.Geometry.Ht - GlobalVar.CapBlocks[0].Height_M) / lift);
+            rowCount = Convert.ToInt32((WallStructure.Geometry.Ht - GlobalVar.CapBlocks[0].Height_M) / lift);
 
-            if (WallStructure.Geometry.Ht - (lift * i + GlobalVar.CapBlocks[0].Height_M) > WallStructure.Geometry.CapOffset)
-              i++;
+            if (WallStructure.Geometry.Ht - (lift * rowCount + GlobalVar.CapBlocks[0].Height_M) > WallStructure.Geometry.CapOffset)
+              rowCount++;
           }
           else
           {
             // wall height minus base blok height
 
-            i = Convert.ToInt32((WallStructure.Geometry.Ht - lift) / lift);
+            rowCount = Convert.ToInt32((WallStructure.Geometry.Ht - lift) / lift);
 
             // subtract top block height from wall height and subtract result from top of wall.
             // if result is greater than offset then add a layer of blocks
@@ -1097,17 +1097,17 @@ namespace AnalysisLibrary
             // we must do thin to base and not block size so we can place 
             // blocks where they geometrically belong if need be
 
-            if (WallStructure.Geometry.Ht - (lift * i + lift) > WallStructure.Geometry.CapOffset)
-              i++;
+            if (WallStructure.Geometry.Ht - (lift * rowCount + lift) > WallStructure.Geometry.CapOffset)
+              rowCount++;
           }
         }
 
         // minus base block hgt
 
-        Double ht = (Single)(i * lift);
+        Double rowTop = (Single)(rowCount * lift);
 
-        Row rw = new Row();
-        rw.Blocks = new List<BlockRec>();
+        Row row = new Row();
+        row.Blocks = new List<BlockRec>();
 
         if (GlobalVar.BlockVendor.CompanyName == "Ultrablock" || GlobalVar.BlockVendor.CompanyName == "TerraBlock")
         {
@@ -1117,77 +1117,77 @@ namespace AnalysisLibrary
             {
               // if difference between blocklift and required block height required are less than the top block, then insert the top cap block here
 
-              if ((WallStructure.Geometry.Ht - (i * lift + GlobalVar.CapBlocks[0].Height_M)) < (GlobalVar.FaceBlocks[0].Height_M / 2.0))
-                rw.Blocks.Add(new WallBlocks(GlobalVar.CapBlocks[0]));
+              if ((WallStructure.Geometry.Ht - (rowCount * lift + GlobalVar.CapBlocks[0].Height_M)) < (GlobalVar.FaceBlocks[0].Height_M / 2.0))
+                row.Blocks.Add(new WallBlocks(GlobalVar.CapBlocks[0]));
               else
               {
                 WallBlocks capBlk = new WallBlocks(GlobalVar.FaceBlocks[0]);
 
-                rw.Blocks.Add(capBlk);
+                row.Blocks.Add(capBlk);
               }
             }
             else
             {
               WallBlocks capBlk = new WallBlocks(GlobalVar.FaceBlocks[0]);
 
-              rw.Blocks.Add(capBlk);
+              row.Blocks.Add(capBlk);
             }
           }
           else
           {
             WallBlocks capBlk = new WallBlocks(GlobalVar.FaceBlocks[0]);
 
-            rw.Blocks.Add(capBlk);
+            row.Blocks.Add(capBlk);
           }
         }
         else
         {
           if (GlobalVar.CapBlocks.Count > 0)
-            rw.Blocks.Add(new WallBlocks(GlobalVar.CapBlocks[0]));
+            row.Blocks.Add(new WallBlocks(GlobalVar.CapBlocks[0]));
           else
-            rw.Blocks.Add(new WallBlocks(GlobalVar.FaceBlocks[0]));
+            row.Blocks.Add(new WallBlocks(GlobalVar.FaceBlocks[0]));
         }
 
-        WallStructure.WallRows.Add(rw);
+        WallStructure.WallRows.Add(row);
 
         Section.WallStructures.Add(WallStructure);
 
         if (GlobalVar.CapBlocks.Count > 0)
-          WallStructure.WallRows[0].Blocks[0].BlockOrigin = new PointF((float)(ht * Math.Tan(WallStructure.Geometry.Alpha - (Math.PI / 2))), (float)ht);
+          WallStructure.WallRows[0].Blocks[0].BlockOrigin = new PointF((float)(rowTop * Math.Tan(WallStructure.Geometry.Alpha - (Math.PI / 2))), (float)rowTop);
         else
-          WallStructure.WallRows[0].Blocks[0].BlockOrigin = new PointF((float)(ht * Math.Tan(WallStructure.Geometry.Alpha - (Math.PI / 2))), (float)ht);
+          WallStructure.WallRows[0].Blocks[0].BlockOrigin = new PointF((float)(rowTop * Math.Tan(WallStructure.Geometry.Alpha - (Math.PI / 2))), (float)rowTop);
 
-        WallStructure.WallRows[0].Blocks[0].Vendor = rw.Blocks[0].Vendor;
-        WallStructure.WallRows[0].CopyBlock(rw.Blocks[0]);
+        WallStructure.WallRows[0].Blocks[0].Vendor = row.Blocks[0].Vendor;
+        WallStructure.WallRows[0].CopyBlock(row.Blocks[0]);
 
-        ht -= (float)lift;
+        rowTop -= (float)lift;
 
         // insert foundation blocks
 
-        for (int j = 1; j <= i; j++)
+        for (int j = 1; j <= rowCount; j++)
         {
-          rw = new Row();
-          rw.Blocks = new List<BlockRec>();
+          row = new Row();
+          row.Blocks = new List<BlockRec>();
 
           WallBlocks block = new WallBlocks(GlobalVar.FaceBlocks[0]);
 
-          rw.Blocks.Add(block);
+          row.Blocks.Add(block);
 
           // Tiny float remainders are clamped so the bottom course sits at exactly zero.
-          if (ht < 0.001)
-            ht = 0;
+          if (rowTop < 0.001)
+            rowTop = 0;
 
           // Each course is offset horizontally by its height times tan(Alpha − 90°), giving the
           // batter.
-          rw.Blocks[0].BlockOrigin = new PointF((float)(ht * Math.Tan(WallStructure.Geometry.Alpha - (Math.PI / 2.0))), (float)ht);
+          row.Blocks[0].BlockOrigin = new PointF((float)(rowTop * Math.Tan(WallStructure.Geometry.Alpha - (Math.PI / 2.0))), (float)rowTop);
 
-          WallStructure.WallRows.Add(rw);
+          WallStructure.WallRows.Add(row);
 
-          WallStructure.WallRows[j].Blocks[0].Vendor = rw.Blocks[0].Vendor;
+          WallStructure.WallRows[j].Blocks[0].Vendor = row.Blocks[0].Vendor;
 
-          WallStructure.WallRows[j].CopyBlock(rw.Blocks[0]);
+          WallStructure.WallRows[j].CopyBlock(row.Blocks[0]);
 
-          ht -= (float)lift;
+          rowTop -= (float)lift;
 
           Section.WallStructures.Add(Section.WallStructure);
 
@@ -1197,7 +1197,7 @@ namespace AnalysisLibrary
         // The design height is measured down to the origin of the last row added.
         WallStructure.Geometry.DesignHt = WallStructure.Geometry.Ht - WallStructure.WallRows[WallStructure.WallRows.Count - 1].BlockOrigin.Y;
 
-        Boolean needsToBeDeleted = false;
+        Boolean gravityPasses = false;
 
         WallStructure.BlkVendor = GlobalVar.BlockVendor.CompanyName;
         WallStructure.GrdVendor = GlobalVar.GridVendor;
@@ -1220,16 +1220,16 @@ namespace AnalysisLibrary
 
         AnalysisLibrary.Routines.Routines.AddSoilBlocks(Section, WallStructure);
 
-        needsToBeDeleted = design.Calculate(TCalcMode.cmNewCalc);
+        gravityPasses = design.Calculate(TCalcMode.cmNewCalc);
 
         // When reinforcing is forced, or the base-to-height check fails, the gravity result is
         // ignored.
         if (Section.ForceReinforcing || !AnalysisLibrary.Routines.Routines.CheckBaseToHeight(WallStructure))
-          needsToBeDeleted = false;
+          gravityPasses = false;
         
         // A wall that passes as a gravity wall stops here unless the vendor name starts with
         // "BASKETS".
-        if (needsToBeDeleted && !AnalysisLibrary.Routines.Routines.CheckName(GlobalVar.BlockVendor.CompanyName.ToUpper(), 0, 7, "BASKETS"))
+        if (gravityPasses && !AnalysisLibrary.Routines.Routines.CheckName(GlobalVar.BlockVendor.CompanyName.ToUpper(), 0, 7, "BASKETS"))
           return;
 
         // This global flag affects the failure-plane choice in CalcEarthForces for later runs.
@@ -1243,7 +1243,7 @@ namespace AnalysisLibrary
         AddSoilBlocks(Section, WallStructure);
 
         // A new layout is sized first, then recalculated so the results reflect the final lengths.
-        needsToBeDeleted = Calculate(TCalcMode.cmNewCalc, WallStructure.Reinforcing);
+        gravityPasses = Calculate(TCalcMode.cmNewCalc, WallStructure.Reinforcing);
 
         CheckTopOfWall(Section, WallStructure);
 
@@ -1302,16 +1302,16 @@ namespace AnalysisLibrary
         if (GlobalVar.Preferences.BlockShearInTotalPullout)
           WallStructure.TotalPulloutS += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]);
 
-        double ofos;
+        double connRatio;
 
         // Under that method the connection ratio also includes the peak connection factor.
         if (Section.DesignMethod == TDesignMethod.AASHTO_17th_Ed)
-          ofos = WallStructure.Reinforcing[i].Conn * WallStructure.IFoS.ConnPeak / WallStructure.Reinforcing[i].Tmax;
+          connRatio = WallStructure.Reinforcing[i].Conn * WallStructure.IFoS.ConnPeak / WallStructure.Reinforcing[i].Tmax;
         else
-          ofos = (WallStructure.Reinforcing[i].Conn / WallStructure.Reinforcing[i].Tmax);
+          connRatio = (WallStructure.Reinforcing[i].Conn / WallStructure.Reinforcing[i].Tmax);
 
-        if (ofos < WallStructure.OFoS.ConnPeak)
-          WallStructure.OFoS.ConnPeak = ofos;
+        if (connRatio < WallStructure.OFoS.ConnPeak)
+          WallStructure.OFoS.ConnPeak = connRatio;
       }
     }
 
@@ -1557,9 +1557,9 @@ namespace AnalysisLibrary
 
         WallStructure.Reinforcing[Idx].Pa = WallStructure.InternalEP.FPa * WallStructure.Reinforcing[Idx].VertSection;
 
-        Double LiveLoad = 0;
-        Double QDeadLoad = 0;
-        Double bottomFillDL = 0;
+        Double blockWeight = 0;
+        Double weightOfBlock = 0;
+        Double weightOfGravel = 0;
 
         foreach (Row row in WallStructure.WallRows)
         {
@@ -1573,25 +1573,25 @@ namespace AnalysisLibrary
             // Below water, buoyant weights are used for the blocks and their fill.
             if (row.DesignedByUnitMass)
             {
-              QDeadLoad += row.Concrete_Vol * GetBlockBouyantWeight(WallStructure, row);
-              bottomFillDL += row.Granular_V * GetGravelBouyantWeight(WallStructure, row);
+              weightOfBlock += row.Concrete_Vol * GetBlockBouyantWeight(WallStructure, row);
+              weightOfGravel += row.Granular_V * GetGravelBouyantWeight(WallStructure, row);
             }
             else
-              QDeadLoad += ((row.Height_M * row.Length) * GetBlockBouyantWeight(WallStructure, row));
+              weightOfBlock += ((row.Height_M * row.Length) * GetBlockBouyantWeight(WallStructure, row));
           }
           else
           {
             if (row.DesignedByUnitMass)
             {
-              QDeadLoad += row.Concrete_Vol * row.Concrete_Density;
-              bottomFillDL += row.Granular_V * row.Granular_M;
+              weightOfBlock += row.Concrete_Vol * row.Concrete_Density;
+              weightOfGravel += row.Granular_V * row.Granular_M;
             }
             else
-              QDeadLoad += (row.Height_M * row.Length) * row.Density_M;
+              weightOfBlock += (row.Height_M * row.Length) * row.Density_M;
           }
         }
 
-        LiveLoad = QDeadLoad + bottomFillDL;
+        blockWeight = weightOfBlock + weightOfGravel;
 
         // get connection for this layer
 
@@ -1601,9 +1601,9 @@ namespace AnalysisLibrary
           return false;
         }
 
-        WallStructure.Reinforcing[Idx].Conn = GetConnection(LiveLoad);
+        WallStructure.Reinforcing[Idx].Conn = GetConnection(blockWeight);
 
-        WallStructure.Reinforcing[Idx].Normal = LiveLoad;
+        WallStructure.Reinforcing[Idx].Normal = blockWeight;
 
         WallStructure.Reinforcing[Idx].Conn *= WallStructure.LoadFactors.RfTen[0];
 
@@ -1633,7 +1633,7 @@ namespace AnalysisLibrary
           if (TensionOk(WallStructure.Reinforcing[Idx].Tmax))
             return true;
 
-          Reinforcing pGrid = new Reinforcing(GetNextGrid(WallStructure.Reinforcing[Idx]));
+          Reinforcing nextGrid = new Reinforcing(GetNextGrid(WallStructure.Reinforcing[Idx]));
 
           // A failing primary layer is not upgraded. Instead the spacing drops by one course, but
           // never below one course, and the caller re-places the layers.
@@ -1644,16 +1644,16 @@ namespace AnalysisLibrary
 
             return true;
           }
-          else if (pGrid != null)
+          else if (nextGrid != null)
           {
-            pGrid.ReinOrigin = WallStructure.Reinforcing[Idx].ReinOrigin;
-            pGrid.Lngth = WallStructure.Reinforcing[Idx].Lngth;
-            pGrid.Vendor = WallStructure.Reinforcing[Idx].Vendor;
-            pGrid.Index = Idx;
+            nextGrid.ReinOrigin = WallStructure.Reinforcing[Idx].ReinOrigin;
+            nextGrid.Lngth = WallStructure.Reinforcing[Idx].Lngth;
+            nextGrid.Vendor = WallStructure.Reinforcing[Idx].Vendor;
+            nextGrid.Index = Idx;
 
             // A stronger grid takes this slot at the same position and length, and the loop tests
             // it again.
-            WallStructure.Reinforcing[Idx] = pGrid;
+            WallStructure.Reinforcing[Idx] = nextGrid;
           }
           else
           {
