@@ -1243,7 +1243,7 @@ namespace AnalysisLibrary
         AddSoilBlocks(Section, WallStructure);
 
         // A new layout is sized first, then recalculated so the results reflect the final lengths.
-        gravityPasses = Calculate(TCalcMode.cmNewCalc, WallStructure.Reinforcing);
+        Calculate(TCalcMode.cmNewCalc, WallStructure.Reinforcing);
 
         CheckTopOfWall(Section, WallStructure);
 
