@@ -13,57 +13,57 @@ namespace AnalysisLibrary
         {
             Results results = Routines.Routines.GetResultsData(WallStructure);
 
-            double retFs = 0;
+            double overturningFs = 0;
 
             if (results.SumMomDr > 0)
             {
                 if (GlobalVar.Gravity)
                 {
-                    retFs = Math.Abs(results.SumMomRe / results.SumMomDr);
+                    overturningFs = Math.Abs(results.SumMomRe / results.SumMomDr);
 
                     // The factor is capped at 100, and also set to 100 when there is no driving
                     // moment, so a zero or negative denominator never reaches the division.
-                    if (retFs > 100)
-                        retFs = 100;
+                    if (overturningFs > 100)
+                        overturningFs = 100;
                 }
                 else
                 {
                     if (results.SumMomDr > 0)
                     {
-                        retFs = Math.Abs(results.SumMomRe / results.SumMomDr);
+                        overturningFs = Math.Abs(results.SumMomRe / results.SumMomDr);
 
-                        if (retFs > 100)
-                            retFs = 100;
+                        if (overturningFs > 100)
+                            overturningFs = 100;
                     }
                 }
             }
             else
-                retFs = 100;
+                overturningFs = 100;
 
            
             if (GlobalVar.Gravity)
             {
-                WallStructure.OFoS.Gr_Overturning = retFs;
-                WallStructure.OFoS.Overturning = retFs;
+                WallStructure.OFoS.Gr_Overturning = overturningFs;
+                WallStructure.OFoS.Overturning = overturningFs;
             }
             else
             {
-                WallStructure.OFoS.Overturning = retFs;
+                WallStructure.OFoS.Overturning = overturningFs;
             }
 
-            double retFsS = 0;
+            double seismicOverturningFs = 0;
 
             if (WallStructure.Seismic.SeismicOn)
             {
                 if (results.SumMomDrS > 0)
                 {
-                    retFsS = Math.Abs(results.SumMomReS / results.SumMomDrS);
+                    seismicOverturningFs = Math.Abs(results.SumMomReS / results.SumMomDrS);
 
-                    if (retFsS > 100)
-                        retFsS = 100;
+                    if (seismicOverturningFs > 100)
+                        seismicOverturningFs = 100;
                 }
                 else
-                    retFsS = 100;
+                    seismicOverturningFs = 100;
 
                 // The seismic moments are kept in the results for later reporting.
                 results.ResistingMomentS = results.SumMomReS;
@@ -71,14 +71,14 @@ namespace AnalysisLibrary
 
                 if (GlobalVar.Gravity)
                 {
-                    WallStructure.seisOFoS.Gr_Overturning = retFsS;
+                    WallStructure.seisOFoS.Gr_Overturning = seismicOverturningFs;
 
                     if (Section.DesignMethod == TDesignMethod.NCMA_09_3rd_Ed)
                     {
                         // Seismic must reach its minimum after rounding to two decimals, while the
                         // static factor must strictly exceed its minimum unrounded.
-                        if ((Math.Round(retFsS, 2) >= WallStructure.seisIFoS.Gr_Overturning) &&
-                            (retFs > WallStructure.IFoS.Gr_Overturning))
+                        if ((Math.Round(seismicOverturningFs, 2) >= WallStructure.seisIFoS.Gr_Overturning) &&
+                            (overturningFs > WallStructure.IFoS.Gr_Overturning))
                             return true;
                         else
                             return false;
@@ -89,16 +89,16 @@ namespace AnalysisLibrary
                         // the internal overturning minimums.
                         if (WallStructure.GeoPts.BottomBack.Y > 0.1)
                         {
-                            if ((Math.Round(retFsS, 2) >= WallStructure.seisIFoS.Gr_Overturning_Internal) &&
-                                (retFs > WallStructure.IFoS.Gr_Overturning_Internal))
+                            if ((Math.Round(seismicOverturningFs, 2) >= WallStructure.seisIFoS.Gr_Overturning_Internal) &&
+                                (overturningFs > WallStructure.IFoS.Gr_Overturning_Internal))
                                 return true;
                             else
                                 return false;
                         }
                         else
                         {
-                            if ((Math.Round(retFsS, 2) >= WallStructure.seisIFoS.Gr_Overturning) &&
-                                (retFs > WallStructure.IFoS.Gr_Overturning))
+                            if ((Math.Round(seismicOverturningFs, 2) >= WallStructure.seisIFoS.Gr_Overturning) &&
+                                (overturningFs > WallStructure.IFoS.Gr_Overturning))
                                 return true;
                             else
                                 return false;
@@ -107,10 +107,10 @@ namespace AnalysisLibrary
                 }
                 else
                 {
-                    WallStructure.seisOFoS.Overturning = Math.Round(retFsS, 2);
+                    WallStructure.seisOFoS.Overturning = Math.Round(seismicOverturningFs, 2);
 
-                    if ((Math.Round(retFsS, 2) >= WallStructure.seisIFoS.Overturning) &&
-                        (Math.Round(retFs, 2) > WallStructure.IFoS.Overturning))
+                    if ((Math.Round(seismicOverturningFs, 2) >= WallStructure.seisIFoS.Overturning) &&
+                        (Math.Round(overturningFs, 2) > WallStructure.IFoS.Overturning))
                         return true;
                     else
                         return false;
@@ -125,14 +125,14 @@ namespace AnalysisLibrary
                     {
                         if (WallStructure.GeoPts.BottomBack.Y > 0.1)
                         {
-                            if (Math.Round(retFs, 2) >= WallStructure.IFoS.Gr_Overturning_Internal)
+                            if (Math.Round(overturningFs, 2) >= WallStructure.IFoS.Gr_Overturning_Internal)
                                 return true;
                             else
                                 return false;
                         }
                         else
                         {
-                            if (Math.Round(retFs, 2) >= WallStructure.IFoS.Gr_Overturning)
+                            if (Math.Round(overturningFs, 2) >= WallStructure.IFoS.Gr_Overturning)
                                 return true;
                             else
                                 return false;
@@ -140,7 +140,7 @@ namespace AnalysisLibrary
                     }
                     else
                     {
-                        if (Math.Round(retFs, 2) >= WallStructure.IFoS.Overturning)
+                        if (Math.Round(overturningFs, 2) >= WallStructure.IFoS.Overturning)
                             return true;
                         else
                             return false;
@@ -163,19 +163,19 @@ namespace AnalysisLibrary
             // Moments are recalculated and summed before the level's results are read.
             CalcMoments();
             SumMoments();
-            double retOfos = 0;
+            double overturningFs = 0;
 
             // With no driving moment the factor is set to 10, not the 100 used in CalcOverturning.
             if (wallStructure.ResultData.SumMomDr > 0)
-                retOfos = Math.Abs(
+                overturningFs = Math.Abs(
                     wallStructure.ResultData.SumMomRe / wallStructure.ResultData.SumMomDr);
             else
-                retOfos = 10;
+                overturningFs = 10;
 
             if (GlobalVar.Gravity)
-                wallStructure.OFoS.Gr_Overturning = retOfos;
+                wallStructure.OFoS.Gr_Overturning = overturningFs;
             else
-                wallStructure.OFoS.Gr_Overturning = retOfos;
+                wallStructure.OFoS.Gr_Overturning = overturningFs;
 
             return wallStructure.OFoS.Gr_Overturning;
         }
@@ -267,15 +267,15 @@ namespace AnalysisLibrary
             }
 
             // Weight entries 7 and 26 are left out of the vertical load that resists sliding.
-            double wallBaseWeight = results.Weight[7] + results.Weight[26];
-            double phi_Sliding = (results.SumV - results.Vert[0]) - wallBaseWeight;
-            double wall_Weight = results.Vert[0];
+            double liveLoadWeight = results.Weight[7] + results.Weight[26];
+            double concreteNormal = (results.SumV - results.Vert[0]) - liveLoadWeight;
+            double infillWeight = results.Vert[0];
 
-            results.SumVSliding = (results.SumV - wallBaseWeight);
-            results.SumForcesReConcrete = phi_Sliding * coef;
+            results.SumVSliding = (results.SumV - liveLoadWeight);
+            results.SumForcesReConcrete = concreteNormal * coef;
 
             // The infill part is resisted by its own friction angle.
-            results.SumForcesReInfill = wall_Weight *
+            results.SumForcesReInfill = infillWeight *
                 Math.Tan(WallStructure.InFillSoil.Phi);
 
             results.SumForcesRe = results.SumForcesReConcrete + results.SumForcesReInfill + intercept;
@@ -336,14 +336,14 @@ namespace AnalysisLibrary
             {
                 double height = WallStructure.WallRows[WallStructure.WallRows.Count - 1].Blocks[0].Height_M;
 
-                double phi_Sliding =
+                double concreteNormal =
                     (results.SumV - results.Vert[0]);
-                double wall_Weight = results.Vert[0];
-                double wallBaseWeight = results.Weight[7] + results.Weight[26];
-                results.SumForcesRe = (phi_Sliding - wallBaseWeight) * WallStructure.LevelingPadSoil.InteractionCoef *
+                double infillWeight = results.Vert[0];
+                double liveLoadWeight = results.Weight[7] + results.Weight[26];
+                results.SumForcesRe = (concreteNormal - liveLoadWeight) * WallStructure.LevelingPadSoil.InteractionCoef *
                     Math.Tan(phi);
 
-                results.SumForcesRe += wall_Weight *
+                results.SumForcesRe += infillWeight *
                     Math.Tan(Math.Min(WallStructure.LevelingPadSoil.Phi,
                         WallStructure.InternalSoil.Phi));
 
@@ -351,10 +351,10 @@ namespace AnalysisLibrary
             }
             else
             {
-                double wallBaseWeight = results.Weight[7] + results.Weight[26];
+                double liveLoadWeight = results.Weight[7] + results.Weight[26];
                 if (WallStructure.LevelingPad == LevelingPdTypes.lpStone)
                 {
-                    results.SumForcesRe = (results.SumV - wallBaseWeight) *
+                    results.SumForcesRe = (results.SumV - liveLoadWeight) *
                         WallStructure.LevelingPadSoil.InteractionCoef *
                         Math.Tan(phi);
                 }
@@ -362,7 +362,7 @@ namespace AnalysisLibrary
                 {
                     // On a concrete pad the interaction coefficient is used directly as the
                     // friction factor, with no tan phi.
-                    results.SumForcesRe = (results.SumV - wallBaseWeight) *
+                    results.SumForcesRe = (results.SumV - liveLoadWeight) *
                         WallStructure.LevelingPadSoil.InteractionCoef;
                 }
 
@@ -398,9 +398,9 @@ namespace AnalysisLibrary
             if (GlobalVar.Preferences.NoCohesionOnSliding)
                 cohesion = 0.0;
 
-            double wallBaseWeight = results.Weight[7] + results.Weight[26];
+            double liveLoadWeight = results.Weight[7] + results.Weight[26];
 
-            results.SumForcesRe1 = ((results.SumV1 - wallBaseWeight) * Math.Tan(phi)) + (cohesion *
+            results.SumForcesRe1 = ((results.SumV1 - liveLoadWeight) * Math.Tan(phi)) + (cohesion *
                                     (WallStructure.GeoPts.BottomBack.X +
                                      WallStructure.Geometry.LpWidthFront +
                                      WallStructure.Geometry.LpWidthRear));
@@ -481,12 +481,12 @@ namespace AnalysisLibrary
                 seisCoh = 0;
             }
 
-            double wallBaseWeight = results.Weight[7] + results.Weight[26];
+            double liveLoadWeight = results.Weight[7] + results.Weight[26];
 
             if (WallStructure.FoundationSoil.UseFrictionFactors)
             {
                 results.SumForcesReS =
-                    (results.SumVs - wallBaseWeight) *
+                    (results.SumVs - liveLoadWeight) *
                     WallStructure.FoundationSoil.FrictionFactors;
 
                 results.SumForcesReS += results.Horiz[24];
@@ -495,7 +495,7 @@ namespace AnalysisLibrary
             }
             else
             {
-                results.SumForcesReS = (results.SumVs - wallBaseWeight) * Math.Tan(seisPhi) +
+                results.SumForcesReS = (results.SumVs - liveLoadWeight) * Math.Tan(seisPhi) +
                                        seisCoh * WallStructure.GeoPts.BottomBack.X;
 
                 results.SumForcesReS += results.Horiz[24];
@@ -503,7 +503,7 @@ namespace AnalysisLibrary
                 results.SumForcesReS -= results.Horiz[23];
             }
 
-            results.SumForcesReSFndn = (results.SumVs1 - wallBaseWeight) *
+            results.SumForcesReSFndn = (results.SumVs1 - liveLoadWeight) *
                                        Math.Tan(WallStructure.FoundationSoil.Phi) +
                                        WallStructure.FoundationSoil.Coh *
                                        WallStructure.GeoPts.BottomBack.X;
@@ -524,7 +524,7 @@ namespace AnalysisLibrary
             else
                 WallStructure.seisOFoS.SlidingFndn = 100;
 
-            results.SumForcesReSFndn = (results.SumVs1 - wallBaseWeight) *
+            results.SumForcesReSFndn = (results.SumVs1 - liveLoadWeight) *
                                        Math.Tan(WallStructure.FoundationSoil.Phi) +
                                        WallStructure.FoundationSoil.Coh *
                                        WallStructure.GeoPts.BottomBack.X;
@@ -574,9 +574,9 @@ namespace AnalysisLibrary
                     WallStructure.WallRows[WallStructure.WallRows.Count - 1].Intercept_M;
             }
 
-            double wallBaseWeight = results.Weight[7] + results.Weight[26];
+            double liveLoadWeight = results.Weight[7] + results.Weight[26];
 
-            results.SumForcesReS = (results.SumVs - wallBaseWeight) * Math.Tan(phi) + intercept;
+            results.SumForcesReS = (results.SumVs - liveLoadWeight) * Math.Tan(phi) + intercept;
             results.SumForcesReS += ep.CalcPpWall(WallStructure, false);
 
             WallStructure.seisOFoS.Sliding = results.SumForcesReS / results.SumForcesDrS;
@@ -594,19 +594,19 @@ namespace AnalysisLibrary
             Results results = Routines.Routines.GetResultsData(WallStructure);
             EarthPressure ep = Routines.Routines.GetEarthPressureExternal(WallStructure);
 
-            double tanNPhi;
+            double slidingPhi;
 
-            double wallBaseWeight = results.Weight[7] + results.Weight[26];
+            double liveLoadWeight = results.Weight[7] + results.Weight[26];
 
             // With a calculated pad, foundation sliding uses the pad's own results set.
             if (Routines.Routines.GetCalcLevelingPad(WallStructure))
             {
-                tanNPhi = Math.Atan(0.8);
+                slidingPhi = Math.Atan(0.8);
 
                 if (Routines.Routines.GetCalcLevelingPad(WallStructure))
                 {
                     WallStructure.ResultData_LvlPd.SumForcesRe1 =
-                        (WallStructure.ResultData_LvlPd.SumVs1 - wallBaseWeight) *
+                        (WallStructure.ResultData_LvlPd.SumVs1 - liveLoadWeight) *
                         Math.Tan(WallStructure.FoundationSoil.Phi) +
                         WallStructure.FoundationSoil.Coh *
                         WallStructure.GeoPts.BottomBack.X + ep.FPp;
@@ -622,10 +622,10 @@ namespace AnalysisLibrary
                 }
                 else
                 {
-                    tanNPhi = WallStructure.LevelingPadSoil.Phi;
+                    slidingPhi = WallStructure.LevelingPadSoil.Phi;
                     double seisCoh = 0;
-                    results.SumForcesReSLRFD_S1a = (results.SumVs - wallBaseWeight) *
-                                                   Math.Tan(tanNPhi) +
+                    results.SumForcesReSLRFD_S1a = (results.SumVs - liveLoadWeight) *
+                                                   Math.Tan(slidingPhi) +
                                                    seisCoh * WallStructure.GeoPts.BottomBack.X;
 
                     results.SumForcesRe -= results.Horiz[23];
@@ -639,14 +639,14 @@ namespace AnalysisLibrary
             {
                 if (WallStructure.FoundationSoil.UseFrictionFactors)
                 {
-                    tanNPhi = Math.Atan(WallStructure.FoundationSoil.FrictionFactors);
+                    slidingPhi = Math.Atan(WallStructure.FoundationSoil.FrictionFactors);
                 }
                 else
                 {
-                    tanNPhi = WallStructure.FoundationSoil.Phi;
+                    slidingPhi = WallStructure.FoundationSoil.Phi;
                 }
 
-                results.SumForcesRe1 = (results.SumVs1 - wallBaseWeight) *
+                results.SumForcesRe1 = (results.SumVs1 - liveLoadWeight) *
                                        Math.Tan(WallStructure.FoundationSoil.Phi) +
                                        WallStructure.FoundationSoil.Coh *
                                        (WallStructure.GeoPts.BottomBack.X +

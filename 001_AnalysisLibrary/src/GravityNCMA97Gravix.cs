@@ -30,24 +30,24 @@ namespace AnalysisLibrary
         {
             Results resultsData = GetResultsData(WallStructure);
             bool calcSliding = true;
-            double geogridOnX = WallStructure.WallRows[WallStructure.WallRows.Count - 1].Intercept_M;
+            double interUnitShear = WallStructure.WallRows[WallStructure.WallRows.Count - 1].Intercept_M;
             if (GlobalVar.Preferences.IgnoreInterUnitShear)
             {
                 // With this preference, the shear capacity from the last row's intercept is
                 // dropped and only friction resists.
-                geogridOnX = 0;
+                interUnitShear = 0;
             }
 
             double taperFactor = 0.8;
             // Weight[7] and Weight[26] are subtracted from each share of the vertical load before
             // friction is applied.
-            double floatFactor = resultsData.Weight[7] + resultsData.Weight[26];
+            double liveLoadWeight = resultsData.Weight[7] + resultsData.Weight[26];
 
             resultsData.SumForceOnConcrete = 0.25 * resultsData.SumV;
             resultsData.SumForceOnInfill = 0.75 * resultsData.SumV;
-            resultsData.SumForcesReConcrete = (resultsData.SumForceOnConcrete - 0.25 * floatFactor) * taperFactor;
-            resultsData.SumForcesReInfill = (resultsData.SumForceOnInfill - 0.75 * floatFactor) * Math.Tan(WallStructure.InFillSoil.Phi);
-            resultsData.SumForcesRe = resultsData.SumForcesReConcrete + resultsData.SumForcesReInfill + geogridOnX;
+            resultsData.SumForcesReConcrete = (resultsData.SumForceOnConcrete - 0.25 * liveLoadWeight) * taperFactor;
+            resultsData.SumForcesReInfill = (resultsData.SumForceOnInfill - 0.75 * liveLoadWeight) * Math.Tan(WallStructure.InFillSoil.Phi);
+            resultsData.SumForcesRe = resultsData.SumForcesReConcrete + resultsData.SumForcesReInfill + interUnitShear;
 
             // this next line was NOT in original NCMA AnalysisLibrary...add 2007/07/26
             resultsData.SumForcesRe -= resultsData.Horiz[23];
@@ -88,20 +88,20 @@ namespace AnalysisLibrary
 
             Results resultsData = GetResultsData(WallStructure);
             EarthPressure earthPressureExternal = GetEarthPressureExternal(WallStructure);
-            double floatFactor = resultsData.Weight[7] + resultsData.Weight[26];
+            double liveLoadWeight = resultsData.Weight[7] + resultsData.Weight[26];
 
             if (WallStructure.Geometry.LpThickness >= Util.ft_mt(0.25))
             {
                 resultsData.SumForcesRe = 
-                    ((resultsData.SumV - floatFactor) * 0.25 * taperFactor * Math.Tan(WallStructure.LevelingPadSoil.Phi)) +  //from Excel WPS
-                    ((resultsData.SumV - floatFactor) * 0.75 * Math.Tan(phiUsed));
+                    ((resultsData.SumV - liveLoadWeight) * 0.25 * taperFactor * Math.Tan(WallStructure.LevelingPadSoil.Phi)) +  //from Excel WPS
+                    ((resultsData.SumV - liveLoadWeight) * 0.75 * Math.Tan(phiUsed));
             }
             else
             {
                 // this uses .25 x FntPhi + .75 x IFP from excel wps
                 resultsData.SumForcesRe = 
-                    ((resultsData.SumV - floatFactor) * 0.25 * taperFactor * Math.Tan(WallStructure.FoundationSoil.Phi)) + //from Excel WPS
-                    ((resultsData.SumV - floatFactor) * 0.75 * Math.Tan(phiUsed));
+                    ((resultsData.SumV - liveLoadWeight) * 0.25 * taperFactor * Math.Tan(WallStructure.FoundationSoil.Phi)) + //from Excel WPS
+                    ((resultsData.SumV - liveLoadWeight) * 0.75 * Math.Tan(phiUsed));
             }
 
             // this next line was NOT in original NCMA AnalysisLibrary...add 2007/07/26

@@ -92,36 +92,36 @@ namespace AnalysisLibrary
 
             bool status = true;
             double taperFactor = 0.8;
-            double activeReinforceForce;
+            double interUnitShear;
 
             // For this vendor, the shear capacity is multiplied by the number of blocks in the
             // lowest row. For all others, one intercept is used.
             if(CheckName(GlobalVar.BlockVendor.CompanyName,0,10,"ULTRABLOCK"))
             {
-                activeReinforceForce = this.WallStructure.WallRows[WallStructure.WallRows.Count - 1].Intercept_M * WallStructure.WallRows[WallStructure.WallRows.Count - 1].Blocks.Count;
+                interUnitShear = this.WallStructure.WallRows[WallStructure.WallRows.Count - 1].Intercept_M * WallStructure.WallRows[WallStructure.WallRows.Count - 1].Blocks.Count;
             }
             else
             {
-                activeReinforceForce = this.WallStructure.WallRows[WallStructure.WallRows.Count - 1].Intercept_M;
+                interUnitShear = this.WallStructure.WallRows[WallStructure.WallRows.Count - 1].Intercept_M;
             }
 
-            double floatFactor = resultsData.Weight[7] + resultsData.Weight[26];
+            double liveLoadWeight = resultsData.Weight[7] + resultsData.Weight[26];
 
-            resultsData.SumVSliding = resultsData.SumV - floatFactor;
+            resultsData.SumVSliding = resultsData.SumV - liveLoadWeight;
             
             if(WallStructure.WallRows[WallStructure.WallRows.Count - 1].Blocks[0].HollowUnit)
             {
                 // For a hollow bottom unit, 20 % of Vert[0] is removed from the normal force
                 // before friction is applied.
-                resultsData.SumVSliding = resultsData.SumV - floatFactor - (.2 * resultsData.Vert[0]); //hollow bottom unit only driction friction among 2 cols
+                resultsData.SumVSliding = resultsData.SumV - liveLoadWeight - (.2 * resultsData.Vert[0]); //hollow bottom unit only driction friction among 2 cols
 
                 resultsData.SumForcesReConcrete = resultsData.SumVSliding * taperFactor;
-                resultsData.SumForcesRe = resultsData.SumForcesReConcrete + activeReinforceForce;
+                resultsData.SumForcesRe = resultsData.SumForcesReConcrete + interUnitShear;
             }
             else
             {
                 resultsData.SumForcesReConcrete = resultsData.SumVSliding * taperFactor;
-                resultsData.SumForcesRe = resultsData.SumForcesReConcrete + activeReinforceForce;
+                resultsData.SumForcesRe = resultsData.SumForcesReConcrete + interUnitShear;
             }
 
             // Passive resistance is added before Horiz[23] is subtracted. The order does not
@@ -188,17 +188,17 @@ namespace AnalysisLibrary
                 frictCoef = 1;
             if (WallStructure.WallRows[WallStructure.WallRows.Count - 1].HollowUnit)
             {
-                // fillV + concreteV equals SumV, so both branches compute the same resistance.
-                double fillV = resultsData.SumV - resultsData.Vert[0];
-                double concreteV = resultsData.Vert[0];
-                double floatFactor = resultsData.Weight[7] + resultsData.Weight[26]; // this is weight of two blocks within
-                resultsData.SumForcesRe = (fillV + concreteV - floatFactor) * frictCoef;
+                // concreteV + fillV equals SumV, so both branches compute the same resistance.
+                double concreteV = resultsData.SumV - resultsData.Vert[0];
+                double fillV = resultsData.Vert[0];
+                double liveLoadWeight = resultsData.Weight[7] + resultsData.Weight[26]; // live load weights over the wall mass (W7 and W26)
+                resultsData.SumForcesRe = (concreteV + fillV - liveLoadWeight) * frictCoef;
                 resultsData.SumForcesRe -= resultsData.Horiz[23];
             }
             else
             {
-                double floatFactor = resultsData.Weight[7] + resultsData.Weight[26];
-                resultsData.SumForcesRe = (resultsData.SumV - floatFactor) * frictCoef;
+                double liveLoadWeight = resultsData.Weight[7] + resultsData.Weight[26];
+                resultsData.SumForcesRe = (resultsData.SumV - liveLoadWeight) * frictCoef;
                 resultsData.SumForcesRe -= resultsData.Horiz[23];
             }
 
@@ -222,11 +222,11 @@ namespace AnalysisLibrary
             Results resultsData = GetResultsData(WallStructure);
             EarthPressure earthPressureExternal = GetEarthPressureExternal(WallStructure);
             double adhesion = GlobalVar.Preferences.NoCohesionOnSliding ? 0.0 : WallStructure.FoundationSoil.Coh;
-            double floatFactor = resultsData.Weight[7] + resultsData.Weight[26];
+            double liveLoadWeight = resultsData.Weight[7] + resultsData.Weight[26];
 
             // Cohesion acts over BottomBack.X plus the front and rear pad widths. It
             // is set to zero when the preference turns cohesion off.
-            resultsData.SumForcesRe1 = (resultsData.SumV1 - floatFactor) * Math.Tan(WallStructure.FoundationSoil.Phi) +
+            resultsData.SumForcesRe1 = (resultsData.SumV1 - liveLoadWeight) * Math.Tan(WallStructure.FoundationSoil.Phi) +
             (
                 adhesion * 
                 (
@@ -308,23 +308,23 @@ namespace AnalysisLibrary
                 adhesion = 0.0;
             }
 
-            double floatFactor = resultsData.Weight[7] + resultsData.Weight[26];
+            double liveLoadWeight = resultsData.Weight[7] + resultsData.Weight[26];
 
             if (WallStructure.FoundationSoil.UseFrictionFactors)
             {
-                resultsData.SumForcesReS = (resultsData.SumVs - floatFactor) * WallStructure.FoundationSoil.FrictionFactors;
+                resultsData.SumForcesReS = (resultsData.SumVs - liveLoadWeight) * WallStructure.FoundationSoil.FrictionFactors;
                 // Horiz[24] is added to the resistance and Horiz[23] is subtracted.
                 resultsData.SumForcesReS += resultsData.Horiz[24];
                 resultsData.SumForcesReS -= resultsData.Horiz[23];
             }
             else
             {
-                resultsData.SumForcesReS = (resultsData.SumVs - floatFactor) * Math.Tan(friction_angle) + adhesion * WallStructure.GeoPts.BottomBack.X; ;
+                resultsData.SumForcesReS = (resultsData.SumVs - liveLoadWeight) * Math.Tan(friction_angle) + adhesion * WallStructure.GeoPts.BottomBack.X; ;
                 resultsData.SumForcesReS += resultsData.Horiz[24];
                 resultsData.SumForcesReS -= resultsData.Horiz[23];
             }
 
-            resultsData.SumForcesReSFndn = (resultsData.SumVs1 - floatFactor) * Math.Tan(WallStructure.FoundationSoil.Phi) + (WallStructure.FoundationSoil.Coh * WallStructure.GeoPts.BottomBack.X);
+            resultsData.SumForcesReSFndn = (resultsData.SumVs1 - liveLoadWeight) * Math.Tan(WallStructure.FoundationSoil.Phi) + (WallStructure.FoundationSoil.Coh * WallStructure.GeoPts.BottomBack.X);
             resultsData.SumForcesReSFndn += resultsData.Horiz[24];
             resultsData.SumForcesReSFndn -= resultsData.Horiz[23];
 
@@ -345,7 +345,7 @@ namespace AnalysisLibrary
                 WallStructure.seisOFoS.SlidingFndn = 100;
             }
 
-            resultsData.SumForcesReSFndn = (resultsData.SumVs1 - floatFactor) * Math.Tan(WallStructure.FoundationSoil.Phi) + (WallStructure.FoundationSoil.Coh * WallStructure.GeoPts.BottomBack.X);
+            resultsData.SumForcesReSFndn = (resultsData.SumVs1 - liveLoadWeight) * Math.Tan(WallStructure.FoundationSoil.Phi) + (WallStructure.FoundationSoil.Coh * WallStructure.GeoPts.BottomBack.X);
             resultsData.SumForcesReSFndn += resultsData.Horiz[24];
             resultsData.SumForcesReSFndn -= resultsData.Horiz[23];
 
@@ -367,27 +367,27 @@ namespace AnalysisLibrary
         {
             Results resultsData = GetResultsData(WallStructure);
             EarthPressure earthPressureExternal = GetEarthPressureExternal(WallStructure);
-            // slidingFactor is passed to Math.Tan, so it is treated as an angle in radians. For
+            // slidingPhi is passed to Math.Tan, so it is treated as an angle in radians. For
             // SRW stacking, the row's Slope is used instead.
-            double slidingFactor = 0.6;
+            double slidingPhi = 0.6;
             if (GlobalVar.BlockVendor.BlockType.StackMethod == TStackMethod.SRW)
             {
-                slidingFactor = WallStructure.WallRows[WallStructure.WallRows.Count - 1].Slope;
+                slidingPhi = WallStructure.WallRows[WallStructure.WallRows.Count - 1].Slope;
             }
 
-            double activeReinforceForce;
+            double interUnitShear;
 
             if (CheckName(GlobalVar.BlockVendor.CompanyName, 0, 10, "ULTRABLOCK"))
             {
-                activeReinforceForce = this.WallStructure.WallRows[WallStructure.WallRows.Count - 1].Intercept_M * WallStructure.WallRows[WallStructure.WallRows.Count - 1].Blocks.Count;
+                interUnitShear = this.WallStructure.WallRows[WallStructure.WallRows.Count - 1].Intercept_M * WallStructure.WallRows[WallStructure.WallRows.Count - 1].Blocks.Count;
             }
             else
             {
-                activeReinforceForce = this.WallStructure.WallRows[WallStructure.WallRows.Count - 1].Intercept_M;
+                interUnitShear = this.WallStructure.WallRows[WallStructure.WallRows.Count - 1].Intercept_M;
             }
 
-            double floatFactor = resultsData.Weight[7] + resultsData.Weight[26];
-            resultsData.SumForcesReS = (resultsData.SumVs - floatFactor) * Math.Tan(slidingFactor) + activeReinforceForce;
+            double liveLoadWeight = resultsData.Weight[7] + resultsData.Weight[26];
+            resultsData.SumForcesReS = (resultsData.SumVs - liveLoadWeight) * Math.Tan(slidingPhi) + interUnitShear;
             resultsData.SumForcesReS += earthPressureExternal.CalcPpWall(WallStructure, false);
             WallStructure.seisOFoS.Sliding = resultsData.SumForcesReS / resultsData.SumForcesDrS;
 
@@ -401,7 +401,7 @@ namespace AnalysisLibrary
             EarthPressure earthPressureExternal = GetEarthPressureExternal(WallStructure);
             double frictionAng;
 
-            double floatFactor = resultsData.Weight[7] + resultsData.Weight[26];
+            double liveLoadWeight = resultsData.Weight[7] + resultsData.Weight[26];
 
             // The inner test repeats the outer one, so the else branch inside can never run.
             if (GetCalcLevelingPad(WallStructure))
@@ -411,7 +411,7 @@ namespace AnalysisLibrary
                 if (GetCalcLevelingPad(WallStructure))
                 {
                     // This already includes FPp, and CalcPp is added again below.
-                    this.WallStructure.ResultData_LvlPd.SumForcesRe1 = (this.WallStructure.ResultData_LvlPd.SumVs1 - floatFactor) * Math.Tan(this.WallStructure.FoundationSoil.Phi) + this.WallStructure.FoundationSoil.Coh * this.WallStructure.GeoPts.BottomBack.X + earthPressureExternal.FPp;
+                    this.WallStructure.ResultData_LvlPd.SumForcesRe1 = (this.WallStructure.ResultData_LvlPd.SumVs1 - liveLoadWeight) * Math.Tan(this.WallStructure.FoundationSoil.Phi) + this.WallStructure.FoundationSoil.Coh * this.WallStructure.GeoPts.BottomBack.X + earthPressureExternal.FPp;
                     resultsData.SumForcesRe += earthPressureExternal.CalcPpWall(WallStructure, false);
                     this.WallStructure.ResultData_LvlPd.SumForcesRe1 -= this.WallStructure.ResultData_LvlPd.Horiz[23];
                     this.WallStructure.ResultData_LvlPd.SumForcesRe1 += earthPressureExternal.CalcPp(WallStructure);
@@ -422,7 +422,7 @@ namespace AnalysisLibrary
                     frictionAng = this.WallStructure.LevelingPadSoil.Phi;
                     double floatFactor_2 = 0.0;
 
-                    resultsData.SumForcesReSLRFD_S1a = (resultsData.SumVs - floatFactor) * Math.Tan(frictionAng) + floatFactor_2 * this.WallStructure.GeoPts.BottomBack.X;
+                    resultsData.SumForcesReSLRFD_S1a = (resultsData.SumVs - liveLoadWeight) * Math.Tan(frictionAng) + floatFactor_2 * this.WallStructure.GeoPts.BottomBack.X;
                     resultsData.SumForcesRe -= resultsData.Horiz[23];
                     resultsData.SumForcesRe += earthPressureExternal.CalcPpWall(WallStructure, false);
                     resultsData.SumForcesRe -= resultsData.Horiz[23];
@@ -442,7 +442,7 @@ namespace AnalysisLibrary
                     frictionAng = WallStructure.FoundationSoil.Phi;
                 }
 
-                resultsData.SumForcesRe1 = (resultsData.SumVs1 - floatFactor) * Math.Tan(WallStructure.FoundationSoil.Phi) +
+                resultsData.SumForcesRe1 = (resultsData.SumVs1 - liveLoadWeight) * Math.Tan(WallStructure.FoundationSoil.Phi) +
                     (
                         WallStructure.FoundationSoil.Coh * 
                         (
@@ -511,20 +511,20 @@ namespace AnalysisLibrary
                 this.WallStructure.OFoS.Overturning = overturning;
             }
 
-            double tempSeisOverturn = 0.0;
+            double seismicOverturning = 0.0;
             if (this.WallStructure.Seismic.SeismicOn)
             {
                 if (resultsData.SumMomDrS > 0)
                 {
-                    tempSeisOverturn = System.Math.Abs(resultsData.SumMomReS / resultsData.SumMomDrS);
-                    if (tempSeisOverturn > 100.0)
+                    seismicOverturning = System.Math.Abs(resultsData.SumMomReS / resultsData.SumMomDrS);
+                    if (seismicOverturning > 100.0)
                     {
-                        tempSeisOverturn = 100.0;
+                        seismicOverturning = 100.0;
                     }
                 }
                 else
                 {
-                    tempSeisOverturn = 100.0;
+                    seismicOverturning = 100.0;
                 }
 
                 resultsData.ResistingMomentS = resultsData.SumMomReS;
@@ -532,7 +532,7 @@ namespace AnalysisLibrary
 
                 if (GlobalVar.Gravity)
                 {
-                    this.WallStructure.seisOFoS.Gr_Overturning = tempSeisOverturn;
+                    this.WallStructure.seisOFoS.Gr_Overturning = seismicOverturning;
 
                     // Walls whose BottomBack.Y is above 0.1 are checked against the internal
                     // gravity limits. This subclass always sets NCMA_09_3rd_Ed, so it takes the
@@ -543,7 +543,7 @@ namespace AnalysisLibrary
                         {
                             // The seismic factor fails below its limit, but the static factor
                             // fails at or below its limit. The static value is not rounded here.
-                            if ((System.Math.Round(tempSeisOverturn, 2) < this.WallStructure.seisIFoS.Gr_Overturning_Internal) || (overturning <= this.WallStructure.IFoS.Gr_Overturning_Internal))
+                            if ((System.Math.Round(seismicOverturning, 2) < this.WallStructure.seisIFoS.Gr_Overturning_Internal) || (overturning <= this.WallStructure.IFoS.Gr_Overturning_Internal))
                             {
                                 return false;
                             }
@@ -554,7 +554,7 @@ namespace AnalysisLibrary
                         }
                         else
                         {
-                            if ((System.Math.Round(tempSeisOverturn, 2) < this.WallStructure.seisIFoS.Gr_Overturning) || (overturning <= this.WallStructure.IFoS.Gr_Overturning))
+                            if ((System.Math.Round(seismicOverturning, 2) < this.WallStructure.seisIFoS.Gr_Overturning) || (overturning <= this.WallStructure.IFoS.Gr_Overturning))
                             {
                                 return false;
                             }
@@ -566,7 +566,7 @@ namespace AnalysisLibrary
                     }
                     else
                     {
-                        if ((System.Math.Round(tempSeisOverturn, 2) < this.WallStructure.seisIFoS.Gr_Overturning) || (overturning <= this.WallStructure.IFoS.Gr_Overturning))
+                        if ((System.Math.Round(seismicOverturning, 2) < this.WallStructure.seisIFoS.Gr_Overturning) || (overturning <= this.WallStructure.IFoS.Gr_Overturning))
                         {
                             return false;
                         }
@@ -580,8 +580,8 @@ namespace AnalysisLibrary
                 {
                     // Non-gravity seismic results are stored rounded to 2 decimals and compared
                     // rounded.
-                    this.WallStructure.seisOFoS.Overturning = System.Math.Round(tempSeisOverturn, 2);
-                    if ((System.Math.Round(tempSeisOverturn, 2) < this.WallStructure.seisIFoS.Overturning) || (System.Math.Round(overturning, 2) <= this.WallStructure.IFoS.Overturning))
+                    this.WallStructure.seisOFoS.Overturning = System.Math.Round(seismicOverturning, 2);
+                    if ((System.Math.Round(seismicOverturning, 2) < this.WallStructure.seisIFoS.Overturning) || (System.Math.Round(overturning, 2) <= this.WallStructure.IFoS.Overturning))
                     {
                         return false;
                     }
