@@ -323,7 +323,6 @@ namespace AnalysisLibrary
                 Section, WallStructure);
 
             phi = interactionParam.Item1;
-            var k_int = interactionParam.Item2;
             WallStructure.LevelingPadSoil.InteractionCoef = interactionParam.Item3;
 
             // At a tilt of 2 degrees or more the interaction coefficient is forced to 1.
@@ -334,8 +333,6 @@ namespace AnalysisLibrary
             // angles, while the rest uses the interaction coefficient.
             if (WallStructure.WallRows[WallStructure.WallRows.Count - 1].HollowUnit)
             {
-                double height = WallStructure.WallRows[WallStructure.WallRows.Count - 1].Blocks[0].Height_M;
-
                 double concreteNormal =
                     (results.SumV - results.Vert[0]);
                 double infillWeight = results.Vert[0];
@@ -671,7 +668,6 @@ namespace AnalysisLibrary
         public virtual bool CalcEccentricity()
         {
             Results results = Routines.Routines.GetResultsData(WallStructure);
-            int numWallRows = WallStructure.WallRows.Count;
 
             if (Routines.Routines.GetCalcLevelingPad(WallStructure))
             {
@@ -718,7 +714,6 @@ namespace AnalysisLibrary
         {
             CalcBaseReactions();
             Results results = Routines.Routines.GetResultsData(WallStructure);
-            int numWallRows = WallStructure.WallRows.Count;
 
             if (Routines.Routines.GetCalcLevelingPad(WallStructure))
             {
@@ -787,7 +782,6 @@ namespace AnalysisLibrary
 
         public void WaterCorrectionFactor(double depthOfPad, double pad_width)
         {
-            Tuple<double, double> temp = new Tuple<double, double>(1.0, 1.0);
             var results = Routines.Routines.GetResultsData(WallStructure);
             double Cwq = 1;
             double Cwg = 1;
@@ -833,32 +827,28 @@ namespace AnalysisLibrary
         public virtual bool CalcBearing(double baseWidth)
         {
             bool retVal = true;
-            var baseWidthForCalc = baseWidth;
 
             Results results = Routines.Routines.GetResultsData(WallStructure);
-            int numWallRows = WallStructure.WallRows.Count;
 
             // Order matters: bearing factors, then shape and depth factors, then the modified
             // factors that combine them, then water factors, before Qult is formed.
             CalcBearingFactors(results);
 
             double depth = GetWallEmbedment();
-            double depthForCalc = depth;
-            double width = baseWidthForCalc;
 
             // The footing is treated as long relative to its width (L = 10B), close to the strip
             // case.
-            double length = 10 * width;
+            double length = 10 * baseWidth;
 
-            CalcShapeFactors(width, length);
+            CalcShapeFactors(baseWidth, length);
 
-            DepthCorrectionFactor(depth, width);
+            DepthCorrectionFactor(depth, baseWidth);
 
             CalcModifiedBearingFactors();
 
-            WaterCorrectionFactor(depth, width);
+            WaterCorrectionFactor(depth, baseWidth);
 
-            double Myerhoff_width = GetMyerhoffWidth(WallStructure, baseWidthForCalc,
+            double Myerhoff_width = GetMyerhoffWidth(WallStructure, baseWidth,
                 WallStructure.OFoS.Eccentricity, WallStructure.Geometry.LpThickness);
 
             CalcUltimateBearing2(Myerhoff_width, depth);
@@ -885,9 +875,9 @@ namespace AnalysisLibrary
             {
                 double myerHoffWidth;
 
-                myerHoffWidth = GetMyerhoffWidth(WallStructure, baseWidthForCalc,
+                myerHoffWidth = GetMyerhoffWidth(WallStructure, baseWidth,
                     WallStructure.seisOFoS.Eccentricity, WallStructure.Geometry.LpThickness);
-                CalcBearingSeismic(myerHoffWidth, depthForCalc);
+                CalcBearingSeismic(myerHoffWidth, depth);
 
                 if (WallStructure.seisOFoS.Bearing < WallStructure.seisIFoS.Bearing_GR)
                 {
