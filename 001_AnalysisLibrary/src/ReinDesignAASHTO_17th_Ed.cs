@@ -212,7 +212,7 @@ namespace AnalysisLibrary {
                 }
                 // The block depth is used as a height here for the spacing limit of twice the
                 // block depth.
-                double localHt = Routines.Routines.GetBlockDepth();
+                double blockDepth = Routines.Routines.GetBlockDepth();
                 double blockHeight = Routines.Routines.GetBlockHeight();
                 if (this.WallStructure.Geometry.OverrideSpacing) {
                     WMaxSpacing = Math.Round(this.WallStructure.Geometry.MaxGridSpacing / blockHeight) * blockHeight;
@@ -221,7 +221,7 @@ namespace AnalysisLibrary {
                     // The spacing cap is 8/3 ft (about 0.813 m) rounded to whole blocks. With 0.3
                     // m blocks, round(2.71) = 3 gives 0.9 m, which is over the cap, so 2 blocks
                     // give 0.6 m.
-                    if (2.0 * localHt > Util.ft_mt(8.0 / 3.0)) {
+                    if (2.0 * blockDepth > Util.ft_mt(8.0 / 3.0)) {
                         int blockCount = (int)Math.Round(Util.ft_mt(8.0 / 3.0) / blockHeight);
                         WMaxSpacing = (double)blockCount * blockHeight;
                         if (WMaxSpacing > Util.ft_mt(8.0 / 3.0)) {
@@ -231,7 +231,7 @@ namespace AnalysisLibrary {
                     else {
                         // Twice the depth in whole blocks. For example, a depth of 0.3 m with 0.2
                         // m blocks gives round(3) x 0.2 = 0.6 m.
-                        WMaxSpacing = (int)Math.Round(2.0 * localHt / blockHeight) * blockHeight;
+                        WMaxSpacing = (int)Math.Round(2.0 * blockDepth / blockHeight) * blockHeight;
                     }
                     if (WMaxSpacing > this.WallStructure.Geometry.MaxGridSpacing) {
                         int gridCount = (int)Math.Round(this.WallStructure.Geometry.MaxGridSpacing / blockHeight);
@@ -298,9 +298,9 @@ namespace AnalysisLibrary {
                 this.WallStructure.Seismic.SeismicOn = seismicOn;
                 this.SetSlidingLength();
                 // No layer ends shorter than the governing minimum length.
-                foreach (Reinforcing item in this.WallStructure.Reinforcing) {
-                    if (item.Lngth < this.WallStructure.ResultData.FreinLength) {
-                        item.Lngth = this.WallStructure.ResultData.FreinLength;
+                foreach (Reinforcing rein in this.WallStructure.Reinforcing) {
+                    if (rein.Lngth < this.WallStructure.ResultData.FreinLength) {
+                        rein.Lngth = this.WallStructure.ResultData.FreinLength;
                     }
                 }
             }
@@ -312,7 +312,7 @@ namespace AnalysisLibrary {
                 // for example 0.7 x 6 = 4.2 m. When the O7HDepth preference is set, the last row's
                 // depth is added and the result is rounded to 0.1.
                 if (this.WallStructure.Reinforcing.Count > 0 && this.WallStructure.Reinforcing[0].Lngth == 0.0) {
-                    foreach (Reinforcing item2 in this.WallStructure.Reinforcing) {
+                    foreach (Reinforcing rein in this.WallStructure.Reinforcing) {
                         double lngth;
                         if (GlobalVar.Preferences.O7HDepth) {
                             lngth = Math.Round(this.WallStructure.Geometry.MinLh * this.WallStructure.Geometry.Ht + this.WallStructure.WallRows[this.WallStructure.WallRows.Count - 1].Length, 1);
@@ -320,7 +320,7 @@ namespace AnalysisLibrary {
                         else {
                             lngth = this.WallStructure.Geometry.MinLh * this.WallStructure.Geometry.Ht;
                         }
-                        item2.Lngth = lngth;
+                        rein.Lngth = lngth;
                     }
                 }
                 if (this.WallStructure.Reinforcing.Count == 0) {
@@ -330,12 +330,12 @@ namespace AnalysisLibrary {
                 this.WallStructure.ResultData.FreinLength = this.WallStructure.Reinforcing[this.WallStructure.Reinforcing.Count - 1].Lngth;
                 this.CalcSlidingRein();
                 this.SetGeogridLayout();
-                float y2 = this.WallStructure.Reinforcing[this.WallStructure.Reinforcing.Count - 1].ReinOrigin.Y;
-                double quarterDepth2 = (double)y2 / 4.0;
-                Results resultData2 = this.WallStructure.ResultData;
-                double gridPressure2 = this.CalcGridPressure(quarterDepth2, this.WallStructure.Seismic.SeismicOn);
-                y2 = this.WallStructure.Reinforcing[this.WallStructure.Reinforcing.Count - 1].ReinOrigin.Y;
-                resultData2.BaseGridReduction = gridPressure2 * ((double)y2 / 2.0);
+                float y = this.WallStructure.Reinforcing[this.WallStructure.Reinforcing.Count - 1].ReinOrigin.Y;
+                double quarterDepth = (double)y / 4.0;
+                Results resultData = this.WallStructure.ResultData;
+                double gridPressure = this.CalcGridPressure(quarterDepth, this.WallStructure.Seismic.SeismicOn);
+                y = this.WallStructure.Reinforcing[this.WallStructure.Reinforcing.Count - 1].ReinOrigin.Y;
+                resultData.BaseGridReduction = gridPressure * ((double)y / 2.0);
                 this.CalcReactions(0.0, this.WallStructure.ResultData.FreinLength);
                 if (this.WallStructure.Seismic.SeismicOn) {
                     this.CalcSeismicExt();
@@ -348,11 +348,11 @@ namespace AnalysisLibrary {
                 // Pullout is first evaluated with static reactions, then again after seismic is
                 // restored.
                 if (this.WallStructure.Seismic.SeismicOn) {
-                    bool seismicOn2 = this.WallStructure.Seismic.SeismicOn;
+                    bool savedSeismicOn = this.WallStructure.Seismic.SeismicOn;
                     this.WallStructure.Seismic.SeismicOn = false;
                     this.CalcReactions(0.0, this.WallStructure.ResultData.FreinLength);
                     this.CalcPullout(this.WallStructure);
-                    this.WallStructure.Seismic.SeismicOn = seismicOn2;
+                    this.WallStructure.Seismic.SeismicOn = savedSeismicOn;
                 }
                 this.CalcPullout(this.WallStructure);
                 this.CalcEccentricity();
@@ -361,10 +361,10 @@ namespace AnalysisLibrary {
             }
             // The final reactions are always static. The seismic flag is put back afterward.
             if (this.WallStructure.Seismic.SeismicOn) {
-                bool seismicOn3 = this.WallStructure.Seismic.SeismicOn;
+                bool savedSeismicOn = this.WallStructure.Seismic.SeismicOn;
                 this.WallStructure.Seismic.SeismicOn = false;
                 this.CalcReactions(0.0, this.WallStructure.ResultData.FreinLength);
-                this.WallStructure.Seismic.SeismicOn = seismicOn3;
+                this.WallStructure.Seismic.SeismicOn = savedSeismicOn;
             }
             else {
                 this.CalcReactions(0.0, this.WallStructure.ResultData.FreinLength);
@@ -387,7 +387,7 @@ namespace AnalysisLibrary {
         /// internal Pif, Pidl (and, under NHI, Pidl2) terms.
         /// </summary>
         public override void CalcSeismicTension() {
-            double localHt = this.Section.WallStructure.Seismic.FKhint * Routines.Routines.ActiveWedge(this.Section.WallStructure);
+            double totalActiveWedgeForce = this.Section.WallStructure.Seismic.FKhint * Routines.Routines.ActiveWedge(this.Section.WallStructure);
             // NHI design splits the force by tributary depth: each layer takes the band between
             // the midpoints to its neighbours, as a share of Ht.
             if (GlobalVar.Preferences.NhiDesign) {
@@ -424,7 +424,7 @@ namespace AnalysisLibrary {
                     }
                     // For example, a 1.5 m band on a 6 m wall gets 25 percent of the seismic
                     // force.
-                    this.Section.WallStructure.Reinforcing[i].Tmd = (localHt + this.Section.WallStructure.InternalEP.FPif + this.Section.WallStructure.InternalEP.FPidl + this.Section.WallStructure.InternalEP.FPidl2) / this.Section.WallStructure.Geometry.Ht * (upperDepth - lowerDepth);
+                    this.Section.WallStructure.Reinforcing[i].Tmd = (totalActiveWedgeForce + this.Section.WallStructure.InternalEP.FPif + this.Section.WallStructure.InternalEP.FPidl + this.Section.WallStructure.InternalEP.FPidl2) / this.Section.WallStructure.Geometry.Ht * (upperDepth - lowerDepth);
                     this.Section.WallStructure.Reinforcing[i].Srt_po = this.Section.WallStructure.Reinforcing[i].Tmd / this.Section.WallStructure.Reinforcing[i].Rc;
                     this.Section.WallStructure.Reinforcing[i].Srt_tn = this.Section.WallStructure.Reinforcing[i].Tmd * this.Section.WallStructure.Reinforcing[i].RF_d * this.Section.WallStructure.Reinforcing[i].RF_id / this.Section.WallStructure.Reinforcing[i].Rc;
                     this.Section.WallStructure.Reinforcing[i].Tult_tn = this.Section.WallStructure.Reinforcing[i].Tmd + this.Section.WallStructure.Reinforcing[i].Tmax;
@@ -434,7 +434,7 @@ namespace AnalysisLibrary {
             for (int j = 0; j < this.Section.WallStructure.Reinforcing.Count; j++) {
                 // Without NHI, every layer takes an equal share, and Srt_cn is set only on this
                 // path.
-                this.Section.WallStructure.Reinforcing[j].Tmd = (localHt + this.Section.WallStructure.InternalEP.FPif + this.Section.WallStructure.InternalEP.FPidl) / (double)this.Section.WallStructure.Reinforcing.Count;
+                this.Section.WallStructure.Reinforcing[j].Tmd = (totalActiveWedgeForce + this.Section.WallStructure.InternalEP.FPif + this.Section.WallStructure.InternalEP.FPidl) / (double)this.Section.WallStructure.Reinforcing.Count;
                 this.Section.WallStructure.Reinforcing[j].Srt_tn = this.Section.WallStructure.Reinforcing[j].Tmd * this.Section.WallStructure.Reinforcing[j].RF_d * this.Section.WallStructure.Reinforcing[j].RF_id;
                 this.Section.WallStructure.Reinforcing[j].Srt_po = this.Section.WallStructure.Reinforcing[j].Tmd / this.Section.WallStructure.Reinforcing[j].Rc;
                 this.Section.WallStructure.Reinforcing[j].Srt_cn = this.Section.WallStructure.Reinforcing[j].Tmd / this.Section.WallStructure.Reinforcing[j].Rc;
@@ -570,12 +570,12 @@ namespace AnalysisLibrary {
                 }
                 // The gravity design runs first. It passes only if its own check holds,
                 // reinforcing is not forced, and the base-to-height check is met.
-                bool flag = design!.Calculate(TCalcMode.cmNewCalc);
+                bool gravityPasses = design!.Calculate(TCalcMode.cmNewCalc);
                 if (this.Section.ForceReinforcing || !Routines.Routines.CheckBaseToHeight(this.Section.WallStructure)) {
-                    flag = false;
+                    gravityPasses = false;
                 }
                 // A passing gravity wall with no baskets ends here without reinforcement.
-                if (flag && !Routines.Routines.ReturnValueBaskets()) {
+                if (gravityPasses && !Routines.Routines.ReturnValueBaskets()) {
                     return;
                 }
                 // The remaining steps run in reinforced mode. The new calculation sizes the
