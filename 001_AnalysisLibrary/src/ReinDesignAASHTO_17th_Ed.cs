@@ -492,31 +492,25 @@ namespace AnalysisLibrary {
                             // A leftover of under half a face block takes a cap block. Otherwise a
                             // face block is used.
                             if (this.Section.WallStructure.Geometry.Ht - ((double)rowCount * blockHeight + GlobalVar.CapBlocks[0].Height_M) < GlobalVar.FaceBlocks[0].Height_M / 2.0) {
-                                WallBlocks item = new WallBlocks(GlobalVar.CapBlocks[0]);
-                                row.Blocks.Add(item);
+                                row.Blocks.Add(new WallBlocks(GlobalVar.CapBlocks[0]));
                             }
                             else {
-                                WallBlocks item2 = new WallBlocks(GlobalVar.FaceBlocks[0]);
-                                row.Blocks.Add(item2);
+                                row.Blocks.Add(new WallBlocks(GlobalVar.FaceBlocks[0]));
                             }
                         }
                         else {
-                            WallBlocks item3 = new WallBlocks(GlobalVar.FaceBlocks[0]);
-                            row.Blocks.Add(item3);
+                            row.Blocks.Add(new WallBlocks(GlobalVar.FaceBlocks[0]));
                         }
                     }
                     else {
-                        WallBlocks item4 = new WallBlocks(GlobalVar.FaceBlocks[0]);
-                        row.Blocks.Add(item4);
+                        row.Blocks.Add(new WallBlocks(GlobalVar.FaceBlocks[0]));
                     }
                 }
                 else if (GlobalVar.CapBlocks.Count > 0) {
-                    WallBlocks item5 = new WallBlocks(GlobalVar.CapBlocks[0]);
-                    row.Blocks.Add(item5);
+                    row.Blocks.Add(new WallBlocks(GlobalVar.CapBlocks[0]));
                 }
                 else {
-                    WallBlocks item6 = new WallBlocks(GlobalVar.FaceBlocks[0]);
-                    row.Blocks.Add(item6);
+                    row.Blocks.Add(new WallBlocks(GlobalVar.FaceBlocks[0]));
                 }
                 this.Section.WallStructure.WallRows.Add(row);
                 this.Section.WallStructures.Add(this.WallStructure);
@@ -533,8 +527,7 @@ namespace AnalysisLibrary {
                 for (int i = 1; i <= rowCount; i++) {
                     row = new Row();
                     row.Blocks = new List<BlockRec>();
-                    WallBlocks item7 = new WallBlocks(GlobalVar.FaceBlocks[0]);
-                    row.Blocks.Add(item7);
+                    row.Blocks.Add(new WallBlocks(GlobalVar.FaceBlocks[0]));
                     // Float drift near the base is snapped to exactly 0.
                     if (rowTop < 0.001) {
                         rowTop = 0.0;
