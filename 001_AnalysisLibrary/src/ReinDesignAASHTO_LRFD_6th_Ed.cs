@@ -45,7 +45,7 @@ namespace AnalysisLibrary
                 ReBuildWall(WallStructure);
             }
 
-            double blockLength;
+            double blockDepth;
             double blockHeight;
 
             // A bottom row under 0.2 m makes each available block refresh its data from the vendor
@@ -65,7 +65,7 @@ namespace AnalysisLibrary
 
                 }
             }
-            blockLength = Routines.Routines.GetBlockDepth();
+            blockDepth = Routines.Routines.GetBlockDepth();
             blockHeight = Routines.Routines.GetBlockHeight();
 
             // With OverrideSpacing, MaxGridSpacing is only snapped to the nearest whole block
@@ -78,31 +78,31 @@ namespace AnalysisLibrary
                 // Two block depths set the default maximum grid spacing, capped at 8/3 ft. Spacing
                 // is always a whole number of block heights: round to the nearest count, and drop
                 // one block if rounding went past the cap.
-                if (2 * blockLength > Util.ft_mt(8.0 / 3.0))//if 2 * block depth is greater than 2 feet 8 inches then use the block height for the spacing by calculating the actual max grid spacing based on the max grid spacing and checking with the if statment 
+                if (2 * blockDepth > Util.ft_mt(8.0 / 3.0))//if 2 * block depth is greater than 2 feet 8 inches then use the block height for the spacing by calculating the actual max grid spacing based on the max grid spacing and checking with the if statment 
                 {
-                    int iTmp;
-                    iTmp = (int)Math.Round((double)Util.ft_mt(8.0 / 3.0) / blockHeight, 0);
-                    WMaxSpacing = iTmp * blockHeight;
+                    int blockCount;
+                    blockCount = (int)Math.Round((double)Util.ft_mt(8.0 / 3.0) / blockHeight, 0);
+                    WMaxSpacing = blockCount * blockHeight;
                     if (WMaxSpacing > Util.ft_mt(8.0 / 3.0))
-                        WMaxSpacing = (iTmp - 1) * blockHeight;
+                        WMaxSpacing = (blockCount - 1) * blockHeight;
                 }
                 else
-                    WMaxSpacing = (int)Math.Round((double)((2 * blockLength) / blockHeight), 0) * blockHeight;
+                    WMaxSpacing = (int)Math.Round((double)((2 * blockDepth) / blockHeight), 0) * blockHeight;
 
                 if (WMaxSpacing > WallStructure.Geometry.MaxGridSpacing)
                 {
-                    int iTmp;
+                    int blockCount;
 
                     // The user's MaxGridSpacing caps the default. Rounding to two decimals keeps
-                    // float noise from dropping a block, and iTmp > 1 keeps at least one block of
-                    // spacing.
-                    iTmp = (int)Math.Round((double)WallStructure.Geometry.MaxGridSpacing / blockHeight, 0);
-                    WMaxSpacing = iTmp * blockHeight;
-                    if (Math.Round(WMaxSpacing, 2) > WallStructure.Geometry.MaxGridSpacing && iTmp > 1)
-                        WMaxSpacing = (iTmp - 1) * blockHeight;
+                    // float noise from dropping a block, and blockCount > 1 keeps at least one block
+                    // of spacing.
+                    blockCount = (int)Math.Round((double)WallStructure.Geometry.MaxGridSpacing / blockHeight, 0);
+                    WMaxSpacing = blockCount * blockHeight;
+                    if (Math.Round(WMaxSpacing, 2) > WallStructure.Geometry.MaxGridSpacing && blockCount > 1)
+                        WMaxSpacing = (blockCount - 1) * blockHeight;
 
-                    // If MaxGridSpacing is under half a block height, iTmp rounds to zero; spacing
-                    // is never allowed below one block height.
+                    // If MaxGridSpacing is under half a block height, blockCount rounds to zero;
+                    // spacing is never allowed below one block height.
                     if (WMaxSpacing < blockHeight)
                         WMaxSpacing = blockHeight;
                 }
@@ -202,16 +202,16 @@ namespace AnalysisLibrary
                     {
                         foreach (Reinforcing r in WallStructure.Reinforcing)
                         {
-                            double val;
+                            double length;
                             if (GlobalVar.Preferences.O7HDepth == true)
                             {
-                                val = Math.Round(WallStructure.Geometry.MinLh * WallStructure.Geometry.Ht + WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length, 1);
+                                length = Math.Round(WallStructure.Geometry.MinLh * WallStructure.Geometry.Ht + WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length, 1);
                             }
                             else
                             {
-                                val = (WallStructure.Geometry.MinLh) * WallStructure.Geometry.Ht;
+                                length = (WallStructure.Geometry.MinLh) * WallStructure.Geometry.Ht;
                             }
-                            r.Lngth = val;
+                            r.Lngth = length;
                         }
                     }
                     // Recalc with no reinforcing returns false instead of throwing.
@@ -249,11 +249,11 @@ namespace AnalysisLibrary
                     // values.
                     if (WallStructure.Seismic.SeismicOn)
                     {
-                        bool prevSeismic1 = WallStructure.Seismic.SeismicOn;
+                        bool savedSeismicOn = WallStructure.Seismic.SeismicOn;
                         WallStructure.Seismic.SeismicOn = false;
                         CalcReactions(0, WallStructure.ResultData.FreinLength);
                         CalcPullout(WallStructure);
-                        WallStructure.Seismic.SeismicOn = prevSeismic1;
+                        WallStructure.Seismic.SeismicOn = savedSeismicOn;
                     }
                     CalcPullout(WallStructure);
                     CalcEccentricity();
@@ -266,10 +266,10 @@ namespace AnalysisLibrary
                 // moment sums that follow are what callers read.
                 if (WallStructure.Seismic.SeismicOn)
                 {
-                    bool prevSeismic1 = WallStructure.Seismic.SeismicOn;
+                    bool savedSeismicOn = WallStructure.Seismic.SeismicOn;
                     WallStructure.Seismic.SeismicOn = false;
                     CalcReactions(0, WallStructure.ResultData.FreinLength);
-                    WallStructure.Seismic.SeismicOn = prevSeismic1;
+                    WallStructure.Seismic.SeismicOn = savedSeismicOn;
                 }
                 else
                     CalcReactions(0, WallStructure.ResultData.FreinLength);
@@ -321,7 +321,7 @@ namespace AnalysisLibrary
                 // Other methods round MinLh × Ht up to the next Increment. For example, with MinLh
                 // 0.7, Ht 5 and Increment 0.3: 3.5/0.3 = 11.67, Math.Floor gives 11, the remainder
                 // 0.2 is above zero, so the result is 12 × 0.3 = 3.6.
-                double iTmp = (int)Math.Floor(wallStructure.Geometry.MinLh * wallStructure.Geometry.Ht / wallStructure.Geometry.Increment);
+                double incrementCount = (int)Math.Floor(wallStructure.Geometry.MinLh * wallStructure.Geometry.Ht / wallStructure.Geometry.Increment);
                 double val;
                 if (GlobalVar.Preferences.O7HDepth == true)
                 {
@@ -329,22 +329,22 @@ namespace AnalysisLibrary
                     {
                         // With O7HDepth, the last wall row's length is added on top of the rounded
                         // length.
-                        val = (iTmp + 1) * wallStructure.Geometry.Increment + wallStructure.WallRows[wallStructure.WallRows.Count-1].Length;
+                        val = (incrementCount + 1) * wallStructure.Geometry.Increment + wallStructure.WallRows[wallStructure.WallRows.Count-1].Length;
                     }
                     else
                     {
-                        val = iTmp * wallStructure.Geometry.Increment + wallStructure.WallRows[wallStructure.WallRows.Count - 1].Length;
+                        val = incrementCount * wallStructure.Geometry.Increment + wallStructure.WallRows[wallStructure.WallRows.Count - 1].Length;
                     }
                 }
                 else
                 {
                     if ((wallStructure.Geometry.MinLh * wallStructure.Geometry.Ht) % wallStructure.Geometry.Increment > 0)
                     {
-                        val = (iTmp + 1) * wallStructure.Geometry.Increment;
+                        val = (incrementCount + 1) * wallStructure.Geometry.Increment;
                     }
                     else
                     {
-                        val = iTmp * wallStructure.Geometry.Increment;
+                        val = incrementCount * wallStructure.Geometry.Increment;
                     }
                 }
                 
@@ -431,9 +431,9 @@ namespace AnalysisLibrary
             else
                 topBlockLength = WallStructure.WallRows[0].Length;
 
-            // slopeRadians holds tan(SlopeAngle), a gradient rather than an angle. It is used to
+            // slopeTan holds tan(SlopeAngle), a gradient rather than an angle. It is used to
             // get heights along the backslope.
-            double slopeRadians = Math.Tan(WallStructure.Geometry.SlopeAngle);
+            double slopeTan = Math.Tan(WallStructure.Geometry.SlopeAngle);
 
             WallStructure.GeoPts.CalcBottomFront.X = WallStructure.GeoPts.BottomBack.X;
             WallStructure.GeoPts.CalcBottomFront.Y = WallStructure.GeoPts.BottomBack.Y;
@@ -455,14 +455,14 @@ namespace AnalysisLibrary
             WallStructure.GeoPts.CalcReinEndTop.X = (float)(WallStructure.GeoPts.CalcReinEndBottom.X + (double)(Math.Tan(WallStructure.ExternalEP.FFaceAngle) * WallStructure.Geometry.Ht));
             WallStructure.GeoPts.CalcReinEndTop.Y = (float)(WallStructure.GeoPts.ReinEndTop.Y);
 
-            double angleCalcOP = ep.FFaceAngle;
+            double faceAngle = ep.FFaceAngle;
 
             // Below 10° of batter the slope intercept is found with a vertical line. Otherwise the
             // line is tilted by the face angle.
             if (WallStructure.Geometry.Batter < Util.Radians(10))
                 WallStructure.GeoPts.CalcSlopeInt = ep.FindSlopeIntercept(WallStructure, Math.PI / 2, false);
             else
-                WallStructure.GeoPts.CalcSlopeInt = ep.FindSlopeIntercept(WallStructure, (Math.PI / 2) - angleCalcOP, false);
+                WallStructure.GeoPts.CalcSlopeInt = ep.FindSlopeIntercept(WallStructure, (Math.PI / 2) - faceAngle, false);
 
             if (!GlobalVar.Gravity)
             {
@@ -477,7 +477,7 @@ namespace AnalysisLibrary
             // When the slope crest lies beyond the reinforcement end, the back height is read off
             // the slope line. Otherwise it is the crest height.
             if (WallStructure.GeoPts.SlopeOff.X > WallStructure.GeoPts.ReinEndTop.X)
-                WallStructure.GeoPts.CalcVertBack.Y = (float)((WallStructure.GeoPts.ReinEndBottom.X - WallStructure.GeoPts.SlopeToe.X) * slopeRadians + WallStructure.GeoPts.GradeTop.Y);
+                WallStructure.GeoPts.CalcVertBack.Y = (float)((WallStructure.GeoPts.ReinEndBottom.X - WallStructure.GeoPts.SlopeToe.X) * slopeTan + WallStructure.GeoPts.GradeTop.Y);
             else
                 WallStructure.GeoPts.CalcVertBack.Y = WallStructure.GeoPts.SlopeOff.Y;
         }
@@ -694,11 +694,11 @@ namespace AnalysisLibrary
         public override double CalcEquivalentSlopeAngle(WallStructure wallStructureRef, bool intZone)
         {
             GeometryPoints gp = wallStructureRef.GeoPts;
-            double val;
-            PointF df;
-            float pt1X, pt2Y;
+            double angle;
+            PointF startPt;
+            float endX, endY;
 
-            PointF pt21 = new System.Drawing.PointF(0, 0);
+            PointF endPt = new System.Drawing.PointF(0, 0);
 
             // The internal equivalent slope runs from the grade top to a point 2 × the grade-top
             // height further back. Where the crest falls short of that, the line ends at the crest
@@ -706,65 +706,65 @@ namespace AnalysisLibrary
             if (intZone)
             {//Equiv slope on internal side where Bf is equal to or greater than 2Hv
 
-                df = new System.Drawing.PointF(gp.GradeTop.X, gp.GradeTop.Y);
-                pt1X = df.Y * 2 + gp.GradeTop.X;
-                if (gp.SlopeOff.X < pt1X)
-                    pt2Y = gp.SlopeOff.Y;
+                startPt = new System.Drawing.PointF(gp.GradeTop.X, gp.GradeTop.Y);
+                endX = startPt.Y * 2 + gp.GradeTop.X;
+                if (gp.SlopeOff.X < endX)
+                    endY = gp.SlopeOff.Y;
                 else
-                    pt2Y = (float)((pt1X - gp.SlopeToe.X) * Math.Tan(wallStructureRef.Geometry.SlopeAngle) + gp.SlopeToe.Y);//new SlopeOff.Y
-                pt21 = new System.Drawing.PointF(pt1X, pt2Y);
+                    endY = (float)((endX - gp.SlopeToe.X) * Math.Tan(wallStructureRef.Geometry.SlopeAngle) + gp.SlopeToe.Y);//new SlopeOff.Y
+                endPt = new System.Drawing.PointF(endX, endY);
 
                 // A zero slope returns 0. A slope starting at the grade top and reaching past the
                 // 2H point returns the full angle.
                 if (wallStructureRef.Geometry.SlopeAngle == 0)
                     return 0;
-                else if (Routines.Routines.EQ(gp.SlopeToe.X, gp.GradeTop.X) && gp.SlopeOff.X >= pt1X)
+                else if (Routines.Routines.EQ(gp.SlopeToe.X, gp.GradeTop.X) && gp.SlopeOff.X >= endX)
                     return wallStructureRef.Geometry.SlopeAngle;
-                else if (gp.SlopeOff.X >= pt21.X)
-                    val = Math.Atan((double)((pt21.Y - df.Y) / (pt21.X - df.X)));
+                else if (gp.SlopeOff.X >= endPt.X)
+                    angle = Math.Atan((double)((endPt.Y - startPt.Y) / (endPt.X - startPt.X)));
                 else
-                    val = Math.Atan((double)((gp.SlopeOff.Y - df.Y) / (pt21.X - df.X)));
+                    angle = Math.Atan((double)((gp.SlopeOff.Y - startPt.Y) / (endPt.X - startPt.X)));
 
-                return val;
+                return angle;
 
             }
             else //Equiv slope on external side
             {
                 // Bse X = ReinEndBottom.X, Bf X = CalcSlopeInt.X, Base Y = 0?
-                df = GetPointAtBackOfMass(wallStructureRef);
+                startPt = GetPointAtBackOfMass(wallStructureRef);
                 // The external equivalent slope starts at the back of the reinforced mass and
                 // extends 2 × that point's height beyond the calculation base.
-                pt1X = df.Y * 2 + gp.CalcReinEndBottom.X;
+                endX = startPt.Y * 2 + gp.CalcReinEndBottom.X;
 
                 if (gp.SlopeOff.X <= gp.CalcReinEndBottom.X)
-                    pt2Y = gp.SlopeOff.Y;
-                else if (gp.SlopeOff.X < pt1X)
-                    pt2Y = gp.SlopeOff.Y;
+                    endY = gp.SlopeOff.Y;
+                else if (gp.SlopeOff.X < endX)
+                    endY = gp.SlopeOff.Y;
                 else
-                    pt2Y = (float)((pt1X - gp.SlopeToe.X) * Math.Tan(wallStructureRef.Geometry.SlopeAngle) + gp.SlopeToe.Y);
+                    endY = (float)((endX - gp.SlopeToe.X) * Math.Tan(wallStructureRef.Geometry.SlopeAngle) + gp.SlopeToe.Y);
 
-                pt21 = new System.Drawing.PointF(pt1X, pt2Y);
+                endPt = new System.Drawing.PointF(endX, endY);
 
                 // A crest at or in front of the base end means the retained soil behind the mass
                 // is level.
                 if (wallStructureRef.Geometry.SlopeAngle == 0 || gp.SlopeOff.X <= gp.CalcReinEndBottom.X)
                     return 0;
-                else if (gp.SlopeToe.X <= gp.CalcReinEndBottom.X && gp.SlopeOff.X >= pt1X)
+                else if (gp.SlopeToe.X <= gp.CalcReinEndBottom.X && gp.SlopeOff.X >= endX)
                     return wallStructureRef.Geometry.SlopeAngle;
                 else if (gp.SlopeToe.X <= gp.CalcReinEndBottom.X)
                 {
-                    if (gp.SlopeOff.X >= pt21.X)
-                        val = Math.Atan((double)((pt21.Y - df.Y) / (pt21.X - df.X)));
+                    if (gp.SlopeOff.X >= endPt.X)
+                        angle = Math.Atan((double)((endPt.Y - startPt.Y) / (endPt.X - startPt.X)));
                     else
-                        val = Math.Atan((double)((gp.SlopeOff.Y - df.Y) / (pt21.X - df.X)));
-                    return val;
+                        angle = Math.Atan((double)((gp.SlopeOff.Y - startPt.Y) / (endPt.X - startPt.X)));
+                    return angle;
                 }
                 else
                 {
                     float temp = gp.SlopeOff.X;
-                    float temp2 = pt21.X;
-                    val = Math.Atan((double)((pt21.Y - df.Y) / (pt21.X - df.X)));
-                    return val;
+                    float temp2 = endPt.X;
+                    angle = Math.Atan((double)((endPt.Y - startPt.Y) / (endPt.X - startPt.X)));
+                    return angle;
                 }
             }
         }
