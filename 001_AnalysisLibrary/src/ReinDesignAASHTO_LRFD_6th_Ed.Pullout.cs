@@ -19,16 +19,16 @@ namespace AnalysisLibrary
       double b = Math.PI / 2 - WallStructure.InternalEP.FRho;
 
       d = WallStructure.Reinforcing[idx].ReinOrigin.Y;
-      X = WallStructure.GeoPts.LLOffset.X + d * (double)Math.Tan((double)WallStructure.InternalEP.FFaceAngle);
-      U = WallStructure.Geometry.UniformLoad > 0 ? WallStructure.GeoPts.UniformOffset.X + d * (double)Math.Tan((double)WallStructure.InternalEP.FFaceAngle) : 0;
+      X = WallStructure.GeoPts.LLOffset.X + d * Math.Tan(WallStructure.InternalEP.FFaceAngle);
+      U = WallStructure.Geometry.UniformLoad > 0 ? WallStructure.GeoPts.UniformOffset.X + d * Math.Tan(WallStructure.InternalEP.FFaceAngle) : 0;
       Yh = d * Math.Tan(b); //sliding lines
-      Y1 = Yh + Routines.Routines.GetBlockDepth() - d * (double)Math.Tan((double)WallStructure.InternalEP.FFaceAngle); //front
-      double Y1b = Yh + Routines.Routines.GetBlockDepth() - d * (double)Math.Tan((double)WallStructure.InternalEP.FFaceAngle);
+      Y1 = Yh + Routines.Routines.GetBlockDepth() - d * Math.Tan(WallStructure.InternalEP.FFaceAngle); //front
+      double Y1b = Yh + Routines.Routines.GetBlockDepth() - d * Math.Tan(WallStructure.InternalEP.FFaceAngle);
       Y2 = WallStructure.Reinforcing[idx].Lngth; //back
 
       // slopeLoad is the full height of the slope crest above the toe, which is its horizontal run
       // times the tangent of the slope angle.
-      double slopeLoad = (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) * (double)Math.Tan((double)WallStructure.Geometry.SlopeAngle);
+      double slopeLoad = (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
 
       // The soil term is depth times unit weight times Le. For example, depth 3 times Gamma 120
       // times Le 5 times a factor of 1.35 gives 2430.

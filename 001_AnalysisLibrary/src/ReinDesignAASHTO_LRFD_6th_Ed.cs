@@ -72,7 +72,7 @@ namespace AnalysisLibrary
             // height. It is not capped, and it can round to zero when MaxGridSpacing is under half
             // a block.
             if (WallStructure.Geometry.OverrideSpacing)
-                WMaxSpacing = Math.Round((double)WallStructure.Geometry.MaxGridSpacing / blockHeight, 0) * blockHeight;
+                WMaxSpacing = Math.Round(WallStructure.Geometry.MaxGridSpacing / blockHeight, 0) * blockHeight;
             else
             {
                 // Two block depths set the default maximum grid spacing, capped at 8/3 ft. Spacing
@@ -81,13 +81,13 @@ namespace AnalysisLibrary
                 if (2 * blockDepth > Util.ft_mt(8.0 / 3.0))//if 2 * block depth is greater than 2 feet 8 inches then use the block height for the spacing by calculating the actual max grid spacing based on the max grid spacing and checking with the if statment 
                 {
                     int blockCount;
-                    blockCount = (int)Math.Round((double)Util.ft_mt(8.0 / 3.0) / blockHeight, 0);
+                    blockCount = (int)Math.Round(Util.ft_mt(8.0 / 3.0) / blockHeight, 0);
                     WMaxSpacing = blockCount * blockHeight;
                     if (WMaxSpacing > Util.ft_mt(8.0 / 3.0))
                         WMaxSpacing = (blockCount - 1) * blockHeight;
                 }
                 else
-                    WMaxSpacing = (int)Math.Round((double)((2 * blockDepth) / blockHeight), 0) * blockHeight;
+                    WMaxSpacing = (int)Math.Round((2 * blockDepth) / blockHeight, 0) * blockHeight;
 
                 if (WMaxSpacing > WallStructure.Geometry.MaxGridSpacing)
                 {
@@ -96,7 +96,7 @@ namespace AnalysisLibrary
                     // The user's MaxGridSpacing caps the default. Rounding to two decimals keeps
                     // float noise from dropping a block, and blockCount > 1 keeps at least one block
                     // of spacing.
-                    blockCount = (int)Math.Round((double)WallStructure.Geometry.MaxGridSpacing / blockHeight, 0);
+                    blockCount = (int)Math.Round(WallStructure.Geometry.MaxGridSpacing / blockHeight, 0);
                     WMaxSpacing = blockCount * blockHeight;
                     if (Math.Round(WMaxSpacing, 2) > WallStructure.Geometry.MaxGridSpacing && blockCount > 1)
                         WMaxSpacing = (blockCount - 1) * blockHeight;
@@ -452,8 +452,8 @@ namespace AnalysisLibrary
 
             // The top of the reinforced mass is shifted back by Ht × tan(face angle), so the mass
             // follows the wall face.
-            WallStructure.GeoPts.CalcReinEndTop.X = (float)(WallStructure.GeoPts.CalcReinEndBottom.X + (double)(Math.Tan(WallStructure.ExternalEP.FFaceAngle) * WallStructure.Geometry.Ht));
-            WallStructure.GeoPts.CalcReinEndTop.Y = (float)(WallStructure.GeoPts.ReinEndTop.Y);
+            WallStructure.GeoPts.CalcReinEndTop.X = (float)(WallStructure.GeoPts.CalcReinEndBottom.X + (Math.Tan(WallStructure.ExternalEP.FFaceAngle) * WallStructure.Geometry.Ht));
+            WallStructure.GeoPts.CalcReinEndTop.Y = WallStructure.GeoPts.ReinEndTop.Y;
 
             double faceAngle = ep.FFaceAngle;
 
