@@ -153,9 +153,6 @@ namespace AnalysisLibrary
 
                     SetSlidingLength();
 
-                    PointF rOrigin = WallStructure.Reinforcing[WallStructure.Reinforcing.Count - 1].ReinOrigin;
-                    float rows = rOrigin.Y / 4;
-
                     CalcReactions(0, WallStructure.ResultData.FreinLength);
                     CalcPullout(WallStructure);
 
@@ -224,9 +221,6 @@ namespace AnalysisLibrary
                     SetGeogridLayout();
 
                     CalcSlidingRein();
-
-                    PointF rOrigin = WallStructure.Reinforcing[WallStructure.Reinforcing.Count - 1].ReinOrigin;
-                    float rows = rOrigin.Y / 4.0f;
 
                     CalcReactions(0, WallStructure.ResultData.FreinLength);
 
@@ -399,10 +393,7 @@ namespace AnalysisLibrary
         {
             base.CalcGeometry(localHt, length);
 
-            double slopeLength;
             EarthPressure ep = Routines.Routines.GetEarthPressureExternal(WallStructure);//GetEarthPressureExternal method gets the epd using the index int into list WallStructure.EP
-
-            slopeLength = length;
 
             // When the first two rows share a length, GradeTop.X is pushed out to the back of
             // whichever row extends past it. The projection is taken along Tilt, plus a horizontal
@@ -438,14 +429,14 @@ namespace AnalysisLibrary
             WallStructure.GeoPts.CalcBottomFront.X = WallStructure.GeoPts.BottomBack.X;
             WallStructure.GeoPts.CalcBottomFront.Y = WallStructure.GeoPts.BottomBack.Y;
 
-            WallStructure.GeoPts.ReinEndBottom.X = ((float)(WallStructure.GeoPts.BottomFront.X + slopeLength));
+            WallStructure.GeoPts.ReinEndBottom.X = ((float)(WallStructure.GeoPts.BottomFront.X + length));
             WallStructure.GeoPts.ReinEndBottom.Y = WallStructure.GeoPts.BottomBack.Y;
 
-            WallStructure.GeoPts.ReinEndTop.X = ((float)(WallStructure.GeoPts.GradeTopFront.X + slopeLength - topBlockLength));
+            WallStructure.GeoPts.ReinEndTop.X = ((float)(WallStructure.GeoPts.GradeTopFront.X + length - topBlockLength));
             WallStructure.GeoPts.ReinEndTop.Y = WallStructure.GeoPts.GradeTop.Y;
 
             // The calculation base is never shorter than the top block depth.
-            WallStructure.GeoPts.CalcReinEndBottom.X = (float)(slopeLength);
+            WallStructure.GeoPts.CalcReinEndBottom.X = (float)(length);
             if (WallStructure.GeoPts.CalcReinEndBottom.X < (float)(topBlockLength))
                 WallStructure.GeoPts.CalcReinEndBottom.X = (float)(topBlockLength);
             WallStructure.GeoPts.CalcReinEndBottom.Y = WallStructure.GeoPts.CalcBottomFront.Y;
@@ -761,8 +752,6 @@ namespace AnalysisLibrary
                 }
                 else
                 {
-                    float temp = gp.SlopeOff.X;
-                    float temp2 = endPt.X;
                     angle = Math.Atan((double)((endPt.Y - startPt.Y) / (endPt.X - startPt.X)));
                     return angle;
                 }
