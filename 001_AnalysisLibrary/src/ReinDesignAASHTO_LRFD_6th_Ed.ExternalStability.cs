@@ -17,7 +17,7 @@ namespace AnalysisLibrary
         /// </summary>
         public override bool CalcSliding()
         {
-            bool static_ = CalcStaticSliding();
+            bool staticOk = CalcStaticSliding();
             // Without reinforcement there is no base length to resist on, so the seismic
             // resistances are not recomputed and the values from an earlier pass are used instead.
             if (this.WallStructure.Seismic.SeismicOn == true && this.WallStructure.Reinforcing.Count > 0)
@@ -45,14 +45,14 @@ namespace AnalysisLibrary
                 // The reported seismic base factor is the lower of the two thrust cases.
                 this.WallStructure.seisOFoS.SlidingBase = Math.Min(this.WallStructure.seisOFoS.SlidingPae, this.WallStructure.seisOFoS.SlidingPir);
 
-                if (static_ && this.WallStructure.seisOFoS.SlidingPae >= 1 && this.WallStructure.seisOFoS.SlidingPaeFndn >= 1
+                if (staticOk && this.WallStructure.seisOFoS.SlidingPae >= 1 && this.WallStructure.seisOFoS.SlidingPaeFndn >= 1
                     && this.WallStructure.seisOFoS.SlidingPir >= 1 && this.WallStructure.seisOFoS.SlidingPirFndn >= 1)
                     return true;
                 else
                     return false;
             }
             else
-                if (static_ && this.WallStructure.seisOFoS.SlidingPae >= 1 && this.WallStructure.seisOFoS.SlidingPaeFndn >= 1
+                if (staticOk && this.WallStructure.seisOFoS.SlidingPae >= 1 && this.WallStructure.seisOFoS.SlidingPaeFndn >= 1
                      && this.WallStructure.seisOFoS.SlidingPir >= 1 && this.WallStructure.seisOFoS.SlidingPirFndn >= 1)
                 return true;
             else
@@ -339,8 +339,8 @@ namespace AnalysisLibrary
         public override void SetSlidingLength()
         {
             double len = this.WallStructure.ResultData.FreinLength;
-            double min = -1;
-            while (min < 1.0 && len < this.Section.WallStructure.Geometry.FixedLen)
+            double minFactor = -1;
+            while (minFactor < 1.0 && len < this.Section.WallStructure.Geometry.FixedLen)
             {
                 CalcReactions(0, len);
                 CalcWeights();
@@ -351,14 +351,14 @@ namespace AnalysisLibrary
                 SumForces();
                 CalcSliding();
                 if (this.Section.WallStructure.Seismic.SeismicOn == false)
-                    min = Math.Min(Math.Round(this.WallStructure.OFoS.Sliding, 2), Math.Round(this.WallStructure.OFoS.SlidingFndn, 2));
+                    minFactor = Math.Min(Math.Round(this.WallStructure.OFoS.Sliding, 2), Math.Round(this.WallStructure.OFoS.SlidingFndn, 2));
                 else
                 {
-                    min = Math.Min(Math.Round(this.WallStructure.OFoS.Sliding, 2), Math.Round(this.WallStructure.OFoS.SlidingFndn, 2));
-                    min = Math.Min(min, Math.Round(this.WallStructure.seisOFoS.SlidingPae, 2));
-                    min = Math.Min(min, Math.Round(this.WallStructure.seisOFoS.SlidingPir, 2));
+                    minFactor = Math.Min(Math.Round(this.WallStructure.OFoS.Sliding, 2), Math.Round(this.WallStructure.OFoS.SlidingFndn, 2));
+                    minFactor = Math.Min(minFactor, Math.Round(this.WallStructure.seisOFoS.SlidingPae, 2));
+                    minFactor = Math.Min(minFactor, Math.Round(this.WallStructure.seisOFoS.SlidingPir, 2));
                 }
-                if (min < 1.0)
+                if (minFactor < 1.0)
                 {
                     len = len + this.WallStructure.Geometry.Increment;
                     // Only a new design changes the actual reinforcement lengths; otherwise just
@@ -384,7 +384,7 @@ namespace AnalysisLibrary
                 return true;
             double len = this.WallStructure.ResultData.FreinLength;
             this.WallStructure.OFoS.Overturning = 0;
-            int whiles = 0;
+            int passCount = 0;
             while (this.WallStructure.OFoS.Overturning < this.WallStructure.IFoS.Overturning)
             {
                 CalcReactions(0, len);
@@ -403,10 +403,10 @@ namespace AnalysisLibrary
                     len = len + this.WallStructure.Geometry.Increment;
                 else
                     this.WallStructure.ResultData.FreinLength = len;
-                whiles++;
+                passCount++;
                 // After more than ten passes it returns true even if overturning is still below
                 // the required value, so a true result does not by itself mean the check passed.
-                if (whiles > 10)
+                if (passCount > 10)
                     return true;
             }
             if (this.WallStructure.OFoS.Overturning < this.WallStructure.IFoS.Overturning)

@@ -407,7 +407,7 @@ namespace AnalysisLibrary
                 {
                     if (TensionOk(WallStructure.Reinforcing[Idx].Tmax))
                         return true;
-                    var temp = new Reinforcing(GetNextGrid(WallStructure.Reinforcing[Idx]));
+                    var nextGrid = new Reinforcing(GetNextGrid(WallStructure.Reinforcing[Idx]));
                     // For strips, a failing layer keeps its product and tightens the spacing by
                     // one block height, but not below one block height. With fixed spacing it is
                     // accepted as is.
@@ -421,13 +421,13 @@ namespace AnalysisLibrary
 
                     // The next stronger grid keeps this layer's position, length, vendor and
                     // index, then the loop retries it.
-                    if (temp != null)
+                    if (nextGrid != null)
                     {
-                        temp.ReinOrigin = WallStructure.Reinforcing[Idx].ReinOrigin;
-                        temp.Lngth = WallStructure.Reinforcing[Idx].Lngth;
-                        temp.Vendor = WallStructure.Reinforcing[Idx].Vendor;
-                        temp.Index = Idx;
-                        WallStructure.Reinforcing[Idx] = temp;
+                        nextGrid.ReinOrigin = WallStructure.Reinforcing[Idx].ReinOrigin;
+                        nextGrid.Lngth = WallStructure.Reinforcing[Idx].Lngth;
+                        nextGrid.Vendor = WallStructure.Reinforcing[Idx].Vendor;
+                        nextGrid.Index = Idx;
+                        WallStructure.Reinforcing[Idx] = nextGrid;
                         continue;
                     }
 

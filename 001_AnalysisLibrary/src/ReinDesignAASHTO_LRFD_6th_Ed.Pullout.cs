@@ -26,9 +26,9 @@ namespace AnalysisLibrary
       double Y1b = Yh + Routines.Routines.GetBlockDepth() - d * Math.Tan(WallStructure.InternalEP.FFaceAngle);
       Y2 = WallStructure.Reinforcing[idx].Lngth; //back
 
-      // slopeLoad is the full height of the slope crest above the toe, which is its horizontal run
+      // slopeRise is the full height of the slope crest above the toe, which is its horizontal run
       // times the tangent of the slope angle.
-      double slopeLoad = (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
+      double slopeRise = (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
 
       // The soil term is depth times unit weight times Le. For example, depth 3 times Gamma 120
       // times Le 5 times a factor of 1.35 gives 2430.
@@ -73,18 +73,18 @@ namespace AnalysisLibrary
           {
             if (WallStructure.Seismic.SeismicOn)
             {
-              sigma += slopeLoad * WallStructure.InternalSoil.Gamma * WallStructure.Reinforcing[idx].Le * WallStructure.LoadFactors.GdEv[3]; //full slope ahead of structure
+              sigma += slopeRise * WallStructure.InternalSoil.Gamma * WallStructure.Reinforcing[idx].Le * WallStructure.LoadFactors.GdEv[3]; //full slope ahead of structure
             }
             else
             {
-              sigma += slopeLoad * WallStructure.InternalSoil.Gamma * WallStructure.Reinforcing[idx].Le * WallStructure.LoadFactors.GdEv[1]; //full slope ahead of structure
+              sigma += slopeRise * WallStructure.InternalSoil.Gamma * WallStructure.Reinforcing[idx].Le * WallStructure.LoadFactors.GdEv[1]; //full slope ahead of structure
             }
           }
           else //there is a combination of the two previous cases 
           {
             double top = WallStructure.Geometry.SlopeLength + GetDepth(WallStructure.Reinforcing[idx].ReinOrigin.Y) * Math.Tan(WallStructure.InternalEP.FFaceAngle);
             sl1 = (Y1 - GetDepth(WallStructure.Reinforcing[idx].ReinOrigin.Y) * Math.Tan(WallStructure.InternalEP.FFaceAngle)) * Math.Tan(WallStructure.Geometry.SlopeAngle); //depth at front of struct
-            sl2 = slopeLoad; //depth at back
+            sl2 = slopeRise; //depth at back
 
             if (WallStructure.Seismic.SeismicOn)
             {
@@ -219,9 +219,9 @@ namespace AnalysisLibrary
             wallStructure.Reinforcing[i].Le = SetGridPastFp(i);
             if (wallStructure.Reinforcing[i].Lngth > designLength) designLength = wallStructure.Reinforcing[i].Lngth;
             if (WallStructure.CalcMode == TCalcMode.cmNewCalc && GlobalVar.Preferences.MakeGridsEqualLength)
-              foreach (Reinforcing Grid in WallStructure.Reinforcing)
+              foreach (Reinforcing layer in WallStructure.Reinforcing)
               {
-                if (Grid.Lngth > designLength) designLength = Grid.Lngth;
+                if (layer.Lngth > designLength) designLength = layer.Lngth;
                 WallStructure.Reinforcing[i].Lngth = designLength;
               }
           }
@@ -263,8 +263,8 @@ namespace AnalysisLibrary
           {
             if (wallStructure.Seismic.SeismicOn)
             {
-              double spullout = GetSeismicPullout(wallStructure, Fstar, i);
-              double spulloutInitial = spullout * 2;
+              double firstSPullout = GetSeismicPullout(wallStructure, Fstar, i);
+              double currentSPullout = firstSPullout * 2;
 
               if (((wallStructure.Reinforcing[i].Srs_po + wallStructure.Reinforcing[i].Srt_po) > 0))
               {
@@ -273,16 +273,16 @@ namespace AnalysisLibrary
                 while (wallStructure.Reinforcing[i].SPullout / ((wallStructure.Reinforcing[i].Srs_po * wallStructure.Geometry.Rc) +
                   (wallStructure.Reinforcing[i].Srt_po * wallStructure.Geometry.Rc)) < 1)
                 {
-                  // CheckPulloutValue can stop the seismic loop early. spulloutInitial starts at
+                  // CheckPulloutValue can stop the seismic loop early. currentSPullout starts at
                   // twice the first value so that the first comparison differs.
-                  if (CheckPulloutValue(wallStructure, i, spullout, spulloutInitial) == false) break;
+                  if (CheckPulloutValue(wallStructure, i, firstSPullout, currentSPullout) == false) break;
                   wallStructure.Reinforcing[i].Lngth = wallStructure.Reinforcing[i].Lngth + wallStructure.Geometry.Increment;
 
                   if (i == WallStructure.Reinforcing.Count - 1) WallStructure.ResultData.FreinLength = WallStructure.Reinforcing[i].Lngth;
 
                   // Each pass recomputes Le, confinement and SPullout for the longer layer through
                   // GetSeismicPullout.
-                  spulloutInitial = GetSeismicPullout(wallStructure, Fstar, i);
+                  currentSPullout = GetSeismicPullout(wallStructure, Fstar, i);
                 }
               }
             }
@@ -314,9 +314,9 @@ namespace AnalysisLibrary
               // MakeGridsEqualLength is on.
               if (WallStructure.CalcMode == TCalcMode.cmNewCalc && GlobalVar.Preferences.MakeGridsEqualLength)
                 // by including the if statement, it is no longer possible to change the grid length below the maximum grid length.
-                foreach (Reinforcing Grid in WallStructure.Reinforcing)
+                foreach (Reinforcing layer in WallStructure.Reinforcing)
                 {
-                  if (Grid.Lngth > designLength) designLength = Grid.Lngth;
+                  if (layer.Lngth > designLength) designLength = layer.Lngth;
                   WallStructure.Reinforcing[i].Lngth = designLength;
                 }
               wallStructure.Reinforcing[i].Pullout = 2 * sigmaV * Fstar * wallStructure.Reinforcing[i].Alpha * wallStructure.Reinforcing[i].Rc * WallStructure.LoadFactors.RfPo[0];
@@ -381,13 +381,13 @@ namespace AnalysisLibrary
         if (GlobalVar.Preferences.ExcludeFaceShear)
           Sum += WallStructure.ResultData.Weight[1] * WallStructure.LoadFactors.GdDc[1];
 
-        double seismicHPae = WallStructure.ExternalEP.FPae * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEh[2];
-        double seismicHPqLL = WallStructure.ExternalEP.FPqLL * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdLl[2];
-        double seismicHPqDL = WallStructure.ExternalEP.FPqDL * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEs[2];
-        double seismicHPqDL2 = WallStructure.ExternalEP.FPqDL2 * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEs[2];
-        double seismicHPaSUniform = WallStructure.ExternalEP.FPaSUniform * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEv[2];
+        double seismicVPae = WallStructure.ExternalEP.FPae * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEh[2];
+        double seismicVPqLL = WallStructure.ExternalEP.FPqLL * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdLl[2];
+        double seismicVPqDL = WallStructure.ExternalEP.FPqDL * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEs[2];
+        double seismicVPqDL2 = WallStructure.ExternalEP.FPqDL2 * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEs[2];
+        double seismicVPaSUniform = WallStructure.ExternalEP.FPaSUniform * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEv[2];
 
-        Sum += seismicHPae + seismicHPqLL + seismicHPqDL + seismicHPqDL2 + seismicHPaSUniform;
+        Sum += seismicVPae + seismicVPqLL + seismicVPqDL + seismicVPqDL2 + seismicVPaSUniform;
 
         double depth, wedge;
         depth = WallStructure.Geometry.Ht - GetDepth(WallStructure.Reinforcing[idx].ReinOrigin.Y);
@@ -415,13 +415,13 @@ namespace AnalysisLibrary
       Sum = (WallStructure.ResultData.Weight[2] + WallStructure.ResultData.Weight[3] + WallStructure.ResultData.Weight[4] +
                WallStructure.ResultData.Weight[5] + WallStructure.ResultData.Weight[6]) * WallStructure.LoadFactors.GdEv[1];
 
-      double HPae = WallStructure.ExternalEP.FPa * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEh[0];
-      double HPqLL = WallStructure.ExternalEP.FPqLL * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdLl[0];
-      double HPqDL = WallStructure.ExternalEP.FPqDL * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEs[0];
-      double HPqDL2 = WallStructure.ExternalEP.FPqDL2 * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEs[0];
-      double HPaSUniform = WallStructure.ExternalEP.FPaSUniform * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEv[0];
+      double vPa = WallStructure.ExternalEP.FPa * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEh[0];
+      double vPqLL = WallStructure.ExternalEP.FPqLL * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdLl[0];
+      double vPqDL = WallStructure.ExternalEP.FPqDL * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEs[0];
+      double vPqDL2 = WallStructure.ExternalEP.FPqDL2 * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEs[0];
+      double vPaSUniform = WallStructure.ExternalEP.FPaSUniform * Math.Sin(WallStructure.ExternalEP.ResultAngle) * WallStructure.LoadFactors.GdEv[0];
 
-      Sum += HPae + HPqLL + HPqDL + HPqDL2 + HPaSUniform;
+      Sum += vPa + vPqLL + vPqDL + vPqDL2 + vPaSUniform;
 
       if (GlobalVar.Preferences.ExcludeFaceShear)
         Sum += WallStructure.ResultData.Weight[1] * WallStructure.LoadFactors.GdDc[1];
