@@ -165,7 +165,7 @@ namespace AnalysisLibrary
 
             // Base Index:
             int lastRowIndex = WallStructure.WallRows.Count - 1;
-            int i = Routines.Routines.GetBaseIndex(WallStructure);
+            int baseIndex = Routines.Routines.GetBaseIndex(WallStructure);
 
             // Overturning factor of safety:
             if (Routines.Routines.GetCalcLevelingPad(WallStructure))
@@ -184,8 +184,8 @@ namespace AnalysisLibrary
             {
                 // Recomputes the same ratios as CalcEccentricLoadsAtBaseOfBlock, using the base
                 // index.
-                WallStructure.OFoS.Eccentricity_S1a = WallStructure.OFoS.EccLRFD_S1a / WallStructure.WallRows[i].Length;
-                WallStructure.OFoS.Eccentricity_S1b = WallStructure.OFoS.EccLRFD_S1b / WallStructure.WallRows[i].Length;
+                WallStructure.OFoS.Eccentricity_S1a = WallStructure.OFoS.EccLRFD_S1a / WallStructure.WallRows[baseIndex].Length;
+                WallStructure.OFoS.Eccentricity_S1b = WallStructure.OFoS.EccLRFD_S1b / WallStructure.WallRows[baseIndex].Length;
             }
 
             // Seismic eccentricity:
@@ -263,20 +263,20 @@ namespace AnalysisLibrary
                     WallStructure.FoundationSoil.AllowableBearingSeis = WallStructure.FoundationSoil.AllowableBearing / WallStructure.LoadFactors.RfGbr[0] * WallStructure.LoadFactors.RfGbr[1];
                 }
 
-                double blmknbHt;
+                double bearingWidth;
                 double embed = 0.0;
-                double blockHt = WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length;
+                double baseRowLength = WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length;
                 double lpThickness = WallStructure.Geometry.LpThickness;
                 if (!GlobalVar.Preferences.ZeroEmbedment) embed = WallStructure.Geometry.Embed;
                 // With no pad, lpThickness is still added to the width; with a pad at or above
                 // LvlPadLimit the front and rear pad widths are added instead.
-                if (WallStructure.LevelingPad == LevelingPdTypes.lpNone) blmknbHt = blockHt + lpThickness;
+                if (WallStructure.LevelingPad == LevelingPdTypes.lpNone) bearingWidth = baseRowLength + lpThickness;
                 else if (WallStructure.Geometry.LpThickness >= GlobalVar.Preferences.LvlPadLimit)
-                    blmknbHt = blockHt + WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear;
-                else blmknbHt = blockHt + lpThickness;
+                    bearingWidth = baseRowLength + WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear;
+                else bearingWidth = baseRowLength + lpThickness;
 
                 // Water factor:
-                WaterCorrectionFactor(embed, blmknbHt);
+                WaterCorrectionFactor(embed, bearingWidth);
             }
             return returnValue;
         }

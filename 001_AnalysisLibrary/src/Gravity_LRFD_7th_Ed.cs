@@ -29,15 +29,15 @@ namespace AnalysisLibrary
             // Seismic: Ver 8.2.1.4:
             if (WallStructure.Seismic.SeismicOn)
             {
-                int i = WallStructure.WallRows.Count - 1;
-                double df, ful, fuIr;
+                int lastRowIndex = WallStructure.WallRows.Count - 1;
+                double maxEffWidth, effWidthPae, effWidthPir;
                 double lpThickness = WallStructure.Geometry.LpThickness;
-                double blockHt = WallStructure.WallRows[i].Length;
-                double blmknbHt = blockHt + lpThickness;
+                double baseRowLength = WallStructure.WallRows[lastRowIndex].Length;
+                double bearingWidth = baseRowLength + lpThickness;
                 // Effective width is B - 2e; these first values are recomputed below for the pad
                 // cases.
-                ful = blmknbHt - 2.0 * WallStructure.seisOFoS.EccLRFD_Pae_S1b;
-                fuIr = blmknbHt - 2.0 * WallStructure.seisOFoS.EccLRFD_Pir_S1b;
+                effWidthPae = bearingWidth - 2.0 * WallStructure.seisOFoS.EccLRFD_Pae_S1b;
+                effWidthPir = bearingWidth - 2.0 * WallStructure.seisOFoS.EccLRFD_Pir_S1b;
 
                 double embed;
                 if (GlobalVar.Preferences.ZeroEmbedment) embed = 0.0;
@@ -48,20 +48,20 @@ namespace AnalysisLibrary
                 if (WallStructure.LevelingPad == LevelingPdTypes.lpNone ||
                     (WallStructure.LevelingPad == LevelingPdTypes.lpConcrete && WallStructure.Geometry.LpThickness < GlobalVar.Preferences.LvlPadLimit))
                 {
-                    blmknbHt = blockHt + lpThickness;
-                    ful = blmknbHt - 2.0 * WallStructure.seisOFoS.EccLRFD_Pae_S1b;
-                    fuIr = blmknbHt - 2.0 * WallStructure.seisOFoS.EccLRFD_Pir_S1b;
+                    bearingWidth = baseRowLength + lpThickness;
+                    effWidthPae = bearingWidth - 2.0 * WallStructure.seisOFoS.EccLRFD_Pae_S1b;
+                    effWidthPir = bearingWidth - 2.0 * WallStructure.seisOFoS.EccLRFD_Pir_S1b;
                 }
                 else if (WallStructure.LevelingPad == LevelingPdTypes.lpConcrete && WallStructure.Geometry.LpThickness >= GlobalVar.Preferences.LvlPadLimit)
                 {
-                    blmknbHt = blockHt + WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear;
-                    ful = blmknbHt - 2.0 * WallStructure.seisOFoS.EccLRFD_Pae_S1bF;
-                    fuIr = blmknbHt - 2.0 * WallStructure.seisOFoS.EccLRFD_Pir_S1bF;
+                    bearingWidth = baseRowLength + WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear;
+                    effWidthPae = bearingWidth - 2.0 * WallStructure.seisOFoS.EccLRFD_Pae_S1bF;
+                    effWidthPir = bearingWidth - 2.0 * WallStructure.seisOFoS.EccLRFD_Pir_S1bF;
                 }
 
-                // df takes the larger effective width and is used only as the depth scale in the
-                // water reduction.
-                df = System.Math.Max(ful, fuIr);
+                // maxEffWidth takes the larger effective width and is used only as the depth scale
+                // in the water reduction.
+                maxEffWidth = System.Math.Max(effWidthPae, effWidthPir);
 
                 double nc, nqwi;
                 nc = 1.0;
@@ -88,8 +88,8 @@ namespace AnalysisLibrary
                     else if (WallStructure.Geometry.ElevFront < -dGf)
                     {
                         // Deeper water raises nc linearly from 0.5, capped at 1.0 once the water
-                        // lies df or more below dGf.
-                        nc = 0.5 + 0.5 * ((-WallStructure.Geometry.ElevFront - dGf) / df);
+                        // lies maxEffWidth or more below dGf.
+                        nc = 0.5 + 0.5 * ((-WallStructure.Geometry.ElevFront - dGf) / maxEffWidth);
                         if (nc > 1.0) nc = 1.0;
                     }
                     else if (WallStructure.Geometry.ElevFront == dGf) nqwi = 0.5;
@@ -112,9 +112,9 @@ namespace AnalysisLibrary
                 {
                     // Bearing resistance is c*Nc + q*Nq*nqwi + 0.5*gamma*B'*Ng*nc, multiplied by
                     // the seismic factor RfBr[1], with surcharge depth lpThickness + embed.
-                    WallStructure.Qrs_Pae_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * ful * WallStructure.ResultData.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.Qrs_Pae_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * effWidthPae * WallStructure.ResultData.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
 
-                    WallStructure.Qrs_Pir_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * fuIr * WallStructure.ResultData.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.Qrs_Pir_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * effWidthPir * WallStructure.ResultData.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
                 }
 
                 if (WallStructure.LevelingPad == LevelingPdTypes.lpConcrete && WallStructure.Geometry.LpThickness >= GlobalVar.Preferences.LvlPadLimit)
