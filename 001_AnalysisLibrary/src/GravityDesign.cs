@@ -118,7 +118,7 @@ namespace AnalysisLibrary
             if (WallStructure.WallRows[0].Blocks[0].Blktype.Substring(0, 1) == "C")
                 isConcreteCap = true; //  has concrete cap
 
-            var prevDisp = 0.0; //  depth or length exposed above ground
+            var firstRowLength = 0.0; //  depth or length exposed above ground
             var max_k_depth = GetBaseIndex(WallStructure); // this is the number of terraces
             var multiple_depths = IsMultiDepth(WallStructure, max_k_depth);
 
@@ -131,9 +131,9 @@ namespace AnalysisLibrary
 
             // multiple footprints have different points for the geometry to consider
             if (isConcreteCap && WallStructure.WallRows.Count > 0)
-                prevDisp = WallStructure.WallRows[1].Length;
+                firstRowLength = WallStructure.WallRows[1].Length;
             else
-                prevDisp = WallStructure.WallRows[0].Length;
+                firstRowLength = WallStructure.WallRows[0].Length;
 
 
             if (WallStructure.WallRows.Count == 0)
@@ -167,18 +167,18 @@ namespace AnalysisLibrary
                 var dispToKeyway = WallStructure.GeoPts.GradeTop.Y - capOffSet;
                 // Back edge of the first non-cap row (origin X plus depth), which the line from
                 // BottomBack is drawn to.
-                var load = WallStructure.WallRows[0].Blocks[0].Blktype[0] == 'C'
+                var rowBackX = WallStructure.WallRows[0].Blocks[0].Blktype[0] == 'C'
                     ? WallStructure.WallRows[1].Blocks[0].BlockOrigin.X + WallStructure.WallRows[1].Blocks[0].Depth_M
                     : WallStructure.WallRows[0].Blocks[0].BlockOrigin.X + WallStructure.WallRows[0].Blocks[0].Depth_M;
 
                 if (WallStructure.WallRows[0].Blocks[0].Blktype[0] != 'C')
                     {
                     // When the lowest non-cap row is deeper than the next, the next row's depth
-                    // alone becomes the load point. The keyway drop is reduced by the first row's
+                    // alone gives rowBackX. The keyway drop is reduced by the first row's
                     // height.
                     if (WallStructure.WallRows[0].Blocks[0].Depth_M > WallStructure.WallRows[1].Blocks[0].Depth_M)
                         {
-                        load = WallStructure.WallRows[1].Blocks[0].BlockOrigin.X + WallStructure.WallRows[1].Blocks[0].Depth_M;
+                        rowBackX = WallStructure.WallRows[1].Blocks[0].BlockOrigin.X + WallStructure.WallRows[1].Blocks[0].Depth_M;
                         dispToKeyway -=
                                 WallStructure.WallRows[0].Blocks[0].Height_M; // back drops on the row of depth 2 for 3-in-1
                         }
@@ -193,10 +193,10 @@ namespace AnalysisLibrary
                     // from the back bottom of the leveling pad instead.
                     if (WallStructure.WallRows.Count > 1 &&
                         !GetCalcLevelingPad(WallStructure) &&
-                        EQ(WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length, prevDisp))
-                        FaceAngle = System.Math.Atan((load - WallStructure.GeoPts.BottomBack.X) /
+                        EQ(WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length, firstRowLength))
+                        FaceAngle = System.Math.Atan((rowBackX - WallStructure.GeoPts.BottomBack.X) /
                                               (dispToKeyway -
-                                               load * System.Math.Sin(WallStructure.Geometry.Tilt) -
+                                               rowBackX * System.Math.Sin(WallStructure.Geometry.Tilt) -
                                                WallStructure.GeoPts.BottomBack.Y));
                     else if (GetCalcLevelingPad(WallStructure))
                         {
@@ -214,9 +214,9 @@ namespace AnalysisLibrary
 
                         }
                     else
-                        FaceAngle = System.Math.Atan((load - WallStructure.GeoPts.BottomBack.X) /
+                        FaceAngle = System.Math.Atan((rowBackX - WallStructure.GeoPts.BottomBack.X) /
                                               (dispToKeyway -
-                                               load * System.Math.Sin(WallStructure.Geometry.Tilt) -
+                                               rowBackX * System.Math.Sin(WallStructure.Geometry.Tilt) -
                                                WallStructure.GeoPts.BottomBack.Y));
                     }
                 else
@@ -226,14 +226,14 @@ namespace AnalysisLibrary
                     else
                         {
                         // Back edge of the deepest terrace row.
-                        var n = WallStructure.WallRows[max_k_depth].Blocks[0].BlockOrigin.X + WallStructure.WallRows[max_k_depth].Length;
+                        var terraceBackX = WallStructure.WallRows[max_k_depth].Blocks[0].BlockOrigin.X + WallStructure.WallRows[max_k_depth].Length;
                         // For GravixUnit walls the cap offset is taken off the vertical run before
                         // the angle is taken.
                         if (GravixUnit(WallStructure))
                             tiltDisp -= capOffSet;
 
                         // Rounded to 6 decimal places of a radian.
-                        FaceAngle = System.Math.Round(System.Math.Atan((WallStructure.GeoPts.GradeTop.X - n) / tiltDisp), 6);
+                        FaceAngle = System.Math.Round(System.Math.Atan((WallStructure.GeoPts.GradeTop.X - terraceBackX) / tiltDisp), 6);
                         }
                     }
                 }
@@ -278,7 +278,7 @@ namespace AnalysisLibrary
             return IsStepped;
             }
 
-        internal double SetMultDepth(double phi, double selectFill, bool insideGravelZone)
+        internal double SetMultDepth(double phi, double phiStone, bool insideGravelZone)
             {
             double deltaExt = 0;
 
@@ -289,15 +289,15 @@ namespace AnalysisLibrary
 
             if (WallStructure.SelectFill)
                 {
-                // Example with phi 30 and selectFill 36: inside the gravel zone delta is 27, and
+                // Example with phi 30 and phiStone 36: inside the gravel zone delta is 27, and
                 // outside it is min(30, 27) = 27. With phi 25 the outside value is 25.
                 if (insideGravelZone)
-                    deltaExt = 0.75 * selectFill;
+                    deltaExt = 0.75 * phiStone;
                 else
-                    deltaExt = System.Math.Min(phi, 0.75 * selectFill);
+                    deltaExt = System.Math.Min(phi, 0.75 * phiStone);
                 }
             else if (WallStructure.CrushStoneOverBlock)
-                deltaExt = System.Math.Min(phi, 0.75 * selectFill);
+                deltaExt = System.Math.Min(phi, 0.75 * phiStone);
             else
                 deltaExt = 0.75 * phi;
 
