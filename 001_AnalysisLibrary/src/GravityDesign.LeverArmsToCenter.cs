@@ -13,35 +13,36 @@ namespace AnalysisLibrary
         /// </summary>
         public virtual void CalcLengthsCenter()
         {
-            EarthPressure earthpressureexternal = Routines.Routines.GetEarthPressureExternal(WallStructure);
-            double num;
-            double num2;
-            double num3;
+            EarthPressure externalEP = Routines.Routines.GetEarthPressureExternal(WallStructure);
+            double loadXFromFront;
+            double baseWidth;
+            double faceAngleFromHorizontal;
             double halfWidth;
-            // num3 is the face angle turned by a right angle, so Math.Tan(num3) equals
-            // -1/tan(FFaceAngle). For a face angle of 0 the tangent is about 1.6e16, and DesignHt
-            // / 3 / Math.Tan(num3) is close to 0. For -0.1 rad it is about 9.97, so with DesignHt
-            // = 3 the offset is 1 / 9.97, about 0.10.
-            num3 = Math.PI / 2.0 + WallStructure.ExternalEP.FFaceAngle;
+            // faceAngleFromHorizontal is the face angle turned by a right angle, so
+            // Math.Tan(faceAngleFromHorizontal) equals -1/tan(FFaceAngle). For a face angle of 0
+            // the tangent is about 1.6e16, and DesignHt / 3 / Math.Tan(faceAngleFromHorizontal) is
+            // close to 0. For -0.1 rad it is about 9.97, so with DesignHt = 3 the offset is
+            // 1 / 9.97, about 0.10.
+            faceAngleFromHorizontal = Math.PI / 2.0 + WallStructure.ExternalEP.FFaceAngle;
             // The base width comes from the levelling pad corners when a pad is used and from the
             // wall base corners otherwise. Every X lever below is halfWidth minus a distance from
             // the front, so both must use the same base.
             if (Routines.Routines.GetCalcLevelingPad(WallStructure))
             {
-                num2 = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.GeoPts.BottomFrontLvlPd.X;
-                // With back at 4.0 and front at 0.0, num2 = 4.0 and halfWidth = 2.0. A point 1.5
-                // from the front then gets a lever of +0.5, and a point 3.0 from the front gets
+                baseWidth = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.GeoPts.BottomFrontLvlPd.X;
+                // With back at 4.0 and front at 0.0, baseWidth = 4.0 and halfWidth = 2.0. A point
+                // 1.5 from the front then gets a lever of +0.5, and a point 3.0 from the front gets
                 // -1.0.
                 halfWidth = (WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.GeoPts.BottomFrontLvlPd.X) / 2f;
             }
             else
             {
-                num2 = WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.BottomFront.X;
+                baseWidth = WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.BottomFront.X;
                 halfWidth = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.BottomFront.X) / 2f;
             }
 
             Routines.Routines.GetBlockHeight();
-            Math.Tan(earthpressureexternal.FFaceAngle);
+            Math.Tan(externalEP.FFaceAngle);
             Results resultsData = Routines.Routines.GetResultsData(WallStructure);
             // Index 9 starts at zero. Every path below assigns it again, in both the pad and
             // no-pad branches.
@@ -55,14 +56,14 @@ namespace AnalysisLibrary
                 // The centres of mass are measured from the wall front. The pad sticks out
                 // LpWidthFront in front of the wall, so that width is added to measure from the
                 // pad front instead.
-                num = WallStructure.CenterOfMassSoil.X + WallStructure.Geometry.LpWidthFront;
-                resultsData.LenXC[0] = halfWidth - num;
+                loadXFromFront = WallStructure.CenterOfMassSoil.X + WallStructure.Geometry.LpWidthFront;
+                resultsData.LenXC[0] = halfWidth - loadXFromFront;
                 resultsData.LenYC[0] = WallStructure.CenterOfMassSoilWedge.Y;
-                num = WallStructure.CenterOfMassBlocks.X + WallStructure.Geometry.LpWidthFront;
-                resultsData.LenXC[1] = halfWidth - num;
+                loadXFromFront = WallStructure.CenterOfMassBlocks.X + WallStructure.Geometry.LpWidthFront;
+                resultsData.LenXC[1] = halfWidth - loadXFromFront;
                 resultsData.LenYC[1] = WallStructure.CenterOfMassBlocks.Y;
-                num = WallStructure.CenterOfMassSoilWedge.X + WallStructure.Geometry.LpWidthFront;
-                resultsData.LenXC[2] = halfWidth - num;
+                loadXFromFront = WallStructure.CenterOfMassSoilWedge.X + WallStructure.Geometry.LpWidthFront;
+                resultsData.LenXC[2] = halfWidth - loadXFromFront;
                 resultsData.LenYC[2] = WallStructure.CenterOfMassSoilWedge.Y;
                 if (backDepth < (double)WallStructure.GeoPts.SlopeOff.X)
                 {
@@ -70,20 +71,20 @@ namespace AnalysisLibrary
                     // tan(SlopeAngle). With backDepth 3, toe 0 and a slope of 0.5 rad (tan about
                     // 0.546), the height is about 1.64. Its centroid then sits 0.55 above
                     // DesignHt, which is the one-third point of the triangle.
-                    double num4 = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
+                    double wedgeHeight = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
                     // The horizontal centroid of the triangular wedge is taken at two thirds of
                     // its length from the toe.
                     resultsData.LenX[5] = (halfWidth - (double)((backDepth - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
-                    resultsData.LenY[5] = num4 / 3.0 + (double)WallStructure.Geometry.DesignHt;
+                    resultsData.LenY[5] = wedgeHeight / 3.0 + (double)WallStructure.Geometry.DesignHt;
                 }
                 else
                 {
                     // When the back depth reaches past the slope break, the triangle is cut at
                     // SlopeOff.X. The horizontal term and the height both use the toe-to-break
                     // length.
-                    double num5 = ((double)WallStructure.GeoPts.SlopeOff.X - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
+                    double wedgeHeight = ((double)WallStructure.GeoPts.SlopeOff.X - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
                     resultsData.LenXC[5] = (halfWidth - (double)((WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
-                    resultsData.LenYC[5] = num5 / 3.0 + (double)WallStructure.Geometry.DesignHt;
+                    resultsData.LenYC[5] = wedgeHeight / 3.0 + (double)WallStructure.Geometry.DesignHt;
                 }
 
                 // The level part beyond the slope break exists only when the back depth goes past
@@ -91,9 +92,9 @@ namespace AnalysisLibrary
                 // rise above DesignHt.
                 if (backDepth > (double)WallStructure.GeoPts.SlopeOff.X)
                 {
-                    float num6 = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.SlopeToe.Y;
+                    float slopeRise = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.SlopeToe.Y;
                     resultsData.LenXC[6] = (halfWidth - (backDepth - (double)WallStructure.GeoPts.SlopeOff.X) / 2.0 + (double)WallStructure.GeoPts.SlopeOff.X);
-                    resultsData.LenYC[6] = (double)(num6 / 2f) + (double)WallStructure.Geometry.DesignHt;
+                    resultsData.LenYC[6] = (double)(slopeRise / 2f) + (double)WallStructure.Geometry.DesignHt;
                 }
 
                 // A surcharge whose offset lies at or beyond the back of the base gets a lever of
@@ -104,15 +105,15 @@ namespace AnalysisLibrary
                     // between the offset and the back is used. Its midpoint is the load point.
                     if ((double)WallStructure.GeoPts.LLWidth.X > WallStructure.GeoPts.BottomBack.X)
                     {
-                        num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LLOffset.X) / 2f;
-                        resultsData.LenXC[7] = halfWidth - num;
+                        loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LLOffset.X) / 2f;
+                        resultsData.LenXC[7] = halfWidth - loadXFromFront;
                     }
                     else
                     {
                         // The strip ends before the back of the base. Its position is measured
                         // from the base front, and the pad width is added.
-                        num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LLOffset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X + WallStructure.Geometry.LpWidthFront;
-                        resultsData.LenXC[7] = halfWidth - num;
+                        loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LLOffset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[7] = halfWidth - loadXFromFront;
                     }
                 }
                 else
@@ -125,19 +126,19 @@ namespace AnalysisLibrary
                 resultsData.LenYC[7] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
                 // This first value is kept only if neither branch of the next test assigns index 8
                 // again.
-                num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f + WallStructure.Geometry.LpWidthFront;
-                resultsData.LenXC[8] = halfWidth - num;
+                loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f + WallStructure.Geometry.LpWidthFront;
+                resultsData.LenXC[8] = halfWidth - loadXFromFront;
                 if ((double)WallStructure.GeoPts.DLOffset.X < WallStructure.GeoPts.BottomBack.X)
                 {
                     if ((double)WallStructure.GeoPts.DLWidth.X > WallStructure.GeoPts.BottomBack.X)
                     {
-                        num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2.0;
-                        resultsData.LenXC[8] = halfWidth - num;
+                        loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2.0;
+                        resultsData.LenXC[8] = halfWidth - loadXFromFront;
                     }
                     else
                     {
-                        num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f + WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.BottomFront.X;
-                        resultsData.LenXC[8] = halfWidth - num;
+                        loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f + WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.BottomFront.X;
+                        resultsData.LenXC[8] = halfWidth - loadXFromFront;
                     }
                 }
                 else
@@ -147,19 +148,19 @@ namespace AnalysisLibrary
 
                 resultsData.LenYC[8] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
                 // Index 29 follows the same pattern as index 8, using the DL2 offset and width.
-                num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
-                resultsData.LenXC[29] = halfWidth - num;
+                loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
+                resultsData.LenXC[29] = halfWidth - loadXFromFront;
                 if ((double)WallStructure.GeoPts.DL2Offset.X < WallStructure.GeoPts.BottomBack.X)
                 {
                     if ((double)WallStructure.GeoPts.DL2Width.X > WallStructure.GeoPts.BottomBack.X)
                     {
-                        num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DL2Offset.X) / 2.0;
-                        resultsData.LenXC[29] = halfWidth - num;
+                        loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DL2Offset.X) / 2.0;
+                        resultsData.LenXC[29] = halfWidth - loadXFromFront;
                     }
                     else
                     {
-                        num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DL2Offset.X) / 2f + WallStructure.GeoPts.DL2Offset.X - WallStructure.GeoPts.BottomFront.X;
-                        resultsData.LenXC[29] = halfWidth - num;
+                        loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DL2Offset.X) / 2f + WallStructure.GeoPts.DL2Offset.X - WallStructure.GeoPts.BottomFront.X;
+                        resultsData.LenXC[29] = halfWidth - loadXFromFront;
                     }
                 }
                 else
@@ -171,24 +172,24 @@ namespace AnalysisLibrary
                 // The uniform surcharge acts at the middle of the stretch from UniformOffset to
                 // the back of the base, measured from the front. Its vertical lever is half of the
                 // slope rise plus DesignHt.
-                num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.UniformOffset.X - WallStructure.GeoPts.BottomFront.X;
-                resultsData.LenXC[19] = halfWidth - num;
+                loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.UniformOffset.X - WallStructure.GeoPts.BottomFront.X;
+                resultsData.LenXC[19] = halfWidth - loadXFromFront;
                 resultsData.LenYC[19] = (WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y + WallStructure.Geometry.DesignHt) / 2.0;
                 // Index 26 follows the same offset and width pattern, using LL2.
                 if ((double)WallStructure.GeoPts.LL2Offset.X < WallStructure.GeoPts.BottomBack.X)
                 {
-                    num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
-                    resultsData.LenXC[26] = halfWidth - num;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[26] = halfWidth - loadXFromFront;
                     if ((double)WallStructure.GeoPts.LL2Width.X > WallStructure.GeoPts.BottomBack.X)
                     {
-                        num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
-                        resultsData.LenXC[26] = halfWidth - num;
+                        loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[26] = halfWidth - loadXFromFront;
                     }
                     else
                     {
                         // This case mixes the LL2 width term with the LL offset.
-                        num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X + WallStructure.Geometry.LpWidthFront;
-                        resultsData.LenXC[26] = halfWidth - num;
+                        loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[26] = halfWidth - loadXFromFront;
                     }
                 }
                 else
@@ -202,33 +203,33 @@ namespace AnalysisLibrary
             {
                 // Without a pad, the centres of mass are already measured from the base front, so
                 // nothing is added.
-                num = WallStructure.CenterOfMassSoil.X;
-                resultsData.LenXC[0] = halfWidth - num;
+                loadXFromFront = WallStructure.CenterOfMassSoil.X;
+                resultsData.LenXC[0] = halfWidth - loadXFromFront;
                 resultsData.LenYC[0] = WallStructure.CenterOfMassSoil.Y;
-                num = WallStructure.CenterOfMassBlocks.X;
-                resultsData.LenXC[1] = halfWidth - num;
+                loadXFromFront = WallStructure.CenterOfMassBlocks.X;
+                resultsData.LenXC[1] = halfWidth - loadXFromFront;
                 resultsData.LenYC[1] = WallStructure.CenterOfMassBlocks.Y;
-                num = WallStructure.CenterOfMassSoilWedge.X;
-                resultsData.LenXC[2] = halfWidth - num;
+                loadXFromFront = WallStructure.CenterOfMassSoilWedge.X;
+                resultsData.LenXC[2] = halfWidth - loadXFromFront;
                 resultsData.LenYC[2] = WallStructure.CenterOfMassSoilWedge.Y;
                 if (backDepth < (double)WallStructure.GeoPts.SlopeOff.X)
                 {
-                    double num7 = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
+                    double wedgeHeight = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
                     resultsData.LenXC[5] = (halfWidth - (double)((backDepth - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
-                    resultsData.LenYC[5] = num7 / 3.0 + (double)WallStructure.Geometry.DesignHt;
+                    resultsData.LenYC[5] = wedgeHeight / 3.0 + (double)WallStructure.Geometry.DesignHt;
                 }
                 else
                 {
-                    double num8 = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
+                    double wedgeHeight = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
                     resultsData.LenXC[5] = (halfWidth - (double)((WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
-                    resultsData.LenYC[5] = num8 / 3.0 + (double)WallStructure.Geometry.DesignHt;
+                    resultsData.LenYC[5] = wedgeHeight / 3.0 + (double)WallStructure.Geometry.DesignHt;
                 }
 
                 if (backDepth > (double)WallStructure.GeoPts.SlopeOff.X)
                 {
-                    float num9 = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.SlopeToe.Y;
+                    float slopeRise = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.SlopeToe.Y;
                     resultsData.LenXC[6] = (halfWidth - (backDepth - (double)WallStructure.GeoPts.SlopeOff.X) / 2.0 + (double)WallStructure.GeoPts.SlopeOff.X);
-                    resultsData.LenYC[6] = (double)(num9 / 2f) + (double)WallStructure.Geometry.DesignHt;
+                    resultsData.LenYC[6] = (double)(slopeRise / 2f) + (double)WallStructure.Geometry.DesignHt;
                 }
 
                 if ((double)WallStructure.GeoPts.LLOffset.X < WallStructure.GeoPts.BottomBack.X)
@@ -239,26 +240,26 @@ namespace AnalysisLibrary
                     {
                         if ((double)WallStructure.GeoPts.LLWidth.X > WallStructure.GeoPts.BottomBack.X)
                         {
-                            num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LLOffset.X) / 2f;
-                            resultsData.LenXC[7] = halfWidth - num;
+                            loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LLOffset.X) / 2f;
+                            resultsData.LenXC[7] = halfWidth - loadXFromFront;
                         }
                         else
                         {
-                            num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LLOffset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X;
-                            resultsData.LenXC[7] = halfWidth - num;
+                            loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LLOffset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X;
+                            resultsData.LenXC[7] = halfWidth - loadXFromFront;
                         }
                     }
                     else if ((double)WallStructure.GeoPts.LLWidth.X > WallStructure.GeoPts.GradeTop.X)
                     {
-                        num = WallStructure.GeoPts.GradeTop.X - (WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.LLOffset.X) / 2f;
-                        resultsData.LenXC[7] = halfWidth - num;
+                        loadXFromFront = WallStructure.GeoPts.GradeTop.X - (WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.LLOffset.X) / 2f;
+                        resultsData.LenXC[7] = halfWidth - loadXFromFront;
                     }
                     else
                     {
-                        // Here LLOffset.X cancels out, so num is half of (GradeTop.X -
+                        // Here LLOffset.X cancels out, so loadXFromFront is half of (GradeTop.X -
                         // LLOffset.X).
-                        num = (WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.LLOffset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.GradeTop.X;
-                        resultsData.LenXC[7] = halfWidth - num;
+                        loadXFromFront = (WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.LLOffset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.GradeTop.X;
+                        resultsData.LenXC[7] = halfWidth - loadXFromFront;
                     }
                 }
                 else
@@ -267,32 +268,32 @@ namespace AnalysisLibrary
                 }
 
                 resultsData.LenYC[7] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
-                num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f;
-                resultsData.LenXC[8] = halfWidth - num;
+                loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f;
+                resultsData.LenXC[8] = halfWidth - loadXFromFront;
                 if ((double)WallStructure.GeoPts.DLOffset.X < WallStructure.GeoPts.BottomBack.X)
                 {
                     if (Section.VertInterface)
                     {
                         if ((double)WallStructure.GeoPts.DLWidth.X > WallStructure.GeoPts.BottomBack.X)
                         {
-                            num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2.0;
-                            resultsData.LenXC[8] = halfWidth - num;
+                            loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2.0;
+                            resultsData.LenXC[8] = halfWidth - loadXFromFront;
                         }
                         else
                         {
-                            num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f + WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.BottomFront.X;
-                            resultsData.LenXC[8] = halfWidth - num;
+                            loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f + WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.BottomFront.X;
+                            resultsData.LenXC[8] = halfWidth - loadXFromFront;
                         }
                     }
                     else if ((double)WallStructure.GeoPts.DLWidth.X > WallStructure.GeoPts.GradeTop.X)
                     {
-                        num = WallStructure.GeoPts.GradeTop.X - (WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.DLOffset.X) / 2.0;
-                        resultsData.LenXC[8] = halfWidth - num;
+                        loadXFromFront = WallStructure.GeoPts.GradeTop.X - (WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.DLOffset.X) / 2.0;
+                        resultsData.LenXC[8] = halfWidth - loadXFromFront;
                     }
                     else
                     {
-                        num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f + WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.GradeTopFront.X;
-                        resultsData.LenXC[8] = halfWidth - num;
+                        loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.DLOffset.X) / 2f + WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.GradeTopFront.X;
+                        resultsData.LenXC[8] = halfWidth - loadXFromFront;
                     }
                 }
                 else
@@ -302,20 +303,20 @@ namespace AnalysisLibrary
 
                 resultsData.LenYC[8] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
                 // Index 26 is computed here. The block starting at 274 then assigns it again using
-                // num2.
+                // baseWidth.
                 if ((double)WallStructure.GeoPts.LL2Offset.X < WallStructure.GeoPts.BottomBack.X)
                 {
-                    num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
-                    resultsData.LenXC[26] = halfWidth - num;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[26] = halfWidth - loadXFromFront;
                     if ((double)WallStructure.GeoPts.LL2Width.X > WallStructure.GeoPts.BottomBack.X)
                     {
-                        num = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f;
-                        resultsData.LenXC[26] = halfWidth - num;
+                        loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f;
+                        resultsData.LenXC[26] = halfWidth - loadXFromFront;
                     }
                     else
                     {
-                        num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X;
-                        resultsData.LenXC[26] = halfWidth - num;
+                        loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X;
+                        resultsData.LenXC[26] = halfWidth - loadXFromFront;
                     }
                 }
                 else
@@ -327,18 +328,18 @@ namespace AnalysisLibrary
                 // The ternary a > b ? b - a : a - b always gives -|a - b|, so this lever is never
                 // positive. With a = 3 and b = 2 the result is -1. With a = 1 and b = 2 the result
                 // is also -1.
-                resultsData.LenXC[19] = (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.UniformOffset.X) / 2.0 + (double)WallStructure.GeoPts.UniformOffset.X - (double)WallStructure.GeoPts.BottomFront.X > num2 / 2.0) ? (num2 / 2.0 - ((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.UniformOffset.X) / 2.0 + (double)WallStructure.GeoPts.UniformOffset.X - (double)WallStructure.GeoPts.BottomFront.X) : (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.UniformOffset.X) / 2.0 + (double)WallStructure.GeoPts.UniformOffset.X - (double)WallStructure.GeoPts.BottomFront.X - num2 / 2.0);
+                resultsData.LenXC[19] = (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.UniformOffset.X) / 2.0 + (double)WallStructure.GeoPts.UniformOffset.X - (double)WallStructure.GeoPts.BottomFront.X > baseWidth / 2.0) ? (baseWidth / 2.0 - ((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.UniformOffset.X) / 2.0 + (double)WallStructure.GeoPts.UniformOffset.X - (double)WallStructure.GeoPts.BottomFront.X) : (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.UniformOffset.X) / 2.0 + (double)WallStructure.GeoPts.UniformOffset.X - (double)WallStructure.GeoPts.BottomFront.X - baseWidth / 2.0);
                 resultsData.LenYC[19] = (WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y + WallStructure.Geometry.DesignHt) / 2.0;
                 if ((double)WallStructure.GeoPts.LL2Offset.X < WallStructure.GeoPts.BottomBack.X)
                 {
                     if ((double)WallStructure.GeoPts.LL2Width.X > WallStructure.GeoPts.BottomBack.X)
                     {
                         // This is the same -|a - b| form, so the LL2 lever here is never positive.
-                        resultsData.LenXC[26] = ((double)WallStructure.GeoPts.BottomBack.X - ((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 > num2 / 2.0) ? (num2 / 2.0 - ((double)WallStructure.GeoPts.BottomBack.X - ((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0)) : ((double)WallStructure.GeoPts.BottomBack.X - ((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 - num2 / 2.0);
+                        resultsData.LenXC[26] = ((double)WallStructure.GeoPts.BottomBack.X - ((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 > baseWidth / 2.0) ? (baseWidth / 2.0 - ((double)WallStructure.GeoPts.BottomBack.X - ((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0)) : ((double)WallStructure.GeoPts.BottomBack.X - ((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 - baseWidth / 2.0);
                     }
                     else
                     {
-                        resultsData.LenXC[26] = (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 + (double)WallStructure.GeoPts.LL2Offset.X - (double)WallStructure.GeoPts.BottomFront.X > num2 / 2.0) ? (num2 / 2.0 - (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 + (double)WallStructure.GeoPts.LL2Offset.X - (double)WallStructure.GeoPts.BottomFront.X)) : (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 + (double)WallStructure.GeoPts.LL2Offset.X - (double)WallStructure.GeoPts.BottomFront.X - num2 / 2.0);
+                        resultsData.LenXC[26] = (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 + (double)WallStructure.GeoPts.LL2Offset.X - (double)WallStructure.GeoPts.BottomFront.X > baseWidth / 2.0) ? (baseWidth / 2.0 - (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 + (double)WallStructure.GeoPts.LL2Offset.X - (double)WallStructure.GeoPts.BottomFront.X)) : (((double)WallStructure.GeoPts.BottomBack.X - (double)WallStructure.GeoPts.LL2Offset.X) / 2.0 + (double)WallStructure.GeoPts.LL2Offset.X - (double)WallStructure.GeoPts.BottomFront.X - baseWidth / 2.0);
                     }
                 }
                 else
@@ -355,68 +356,68 @@ namespace AnalysisLibrary
             // the pad front width.
             if (Routines.Routines.GetCalcLevelingPad(WallStructure))
             {
-                if (earthpressureexternal.FFaceAngle <= 0.0)
+                if (externalEP.FFaceAngle <= 0.0)
                 {
                     // ForcesToBaseOfConcretePad is a global preference. It only changes results in
                     // the pad case with a face angle of zero or less.
                     if (GlobalVar.Preferences.ForcesToBaseOfConcretePad)
                     {
-                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                        resultsData.LenXC[9] = halfWidth - num;
+                        loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[9] = halfWidth - loadXFromFront;
                         resultsData.LenYC[10] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 3f;
-                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                        resultsData.LenXC[10] = halfWidth - num;
+                        loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[10] = halfWidth - loadXFromFront;
                         resultsData.LenYC[10] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 2f;
-                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                        resultsData.LenXC[11] = halfWidth - num;
+                        loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[11] = halfWidth - loadXFromFront;
                         resultsData.LenYC[11] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 2f;
-                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                        resultsData.LenXC[30] = halfWidth - num;
+                        loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[30] = halfWidth - loadXFromFront;
                         resultsData.LenYC[30] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 2f;
-                        resultsData.LenXC[25] = halfWidth - num;
+                        resultsData.LenXC[25] = halfWidth - loadXFromFront;
                         resultsData.LenYC[25] = (WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBackLvlPd.Y) / 2f;
                     }
                     else
                     {
                         // In this case the lever for index 9 leaves out the BottomBackLvlPd.X term
                         // that the other indices include.
-                        num = WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                        resultsData.LenXC[9] = halfWidth - num;
-                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                        resultsData.LenXC[10] = halfWidth - num;
-                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                        resultsData.LenXC[11] = halfWidth - num;
-                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                        resultsData.LenXC[25] = halfWidth - num;
-                        num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                        resultsData.LenXC[30] = halfWidth - num;
+                        loadXFromFront = WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[9] = halfWidth - loadXFromFront;
+                        loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[10] = halfWidth - loadXFromFront;
+                        loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[11] = halfWidth - loadXFromFront;
+                        loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[25] = halfWidth - loadXFromFront;
+                        loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                        resultsData.LenXC[30] = halfWidth - loadXFromFront;
                     }
                 }
-                else if (earthpressureexternal.FFaceAngle == 0.0)
+                else if (externalEP.FFaceAngle == 0.0)
                 {
-                    num = WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                    resultsData.LenXC[9] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                    resultsData.LenXC[10] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                    resultsData.LenXC[11] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                    resultsData.LenXC[25] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                    resultsData.LenXC[30] = halfWidth - num;
+                    loadXFromFront = WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[9] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[10] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[11] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[25] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[30] = halfWidth - loadXFromFront;
                 }
                 else
                 {
-                    num = WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                    resultsData.LenXC[9] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                    resultsData.LenXC[10] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                    resultsData.LenXC[11] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                    resultsData.LenXC[25] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3) + WallStructure.Geometry.LpWidthFront;
-                    resultsData.LenXC[30] = halfWidth - num;
+                    loadXFromFront = WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[9] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[10] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[11] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[25] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBackLvlPd.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal) + WallStructure.Geometry.LpWidthFront;
+                    resultsData.LenXC[30] = halfWidth - loadXFromFront;
                 }
                 // With water behind the wall at a non-negative level, the resultant height comes
                 // from CalcEquivalentHt. Otherwise it is one third of the pad depth, which is the
@@ -460,49 +461,49 @@ namespace AnalysisLibrary
             {
                 // Without a pad, index 26 is reset here. This replaces the value the no-pad branch
                 // above computed, and the vertical lever becomes the slope rise only.
-                num = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LL2Offset.X - WallStructure.GeoPts.BottomFront.X;
-                resultsData.LenXC[26] = halfWidth - num;
+                loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LL2Offset.X - WallStructure.GeoPts.BottomFront.X;
+                resultsData.LenXC[26] = halfWidth - loadXFromFront;
                 resultsData.LenYC[26] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
                 // All three face-angle cases run the same formulas. The only change is the order
                 // in which indices 25 and 30 are written.
-                if (earthpressureexternal.FFaceAngle < 0.0)
+                if (externalEP.FFaceAngle < 0.0)
                 {
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3);
-                    resultsData.LenXC[9] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
-                    resultsData.LenXC[10] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
-                    resultsData.LenXC[11] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
-                    resultsData.LenXC[25] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
-                    resultsData.LenXC[30] = halfWidth - num;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[9] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[10] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[11] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[25] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[30] = halfWidth - loadXFromFront;
                 }
-                else if (earthpressureexternal.FFaceAngle == 0.0)
+                else if (externalEP.FFaceAngle == 0.0)
                 {
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3);
-                    resultsData.LenXC[9] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
-                    resultsData.LenXC[10] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
-                    resultsData.LenXC[11] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
-                    resultsData.LenXC[25] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
-                    resultsData.LenXC[30] = halfWidth - num;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[9] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[10] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[11] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[25] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[30] = halfWidth - loadXFromFront;
                 }
                 else
                 {
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(num3);
-                    resultsData.LenXC[9] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
-                    resultsData.LenXC[10] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
-                    resultsData.LenXC[11] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
-                    resultsData.LenXC[30] = halfWidth - num;
-                    num = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(num3);
-                    resultsData.LenXC[25] = halfWidth - num;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 3.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[9] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[10] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[11] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[30] = halfWidth - loadXFromFront;
+                    loadXFromFront = WallStructure.GeoPts.BottomBack.X - WallStructure.Geometry.DesignHt / 2.0 / Math.Tan(faceAngleFromHorizontal);
+                    resultsData.LenXC[25] = halfWidth - loadXFromFront;
                 }
                 // In a top-of-wall check GradeTop.Y is the stack height but BottomBack.Y is the
                 // elevation of the top layer, so the arms, the seismic ones included, are measured
@@ -527,11 +528,11 @@ namespace AnalysisLibrary
                 resultsData.LenXC[13] = (WallStructure.GeoPts.GradeTop.Y / 2f > halfWidth) ? (halfWidth - WallStructure.GeoPts.GradeTop.Y / 2f) : (WallStructure.GeoPts.GradeTop.Y / 2f - halfWidth);
                 // Indices 13 to 16 act at 0.6 of the height. Index 12 acts at 0.5.
                 resultsData.LenYC[13] = 0.6 * stackHt;
-                num = WallStructure.GeoPts.GradeTop.Y / 2f;
-                resultsData.LenXC[14] = halfWidth - num;
+                loadXFromFront = WallStructure.GeoPts.GradeTop.Y / 2f;
+                resultsData.LenXC[14] = halfWidth - loadXFromFront;
                 resultsData.LenY[14] = 0.6 * stackHt;
-                num = WallStructure.GeoPts.GradeTop.Y / 2f;
-                resultsData.LenXC[15] = halfWidth - num;
+                loadXFromFront = WallStructure.GeoPts.GradeTop.Y / 2f;
+                resultsData.LenXC[15] = halfWidth - loadXFromFront;
                 resultsData.LenYC[15] = 0.6 * stackHt;
                 resultsData.LenXC[16] = resultsData.LenXC[9];
                 resultsData.LenYC[16] = 0.6 * stackSlopeHt;
@@ -560,19 +561,19 @@ namespace AnalysisLibrary
             resultsData.LenYC[20] = resultsData.LenYC[10];
             // The parapet centroid is at P_Origin.X plus half the parapet width. It is stored only
             // when a pad is used.
-            num = WallStructure.GeoPts.P_Origin.X + WallStructure.Geometry.ParapetWallWidth / 2.0;
+            loadXFromFront = WallStructure.GeoPts.P_Origin.X + WallStructure.Geometry.ParapetWallWidth / 2.0;
             if (Routines.Routines.GetCalcLevelingPad(WallStructure))
             {
-                num += WallStructure.Geometry.LpWidthFront;
-                resultsData.LenXC[21] = halfWidth - num;
+                loadXFromFront += WallStructure.Geometry.LpWidthFront;
+                resultsData.LenXC[21] = halfWidth - loadXFromFront;
                 resultsData.LenYC[21] = WallStructure.GeoPts.P_Origin.Y;
             }
 
             _ = WallStructure.Geometry.Ht;
             _ = WallStructure.Geometry.DesignHt;
             // This assignment replaces the index 22 lever copied from index 10 at 450.
-            num = WallStructure.GeoPts.BottomFront.X + WallStructure.GeoPts.BottomBack.X;
-            resultsData.LenXC[22] = halfWidth - num;
+            loadXFromFront = WallStructure.GeoPts.BottomFront.X + WallStructure.GeoPts.BottomBack.X;
+            resultsData.LenXC[22] = halfWidth - loadXFromFront;
             // Water levers act at one third of the water depth, the centroid of triangular
             // hydrostatic pressure. A back level of 4.5 gives 1.5.
             if (WallStructure.Geometry.Water)
