@@ -302,8 +302,8 @@ namespace AnalysisLibrary
                 }
 
                 resultsData.LenYC[8] = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;
-                // Index 26 is computed here. The block starting at 274 then assigns it again using
-                // baseWidth.
+                // Index 26 is computed here. The LL2 block after the index 19 lever below then
+                // assigns it again using baseWidth.
                 if ((double)WallStructure.GeoPts.LL2Offset.X < WallStructure.GeoPts.BottomBack.X)
                 {
                     loadXFromFront = WallStructure.GeoPts.BottomBack.X - (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.Geometry.LpWidthFront;
@@ -571,7 +571,8 @@ namespace AnalysisLibrary
 
             _ = WallStructure.Geometry.Ht;
             _ = WallStructure.Geometry.DesignHt;
-            // This assignment replaces the index 22 lever copied from index 10 at 450.
+            // This assignment replaces the index 22 lever copied from index 10 in the pad branch
+            // above.
             loadXFromFront = WallStructure.GeoPts.BottomFront.X + WallStructure.GeoPts.BottomBack.X;
             resultsData.LenXC[22] = halfWidth - loadXFromFront;
             // Water levers act at one third of the water depth, the centroid of triangular
