@@ -74,8 +74,8 @@ namespace AnalysisLibrary
                     double wedgeHeight = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
                     // The horizontal centroid of the triangular wedge is taken at two thirds of
                     // its length from the toe.
-                    resultsData.LenX[5] = (halfWidth - (double)((backDepth - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
-                    resultsData.LenY[5] = wedgeHeight / 3.0 + (double)WallStructure.Geometry.DesignHt;
+                    resultsData.LenX[5] = (halfWidth - ((backDepth - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
+                    resultsData.LenY[5] = wedgeHeight / 3.0 + WallStructure.Geometry.DesignHt;
                 }
                 else
                 {
@@ -84,7 +84,7 @@ namespace AnalysisLibrary
                     // length.
                     double wedgeHeight = ((double)WallStructure.GeoPts.SlopeOff.X - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
                     resultsData.LenXC[5] = (halfWidth - (double)((WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
-                    resultsData.LenYC[5] = wedgeHeight / 3.0 + (double)WallStructure.Geometry.DesignHt;
+                    resultsData.LenYC[5] = wedgeHeight / 3.0 + WallStructure.Geometry.DesignHt;
                 }
 
                 // The level part beyond the slope break exists only when the back depth goes past
@@ -94,7 +94,7 @@ namespace AnalysisLibrary
                 {
                     float slopeRise = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.SlopeToe.Y;
                     resultsData.LenXC[6] = (halfWidth - (backDepth - (double)WallStructure.GeoPts.SlopeOff.X) / 2.0 + (double)WallStructure.GeoPts.SlopeOff.X);
-                    resultsData.LenYC[6] = (double)(slopeRise / 2f) + (double)WallStructure.Geometry.DesignHt;
+                    resultsData.LenYC[6] = (double)(slopeRise / 2f) + WallStructure.Geometry.DesignHt;
                 }
 
                 // A surcharge whose offset lies at or beyond the back of the base gets a lever of
@@ -215,21 +215,21 @@ namespace AnalysisLibrary
                 if (backDepth < (double)WallStructure.GeoPts.SlopeOff.X)
                 {
                     double wedgeHeight = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
-                    resultsData.LenXC[5] = (halfWidth - (double)((backDepth - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
-                    resultsData.LenYC[5] = wedgeHeight / 3.0 + (double)WallStructure.Geometry.DesignHt;
+                    resultsData.LenXC[5] = (halfWidth - ((backDepth - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
+                    resultsData.LenYC[5] = wedgeHeight / 3.0 + WallStructure.Geometry.DesignHt;
                 }
                 else
                 {
                     double wedgeHeight = (backDepth - (double)WallStructure.GeoPts.SlopeToe.X) * Math.Tan(WallStructure.Geometry.SlopeAngle);
                     resultsData.LenXC[5] = (halfWidth - (double)((WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) * 2f / 3f) + (double)WallStructure.GeoPts.SlopeToe.X);
-                    resultsData.LenYC[5] = wedgeHeight / 3.0 + (double)WallStructure.Geometry.DesignHt;
+                    resultsData.LenYC[5] = wedgeHeight / 3.0 + WallStructure.Geometry.DesignHt;
                 }
 
                 if (backDepth > (double)WallStructure.GeoPts.SlopeOff.X)
                 {
                     float slopeRise = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.SlopeToe.Y;
                     resultsData.LenXC[6] = (halfWidth - (backDepth - (double)WallStructure.GeoPts.SlopeOff.X) / 2.0 + (double)WallStructure.GeoPts.SlopeOff.X);
-                    resultsData.LenYC[6] = (double)(slopeRise / 2f) + (double)WallStructure.Geometry.DesignHt;
+                    resultsData.LenYC[6] = (double)(slopeRise / 2f) + WallStructure.Geometry.DesignHt;
                 }
 
                 if ((double)WallStructure.GeoPts.LLOffset.X < WallStructure.GeoPts.BottomBack.X)
