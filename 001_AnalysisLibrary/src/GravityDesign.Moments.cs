@@ -13,19 +13,19 @@ namespace AnalysisLibrary
             var results = Routines.Routines.GetResultsData(WallStructure);
             // Vertical multiplier. It stays 1 without seismic; with seismic it is 1 - FKvext, so
             // FKvext = 0.1 turns a self-weight moment of 100 into 90.
-            double evalpCalc = 1;
+            double verticalFactor = 1;
             if(WallStructure.Seismic.SeismicOn==true)
             {
-                evalpCalc = 1 - WallStructure.Seismic.FKvext;
+                verticalFactor = 1 - WallStructure.Seismic.FKvext;
             }
 
             // All sums and both moment arrays (slots 0 to 30) are cleared before the += sums
             // below. Without this, a second call would add on top of the last run.
             ResetValues();
             //Reaction Driving
-                results.MomY[0] = results.Vert[0]*evalpCalc * results.LenX[0];   //  Base_ExtraHeel
-                results.MomY[1] = results.Vert[1]*evalpCalc * results.LenX[1];   // wall reaction to Base_ToeBar
-                results.MomY[2] = results.Vert[2]*evalpCalc * results.LenX[2];   // soil reaction to Base_ToeBar
+                results.MomY[0] = results.Vert[0]*verticalFactor * results.LenX[0];   //  Base_ExtraHeel
+                results.MomY[1] = results.Vert[1]*verticalFactor * results.LenX[1];   // wall reaction to Base_ToeBar
+                results.MomY[2] = results.Vert[2]*verticalFactor * results.LenX[2];   // soil reaction to Base_ToeBar
                 results.MomY[4] = results.Vert[4] * results.LenX[4];   // backfill heel
                 results.MomY[5] = results.Vert[5] * results.LenX[5];   // Back Surcharge
                 results.MomY[6] = results.Vert[6] * results.LenX[6];   // Front Surcharge
@@ -59,7 +59,7 @@ namespace AnalysisLibrary
             if (Routines.Routines.GetCalcLevelingPad(WallStructure))     // Leveling Pad
             {
                 results.MomX[18] = WallStructure.ResultData_LvlPd.Horiz[18] * results.LenY[18];
-                results.MomY[18] = WallStructure.ResultData_LvlPd.Vert[18] * evalpCalc * results.LenX[18];
+                results.MomY[18] = WallStructure.ResultData_LvlPd.Vert[18] * verticalFactor * results.LenX[18];
             }
             else
             {
@@ -369,7 +369,7 @@ namespace AnalysisLibrary
             // Vert[18] (the pad weight) stays out of SumV and is added only to SumV1 and SumVBrg,
             // which are used for bearing.
             var results = Routines.Routines.GetResultsData(WallStructure);
-            var vert18 = results.Vert[18];
+            var padWeight = results.Vert[18];
 
             // Sum of vertical forces
             results.SumV = 0;
@@ -386,7 +386,7 @@ namespace AnalysisLibrary
 
             // SumV1 and SumVBrg are taken before SumV is clamped below, so they can be negative
             // while SumV cannot.
-            results.SumV1 = results.SumV + vert18;
+            results.SumV1 = results.SumV + padWeight;
             results.SumVBrg = results.SumV1;
             results.SumH = results.Horiz[9] + results.Horiz[10] + results.Horiz[11] + results.Horiz[30] + results.Horiz[19] +
                             results.Horiz[20] + results.Horiz[21] + results.Horiz[22] + results.Horiz[23] + results.Horiz[25] + results.Horiz[27] - results.Horiz[32];
@@ -405,13 +405,13 @@ namespace AnalysisLibrary
             // Added for seismic
             if (WallStructure.Seismic.SeismicOn)
             {
-                // Here evalpCalc holds FKvext itself, not 1 - FKvext as in CalcMoments. Only slots
-                // 0, 1 and 2 and the pad weight are reduced.
-                var evalpCalc = WallStructure.Seismic.FKvext;
-                results.SumVs = results.Vert[0] * (1 - evalpCalc) + results.Vert[1] * (1 - evalpCalc) + results.Vert[2] * (1 - evalpCalc) + results.Vert[5] + results.Vert[6] + results.Vert[8] +
+                // Here kv holds FKvext itself, unlike verticalFactor (1 - FKvext) in CalcMoments.
+                // Only slots 0, 1 and 2 and the pad weight are reduced.
+                var kv = WallStructure.Seismic.FKvext;
+                results.SumVs = results.Vert[0] * (1 - kv) + results.Vert[1] * (1 - kv) + results.Vert[2] * (1 - kv) + results.Vert[5] + results.Vert[6] + results.Vert[8] +
                                 results.Vert[9] + results.Vert[11] + results.Vert[30] + results.Vert[16] + results.Vert[19] +
                                 results.Vert[20] + results.Vert[21] + results.Vert[22] + results.Vert[25];
-                results.SumVs1 = results.SumVs + vert18 * (1 - evalpCalc);
+                results.SumVs1 = results.SumVs + padWeight * (1 - kv);
                 results.SumVsBrg = results.SumVs1;
                 // The seismic horizontal sum starts from the already-clamped SumH, removes slot 10
                 // and adds slots 13 and 16. Slots 12, 14 and 15 are not included.
