@@ -265,8 +265,9 @@ namespace AnalysisLibrary
                 results.MomYC[25] = results.Vert[25] * (results.LenXC[25] - results.LenYC[25] * Math.Sin(WallStructure.Geometry.Tilt));            // Permanent Load
                 results.MomXC[12] = results.Horiz[12] * results.LenYC[12];
                 results.MomXC[13] = results.Horiz[13] * results.LenYC[13];
-                // In this pass 14 and 15 use their own lever arms. Lines 250 and 251 below then
-                // overwrite them with LenYC[13], so the final value matches the pad branch.
+                // In this pass 14 and 15 use their own lever arms. The repeated assignments at the
+                // end of this branch then overwrite them with LenYC[13], so the final value matches
+                // the pad branch.
                 results.MomXC[14] = results.Horiz[14] * results.LenYC[14];
                 results.MomXC[15] = results.Horiz[15] * results.LenYC[15];
                 results.MomXC[16] = results.Horiz[16] * results.LenYC[16];
@@ -286,8 +287,8 @@ namespace AnalysisLibrary
                 results.MomXC[14] = results.Horiz[14] * results.LenYC[13];
                 results.MomXC[15] = results.Horiz[15] * results.LenYC[13];
                 results.MomXC[16] = results.Horiz[16] * results.LenYC[16];
-                // This overwrites the tilt-corrected MomYC[16] from line 237 with the arm that has
-                // no tilt correction.
+                // This overwrites the tilt-corrected MomYC[16] set earlier in this branch with the
+                // arm that has no tilt correction.
                 results.MomYC[16] = results.Vert[16] * results.LenXC[16];
             }
             // Unlike the toe version, slots 22 and 23 each use their own lever arm, and the
