@@ -14,8 +14,8 @@ namespace AnalysisLibrary
 
         public override bool Calculate(TCalcMode calcMode)
         {
-            bool sf = true;
-            bool sl = true;
+            bool passed = true;
+            bool padSlidingOk = true;
             if (GlobalVar.Preferences.ManualReCalc)
                 return true;
 
@@ -52,9 +52,9 @@ namespace AnalysisLibrary
 
             // Sliding and overturning are first checked at the base of the lowest block row; the
             // leveling pad checks below may replace the overturning result.
-            bool s = CalcSliding();
+            bool slidingOk = CalcSliding();
 
-            bool o = CalcOverturning();
+            bool overturningOk = CalcOverturning();
             CalcEccentricity();
 
             //calc factors at base of level pad for concrete/stones, if segmental eligble, just calc overturning
@@ -64,8 +64,8 @@ namespace AnalysisLibrary
                 // afterwards, so the routines called in between can tell they are working at the
                 // pad.
                 GlobalVar.Calc_Levelpd = true;
-                // dist is the length of the last row of this stage.
-                double dist = WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length;
+                // lastRowLength is the length of the last row of this stage.
+                double lastRowLength = WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length;
 
                 if (WallStructure.LevelingPad == LevelingPdTypes.lpConcrete)
                 {
@@ -79,8 +79,8 @@ namespace AnalysisLibrary
                             // back corner is set back by the rear pad width plus the tilted row
                             // length and dropped by the tilt across the full pad width.
                             WallStructure.GeoPts.BottomFrontLvlPd.Y = (float)(-WallStructure.Geometry.LpThickness);
-                            WallStructure.GeoPts.BottomBackLvlPd.X = (float)(WallStructure.GeoPts.BottomFront.X + WallStructure.Geometry.LpWidthRear + Math.Cos(WallStructure.Geometry.Tilt) * dist);
-                            WallStructure.GeoPts.BottomBackLvlPd.Y = (float)(WallStructure.GeoPts.BottomFrontLvlPd.Y - Math.Sin(WallStructure.Geometry.Tilt) * (dist + WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear));
+                            WallStructure.GeoPts.BottomBackLvlPd.X = (float)(WallStructure.GeoPts.BottomFront.X + WallStructure.Geometry.LpWidthRear + Math.Cos(WallStructure.Geometry.Tilt) * lastRowLength);
+                            WallStructure.GeoPts.BottomBackLvlPd.Y = (float)(WallStructure.GeoPts.BottomFrontLvlPd.Y - Math.Sin(WallStructure.Geometry.Tilt) * (lastRowLength + WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear));
 
                             // DesignHt includes the pad thickness only until the pad checks end;
                             // it is reset to Ht below.
@@ -94,13 +94,13 @@ namespace AnalysisLibrary
                             SetEarthPressuresAtLevelingPad();
 
                             CalEccentricityAtLevelingPad();
-                            sl = CalcSlidingAtBaseOfLevelingPad();
-                            o = CalcOverturning();
-                            CalcBearing(dist);  // v15.2.1
+                            padSlidingOk = CalcSlidingAtBaseOfLevelingPad();
+                            overturningOk = CalcOverturning();
+                            CalcBearing(lastRowLength);  // v15.2.1
                         }
                         else
                         {
-                            WallStructure.GeoPts.BottomBackLvlPd.X = (float)(WallStructure.GeoPts.BottomFront.X + WallStructure.Geometry.LpWidthRear + Math.Cos(WallStructure.Geometry.Tilt) * dist);
+                            WallStructure.GeoPts.BottomBackLvlPd.X = (float)(WallStructure.GeoPts.BottomFront.X + WallStructure.Geometry.LpWidthRear + Math.Cos(WallStructure.Geometry.Tilt) * lastRowLength);
 
                             WallStructure.ExternalEP_lvlpad.FFaceAngle = SetFaceAngle("External", true);
                             AnalysisLibrary.Routines.Routines.AddSoilBlocks(Section, WallStructure);
@@ -110,9 +110,9 @@ namespace AnalysisLibrary
                             SetEarthPressures(); // (v26) - atLevelingPad
 
                             CalEccentricityAtLevelingPad();
-                            sl = CalcSlidingAtBaseOfLevelingPad();
-                            o = CalcOverturning();
-                            CalcBearing(dist);  // v15.2.1
+                            padSlidingOk = CalcSlidingAtBaseOfLevelingPad();
+                            overturningOk = CalcOverturning();
+                            CalcBearing(lastRowLength);  // v15.2.1
                         }
                     }
                     else
@@ -124,9 +124,9 @@ namespace AnalysisLibrary
                         SetEarthPressures();
 
                         CalcEccentricity();
-                        sl = CalcSlidingAtBaseOfLevelingPad();
-                        o = CalcOverturning();
-                        CalcBearing(dist);  // v15.2.1
+                        padSlidingOk = CalcSlidingAtBaseOfLevelingPad();
+                        overturningOk = CalcOverturning();
+                        CalcBearing(lastRowLength);  // v15.2.1
                     }
                 }
                 else // 2/24/13
@@ -134,24 +134,24 @@ namespace AnalysisLibrary
                     // For footings other than a concrete pad, sliding at the pad base is checked
                     // only when SlidingOnFoundation is set; bearing is always checked.
                     if (GlobalVar.Preferences.SlidingOnFoundation)  // added 10/1/17
-                        sl = CalcSlidingAtBaseOfLevelingPad();
-                    CalcBearing(dist);  // v15.2.1
+                        padSlidingOk = CalcSlidingAtBaseOfLevelingPad();
+                    CalcBearing(lastRowLength);  // v15.2.1
                 }
                 GlobalVar.Calc_Levelpd = false;
                 // This reset keeps later stages and the layout from seeing the height that
                 // includes the pad.
                 WallStructure.Geometry.DesignHt = WallStructure.Geometry.Ht;
             }
-            if (!o)
-                sf = false;
+            if (!overturningOk)
+                passed = false;
             // Sliding at the pad base decides the result only when the back of the base is at or
             // below 0.1 ft (converted by Util.ft_mt).
-            if ((WallStructure.GeoPts.BottomBack.Y <= Util.ft_mt(0.1)) && (!sl)) // 12/2/17
-                sf = false;
-            if (!s)
-                sf = false;
+            if ((WallStructure.GeoPts.BottomBack.Y <= Util.ft_mt(0.1)) && (!padSlidingOk)) // 12/2/17
+                passed = false;
+            if (!slidingOk)
+                passed = false;
 
-            return sf;
+            return passed;
         }
 
         /// <summary>
@@ -309,12 +309,12 @@ namespace AnalysisLibrary
 
         public void SetParametersForBaseOfLevelingPad()
         {
-            // dist is the length of the last row of the tallest stage.
-            double dist = Section.WallStructures[Section.WallStructures.Count - 1].WallRows[Section.WallStructures[Section.WallStructures.Count - 1].WallRows.Count - 1].Length;
+            // lastRowLength is the length of the last row of the tallest stage.
+            double lastRowLength = Section.WallStructures[Section.WallStructures.Count - 1].WallRows[Section.WallStructures[Section.WallStructures.Count - 1].WallRows.Count - 1].Length;
 
             WallStructure.GeoPts.BottomFrontLvlPd.Y = (float)(- WallStructure.Geometry.LpThickness);
-            WallStructure.GeoPts.BottomBackLvlPd.X = (float)(WallStructure.GeoPts.BottomFront.X+ WallStructure.Geometry.LpWidthRear + Math.Cos(WallStructure.Geometry.Tilt) * dist);
-            WallStructure.GeoPts.BottomBackLvlPd.Y = (float)(WallStructure.GeoPts.BottomFrontLvlPd.Y - Math.Sin(WallStructure.Geometry.Tilt) * (dist + WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear));
+            WallStructure.GeoPts.BottomBackLvlPd.X = (float)(WallStructure.GeoPts.BottomFront.X+ WallStructure.Geometry.LpWidthRear + Math.Cos(WallStructure.Geometry.Tilt) * lastRowLength);
+            WallStructure.GeoPts.BottomBackLvlPd.Y = (float)(WallStructure.GeoPts.BottomFrontLvlPd.Y - Math.Sin(WallStructure.Geometry.Tilt) * (lastRowLength + WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear));
 
             // Both the pad pressure height and the design height include the pad thickness, and
             // nothing here resets them.
