@@ -96,11 +96,11 @@ namespace AnalysisLibrary
             // SlopeOff.X; otherwise it keeps whatever value it already held.
             if (xLen > wallStructure.GeoPts.SlopeOff.X)
             {
-                Double dely = wallStructure.GeoPts.SlopeOff.Y - wallStructure.GeoPts.SlopeToe.Y;
+                Double slopeRise = wallStructure.GeoPts.SlopeOff.Y - wallStructure.GeoPts.SlopeToe.Y;
                 // The mid-point of the flat band. It sits half the slope rise above the design
                 // height.
                 tmpResults.LenX[6] = (xLen - wallStructure.GeoPts.SlopeOff.X) / 2f + wallStructure.GeoPts.SlopeOff.X;
-                tmpResults.LenY[6] = dely / 2f + wallStructure.Geometry.DesignHt;
+                tmpResults.LenY[6] = slopeRise / 2f + wallStructure.Geometry.DesignHt;
             }
         }
 
