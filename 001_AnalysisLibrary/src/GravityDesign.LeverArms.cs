@@ -127,9 +127,7 @@ namespace AnalysisLibrary
             {
                 // For a negative face angle the external height becomes the equivalent back height
                 // of the sloping interface.
-                Double EqHt = Routines.Routines.GetHeightWithSlopingInterface(Section, wallStructure, wallStructure.Geometry.DesignHt).Item1;
-                Double EqBackHt = Routines.Routines.GetHeightWithSlopingInterface(Section, wallStructure, wallStructure.Geometry.DesignHt).Item2;
-                wallStructure.Geometry.DesignHtExt = EqBackHt;
+                wallStructure.Geometry.DesignHtExt = Routines.Routines.GetHeightWithSlopingInterface(Section, wallStructure, wallStructure.Geometry.DesignHt).Item2;
             }
 
             else
