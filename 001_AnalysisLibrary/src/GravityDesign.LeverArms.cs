@@ -317,12 +317,12 @@ namespace AnalysisLibrary
             tmpResults.LenY[11] = (WallStructure.Geometry.Ht - WallStructure.Geometry.DeadLoadEmbedment - WallStructure.GeoPts.BottomBack.Y) / 2f;
             tmpResults.LenY[30] = (WallStructure.Geometry.Ht - WallStructure.Geometry.DeadLoad2Embedment - WallStructure.GeoPts.BottomBack.Y) / 2.0f;
             tmpResults.LenY[25] = ((wallStructure.Geometry.DesignHtExt - WallStructure.GeoPts.BottomBack.Y) / 2f);
-            tmpResults.LenX[13] = (float)this.WallStructure.GeoPts.GradeTop.Y / 2f;
+            tmpResults.LenX[13] = this.WallStructure.GeoPts.GradeTop.Y / 2f;
             // Seismic soil force is applied at 0.6 of the height. For a height of 10 the arm is 6.
             tmpResults.LenY[13] = 0.6f * (wallStructure.Geometry.DesignHtExt - WallStructure.GeoPts.BottomBack.Y);
-            tmpResults.LenX[14] = (float)this.WallStructure.GeoPts.GradeTop.Y / 2f;
+            tmpResults.LenX[14] = this.WallStructure.GeoPts.GradeTop.Y / 2f;
             tmpResults.LenY[14] = 0.6f * (wallStructure.Geometry.DesignHtExt - WallStructure.GeoPts.BottomBack.Y);
-            tmpResults.LenX[15] = (float)this.WallStructure.GeoPts.GradeTop.Y / 2f;
+            tmpResults.LenX[15] = this.WallStructure.GeoPts.GradeTop.Y / 2f;
             tmpResults.LenY[15] = 0.6f * (wallStructure.Geometry.DesignHtExt - WallStructure.GeoPts.BottomBack.Y);
             // The slots below copy slot 10, so slot 10 must be set first.
             tmpResults.LenX[16] = tmpResults.LenX[10];

@@ -142,11 +142,11 @@ public class Preferences
         SoilWedgePhi = items.GetValue("SoilWedgePhi", 30d);
         // The fallback is 100 pcf passed through Util.pcf_kNm3, the same conversion ReadDefaults
         // uses when it rejects a non-positive density.
-        SoilWedgeDensity = items.GetValue("SoilWedgeDensity", (double)Util.pcf_kNm3(100d));
+        SoilWedgeDensity = items.GetValue("SoilWedgeDensity", Util.pcf_kNm3(100d));
         SoilWedgeVoidRatio = items.GetValue("SoilWedgeVoidRatio", 0.4);
         SoilWedgeCohesion = items.GetValue("SoilWedgeCohesion", 0d);
         NoFinesPhi = items.GetValue("NoFinesPhi", 45d);
-        NoFinesConcreteDensity = items.GetValue("NoFinesConcrete", (double)Util.pcf_kNm3(100d));
+        NoFinesConcreteDensity = items.GetValue("NoFinesConcrete", Util.pcf_kNm3(100d));
         NoFinesCohesion = items.GetValue("NoFinesCohesion", 1000d);
         ZeroEmbedment = items.GetValue("ZeroEmbedment", false);
         PifGravity = items.GetValue("Pif_Gravity", false);
