@@ -169,27 +169,27 @@ namespace AnalysisLibrary
             Blocktype = new BlockType(items.GetObjectItems("BlockType_"));
             // Links the loaded block type to its vendor.
             Vendor.BlockType = Blocktype;
-            // The shared numOfBlocks variable is reused for each record count.
-            short numOfBlocks = items.GetValue("blockCount_", (short)0);
+            // The shared count variable is reused for each record count.
+            short count = items.GetValue("blockCount_", (short)0);
             if (Vendor.VendorType == 'B')
             {
-                for (int ind1 = 0; ind1 < numOfBlocks; ind1++)
+                for (int ind1 = 0; ind1 < count; ind1++)
                 {
                     string strName = "block_" + ind1.ToString();
                     var block = new BlockRec(items.GetObjectItems(strName));
                     Block.Add(block);
                 }
 
-                numOfBlocks = items.GetValue("connrecCount_", (short)0);
-                for (int ind1 = 0; ind1 < numOfBlocks; ind1++)
+                count = items.GetValue("connrecCount_", (short)0);
+                for (int ind1 = 0; ind1 < count; ind1++)
                 {
                     string strName = "connrec_" + ind1.ToString();
                     var connrec = new ConnectionRec(items.GetObjectItems(strName));
                     Connrec.Add(connrec);
                 }
 
-                numOfBlocks = items.GetValue("shearCount_", (short)0);
-                for (int ind1 = 0; ind1 < numOfBlocks; ind1++)
+                count = items.GetValue("shearCount_", (short)0);
+                for (int ind1 = 0; ind1 < count; ind1++)
                 {
                     string strName = "shearrec_" + ind1.ToString();
                     var shearrec = new ShearRec(items.GetObjectItems(strName));
@@ -198,8 +198,8 @@ namespace AnalysisLibrary
             }
             else
             {
-                numOfBlocks = items.GetValue("gridCount_", (short)0);
-                for (int ind1 = 0; ind1 < numOfBlocks; ind1++)
+                count = items.GetValue("gridCount_", (short)0);
+                for (int ind1 = 0; ind1 < count; ind1++)
                 {
                     string strName = "grid_" + ind1.ToString();
                     var grid = new GridRec(items.GetObjectItems(strName));
