@@ -529,7 +529,7 @@ namespace AnalysisLibrary {
                     row.Blocks = new List<BlockRec>();
                     row.Blocks.Add(new WallBlocks(GlobalVar.FaceBlocks[0]));
                     // Float drift near the base is snapped to exactly 0.
-                    if (rowTop < 0.001) {
+                    if (rowTop < GlobalVar.Tolerance) {
                         rowTop = 0.0;
                     }
                     row.Blocks[0].BlockOrigin = new PointF((float)(rowTop * Math.Tan(this.WallStructure.Geometry.Alpha - Math.PI / 2.0)), (float)rowTop);

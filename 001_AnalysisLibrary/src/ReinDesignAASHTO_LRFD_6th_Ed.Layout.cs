@@ -386,7 +386,7 @@ namespace AnalysisLibrary
 					tRow.Blocks.Add(Fblk);
 
 					// adjust for floating point roundoff error
-					if (rowTop < 0.001)
+					if (rowTop < GlobalVar.Tolerance)
 					{
 						rowTop = 0;
 					}

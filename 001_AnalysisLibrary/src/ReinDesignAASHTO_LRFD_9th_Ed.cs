@@ -1174,7 +1174,7 @@ namespace AnalysisLibrary
           row.Blocks.Add(block);
 
           // Tiny float remainders are clamped so the bottom course sits at exactly zero.
-          if (rowTop < 0.001)
+          if (rowTop < GlobalVar.Tolerance)
             rowTop = 0;
 
           // Each course is offset horizontally by its height times tan(Alpha − 90°), giving the
