@@ -29,14 +29,14 @@ namespace AnalysisLibrary
 
         public override void SetupSeismic()
         {
-            double temp = WallStructure.Seismic.kmax;
-            double temp1;
+            double kmax = WallStructure.Seismic.kmax;
+            double amplifiedKmax;
             // Below 0.45 the peak coefficient is amplified as k(1.45 - k); for example k = 0.3
             // gives 0.3 × 1.15 = 0.345. At 0.45 and above it is used as is.
-            if (temp < 0.45)
-                temp1 = temp * (1.45 - temp);
+            if (kmax < 0.45)
+                amplifiedKmax = kmax * (1.45 - kmax);
             else
-                temp1 = temp;
+                amplifiedKmax = kmax;
 
             // With the displacement method, one displacement-based coefficient serves both
             // internal and external analysis.
@@ -48,7 +48,7 @@ namespace AnalysisLibrary
             }
             else
             {
-                WallStructure.Seismic.SeismicAm = temp1;
+                WallStructure.Seismic.SeismicAm = amplifiedKmax;
                 WallStructure.Seismic.FKhint = WallStructure.Seismic.kmax;
 
                 // Under a displacement of 1, the external coefficient is half the peak. At 1 or
@@ -61,7 +61,7 @@ namespace AnalysisLibrary
                 else
                 {
                     WallStructure.Seismic.FKh_d = CalcKhd(WallStructure);
-                    WallStructure.Seismic.FKhint = temp1;
+                    WallStructure.Seismic.FKhint = amplifiedKmax;
                     WallStructure.Seismic.FKhext = WallStructure.Seismic.FKh_d;
                 }
             }
@@ -84,11 +84,11 @@ namespace AnalysisLibrary
             double PaDL;
             double PaDL2;
             double Pac;
-            double SFact;
+            double drivingForce;
 
-            double SFactor;
+            double minSeismicSlidingFs;
 
-            bool Lenghthened = base.CalcSlidingRein();
+            bool staticSlidingOk = base.CalcSlidingRein();
 
             // With a fixed reinforcement length nothing may be lengthened, so the seismic check is
             // skipped and the result counts as passing.
@@ -119,15 +119,15 @@ namespace AnalysisLibrary
 
                     // Only half the seismic thrust is added to the driving force; cohesion reduces
                     // it.
-                    SFact = Pa + Paseis / 2f + PaLL + PaDL - Pac;
+                    drivingForce = Pa + Paseis / 2f + PaLL + PaDL - Pac;
                     // Layers are lengthened only on a new calculation and only when a driving
                     // force exists. A zero or negative driving force skips the loop.
-                    if (WallStructure.CalcMode == TCalcMode.cmNewCalc && SFact > 0f)
+                    if (WallStructure.CalcMode == TCalcMode.cmNewCalc && drivingForce > 0f)
                     {
                         // Each pass adds one increment to the layer and recomputes reactions over
                         // the total reinforcement length. Resistance here blends reinforced (Rc)
                         // and unreinforced (1 - Rc) soil friction.
-                        while (Shear / SFact < 1f)
+                        while (Shear / drivingForce < 1f)
                         {
                             WallStructure.Reinforcing[i].Lngth += WallStructure.Geometry.Increment;
                             LengthenReinforcing(i, WallStructure.Geometry.Increment);
@@ -154,30 +154,30 @@ namespace AnalysisLibrary
                             PaDL2 = WallStructure.ExternalEP.FPqDL2 * Math.Cos(WallStructure.ExternalEP.ResultAngle);
                             Pac = WallStructure.ExternalEP.FPaC * Math.Cos(WallStructure.ExternalEP.ResultAngle);
 
-                            SFact = Pa + Paseis / 2f + PaLL + PaDL + PaDL2 - Pac;
+                            drivingForce = Pa + Paseis / 2f + PaLL + PaDL + PaDL2 - Pac;
                         }
                     }
-                    WallStructure.Reinforcing[i].SeisOFoS.SlidingRein = Shear / SFact;
+                    WallStructure.Reinforcing[i].SeisOFoS.SlidingRein = Shear / drivingForce;
                 }
             }
 
             // Starts well above any real factor so the first layer sets the minimum.
-            SFactor = 1000f;
+            minSeismicSlidingFs = 1000f;
 
             // A failed static check fails the whole result, even when the seismic factors pass.
-            if (!Lenghthened)
+            if (!staticSlidingOk)
             {
                 return false;
             }
 
             foreach (Reinforcing reinforcing in WallStructure.Reinforcing)
             {
-                if (reinforcing.SeisOFoS.SlidingRein < SFactor)
+                if (reinforcing.SeisOFoS.SlidingRein < minSeismicSlidingFs)
                 {
-                    SFactor = reinforcing.SeisOFoS.SlidingRein;
+                    minSeismicSlidingFs = reinforcing.SeisOFoS.SlidingRein;
                 }
             }
-            if (SFactor < 1f)
+            if (minSeismicSlidingFs < 1f)
             {
                 return false;
             }
@@ -188,12 +188,12 @@ namespace AnalysisLibrary
         {
             // Inertial force of the active wedge per unit wall height; each layer carries its
             // tributary vertical section of it, divided by Rc.
-            double temp1 = WallStructure.Seismic.FKhint * Routines.Routines.ActiveWedge(WallStructure) / WallStructure.Geometry.Ht;
+            double inertiaPerHeight = WallStructure.Seismic.FKhint * Routines.Routines.ActiveWedge(WallStructure) / WallStructure.Geometry.Ht;
             if (WallStructure.Reinforcing.Count == 0)
                 return;
             for (int i = 0; i < WallStructure.Reinforcing.Count; i++)
             {
-                WallStructure.Reinforcing[i].Tmd = (temp1 + WallStructure.InternalEP.FPidl) * Section.WallStructure.Reinforcing[i].VertSection / Section.WallStructure.Reinforcing[i].Rc;
+                WallStructure.Reinforcing[i].Tmd = (inertiaPerHeight + WallStructure.InternalEP.FPidl) * Section.WallStructure.Reinforcing[i].VertSection / Section.WallStructure.Reinforcing[i].Rc;
                 Section.WallStructure.Reinforcing[i].Srt_tn = Section.WallStructure.Reinforcing[i].Tmd;
                 Section.WallStructure.Reinforcing[i].Srt_po = Section.WallStructure.Reinforcing[i].Tmd;
                 // The connection value is divided by Rc once here. Tension and pullout take the
@@ -255,18 +255,18 @@ namespace AnalysisLibrary
 
                 Section.WallStructure.Geometry.DesignHt = Section.WallStructure.Geometry.Ht - WallStructure.WallRows[WallStructure.WallRows.Count - 1].BlockOrigin.Y;
 
-                bool temp;
+                bool gravityDesignOk;
 
                 // Tries a gravity (unreinforced) design first. It is set aside if reinforcing is
                 // forced or the base-to-height check fails.
-                temp = new GravityDesign(Section).Calculate(TCalcMode.cmNewCalc);
+                gravityDesignOk = new GravityDesign(Section).Calculate(TCalcMode.cmNewCalc);
 
                 if (Section.ForceReinforcing || !Routines.Routines.CheckBaseToHeight(Section.WallStructure))
-                    temp = false;
+                    gravityDesignOk = false;
 
                 // When the gravity design is acceptable and the call returns false, layout ends
                 // without reinforcement.
-                if (temp)
+                if (gravityDesignOk)
                     if (!Routines.Routines.ReturnValueBaskets())
                     {
                         return;
@@ -349,9 +349,9 @@ namespace AnalysisLibrary
                     Section.WallStructure.TotalPullout += Section.WallStructure.Reinforcing[i].Pullout;
                     Section.WallStructure.TotalPulloutS += Section.WallStructure.Reinforcing[i].SPullout;
 
-                    double temp = WallStructure.Reinforcing[i].Conn / WallStructure.Reinforcing[i].Tmax_cn;
-                    if (temp < Section.WallStructure.OFoS.ConnPeak)
-                        Section.WallStructure.OFoS.ConnPeak = temp;
+                    double connFs = WallStructure.Reinforcing[i].Conn / WallStructure.Reinforcing[i].Tmax_cn;
+                    if (connFs < Section.WallStructure.OFoS.ConnPeak)
+                        Section.WallStructure.OFoS.ConnPeak = connFs;
                 }
             }
             // When the preference is on, base block shear is added to both static and seismic
