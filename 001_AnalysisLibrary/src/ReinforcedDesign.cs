@@ -71,19 +71,19 @@ namespace AnalysisLibrary {
                     // including clips (block width must be changed)
 
                     foreach (WallBlocks blocks in GlobalVar.BlocksAvailable) {
-                        int blk;
+                        int blockIndex;
 
                         // The lookup key is Blktype when set, otherwise LongName; the last
                         // argument tells FindBlock which of the two it was given.
                         if (blocks.Blktype != null)
-                            blk = Routines.Routines.FindBlock(GlobalVar.BlockVendor.CompanyName, blocks.Blktype,
+                            blockIndex = Routines.Routines.FindBlock(GlobalVar.BlockVendor.CompanyName, blocks.Blktype,
                                                               GlobalVar.BlocksAvailable, true);
                         else
-                            blk = Routines.Routines.FindBlock(GlobalVar.BlockVendor.CompanyName, blocks.LongName,
+                            blockIndex = Routines.Routines.FindBlock(GlobalVar.BlockVendor.CompanyName, blocks.LongName,
                                                               GlobalVar.BlocksAvailable, false);
 
-                        if (blk >= 0) {
-                            blocks.Copy(GlobalVar.BlocksAvailable[blk]);
+                        if (blockIndex >= 0) {
+                            blocks.Copy(GlobalVar.BlocksAvailable[blockIndex]);
                         }
                     }
                 }
@@ -101,26 +101,26 @@ namespace AnalysisLibrary {
                     // Default spacing is twice the block depth, limited to 2.67 ft; both values
                     // are snapped to whole block heights.
                     if (2 * blkDepth > Util.ft_mt(2.6666666666666665)) {
-                        var ht0 = (int)Math.Round(Util.ft_mt(2.6666666666666665) / blkHt, 0);
-                        WMaxSpacing = ht0 * blkHt;
+                        var blocksInLimit = (int)Math.Round(Util.ft_mt(2.6666666666666665) / blkHt, 0);
+                        WMaxSpacing = blocksInLimit * blkHt;
 
                         // Rounding to the nearest block count can overshoot the 2.67 ft limit, so
                         // one block height is taken off when it does.
                         if (WMaxSpacing > Util.ft_mt(2.6666666666666665))
-                            WMaxSpacing = (ht0 - 1) * blkHt;
+                            WMaxSpacing = (blocksInLimit - 1) * blkHt;
                     }
                     else
                         WMaxSpacing = (int)Math.Round(2 * blkDepth / blkHt, 0) * blkHt;
 
                     // cap max spacing to maximum spacing supplied by user
                     if (WMaxSpacing > WallStructure.Geometry.MaxGridSpacing) {
-                        var ht1 = (int)Math.Round(WallStructure.Geometry.MaxGridSpacing / blkHt, 0);
-                        WMaxSpacing = ht1 * blkHt;
+                        var blocksInUserLimit = (int)Math.Round(WallStructure.Geometry.MaxGridSpacing / blkHt, 0);
+                        WMaxSpacing = blocksInUserLimit * blkHt;
 
                         // Rounding to two places keeps float noise from dropping a block when the
-                        // snapped value equals the user limit; ht1 > 1 keeps at least one block.
-                        if (Math.Round(WMaxSpacing, 2) > WallStructure.Geometry.MaxGridSpacing && ht1 > 1)
-                            WMaxSpacing = (ht1 - 1) * blkHt;
+                        // snapped value equals the user limit; blocksInUserLimit > 1 keeps at least one block.
+                        if (Math.Round(WMaxSpacing, 2) > WallStructure.Geometry.MaxGridSpacing && blocksInUserLimit > 1)
+                            WMaxSpacing = (blocksInUserLimit - 1) * blkHt;
 
                         // Never lets the spacing fall below a single block height, even when the
                         // user limit is smaller than one block.
@@ -330,7 +330,7 @@ namespace AnalysisLibrary {
             // the distances are at a minimum of the growth length
             double frl;
 
-            int iMod;
+            int incrementCount;
 
             // Starts at MinLen and grows in Increment steps, so the result is MinLen plus a whole
             // number of increments, never below MinLh * Ht.
@@ -351,24 +351,24 @@ namespace AnalysisLibrary {
             else {
                 // Other methods round MinLh * Ht down to a count of increments, then step up one
                 // when a remainder exists; with O7HDepth the last row's length is added.
-                iMod = (int)Math.Floor((wallStructure.Geometry.MinLh * wallStructure.Geometry.Ht /
+                incrementCount = (int)Math.Floor((wallStructure.Geometry.MinLh * wallStructure.Geometry.Ht /
                                         wallStructure.Geometry.Increment));
 
                 if (GlobalVar.Preferences.O7HDepth) {
                     if (wallStructure.Geometry.MinLh * wallStructure.Geometry.Ht % wallStructure.Geometry.Increment >
                         0)
-                        frl = (iMod + 1) * wallStructure.Geometry.Increment +
+                        frl = (incrementCount + 1) * wallStructure.Geometry.Increment +
                               wallStructure.WallRows[wallStructure.WallRows.Count - 1].Length;
                     else
-                        frl = (iMod) * wallStructure.Geometry.Increment +
+                        frl = (incrementCount) * wallStructure.Geometry.Increment +
                               wallStructure.WallRows[wallStructure.WallRows.Count - 1].Length;
                 }
                 else {
                     if (wallStructure.Geometry.MinLh * wallStructure.Geometry.Ht % wallStructure.Geometry.Increment >
                         0)
-                        frl = (iMod + 1) * wallStructure.Geometry.Increment;
+                        frl = (incrementCount + 1) * wallStructure.Geometry.Increment;
                     else
-                        frl = (iMod) * wallStructure.Geometry.Increment;
+                        frl = (incrementCount) * wallStructure.Geometry.Increment;
                 }
 
                 // AASHTO min is found based on min reinforcing length and spacing
@@ -490,7 +490,7 @@ namespace AnalysisLibrary {
             double wdth = WallStructure.WallRows.Count > 1 ? WallStructure.WallRows[1].Length :
                               WallStructure.WallRows[0].Length;
 
-            double sintan = Math.Tan(WallStructure.Geometry.SlopeAngle);
+            double tanSlope = Math.Tan(WallStructure.Geometry.SlopeAngle);
 
             // The calc frame puts its origin at the bottom back of the base.
             WallStructure.GeoPts.CalcBottomFront.X = WallStructure.GeoPts.BottomBack.X;
@@ -537,7 +537,7 @@ namespace AnalysisLibrary {
             // otherwise the crest height.
             if (WallStructure.GeoPts.SlopeOff.X > WallStructure.GeoPts.ReinEndTop.X)
                 WallStructure.GeoPts.CalcVertBack.Y =
-                    (float)((WallStructure.GeoPts.ReinEndBottom.X - WallStructure.GeoPts.SlopeToe.X) * sintan +
+                    (float)((WallStructure.GeoPts.ReinEndBottom.X - WallStructure.GeoPts.SlopeToe.X) * tanSlope +
                             WallStructure.GeoPts.GradeTop.Y);
             else
                 WallStructure.GeoPts.CalcVertBack.Y = WallStructure.GeoPts.SlopeOff.Y;
@@ -592,7 +592,7 @@ namespace AnalysisLibrary {
                 // reinforcing layer and a slope exists.
                 if (GlobalVar.Preferences.UseEquivalentSlopeStEachLayer) {
                     // Option to estimate slope only in first ST layer.
-                    bool firstReinforcingLayer = Routines.Routines.FindReinforcingIndex(
+                    bool designHtOnReinforcingLayer = Routines.Routines.FindReinforcingIndex(
                         WallStructure,
                         WallStructure.Geometry.DesignHt, WallStructure.Reinforcing) != -1;
 
@@ -600,7 +600,7 @@ namespace AnalysisLibrary {
                     WallStructure.InternalEP.FSlopeAngle = CalcEquivalentSlopeAngle(WallStructure, true);
                     WallStructure.Geometry.InternalEquivalentSlopeAngle = WallStructure.InternalEP.FSlopeAngle;
 
-                    if (firstReinforcingLayer && WallStructure.Geometry.SlopeAngle != 0) {
+                    if (designHtOnReinforcingLayer && WallStructure.Geometry.SlopeAngle != 0) {
                         // A crest ahead of grade top makes the external slope flat.
                         if (WallStructure.GeoPts.SlopeOff.X < WallStructure.GeoPts.GradeTop.X) {
                             WallStructure.ExternalEP.FSlopeAngle = 0;
