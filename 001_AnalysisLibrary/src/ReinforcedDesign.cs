@@ -433,7 +433,6 @@ namespace AnalysisLibrary {
             // ===================================================
             // find coords for reinforcing pullout length
             // ===================================================
-            double tlen = length;
 
             // can only change back coords if it has more than one row, else
             // it will do really odd things
@@ -468,9 +467,6 @@ namespace AnalysisLibrary {
                 }
             }
 
-            _ = WallStructure.Geometry.Ht;
-
-
             int baseIdx = Routines.Routines.GetBaseIndex(WallStructure);
 
             // note this is the front coordinates of the first block in the base
@@ -496,15 +492,15 @@ namespace AnalysisLibrary {
             WallStructure.GeoPts.CalcBottomFront.X = WallStructure.GeoPts.BottomBack.X;
             WallStructure.GeoPts.CalcBottomFront.Y = WallStructure.GeoPts.BottomBack.Y;
 
-            WallStructure.GeoPts.ReinEndBottom.X = (float)(WallStructure.GeoPts.BottomFront.X + tlen);
+            WallStructure.GeoPts.ReinEndBottom.X = (float)(WallStructure.GeoPts.BottomFront.X + length);
             WallStructure.GeoPts.ReinEndBottom.Y = WallStructure.GeoPts.BottomBack.Y;
 
-            WallStructure.GeoPts.ReinEndTop.X = (float)(WallStructure.GeoPts.GradeTopFront.X + tlen - wdth);
+            WallStructure.GeoPts.ReinEndTop.X = (float)(WallStructure.GeoPts.GradeTopFront.X + length - wdth);
             WallStructure.GeoPts.ReinEndTop.Y = WallStructure.GeoPts.GradeTop.Y;
 
 
             // These are in local coords (origin  = geoReinEndBottom)
-            WallStructure.GeoPts.CalcReinEndBottom.X = (float)(tlen);
+            WallStructure.GeoPts.CalcReinEndBottom.X = (float)(length);
 
             // The pullout end is never placed inside the wall width, even for a shorter length.
             if (WallStructure.GeoPts.CalcReinEndBottom.X < (float)wdth) {
@@ -792,9 +788,6 @@ namespace AnalysisLibrary {
                         angle = Math.Atan((geoRef.SlopeOff.Y - pt1.Y) / (pt2.X - pt1.X));
                 }
                 else {
-                    float xsiz = geoRef.SlopeOff.X;
-                    _ = pt2.X;
-
                     angle = Math.Atan((pt2.Y - pt1.Y) / (pt2.X - pt1.X));
                 }
             }
