@@ -527,7 +527,7 @@ namespace AnalysisLibrary {
             // the pressure line.
             ep.FLocalHeight = WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.BottomBack.Y;
 
-            WallStructure.GeoPts.CalcVertBack.X = (float)(WallStructure.GeoPts.ReinEndBottom.X);
+            WallStructure.GeoPts.CalcVertBack.X = WallStructure.GeoPts.ReinEndBottom.X;
 
             // Past the reinforcement end, a slope still rising gives a height on the slope line;
             // otherwise the crest height.
