@@ -20,43 +20,43 @@ namespace AnalysisLibrary
             ///15 - PAib, 16 - PAe, 17 - PAidl, 18 UseForce, 19 - Qb, 20 - Load, 22 Pif2/3, 23- Pff2/3 25 - Psub, 26 - W13, 
             ///27 A Uniformload, 28 Pfsloped, 29 W14,30 Qs
             Results results = WallStructure.ResultData;
-            // CenterY is the horizontal base width from the front bottom to the bottom end of the
-            // reinforcement, measured in X despite its name. Half of it is the base centre, so a
+            // baseWidth is the horizontal base width from the front bottom to the bottom end of the
+            // reinforcement, measured in X. Half of it is the base centre, so a
             // point 2 wide of the centre on a base of 10 sits at X = 7 and gets arm 7 - 5 = 2.
-            double CenterY = WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.BottomFront.X;
+            double baseWidth = WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.BottomFront.X;
 
             // The base call runs first so any slot this method does not overwrite keeps the value
             // the gravity design gave it. Slots 4, 5 and 6 keep their earlier value when their
             // condition below is false.
             base.CalcLengthsCenter();
 
-            double AnalHt = WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y;
+            double wallHeight = WallStructure.GeoPts.GradeTop.Y - WallStructure.GeoPts.BottomBack.Y;
 
             // The soil and block arms use the absolute distance from the centre, so they are never
             // negative whichever side the mass lies on.
-            results.LenXC[0] = WallStructure.CenterOfMassSoil.X > CenterY / 2 ? WallStructure.CenterOfMassSoil.X - (CenterY / 2) : (CenterY / 2) - WallStructure.CenterOfMassSoil.X;
-            results.LenYC[0] = Convert.ToSingle(.5 * AnalHt);
+            results.LenXC[0] = WallStructure.CenterOfMassSoil.X > baseWidth / 2 ? WallStructure.CenterOfMassSoil.X - (baseWidth / 2) : (baseWidth / 2) - WallStructure.CenterOfMassSoil.X;
+            results.LenYC[0] = Convert.ToSingle(.5 * wallHeight);
 
-            results.LenXC[1] = WallStructure.CenterOfMassBlocks.X > CenterY / 2 ? WallStructure.CenterOfMassBlocks.X - (CenterY / 2) : (CenterY / 2) - WallStructure.CenterOfMassBlocks.X;
-            results.LenYC[1] = Convert.ToSingle(.5 * AnalHt);
+            results.LenXC[1] = WallStructure.CenterOfMassBlocks.X > baseWidth / 2 ? WallStructure.CenterOfMassBlocks.X - (baseWidth / 2) : (baseWidth / 2) - WallStructure.CenterOfMassBlocks.X;
+            results.LenYC[1] = Convert.ToSingle(.5 * wallHeight);
 
             // The W3 point sits two thirds of the way from BottomBack to GradeTop, and its height
-            // is one third of AnalHt.
-            results.LenXC[2] = ((WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.BottomBack.X) * 2 / 3 + WallStructure.GeoPts.BottomBack.X) > CenterY / 2 ? ((WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.BottomBack.X) * 2 / 3 + WallStructure.GeoPts.BottomBack.X) - (CenterY / 2) : (CenterY / 2) - ((WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.BottomBack.X) * 2 / 3 + WallStructure.GeoPts.BottomBack.X);
-            results.LenYC[2] = Convert.ToSingle((1d / 3d) * AnalHt);
+            // is one third of wallHeight.
+            results.LenXC[2] = ((WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.BottomBack.X) * 2 / 3 + WallStructure.GeoPts.BottomBack.X) > baseWidth / 2 ? ((WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.BottomBack.X) * 2 / 3 + WallStructure.GeoPts.BottomBack.X) - (baseWidth / 2) : (baseWidth / 2) - ((WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.BottomBack.X) * 2 / 3 + WallStructure.GeoPts.BottomBack.X);
+            results.LenYC[2] = Convert.ToSingle((1d / 3d) * wallHeight);
 
             // From W4 on, the ternaries return centre minus point when the point lies past the
             // centre and point minus centre otherwise. Unlike W1 to W3, the arm is then never
             // positive, so its sign differs from slots 0 to 2 when the moments are summed.
-            results.LenXC[3] = (((WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.GradeTop.X) / 2) + WallStructure.GeoPts.GradeTop.X) > CenterY / 2 ? (CenterY / 2) - ((WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.GradeTop.X) / 2 + WallStructure.GeoPts.GradeTop.X) : ((WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.GradeTop.X) / 2 + WallStructure.GeoPts.GradeTop.X) - (CenterY / 2);
-            results.LenYC[3] = Convert.ToSingle(AnalHt / 2);
+            results.LenXC[3] = (((WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.GradeTop.X) / 2) + WallStructure.GeoPts.GradeTop.X) > baseWidth / 2 ? (baseWidth / 2) - ((WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.GradeTop.X) / 2 + WallStructure.GeoPts.GradeTop.X) : ((WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.GradeTop.X) / 2 + WallStructure.GeoPts.GradeTop.X) - (baseWidth / 2);
+            results.LenYC[3] = Convert.ToSingle(wallHeight / 2);
 
             // The W5 wedge exists only when the reinforcement end leans back, with the top end
             // further out than the bottom. A vertical or forward-leaning end leaves slot 4 at the
             // base value.
             if (WallStructure.GeoPts.CalcReinEndTop.X > WallStructure.GeoPts.CalcReinEndBottom.X)
             {
-                results.LenXC[4] = ((1f / 3f) * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.CalcReinEndBottom.X) + WallStructure.GeoPts.CalcReinEndBottom.X) > (CenterY / 2) ? (CenterY / 2) - ((1f / 3f) * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.CalcReinEndBottom.X) + WallStructure.GeoPts.CalcReinEndBottom.X) : ((1f / 3f) * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.CalcReinEndBottom.X) + WallStructure.GeoPts.CalcReinEndBottom.X) - (CenterY / 2);
+                results.LenXC[4] = ((1f / 3f) * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.CalcReinEndBottom.X) + WallStructure.GeoPts.CalcReinEndBottom.X) > (baseWidth / 2) ? (baseWidth / 2) - ((1f / 3f) * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.CalcReinEndBottom.X) + WallStructure.GeoPts.CalcReinEndBottom.X) : ((1f / 3f) * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.CalcReinEndBottom.X) + WallStructure.GeoPts.CalcReinEndBottom.X) - (baseWidth / 2);
                 results.LenYC[4] = (2f / 3f) * (WallStructure.GeoPts.CalcReinEndTop.Y - WallStructure.GeoPts.CalcReinEndBottom.Y) + WallStructure.GeoPts.CalcReinEndBottom.Y;
             }
 
@@ -66,27 +66,27 @@ namespace AnalysisLibrary
             {
                 // The three angles passed to FindCentroid are SlopeAngle, Alpha and pi minus both,
                 // so together they add up to pi, as the angles of a triangle do.
-                PointF temp_slope_wedge_cent = Util.FindCentroid(WallStructure.GeoPts.SlopeToe, WallStructure.GeoPts.CalcSlopeInt, WallStructure.GeoPts.ReinEndTop, WallStructure.Geometry.SlopeAngle, (Math.PI - WallStructure.Geometry.SlopeAngle - WallStructure.Geometry.Alpha), WallStructure.Geometry.Alpha);
+                PointF slopeWedgeCentroid = Util.FindCentroid(WallStructure.GeoPts.SlopeToe, WallStructure.GeoPts.CalcSlopeInt, WallStructure.GeoPts.ReinEndTop, WallStructure.Geometry.SlopeAngle, (Math.PI - WallStructure.Geometry.SlopeAngle - WallStructure.Geometry.Alpha), WallStructure.Geometry.Alpha);
 
                 // When the slope breaks before the reinforcement top end, the arm uses the point
                 // two thirds of the way from SlopeToe to SlopeOff. Otherwise it uses the wedge
                 // centroid's X. The height always comes from the centroid.
                 if (WallStructure.GeoPts.SlopeOff.X < WallStructure.GeoPts.ReinEndTop.X)
                 {
-                    results.LenXC[5] = ((2f / 3f) * (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) + WallStructure.GeoPts.SlopeToe.X) > CenterY / 2 ? CenterY / 2 - ((2f / 3f) * (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) + WallStructure.GeoPts.SlopeToe.X) : ((2f / 3f) * (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) + WallStructure.GeoPts.SlopeToe.X) - CenterY / 2;
+                    results.LenXC[5] = ((2f / 3f) * (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) + WallStructure.GeoPts.SlopeToe.X) > baseWidth / 2 ? baseWidth / 2 - ((2f / 3f) * (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) + WallStructure.GeoPts.SlopeToe.X) : ((2f / 3f) * (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.SlopeToe.X) + WallStructure.GeoPts.SlopeToe.X) - baseWidth / 2;
                 }
                 else
                 {
-                    results.LenXC[5] = temp_slope_wedge_cent.X > CenterY / 2 ? CenterY / 2 - temp_slope_wedge_cent.X : temp_slope_wedge_cent.X - CenterY / 2;
+                    results.LenXC[5] = slopeWedgeCentroid.X > baseWidth / 2 ? baseWidth / 2 - slopeWedgeCentroid.X : slopeWedgeCentroid.X - baseWidth / 2;
                 }
-                results.LenYC[5] = temp_slope_wedge_cent.Y;
+                results.LenYC[5] = slopeWedgeCentroid.Y;
             }
 
             // W7 needs a non-zero slope that breaks before the slope intersection. A flat
             // backslope leaves slot 6 from the base call.
             if (WallStructure.Geometry.SlopeAngle != 0 && WallStructure.GeoPts.SlopeOff.X < WallStructure.GeoPts.CalcSlopeInt.X)
             {
-                results.LenXC[6] = (0.5f * ((WallStructure.GeoPts.CalcReinEndTop.X + WallStructure.GeoPts.CalcSlopeInt.X) / 2 - WallStructure.GeoPts.SlopeOff.X) + WallStructure.GeoPts.SlopeOff.X) > CenterY / 2 ? (CenterY / 2) - (0.5f * ((WallStructure.GeoPts.CalcReinEndTop.X + WallStructure.GeoPts.CalcSlopeInt.X) / 2 - WallStructure.GeoPts.SlopeOff.X) + WallStructure.GeoPts.SlopeOff.X) : 0.5f * ((WallStructure.GeoPts.CalcReinEndTop.X + WallStructure.GeoPts.CalcSlopeInt.X) / 2 - WallStructure.GeoPts.SlopeOff.X) + WallStructure.GeoPts.SlopeOff.X - CenterY / 2;
+                results.LenXC[6] = (0.5f * ((WallStructure.GeoPts.CalcReinEndTop.X + WallStructure.GeoPts.CalcSlopeInt.X) / 2 - WallStructure.GeoPts.SlopeOff.X) + WallStructure.GeoPts.SlopeOff.X) > baseWidth / 2 ? (baseWidth / 2) - (0.5f * ((WallStructure.GeoPts.CalcReinEndTop.X + WallStructure.GeoPts.CalcSlopeInt.X) / 2 - WallStructure.GeoPts.SlopeOff.X) + WallStructure.GeoPts.SlopeOff.X) : 0.5f * ((WallStructure.GeoPts.CalcReinEndTop.X + WallStructure.GeoPts.CalcSlopeInt.X) / 2 - WallStructure.GeoPts.SlopeOff.X) + WallStructure.GeoPts.SlopeOff.X - baseWidth / 2;
 
                 results.LenYC[6] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
@@ -96,13 +96,13 @@ namespace AnalysisLibrary
             // Otherwise the arm is the midpoint of LLOffset and LLWidth.
             if (WallStructure.GeoPts.LLWidth.X >= WallStructure.GeoPts.CalcReinEndTop.X)
             {
-                results.LenXC[7] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LLOffset.X) + WallStructure.GeoPts.LLOffset.X > CenterY / 2 ? (CenterY / 2) - (0.5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LLOffset.X) + WallStructure.GeoPts.LLOffset.X) : 0.5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LLOffset.X) + WallStructure.GeoPts.LLOffset.X - (CenterY / 2);
+                results.LenXC[7] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LLOffset.X) + WallStructure.GeoPts.LLOffset.X > baseWidth / 2 ? (baseWidth / 2) - (0.5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LLOffset.X) + WallStructure.GeoPts.LLOffset.X) : 0.5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LLOffset.X) + WallStructure.GeoPts.LLOffset.X - (baseWidth / 2);
 
                 results.LenYC[7] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
             else
             {
-                results.LenXC[7] = (WallStructure.GeoPts.LLWidth.X + WallStructure.GeoPts.LLOffset.X) / 2 > CenterY / 2 ? (CenterY / 2) - (WallStructure.GeoPts.LLWidth.X + WallStructure.GeoPts.LLOffset.X) / 2 : (WallStructure.GeoPts.LLWidth.X + WallStructure.GeoPts.LLOffset.X) / 2 - (CenterY / 2);
+                results.LenXC[7] = (WallStructure.GeoPts.LLWidth.X + WallStructure.GeoPts.LLOffset.X) / 2 > baseWidth / 2 ? (baseWidth / 2) - (WallStructure.GeoPts.LLWidth.X + WallStructure.GeoPts.LLOffset.X) / 2 : (WallStructure.GeoPts.LLWidth.X + WallStructure.GeoPts.LLOffset.X) / 2 - (baseWidth / 2);
 
                 results.LenYC[7] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
@@ -111,13 +111,13 @@ namespace AnalysisLibrary
             // CalcReinEndTop as slot 7.
             if (WallStructure.GeoPts.LL2Width.X >= WallStructure.GeoPts.CalcReinEndTop.X)
             {
-                results.LenXC[26] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LL2Offset.X) + WallStructure.GeoPts.LL2Offset.X > CenterY / 2 ? (CenterY / 2) - (0.5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LL2Offset.X) + WallStructure.GeoPts.LL2Offset.X) : 0.5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LL2Offset.X) + WallStructure.GeoPts.LL2Offset.X - (CenterY / 2);
+                results.LenXC[26] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LL2Offset.X) + WallStructure.GeoPts.LL2Offset.X > baseWidth / 2 ? (baseWidth / 2) - (0.5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LL2Offset.X) + WallStructure.GeoPts.LL2Offset.X) : 0.5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.LL2Offset.X) + WallStructure.GeoPts.LL2Offset.X - (baseWidth / 2);
 
                 results.LenYC[26] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
             else
             {
-                results.LenXC[26] = (WallStructure.GeoPts.LL2Width.X + WallStructure.GeoPts.LL2Offset.X) / 2 > CenterY / 2 ? (CenterY / 2) - (WallStructure.GeoPts.LL2Width.X + WallStructure.GeoPts.LL2Offset.X) / 2 : (WallStructure.GeoPts.LL2Width.X + WallStructure.GeoPts.LL2Offset.X) / 2 - (CenterY / 2);
+                results.LenXC[26] = (WallStructure.GeoPts.LL2Width.X + WallStructure.GeoPts.LL2Offset.X) / 2 > baseWidth / 2 ? (baseWidth / 2) - (WallStructure.GeoPts.LL2Width.X + WallStructure.GeoPts.LL2Offset.X) / 2 : (WallStructure.GeoPts.LL2Width.X + WallStructure.GeoPts.LL2Offset.X) / 2 - (baseWidth / 2);
 
                 results.LenYC[26] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
@@ -127,13 +127,13 @@ namespace AnalysisLibrary
             // clipped value half of CalcReinEndTop.X, because DLOffset.X cancels out.
             if (WallStructure.GeoPts.DLWidth.X >= WallStructure.GeoPts.CalcReinEndTop.X)
             {
-                results.LenXC[8] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DLOffset.X) + WallStructure.GeoPts.DLOffset.X) > CenterY / 2 ? (CenterY / 2) - .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DLOffset.X) + WallStructure.GeoPts.DLOffset.X) : .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DLOffset.X) + WallStructure.GeoPts.DLOffset.X) - (CenterY / 2);
+                results.LenXC[8] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DLOffset.X) + WallStructure.GeoPts.DLOffset.X) > baseWidth / 2 ? (baseWidth / 2) - .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DLOffset.X) + WallStructure.GeoPts.DLOffset.X) : .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DLOffset.X) + WallStructure.GeoPts.DLOffset.X) - (baseWidth / 2);
 
                 results.LenYC[8] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
             else
             {
-                results.LenXC[8] = ((WallStructure.GeoPts.DLWidth.X + WallStructure.GeoPts.DLOffset.X) / 2) > CenterY / 2 ? (CenterY / 2) - (WallStructure.GeoPts.DLWidth.X + WallStructure.GeoPts.DLOffset.X) / 2 : (WallStructure.GeoPts.DLWidth.X + WallStructure.GeoPts.DLOffset.X) / 2 - (CenterY / 2);
+                results.LenXC[8] = ((WallStructure.GeoPts.DLWidth.X + WallStructure.GeoPts.DLOffset.X) / 2) > baseWidth / 2 ? (baseWidth / 2) - (WallStructure.GeoPts.DLWidth.X + WallStructure.GeoPts.DLOffset.X) / 2 : (WallStructure.GeoPts.DLWidth.X + WallStructure.GeoPts.DLOffset.X) / 2 - (baseWidth / 2);
 
                 results.LenYC[8] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
@@ -141,56 +141,56 @@ namespace AnalysisLibrary
             // The second dead load goes into slot 29 with the same bracketing as slot 8.
             if (WallStructure.GeoPts.DL2Width.X >= WallStructure.GeoPts.CalcReinEndTop.X)
             {
-                results.LenXC[29] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DL2Offset.X) + WallStructure.GeoPts.DL2Offset.X) > CenterY / 2 ? (CenterY / 2) - .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DL2Offset.X) + WallStructure.GeoPts.DL2Offset.X) : .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DL2Offset.X) + WallStructure.GeoPts.DL2Offset.X) - (CenterY / 2);
+                results.LenXC[29] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DL2Offset.X) + WallStructure.GeoPts.DL2Offset.X) > baseWidth / 2 ? (baseWidth / 2) - .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DL2Offset.X) + WallStructure.GeoPts.DL2Offset.X) : .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DL2Offset.X) + WallStructure.GeoPts.DL2Offset.X) - (baseWidth / 2);
 
                 results.LenYC[29] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
             else
             {
-                results.LenXC[29] = ((WallStructure.GeoPts.DL2Width.X + WallStructure.GeoPts.DL2Offset.X) / 2) > CenterY / 2 ? (CenterY / 2) - (WallStructure.GeoPts.DL2Width.X + WallStructure.GeoPts.DL2Offset.X) / 2 : (WallStructure.GeoPts.DL2Width.X + WallStructure.GeoPts.DL2Offset.X) / 2 - (CenterY / 2);
+                results.LenXC[29] = ((WallStructure.GeoPts.DL2Width.X + WallStructure.GeoPts.DL2Offset.X) / 2) > baseWidth / 2 ? (baseWidth / 2) - (WallStructure.GeoPts.DL2Width.X + WallStructure.GeoPts.DL2Offset.X) / 2 : (WallStructure.GeoPts.DL2Width.X + WallStructure.GeoPts.DL2Offset.X) / 2 - (baseWidth / 2);
 
                 results.LenYC[29] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
 
             // The uniform load uses the midpoint of its span past UniformOffset. Its height is
             // copied from the dead load, so the dead load must be set first.
-            results.LenXC[20] = (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.UniformOffset.X > CenterY / 2 ? (CenterY / 2) - ((WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.UniformOffset.X) : ((WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.UniformOffset.X) - (CenterY / 2);
+            results.LenXC[20] = (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.UniformOffset.X > baseWidth / 2 ? (baseWidth / 2) - ((WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.UniformOffset.X) : ((WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.UniformOffset.X) / 2f + WallStructure.GeoPts.UniformOffset.X) - (baseWidth / 2);
             results.LenYC[20] = results.LenYC[8];
 
             // W10 acts at one third of the slope intersection height, projected along the combined
             // batter and tilt angle from the bottom reinforcement end.
-            results.LenXC[9] = WallStructure.GeoPts.CalcReinEndBottom.X + WallStructure.GeoPts.CalcSlopeInt.Y / 3 * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt) > CenterY / 2 ? CenterY / 2 - (WallStructure.GeoPts.CalcReinEndBottom.X + WallStructure.GeoPts.CalcSlopeInt.Y / 3 * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt)) : WallStructure.GeoPts.CalcReinEndBottom.X + WallStructure.GeoPts.CalcSlopeInt.Y / 3 * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt) - CenterY / 2;
+            results.LenXC[9] = WallStructure.GeoPts.CalcReinEndBottom.X + WallStructure.GeoPts.CalcSlopeInt.Y / 3 * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt) > baseWidth / 2 ? baseWidth / 2 - (WallStructure.GeoPts.CalcReinEndBottom.X + WallStructure.GeoPts.CalcSlopeInt.Y / 3 * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt)) : WallStructure.GeoPts.CalcReinEndBottom.X + WallStructure.GeoPts.CalcSlopeInt.Y / 3 * Math.Tan(WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt) - baseWidth / 2;
             results.LenYC[9] = WallStructure.GeoPts.CalcSlopeInt.Y / 3;
 
             // Slots 10, 11, 30 and 25 share one arm, the midpoint from ReinEndBottom to
             // CalcSlopeInt, at half the intersection height.
-            results.LenXC[10] = (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) > CenterY / 2 ? CenterY / 2 - (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) : (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) - CenterY / 2;
+            results.LenXC[10] = (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) > baseWidth / 2 ? baseWidth / 2 - (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) : (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) - baseWidth / 2;
             results.LenYC[10] = WallStructure.GeoPts.CalcSlopeInt.Y / 2;
 
-            results.LenXC[11] = (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) > CenterY / 2 ? CenterY / 2 - (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) : (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) - CenterY / 2;
+            results.LenXC[11] = (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) > baseWidth / 2 ? baseWidth / 2 - (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) : (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) - baseWidth / 2;
             results.LenYC[11] = .5f * WallStructure.GeoPts.CalcSlopeInt.Y;
 
-            results.LenXC[30] = (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) > CenterY / 2 ? CenterY / 2 - (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) : (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) - CenterY / 2;
+            results.LenXC[30] = (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) > baseWidth / 2 ? baseWidth / 2 - (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) : (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) - baseWidth / 2;
             results.LenYC[30] = .5f * WallStructure.GeoPts.CalcSlopeInt.Y;
 
             // The seismic slots 12 to 15 take their arms from the mechanical height. For example,
             // with a height of 8 the X point for 12 and 13 is 8/2/2 = 2.
-            results.LenXC[12] = WallStructure.GetMechanicalHt() / 2 / 2 > CenterY / 2 ? CenterY / 2 - WallStructure.GetMechanicalHt() / 2 / 2 : WallStructure.GetMechanicalHt() / 2 / 2 - CenterY / 2;
+            results.LenXC[12] = WallStructure.GetMechanicalHt() / 2 / 2 > baseWidth / 2 ? baseWidth / 2 - WallStructure.GetMechanicalHt() / 2 / 2 : WallStructure.GetMechanicalHt() / 2 / 2 - baseWidth / 2;
             results.LenYC[12] = 0.5 * WallStructure.Geometry.DesignHt; //DesignHt
 
-            results.LenXC[13] = WallStructure.GetMechanicalHt() / 2 / 2 > CenterY / 2 ? CenterY / 2 - WallStructure.GetMechanicalHt() / 2 / 2 : WallStructure.GetMechanicalHt() / 2 / 2 - CenterY / 2;
+            results.LenXC[13] = WallStructure.GetMechanicalHt() / 2 / 2 > baseWidth / 2 ? baseWidth / 2 - WallStructure.GetMechanicalHt() / 2 / 2 : WallStructure.GetMechanicalHt() / 2 / 2 - baseWidth / 2;
             results.LenYC[13] = 0.5 * WallStructure.GetMechanicalHt();
 
 
-            results.LenXC[14] = 0.6f * (.5 * WallStructure.GetMechanicalHt()) > CenterY / 2 ? CenterY / 2 - 0.6f * (0.5 * WallStructure.GetMechanicalHt()) : 0.6f * (0.5 * WallStructure.GetMechanicalHt()) - CenterY / 2;
+            results.LenXC[14] = 0.6f * (.5 * WallStructure.GetMechanicalHt()) > baseWidth / 2 ? baseWidth / 2 - 0.6f * (0.5 * WallStructure.GetMechanicalHt()) : 0.6f * (0.5 * WallStructure.GetMechanicalHt()) - baseWidth / 2;
             // PAis acts at DesignHt plus a rise of one third of half the mechanical height times
             // tan of the slope angle.
             results.LenYC[14] = (1f / 3f) * (0.5 * WallStructure.GetMechanicalHt()) * Math.Tan(WallStructure.Geometry.SlopeAngle) + WallStructure.Geometry.DesignHt;
 
-            results.LenXC[15] = 0.5 * WallStructure.GetMechanicalHt() > CenterY / 2 ? CenterY / 2 - 0.5 * WallStructure.GetMechanicalHt() : 0.5 * WallStructure.GetMechanicalHt() - CenterY / 2;
+            results.LenXC[15] = 0.5 * WallStructure.GetMechanicalHt() > baseWidth / 2 ? baseWidth / 2 - 0.5 * WallStructure.GetMechanicalHt() : 0.5 * WallStructure.GetMechanicalHt() - baseWidth / 2;
             results.LenYC[15] = WallStructure.GetMechanicalHt();
 
-            results.LenXC[18] = (WallStructure.GeoPts.UniformOffset.X + WallStructure.GeoPts.UniformWidth.X) / 2f > CenterY / 2 ? (CenterY / 2) - (WallStructure.GeoPts.UniformOffset.X + WallStructure.GeoPts.UniformWidth.X) / 2 : (WallStructure.GeoPts.UniformOffset.X + WallStructure.GeoPts.UniformWidth.X) / 2 - (CenterY / 2);
+            results.LenXC[18] = (WallStructure.GeoPts.UniformOffset.X + WallStructure.GeoPts.UniformWidth.X) / 2f > baseWidth / 2 ? (baseWidth / 2) - (WallStructure.GeoPts.UniformOffset.X + WallStructure.GeoPts.UniformWidth.X) / 2 : (WallStructure.GeoPts.UniformOffset.X + WallStructure.GeoPts.UniformWidth.X) / 2 - (baseWidth / 2);
             results.LenYC[18] = (WallStructure.GeoPts.UniformOffset.Y + WallStructure.GeoPts.UniformWidth.Y) / 2;
 
 
@@ -199,7 +199,7 @@ namespace AnalysisLibrary
             results.LenYC[19] = results.LenYC[10];
 
 
-            results.LenXC[25] = (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X)/2 > CenterY / 2) ? CenterY / 2 - (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) : (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) - CenterY / 2;
+            results.LenXC[25] = (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X)/2 > baseWidth / 2) ? baseWidth / 2 - (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) : (WallStructure.GeoPts.ReinEndBottom.X + (WallStructure.GeoPts.CalcSlopeInt.X - WallStructure.GeoPts.ReinEndBottom.X) / 2) - baseWidth / 2;
             results.LenYC[25] = WallStructure.GeoPts.CalcSlopeInt.Y / 2;
         }
 
