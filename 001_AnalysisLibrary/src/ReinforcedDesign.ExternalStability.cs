@@ -14,30 +14,30 @@ namespace AnalysisLibrary
 			double slidingRe;
 			double slidingReFndn;
 
-			var cohesion = GlobalVar.Preferences.NoCohesionOnSliding ? 0 : this.WallStructure.InternalSoil.Coh;
-			var VerticalZero = this.WallStructure.ResultData.Vert[(int)TLoads.InfillSoilW0] + this.WallStructure.ResultData.Vert[(int)TLoads.BlockFaceW1];
-			var verticalHSlope = this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoadOverMassW7] + this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoad2OverMassW26];
+			var internalCohesion = GlobalVar.Preferences.NoCohesionOnSliding ? 0 : this.WallStructure.InternalSoil.Coh;
+			var infillAndFaceVert = this.WallStructure.ResultData.Vert[(int)TLoads.InfillSoilW0] + this.WallStructure.ResultData.Vert[(int)TLoads.BlockFaceW1];
+			var liveLoadVert = this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoadOverMassW7] + this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoad2OverMassW26];
 			// Internal sliding drops the earth and backfill verticals. Cohesion acts only over the
 			// reinforced length, from BottomBack to the reinforcement end.
-			slidingRe = (this.WallStructure.ResultData.SumV - VerticalZero - verticalHSlope
+			slidingRe = (this.WallStructure.ResultData.SumV - infillAndFaceVert - liveLoadVert
 				) * Math.Tan(this.WallStructure.InternalSoil.Phi) +
-				cohesion * (this.WallStructure.GeoPts.CalcReinEndBottom.X - this.WallStructure.GeoPts.BottomBack.X);
+				internalCohesion * (this.WallStructure.GeoPts.CalcReinEndBottom.X - this.WallStructure.GeoPts.BottomBack.X);
 
 			this.WallStructure.ResultData.BaseShear=GetBaseShear();
 			slidingRe += this.WallStructure.ResultData.BaseShear;
 
-			double horiz24 = this.WallStructure.ResultData.Horiz[24];
-			slidingRe = slidingRe + horiz24;
+			double passiveResisting = this.WallStructure.ResultData.Horiz[24];
+			slidingRe = slidingRe + passiveResisting;
 
-			var cohesion2 = GlobalVar.Preferences.NoCohesionOnSliding
+			var foundationCohesion = GlobalVar.Preferences.NoCohesionOnSliding
 				? 0
 				: this.WallStructure.FoundationSoil.Coh;
 
 			// Foundation sliding keeps the earth verticals and takes cohesion over the full width
 			// out to CalcReinEndBottom.X.
-			slidingReFndn = (this.WallStructure.ResultData.SumV - verticalHSlope
-				) * Math.Tan(this.WallStructure.FoundationSoil.Phi) + cohesion2 * this.WallStructure.GeoPts.CalcReinEndBottom.X;
-			slidingReFndn = slidingReFndn + horiz24;
+			slidingReFndn = (this.WallStructure.ResultData.SumV - liveLoadVert
+				) * Math.Tan(this.WallStructure.FoundationSoil.Phi) + foundationCohesion * this.WallStructure.GeoPts.CalcReinEndBottom.X;
+			slidingReFndn = slidingReFndn + passiveResisting;
 
 			// The lower of the internal and foundation resistances is recorded.
 			this.WallStructure.ResultData.SumForcesRe = slidingRe < slidingReFndn ? slidingRe : slidingReFndn;
@@ -49,10 +49,10 @@ namespace AnalysisLibrary
 			if (this.WallStructure.Seismic.SeismicOn)
 			{
 				this.WallStructure.ResultData.SumForcesReS = this.WallStructure.ResultData.SumVs *
-					Math.Tan(this.WallStructure.InternalSoil.Phi) + cohesion * this.WallStructure.GeoPts.CalcReinEndBottom.X;
+					Math.Tan(this.WallStructure.InternalSoil.Phi) + internalCohesion * this.WallStructure.GeoPts.CalcReinEndBottom.X;
 
 				this.WallStructure.ResultData.SumForcesReSFndn = this.WallStructure.ResultData.SumVs1 *
-					Math.Tan(this.WallStructure.FoundationSoil.Phi) + cohesion2 * this.WallStructure.GeoPts.CalcReinEndBottom.X;
+					Math.Tan(this.WallStructure.FoundationSoil.Phi) + foundationCohesion * this.WallStructure.GeoPts.CalcReinEndBottom.X;
 
 				this.WallStructure.seisOFoS.Sliding = this.WallStructure.ResultData.SumForcesReS /
 					this.WallStructure.ResultData.SumForcesDrS;
@@ -146,8 +146,8 @@ namespace AnalysisLibrary
 		public override bool CalcBearing(double baseLength)
 		{
 			Routines.Routines.GetResultsData(this.WallStructure);
-			double footLength;
-			double footWSurcharge;
+			double widthNoSurcharge;
+			double seismicFootingWidth;
 			var footingWidth = GetFootingWidth();
 			CreateBearingFactors();
 			CalcShapeFactors(footingWidth, footingWidth * 10);
@@ -165,13 +165,13 @@ namespace AnalysisLibrary
 			DepthCorrectionFactor(embedment, footingWidth);
 			CalcModifiedBearingFactors();
 			WaterCorrectionFactor(embedment, footingWidth);
-			footLength = CalcBaseWidthNoSurcharge();
+			widthNoSurcharge = CalcBaseWidthNoSurcharge();
 
-			// Qult uses footLength, the no-surcharge width, in the gamma term, while
+			// Qult uses widthNoSurcharge, the no-surcharge width, in the gamma term, while
 			// QultWSurcharge below uses footingWidth; the two widths are not interchangeable.
 			this.WallStructure.Qult = this.WallStructure.FoundationSoil.Coh * this.WallStructure.ResultData.Ncm +
 			                          embedment * this.WallStructure.FoundationSoil.Gamma * this.WallStructure.ResultData.Nqm * this.WallStructure.ResultData.Cwq +
-			                          0.5 * this.WallStructure.FoundationSoil.Gamma * footLength * this.WallStructure.ResultData.Ngm * this.WallStructure.ResultData.Cwg;
+			                          0.5 * this.WallStructure.FoundationSoil.Gamma * widthNoSurcharge * this.WallStructure.ResultData.Ngm * this.WallStructure.ResultData.Cwg;
 
 			this.WallStructure.QultWSurcharge = this.WallStructure.FoundationSoil.Coh * this.WallStructure.ResultData.Ncm +
 			                                    embedment * this.WallStructure.FoundationSoil.Gamma * this.WallStructure.ResultData.Nqm * this.WallStructure.ResultData.Cwq +
@@ -183,19 +183,19 @@ namespace AnalysisLibrary
 				{
 					// The effective width is B - 2e. A negative eccentricity keeps the full
 					// reinforced length.
-					footWSurcharge = this.WallStructure.ResultData.FreinLength -
+					seismicFootingWidth = this.WallStructure.ResultData.FreinLength -
 					                 2 * Math.Abs(this.WallStructure.seisOFoS.EccentricityNoSurcharge);
 				}
 				else
-					footWSurcharge = this.WallStructure.ResultData.FreinLength;
+					seismicFootingWidth = this.WallStructure.ResultData.FreinLength;
 
 				// This resets the water factors for the seismic width, so it must stay after Qult
 				// and QultWSurcharge, which need the static-width factors.
-				WaterCorrectionFactor(embedment, footWSurcharge);
+				WaterCorrectionFactor(embedment, seismicFootingWidth);
 
 				this.WallStructure.Qults = this.WallStructure.FoundationSoil.Coh * this.WallStructure.ResultData.Ncm +
 				                           embedment * this.WallStructure.FoundationSoil.Gamma * this.WallStructure.ResultData.Nqm * this.WallStructure.ResultData.Cwq +
-				                           0.5 * this.WallStructure.FoundationSoil.Gamma * footWSurcharge * this.WallStructure.ResultData.Ngm * this.WallStructure.ResultData.Cwg;
+				                           0.5 * this.WallStructure.FoundationSoil.Gamma * seismicFootingWidth * this.WallStructure.ResultData.Ngm * this.WallStructure.ResultData.Cwg;
 
 				this.WallStructure.ResultData.SumVsBrg =
 					this.WallStructure.ResultData.Vert[(int)TLoads.InfillSoilW0] +
@@ -213,19 +213,19 @@ namespace AnalysisLibrary
 					this.WallStructure.ResultData.Vert[(int)TLoads.Seismic1W14] +
 					this.WallStructure.ResultData.Vert[(int)TLoads.ExtDeadLoad2W30];
 
-				double BearingFndn = this.WallStructure.ResultData.SumVsBrg / footWSurcharge;
+				double seismicBearingPressure = this.WallStructure.ResultData.SumVsBrg / seismicFootingWidth;
 
 				// SumVBrg still holds the value from the previous call here, because it is
 				// recomputed further down; the seismic pressure is never taken below that SumVBrg
 				// / FreinLength value.
-				if (BearingFndn < this.WallStructure.ResultData.SumVBrg / this.WallStructure.ResultData.FreinLength)
+				if (seismicBearingPressure < this.WallStructure.ResultData.SumVBrg / this.WallStructure.ResultData.FreinLength)
 				{
-					BearingFndn = this.WallStructure.ResultData.SumVBrg / this.WallStructure.ResultData.FreinLength;
+					seismicBearingPressure = this.WallStructure.ResultData.SumVBrg / this.WallStructure.ResultData.FreinLength;
 				}
 
-				this.WallStructure.sBearing = BearingFndn;
-				this.WallStructure.seisOFoS.Bearing = this.WallStructure.Qults / BearingFndn;
-				this.WallStructure.seisOFoS.Bearing_GR = this.WallStructure.Qults / BearingFndn;
+				this.WallStructure.sBearing = seismicBearingPressure;
+				this.WallStructure.seisOFoS.Bearing = this.WallStructure.Qults / seismicBearingPressure;
+				this.WallStructure.seisOFoS.Bearing_GR = this.WallStructure.Qults / seismicBearingPressure;
 			}
 
 			this.WallStructure.ResultData.SumVBrg = this.WallStructure.ResultData.Vert[(int)TLoads.InfillSoilW0] +
@@ -250,7 +250,7 @@ namespace AnalysisLibrary
 			                  this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoadOverMassW7] -
 			                  this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoad2OverMassW26]) / footingWidth;
 
-			double bearingWSurcharge = this.WallStructure.ResultData.SumVBrg / footLength;
+			double bearingWSurcharge = this.WallStructure.ResultData.SumVBrg / widthNoSurcharge;
 			this.WallStructure.Bearing = bearing;
 			this.WallStructure.BearingWSurcharge = bearingWSurcharge;
 			this.WallStructure.OFoS.Bearing = this.WallStructure.Qult / this.WallStructure.Bearing;
@@ -359,27 +359,27 @@ namespace AnalysisLibrary
 		/// </summary>
 		public virtual void SetSlidingLength()
 		{
-			double tmpLength = 0;
-			double aLimit;
-			double iterationIncrement;
+			double seismicSlidingFs = 0;
+			double trialLength;
+			double staticSlidingFs;
 
 			// The search starts from the current reinforced length and only ever grows it.
-			aLimit = this.WallStructure.ResultData.FreinLength; // set limit to initial reinforced length
-			iterationIncrement = -1;
+			trialLength = this.WallStructure.ResultData.FreinLength; // set limit to initial reinforced length
+			staticSlidingFs = -1;
 			if (this.WallStructure.Geometry.FixedLen > 0)
 			{
 				return;
 			}
 
 
-			// Despite their names, iterationIncrement holds the static sliding factor and
-			// tmpLength the seismic one. The -1 and 0 starting values force at least one pass.
-			while (iterationIncrement < this.WallStructure.IFoS.Sliding ||
-			       (this.WallStructure.Seismic.SeismicOn && tmpLength < this.WallStructure.seisIFoS.Sliding))
+			// The -1 and 0 starting values of staticSlidingFs and seismicSlidingFs force at least
+			// one pass.
+			while (staticSlidingFs < this.WallStructure.IFoS.Sliding ||
+			       (this.WallStructure.Seismic.SeismicOn && seismicSlidingFs < this.WallStructure.seisIFoS.Sliding))
 			{
 				// The full force chain must be rebuilt in this order at each trial length before
 				// sliding can be evaluated.
-				CalcReactions(0.0, aLimit);
+				CalcReactions(0.0, trialLength);
 				CalcWeights();
 				CalcVerticals();
 				CalcHorizontals();
@@ -388,47 +388,47 @@ namespace AnalysisLibrary
 				SumForces();
 				CalcSliding();
 
-				iterationIncrement = Math.Min(this.WallStructure.OFoS.Sliding,this.WallStructure.OFoS.SlidingFndn);
+				staticSlidingFs = Math.Min(this.WallStructure.OFoS.Sliding,this.WallStructure.OFoS.SlidingFndn);
 				if (this.WallStructure.Seismic.SeismicOn)
 				{
-					tmpLength = this.WallStructure.seisOFoS.Sliding;
-					if (iterationIncrement < this.WallStructure.IFoS.Sliding ||
-					    tmpLength < this.WallStructure.seisIFoS.Sliding)
+					seismicSlidingFs = this.WallStructure.seisOFoS.Sliding;
+					if (staticSlidingFs < this.WallStructure.IFoS.Sliding ||
+					    seismicSlidingFs < this.WallStructure.seisIFoS.Sliding)
 					{
-						aLimit += this.WallStructure.Geometry.Increment;
+						trialLength += this.WallStructure.Geometry.Increment;
 					}
 					else
 					{
-						this.WallStructure.ResultData.FreinLength = aLimit;
+						this.WallStructure.ResultData.FreinLength = trialLength;
 					}
 				}
 				else
 				{
-					if (iterationIncrement < this.WallStructure.IFoS.Sliding)
+					if (staticSlidingFs < this.WallStructure.IFoS.Sliding)
 					{
-						aLimit += this.WallStructure.Geometry.Increment;
+						trialLength += this.WallStructure.Geometry.Increment;
 					}
 					else
 					{
-						this.WallStructure.ResultData.FreinLength = aLimit;
+						this.WallStructure.ResultData.FreinLength = trialLength;
 					}
 				}
 
 				// Growth stops once the length exceeds three times the grade-top height. The note
 				// flag is raised and that length is kept even if sliding still fails.
-				if (aLimit > 3 * this.WallStructure.GeoPts.GradeTop.Y)
+				if (trialLength > 3 * this.WallStructure.GeoPts.GradeTop.Y)
 				{
 					if (!GlobalVar.NoteOnReinforcementLengths)
 					{
 						GlobalVar.NoteOnReinforcementLengths = true;
 					}
 
-					this.WallStructure.ResultData.FreinLength = aLimit;
+					this.WallStructure.ResultData.FreinLength = trialLength;
 					break;
 				}
 			}
 			// FreinLength always ends as the last trial length, whichever way the loop exits.
-			this.WallStructure.ResultData.FreinLength = aLimit;
+			this.WallStructure.ResultData.FreinLength = trialLength;
 		}
 
 
@@ -443,7 +443,7 @@ namespace AnalysisLibrary
 			}
 
 			// Overturning starts from the length the sliding search left and grows by Increment.
-			double tmpLength = this.WallStructure.ResultData.FreinLength;
+			double trialLength = this.WallStructure.ResultData.FreinLength;
 			this.Section.WallStructure.OFoS.Overturning = 0;
 
 			int i = 0;
@@ -451,17 +451,17 @@ namespace AnalysisLibrary
 			// factor.
 			while (this.Section.WallStructure.OFoS.Overturning < this.Section.WallStructure.IFoS.Overturning)
 			{
-				CalcOverturningForces(tmpLength);
+				CalcOverturningForces(trialLength);
 				CalcOverturning();
 
 				if (this.Section.WallStructure.OFoS.Overturning <
 				    this.Section.WallStructure.IFoS.Overturning)
 				{
-					tmpLength += this.Section.WallStructure.Geometry.Increment;
+					trialLength += this.Section.WallStructure.Geometry.Increment;
 				}
 				else
 				{
-					this.WallStructure.ResultData.FreinLength = tmpLength;
+					this.WallStructure.ResultData.FreinLength = trialLength;
 				}
 
 				//count the iterations to prevent a never ending loop
@@ -478,10 +478,10 @@ namespace AnalysisLibrary
 		/// <summary>
 		/// Calculate Overturning Forces
 		/// </summary>
-		/// <param name="tmpLength"></param>
-		private void CalcOverturningForces(double tmpLength)
+		/// <param name="trialLength"></param>
+		private void CalcOverturningForces(double trialLength)
 		{
-			CalcReactions(0.0, tmpLength);
+			CalcReactions(0.0, trialLength);
 			CalcWeights();
 			CalcVerticals();
 			CalcHorizontals();
@@ -597,7 +597,7 @@ namespace AnalysisLibrary
 				intercept = this.Section.WallStructure.Reinforcing[Idx].ConnRec.PeakIntercept1_M;
 			}
 
-			double oFoS = this.Section.WallStructure.IFoS.ConnPeak;
+			double requiredConnPeakFs = this.Section.WallStructure.IFoS.ConnPeak;
 			// Basket-type connections take the layer's Ltds directly and ignore the envelope.
 			if (Routines.Routines.ReturnValueBaskets() || Routines.Routines.ReturnValueGeoWeb())
 			{
@@ -607,7 +607,7 @@ namespace AnalysisLibrary
 			{
 				// A non-positive required peak factor gives a fixed 10000 whatever the normal
 				// load.
-				if (oFoS > 0)
+				if (requiredConnPeakFs > 0)
 				{
 					peakStrength = normal * Math.Tan(slope) + intercept;
 				}
@@ -621,7 +621,7 @@ namespace AnalysisLibrary
 
 				// Above MaxNormal_M the normal load is capped, so strength stops rising with
 				// depth.
-				if (oFoS > 0)
+				if (requiredConnPeakFs > 0)
 				{
 					peakStrength = this.Section.WallStructure.Reinforcing[Idx].ConnRec.MaxNormal_M * Math.Tan(slope) + intercept;
 				}
@@ -641,9 +641,9 @@ namespace AnalysisLibrary
 				// Each row's origin is shifted back by its depth times the tangent of the wall
 				// tilt. The layer must sit within Util.in_mm(3) of that height, bounds included.
 				// The first matching row ends the search.
-				double tilt = row.Depth_M * Math.Tan(wallStructure.Geometry.Tilt);
-				double yMaxLimit = row.BlockOrigin.Y - tilt + Util.in_mm(3);
-				double yMinLimit = row.BlockOrigin.Y - tilt - Util.in_mm(3);
+				double tiltOffset = row.Depth_M * Math.Tan(wallStructure.Geometry.Tilt);
+				double yMaxLimit = row.BlockOrigin.Y - tiltOffset + Util.in_mm(3);
+				double yMinLimit = row.BlockOrigin.Y - tiltOffset - Util.in_mm(3);
 				if (reinforcing.ReinOrigin.Y <= yMaxLimit)
 				{
 					if (reinforcing.ReinOrigin.Y >= yMinLimit)
