@@ -501,7 +501,7 @@ namespace AnalysisLibrary
 		/// </summary>
 		public virtual double GetConnection(double normal)
 		{
-			double peakStrength = 0;
+			double peakStrength;
 			peakStrength = GetPeakConnection(normal);
 
 			this.WallStructure.Reinforcing[Idx].RFcncr = this.WallStructure.Reinforcing[Idx].ConnRec.ConnCreep;
