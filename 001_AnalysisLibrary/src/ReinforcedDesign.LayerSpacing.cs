@@ -97,20 +97,20 @@ public partial class ReinforcedDesign : GravityDesign
                 // densities.
                 foreach (Row aRow in Section.WallStructure.WallRows)
                 {
-                    double graydY;
+                    double rowDepth;
                     if (Routines.Routines.CheckName(GlobalVar.BlocksAvailable[0].Vendor.CompanyName, 2, "PC"))
                     {
                         // For the "PC" vendor, when the top row's depth equals exactly one block
                         // height, one extra block height is added to the depth. That row then
                         // counts as lying one block deeper.
                         if (Math.Round(Section.WallStructure.Geometry.Ht - aRow.Blocks[0].BlockOrigin.Y, 2) == aRow.Blocks[0].Height_M)
-                            graydY = Math.Round(Section.WallStructure.Geometry.Ht - aRow.Blocks[0].BlockOrigin.Y, 2) + aRow.Blocks[0].Height_M;
+                            rowDepth = Math.Round(Section.WallStructure.Geometry.Ht - aRow.Blocks[0].BlockOrigin.Y, 2) + aRow.Blocks[0].Height_M;
                         else
-                            graydY = Math.Round(Section.WallStructure.Geometry.Ht - aRow.Blocks[0].BlockOrigin.Y, 2);
+                            rowDepth = Math.Round(Section.WallStructure.Geometry.Ht - aRow.Blocks[0].BlockOrigin.Y, 2);
                     }    
                     else
-                        graydY = Math.Round(Section.WallStructure.Geometry.Ht - aRow.Blocks[0].BlockOrigin.Y, 2);
-                    if (!Routines.Routines.LTE(graydY, Math.Round(Section.WallStructure.Geometry.Ht - Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y, 2)))
+                        rowDepth = Math.Round(Section.WallStructure.Geometry.Ht - aRow.Blocks[0].BlockOrigin.Y, 2);
+                    if (!Routines.Routines.LTE(rowDepth, Math.Round(Section.WallStructure.Geometry.Ht - Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y, 2)))
                         break; // exit of foreach ROW loop
 
                     if (Section.WallStructure.Geometry.Water)
@@ -133,14 +133,14 @@ public partial class ReinforcedDesign : GravityDesign
                 }
 
                 GetHingeHeight(Routines.Routines.GetBlockHeight(), Routines.Routines.GetBlockDepth());
-                double dcYhinge = Section.WallStructure.Geometry.DesignHt;
+                double hingeHeight = Section.WallStructure.Geometry.DesignHt;
                 // Normal load on the connection depends on the facing type. Boulder facing uses
                 // 120 pcf over a 2 ft depth at the hinge height. Baskets and geowebs use soil unit
                 // weight times block depth. Other facings use the summed row weight.
                 if (Routines.Routines.CheckName(GlobalVar.BlockVendor.CompanyName.ToUpper(), 0, 7, "BOULDER"))
-                    normal = dcYhinge * Util.pcf_kNm3(120) * Util.ft_mt(2);
+                    normal = hingeHeight * Util.pcf_kNm3(120) * Util.ft_mt(2);
                 else if (Routines.Routines.ReturnValueBaskets() || Routines.Routines.ReturnValueGeoWeb())
-                    normal = dcYhinge * Section.WallStructure.InternalSoil.Gamma * Routines.Routines.GetBlockDepth();
+                    normal = hingeHeight * Section.WallStructure.InternalSoil.Gamma * Routines.Routines.GetBlockDepth();
                 else
                     normal = (Mass + Mass_adj) + (Gravel_Mass + Gravel_Mass_adj);
                 // A layer without a connection record is accepted without any capacity check.
@@ -243,16 +243,16 @@ public partial class ReinforcedDesign : GravityDesign
                                 // Escalates the grid one step: fifth to fourth, fourth to third,
                                 // third to second, and second or any other type to primary. A
                                 // primary layer that fails therefore comes back as primary again.
-                                Reinforcing tmp = new Reinforcing(GetNextGrid(Section.WallStructure.Reinforcing[Idx]));
-                                if (tmp != null)
+                                Reinforcing strongerGrid = new Reinforcing(GetNextGrid(Section.WallStructure.Reinforcing[Idx]));
+                                if (strongerGrid != null)
                                 {
                                     // The new grid record keeps the old layer's origin and length,
                                     // so the next pass of the loop tests the stronger grid at the
                                     // same elevation.
-                                    tmp.ReinOrigin = Section.WallStructure.Reinforcing[Idx].ReinOrigin;
-                                    tmp.Lngth = Section.WallStructure.Reinforcing[Idx].Lngth;
-                                    Section.WallStructure.Reinforcing[Idx] = tmp;
-                                    tmpReinforcing = tmp;
+                                    strongerGrid.ReinOrigin = Section.WallStructure.Reinforcing[Idx].ReinOrigin;
+                                    strongerGrid.Lngth = Section.WallStructure.Reinforcing[Idx].Lngth;
+                                    Section.WallStructure.Reinforcing[Idx] = strongerGrid;
+                                    tmpReinforcing = strongerGrid;
                                     tmpReinforcing.Intermediate = false;
                                     tmpReinforcing.IsOnBlockLayer = true;
                                 }
@@ -302,7 +302,7 @@ public partial class ReinforcedDesign : GravityDesign
             double top, bottom = 0;
 
             bool bottomFoundation = false;
-            double prevY = 0, prevBottom = 0;
+            double upperY = 0, lowerY = 0;
             // A last layer lying within 0.1 ft of the base is treated as sitting on the
             // foundation.
             if (Section.WallStructure.Reinforcing[Section.WallStructure.Reinforcing.Count - 1].ReinOrigin.Y < Util.ft_mt(0.1))
@@ -314,13 +314,13 @@ public partial class ReinforcedDesign : GravityDesign
                 top = Section.WallStructure.GeoPts.GradeTop.Y;
             }
             else
-            { prevY = GetUpperReinforcingY(Idx, Section.WallStructure);
-                top = (Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y + prevY) / 2;
+            { upperY = GetUpperReinforcingY(Idx, Section.WallStructure);
+                top = (Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y + upperY) / 2;
             }
-            prevBottom = GetLowerReinforcingY(Idx, Section.WallStructure);
+            lowerY = GetLowerReinforcingY(Idx, Section.WallStructure);
             if (Idx < Section.WallStructure.Reinforcing.Count - 1)
             {
-                 bottom = (Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y + prevBottom) / 2;
+                 bottom = (Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y + lowerY) / 2;
             }
             else
                 {
@@ -345,7 +345,7 @@ public partial class ReinforcedDesign : GravityDesign
                 else if (Idx == Section.WallStructure.Reinforcing.Count - 1)
                     bottom = 0;
                 else
-                    bottom = (Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y + prevBottom) / 2;
+                    bottom = (Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y + lowerY) / 2;
             }
                 if (bottom < 0)
                 bottom = 0;
@@ -389,7 +389,7 @@ public partial class ReinforcedDesign : GravityDesign
         {
             double top, bottom = 0;
             bool bottomFoundation = false;
-            double prevY = 0, prevBottom = 0;
+            double upperY = 0, lowerY = 0;
             if (Section.WallStructure.Reinforcing[Section.WallStructure.Reinforcing.Count - 1].ReinOrigin.Y < Util.ft_mt(0.1))
             {
                 bottomFoundation = true;
@@ -400,16 +400,16 @@ public partial class ReinforcedDesign : GravityDesign
             }
             else
             {
-                prevY = Section.WallStructure.Reinforcing[Idx - 1].ReinOrigin.Y;
-                top = (Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y + prevY) / 2;
+                upperY = Section.WallStructure.Reinforcing[Idx - 1].ReinOrigin.Y;
+                top = (Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y + upperY) / 2;
             }
             if (Idx < Section.WallStructure.Reinforcing.Count - 1)
             {
-                prevBottom = Section.WallStructure.Reinforcing[Idx + 1].ReinOrigin.Y;
+                lowerY = Section.WallStructure.Reinforcing[Idx + 1].ReinOrigin.Y;
             }
             if (Idx < Section.WallStructure.Reinforcing.Count - 1)
             {
-                bottom = (Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y + prevBottom) / 2;
+                bottom = (Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y + lowerY) / 2;
             }
             else if (LayerSpacing > 0)
             {
@@ -431,7 +431,7 @@ public partial class ReinforcedDesign : GravityDesign
                 else if (Idx == Section.WallStructure.Reinforcing.Count - 1)
                     bottom = 0;
                 else
-                    bottom = (Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y + prevBottom) / 2;
+                    bottom = (Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y + lowerY) / 2;
             }
             if (bottom < 0)
                 bottom = 0;
