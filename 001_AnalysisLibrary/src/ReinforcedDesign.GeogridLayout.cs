@@ -70,7 +70,7 @@ namespace AnalysisLibrary
                 if (Section.WallStructure.Reinforcing.Count == 0)
                     throw new Exception("No reinforcing has been added to the list");
 
-                int idx = 0;
+                int batterRowCount = 0;
 
                 foreach (var row in Section.WallStructure.WallRows)
                 {
@@ -80,10 +80,10 @@ namespace AnalysisLibrary
                         // Each row whose first block type starts with F or B adds one block height
                         // to the batter drop. For example, 5 such rows give 5*BlockHt.
                         if (blk.Blktype[0] == 'F' || blk.Blktype[0] == 'B')
-                            idx += 1;
+                            batterRowCount += 1;
                     }
                 }
-                sumBatterDrop = BlockHt * idx;
+                sumBatterDrop = BlockHt * batterRowCount;
 
                 if (CheckName(GlobalVar.BlockVendor.CompanyName, "LockLoad"))
                     o = (Math.Round((sumBatterDrop - TopSpacing) / BlockHt, 0) * BlockHt) - (BlockHt / 2);
@@ -101,16 +101,16 @@ namespace AnalysisLibrary
                 {
                     // Snaps the top layer to the nearest multiple of WMaxSpacing above the project
                     // reference elevation. For example, with o=6, base 100, reference 96 and
-                    // spacing 2: (6+100-96)/2 = 5, so LayerDepth = 96+10-100 = 6. Convert.ToInt16
+                    // spacing 2: (6+100-96)/2 = 5, so snappedLayerY = 96+10-100 = 6. Convert.ToInt16
                     // throws when the level falls outside the Int16 range.
                     int LayerLevel = Convert.ToInt16(Math.Round(((o + Util.ConvertUnits_in_ft(Section.WallStructure.Geometry.BaseElevation)) - Util.ConvertUnits_in_ft(GlobalVar.Project.WallData[0].ReferenceElevation)) / WMaxSpacing, 0));
-                    double LayerDepth = Util.ConvertUnits_in_ft(GlobalVar.Project.WallData[0].ReferenceElevation) + LayerLevel * WMaxSpacing - Util.ConvertUnits_in_ft(Section.WallStructure.Geometry.BaseElevation);
+                    double snappedLayerY = Util.ConvertUnits_in_ft(GlobalVar.Project.WallData[0].ReferenceElevation) + LayerLevel * WMaxSpacing - Util.ConvertUnits_in_ft(Section.WallStructure.Geometry.BaseElevation);
                     // If the snapped height is more than one block above o, the layer is moved
                     // down one spacing so it does not sit above the computed start.
-                    if (LayerDepth - o - BlockHt > 0.001)
-                        o = LayerDepth - WMaxSpacing;
+                    if (snappedLayerY - o - BlockHt > 0.001)
+                        o = snappedLayerY - WMaxSpacing;
                     else
-                        o = LayerDepth;
+                        o = snappedLayerY;
                 }
 
                 Section.WallStructure.Reinforcing[Idx].Index = Idx;
@@ -220,10 +220,10 @@ namespace AnalysisLibrary
                 {
                     List<double> CapHt = GetCapHt();
 
-                    double MoveReins = 0;
+                    double maxCapHt = 0;
                     foreach (var capht in CapHt)
-                        if (capht > MoveReins)
-                            MoveReins = capht;
+                        if (capht > maxCapHt)
+                            maxCapHt = capht;
 
                     // Continues only when the top layer lies one block below the wall top, within
                     // a 0.1 tolerance.
@@ -259,43 +259,43 @@ namespace AnalysisLibrary
         /// </summary>
         public virtual Reinforcing SetReinforcingGeogrids(WallStructure wallStructure)
         {
-            Reinforcing tmpReinforcing = null;
+            Reinforcing chosenGrid = null;
             if (FifthGrid != null)
             {
                 FifthGrid.Rc = wallStructure.Geometry.Rc;
                 wallStructure.Reinforcing.Add(new Reinforcing(FifthGrid));
                 wallStructure.Reinforcing[wallStructure.Reinforcing.Count - 1].IsOnBlockLayer = true;
-                tmpReinforcing = FifthGrid;
+                chosenGrid = FifthGrid;
             }
             else if (ForthGrid != null)
             {
                 ForthGrid.Rc = wallStructure.Geometry.Rc;
                 wallStructure.Reinforcing.Add(new Reinforcing(ForthGrid));
                 wallStructure.Reinforcing[wallStructure.Reinforcing.Count - 1].IsOnBlockLayer = true;
-                tmpReinforcing = ForthGrid;
+                chosenGrid = ForthGrid;
             }
             else if (ThirdGrid != null)
             {
                 ThirdGrid.Rc = wallStructure.Geometry.Rc;
                 wallStructure.Reinforcing.Add(new Reinforcing(ThirdGrid));
                 wallStructure.Reinforcing[wallStructure.Reinforcing.Count - 1].IsOnBlockLayer = true;
-                tmpReinforcing = ThirdGrid;
+                chosenGrid = ThirdGrid;
             }
             else if (SecGrid != null)
             {
                 SecGrid.Rc = wallStructure.Geometry.Rc;
                 wallStructure.Reinforcing.Add(new Reinforcing(SecGrid));
                 wallStructure.Reinforcing[wallStructure.Reinforcing.Count - 1].IsOnBlockLayer = true;
-                tmpReinforcing = SecGrid;
+                chosenGrid = SecGrid;
             }
             else if (PrimGrid != null)
             {
                 PrimGrid.Rc = wallStructure.Geometry.Rc;
                 wallStructure.Reinforcing.Add(new Reinforcing(PrimGrid));
                 wallStructure.Reinforcing[wallStructure.Reinforcing.Count - 1].IsOnBlockLayer = true;
-                tmpReinforcing = PrimGrid;
+                chosenGrid = PrimGrid;
             }
-            return tmpReinforcing;
+            return chosenGrid;
         }
 
         public virtual void CalcExtGridPressure(double height, double length)
@@ -323,48 +323,48 @@ namespace AnalysisLibrary
         /// </summary>
         public virtual double GetPastFp(int idx)
         {
-            double LExL;
+            double layerY;
             double LTrial;
-            double StressFs;
-            double Ff;
+            double failurePlaneX;
+            double pastFailurePlane;
 
-            LExL = this.WallStructure.Reinforcing[idx].ReinOrigin.Y;
-            LTrial = this.WallStructure.Reinforcing[idx].Lngth + LExL * (Math.Tan(this.WallStructure.Geometry.Alpha - (Math.PI / 2)));
-            StressFs = this.WallStructure.Reinforcing[idx].ReinOrigin.Y / Math.Tan(this.WallStructure.InternalEP.FRho) + this.WallStructure.GeoPts.BottomBack.X;
-            Ff = LTrial - StressFs;
+            layerY = this.WallStructure.Reinforcing[idx].ReinOrigin.Y;
+            LTrial = this.WallStructure.Reinforcing[idx].Lngth + layerY * (Math.Tan(this.WallStructure.Geometry.Alpha - (Math.PI / 2)));
+            failurePlaneX = this.WallStructure.Reinforcing[idx].ReinOrigin.Y / Math.Tan(this.WallStructure.InternalEP.FRho) + this.WallStructure.GeoPts.BottomBack.X;
+            pastFailurePlane = LTrial - failurePlaneX;
 
             if (this.WallStructure.Reinforcing[idx].Intermediate)
             {
                 this.WallStructure.Reinforcing[idx].LeLocal = GetIntermediatePastFp(idx);
             }
 
-            return Ff;
+            return pastFailurePlane;
         }
 
         public virtual double GetIntermediatePastFp(int idx)
         {
-            double dStartDist = 0;
-            double LExL = this.WallStructure.Reinforcing[idx].ReinOrigin.Y;
-            double LTrial = this.WallStructure.Reinforcing[idx].Lngth + LExL * (Math.Tan(this.WallStructure.Geometry.Alpha - (Math.PI / 2)));
+            double failurePlaneX = 0;
+            double layerY = this.WallStructure.Reinforcing[idx].ReinOrigin.Y;
+            double LTrial = this.WallStructure.Reinforcing[idx].Lngth + layerY * (Math.Tan(this.WallStructure.Geometry.Alpha - (Math.PI / 2)));
 
             if (idx < this.WallStructure.Reinforcing.Count - 1)
             {
                 // For an intermediate layer, the failure plane is measured up from the next lower
                 // layer instead of from the base.
-                dStartDist = ((this.WallStructure.Reinforcing[idx].ReinOrigin.Y - this.WallStructure.Reinforcing[idx + 1].ReinOrigin.Y) / Math.Tan(this.WallStructure.InternalEP.FRho)) + this.WallStructure.GeoPts.BottomBack.X;
+                failurePlaneX = ((this.WallStructure.Reinforcing[idx].ReinOrigin.Y - this.WallStructure.Reinforcing[idx + 1].ReinOrigin.Y) / Math.Tan(this.WallStructure.InternalEP.FRho)) + this.WallStructure.GeoPts.BottomBack.X;
             }
             else
             {
-                dStartDist = (this.WallStructure.Reinforcing[idx].ReinOrigin.Y / Math.Tan(this.WallStructure.InternalEP.FRho)) + this.WallStructure.GeoPts.BottomBack.X;
+                failurePlaneX = (this.WallStructure.Reinforcing[idx].ReinOrigin.Y / Math.Tan(this.WallStructure.InternalEP.FRho)) + this.WallStructure.GeoPts.BottomBack.X;
             }
 
-            return LTrial - dStartDist;
+            return LTrial - failurePlaneX;
         }
 
         public virtual double GetIntermediateInFrontFp(int idx)
         {
             double dStartDist = 0;
-            double LExL = this.WallStructure.Reinforcing[idx].ReinOrigin.Y;
+            double layerY = this.WallStructure.Reinforcing[idx].ReinOrigin.Y;
             double dTopOffset = 0;
             // The in-front length uses the layer two below. If that layer is not on a block layer,
             // it uses the layer three below, and it falls back to the full height near the bottom
@@ -412,7 +412,7 @@ namespace AnalysisLibrary
             double fRho;
 
             double depth;
-            double StressFs;
+            double failurePlaneX;
             double reinEndX;
             double dDeadStart;
             double dDeadEnd;
@@ -449,7 +449,7 @@ namespace AnalysisLibrary
                 }
             }
 
-            StressFs = this.WallStructure.Reinforcing[idx].ReinOrigin.Y / Math.Tan(fRho) + this.WallStructure.GeoPts.BottomBack.X;
+            failurePlaneX = this.WallStructure.Reinforcing[idx].ReinOrigin.Y / Math.Tan(fRho) + this.WallStructure.GeoPts.BottomBack.X;
             reinEndX = this.WallStructure.Reinforcing[idx].ReinOrigin.X + this.WallStructure.Reinforcing[idx].Lngth;
 
             // A backslope adds soil only when it starts before the end of the reinforcement and
@@ -459,8 +459,8 @@ namespace AnalysisLibrary
                 dDeadStart = 0;
                 // If the failure plane lies before the slope toe, the slope height at the start is
                 // taken as zero.
-                if (StressFs > this.WallStructure.GeoPts.SlopeToe.X)
-                    dDeadStart = (StressFs - this.WallStructure.GeoPts.SlopeToe.X) * Math.Tan(this.WallStructure.Geometry.SlopeAngle);
+                if (failurePlaneX > this.WallStructure.GeoPts.SlopeToe.X)
+                    dDeadStart = (failurePlaneX - this.WallStructure.GeoPts.SlopeToe.X) * Math.Tan(this.WallStructure.Geometry.SlopeAngle);
 
                 if (reinEndX < this.WallStructure.GeoPts.SlopeOff.X)
                     dDeadEnd = (reinEndX - this.WallStructure.GeoPts.SlopeToe.X) * Math.Tan(this.WallStructure.Geometry.SlopeAngle);
@@ -469,18 +469,18 @@ namespace AnalysisLibrary
 
                 // The slope soil over the embedded length is treated as a trapezoid, using the
                 // average of the heights at both ends times the length.
-                conf = conf + ((dDeadStart + dDeadEnd) / 2 * (reinEndX - StressFs) * this.WallStructure.ExternalSoil.Gamma);
+                conf = conf + ((dDeadStart + dDeadEnd) / 2 * (reinEndX - failurePlaneX) * this.WallStructure.ExternalSoil.Gamma);
             }
 
             // The surcharge counts only over its overlap with the span from the failure plane to
             // the reinforcement end; no overlap adds nothing.
-            double dStart = this.WallStructure.GeoPts.DLOffset.X < StressFs ? StressFs : this.WallStructure.GeoPts.DLOffset.X;
+            double dStart = this.WallStructure.GeoPts.DLOffset.X < failurePlaneX ? failurePlaneX : this.WallStructure.GeoPts.DLOffset.X;
             double dEnd = reinEndX > this.WallStructure.GeoPts.DLOffset.X + this.WallStructure.Geometry.DeadWidth ? this.WallStructure.GeoPts.DLOffset.X + this.WallStructure.Geometry.DeadWidth : reinEndX;
 
             if (dEnd - dStart > 0)
                 conf += (dEnd - dStart) * this.WallStructure.Geometry.DeadLoad;
 
-            dStart = this.WallStructure.GeoPts.DL2Offset.X < StressFs ? StressFs : this.WallStructure.GeoPts.DL2Offset.X;
+            dStart = this.WallStructure.GeoPts.DL2Offset.X < failurePlaneX ? failurePlaneX : this.WallStructure.GeoPts.DL2Offset.X;
             dEnd = reinEndX > this.WallStructure.GeoPts.DL2Offset.X + this.WallStructure.Geometry.Dead2Width ? this.WallStructure.GeoPts.DL2Offset.X + this.WallStructure.Geometry.Dead2Width : reinEndX;
             if (dEnd - dStart > 0)
                 conf += (dEnd - dStart) * this.WallStructure.Geometry.DeadLoad2;
@@ -494,7 +494,7 @@ namespace AnalysisLibrary
             double conf;
             double fRho;
 
-            double StressFs;
+            double failurePlaneX;
             double reinEndX;
             double dDeadStart;
             double dDeadEnd;
@@ -529,11 +529,11 @@ namespace AnalysisLibrary
 
             if (idx < wallStructure.Reinforcing.Count - 1)
             {
-                StressFs = ((wallStructure.Reinforcing[idx].ReinOrigin.Y - wallStructure.Reinforcing[idx + 1].ReinOrigin.Y) / Math.Tan(fRho)) + wallStructure.GeoPts.BottomBack.X;
+                failurePlaneX = ((wallStructure.Reinforcing[idx].ReinOrigin.Y - wallStructure.Reinforcing[idx + 1].ReinOrigin.Y) / Math.Tan(fRho)) + wallStructure.GeoPts.BottomBack.X;
             }
             else
             {
-                StressFs = (wallStructure.Reinforcing[idx].ReinOrigin.Y / Math.Tan(fRho)) + wallStructure.GeoPts.BottomBack.X;
+                failurePlaneX = (wallStructure.Reinforcing[idx].ReinOrigin.Y / Math.Tan(fRho)) + wallStructure.GeoPts.BottomBack.X;
             }
 
             reinEndX = wallStructure.Reinforcing[idx].ReinOrigin.X + wallStructure.Reinforcing[idx].Lngth;
@@ -542,7 +542,7 @@ namespace AnalysisLibrary
             {
                 // Unlike GetConfinement, this start height is not clamped at zero when the failure
                 // plane lies before the toe.
-                dDeadStart = (StressFs - wallStructure.GeoPts.SlopeToe.X) * Math.Tan(wallStructure.Geometry.SlopeAngle);
+                dDeadStart = (failurePlaneX - wallStructure.GeoPts.SlopeToe.X) * Math.Tan(wallStructure.Geometry.SlopeAngle);
 
                 if (reinEndX < wallStructure.GeoPts.SlopeOff.X)
                 {
@@ -553,17 +553,17 @@ namespace AnalysisLibrary
                     dDeadEnd = wallStructure.GeoPts.SlopeOff.Y - wallStructure.GeoPts.SlopeToe.Y;
                 }
 
-                conf += (dDeadStart + dDeadEnd) / 2 * (reinEndX - StressFs) * wallStructure.ExternalSoil.Gamma;
+                conf += (dDeadStart + dDeadEnd) / 2 * (reinEndX - failurePlaneX) * wallStructure.ExternalSoil.Gamma;
             }
 
-            double dStartDead = wallStructure.GeoPts.DLOffset.X < StressFs ? StressFs : wallStructure.GeoPts.DLOffset.X;
+            double dStartDead = wallStructure.GeoPts.DLOffset.X < failurePlaneX ? failurePlaneX : wallStructure.GeoPts.DLOffset.X;
             double dEndDead = reinEndX > (wallStructure.GeoPts.DLOffset.X + wallStructure.Geometry.DeadWidth) ?
                wallStructure.GeoPts.DLOffset.X + wallStructure.Geometry.DeadWidth : reinEndX;
 
             if (dEndDead - dStartDead > 0)
                 conf += (dEndDead - dStartDead) * wallStructure.Geometry.DeadLoad;
 
-            dStartDead = wallStructure.GeoPts.DL2Offset.X < StressFs ? StressFs : wallStructure.GeoPts.DL2Offset.X;
+            dStartDead = wallStructure.GeoPts.DL2Offset.X < failurePlaneX ? failurePlaneX : wallStructure.GeoPts.DL2Offset.X;
             dEndDead = reinEndX > (wallStructure.GeoPts.DL2Offset.X + wallStructure.Geometry.Dead2Width) ?
                wallStructure.GeoPts.DL2Offset.X + wallStructure.Geometry.Dead2Width : reinEndX;
 
@@ -579,7 +579,7 @@ namespace AnalysisLibrary
             double conf;
             double fRho;
 
-            double StressFs;
+            double failurePlaneX;
             double reinEndX;
             double dDeadStart;
             double dDeadEnd;
@@ -604,18 +604,18 @@ namespace AnalysisLibrary
 
             if (idx < wallStructure.Reinforcing.Count - 1)
             {
-                StressFs = ((wallStructure.Reinforcing[idx].ReinOrigin.Y - wallStructure.Reinforcing[idx + 1].ReinOrigin.Y) / Math.Tan(fRho)) + wallStructure.GeoPts.BottomBack.X;
+                failurePlaneX = ((wallStructure.Reinforcing[idx].ReinOrigin.Y - wallStructure.Reinforcing[idx + 1].ReinOrigin.Y) / Math.Tan(fRho)) + wallStructure.GeoPts.BottomBack.X;
             }
             else
             {
-                StressFs = (wallStructure.Reinforcing[idx].ReinOrigin.Y / Math.Tan(fRho)) + wallStructure.GeoPts.BottomBack.X;
+                failurePlaneX = (wallStructure.Reinforcing[idx].ReinOrigin.Y / Math.Tan(fRho)) + wallStructure.GeoPts.BottomBack.X;
             }
 
             reinEndX = wallStructure.Reinforcing[idx].ReinOrigin.X + wallStructure.Reinforcing[idx].Lngth;
 
             if (wallStructure.GeoPts.SlopeToe.X < wallStructure.GeoPts.CalcReinEndTop.X && wallStructure.Geometry.SlopeAngle != 0)
             {
-                dDeadStart = (StressFs - wallStructure.GeoPts.SlopeToe.X) * Math.Tan(wallStructure.Geometry.SlopeAngle);
+                dDeadStart = (failurePlaneX - wallStructure.GeoPts.SlopeToe.X) * Math.Tan(wallStructure.Geometry.SlopeAngle);
 
                 if (reinEndX < wallStructure.GeoPts.SlopeOff.X)
                 {
@@ -626,17 +626,17 @@ namespace AnalysisLibrary
                     dDeadEnd = wallStructure.GeoPts.SlopeOff.Y - wallStructure.GeoPts.SlopeToe.Y;
                 }
 
-                conf += (dDeadStart + dDeadEnd) / 2 * (reinEndX - StressFs) * wallStructure.ExternalSoil.Gamma;
+                conf += (dDeadStart + dDeadEnd) / 2 * (reinEndX - failurePlaneX) * wallStructure.ExternalSoil.Gamma;
             }
 
-            double dStartDead = wallStructure.GeoPts.DLOffset.X < StressFs ? StressFs : wallStructure.GeoPts.DLOffset.X;
+            double dStartDead = wallStructure.GeoPts.DLOffset.X < failurePlaneX ? failurePlaneX : wallStructure.GeoPts.DLOffset.X;
             double dEndDead = reinEndX > (wallStructure.GeoPts.DLOffset.X + wallStructure.Geometry.DeadWidth) ?
                wallStructure.GeoPts.DLOffset.X + wallStructure.Geometry.DeadWidth : reinEndX;
 
             if (dEndDead - dStartDead > 0)
                 conf += (dEndDead - dStartDead) * wallStructure.Geometry.DeadLoad;
 
-            dStartDead = wallStructure.GeoPts.DL2Offset.X < StressFs ? StressFs : wallStructure.GeoPts.DL2Offset.X;
+            dStartDead = wallStructure.GeoPts.DL2Offset.X < failurePlaneX ? failurePlaneX : wallStructure.GeoPts.DL2Offset.X;
             dEndDead = reinEndX > (wallStructure.GeoPts.DL2Offset.X + wallStructure.Geometry.Dead2Width) ?
                wallStructure.GeoPts.DL2Offset.X + wallStructure.Geometry.Dead2Width : reinEndX;
 
@@ -648,23 +648,23 @@ namespace AnalysisLibrary
         }
         public virtual double SetGridPastFp(int idx)
         {
-                double StressFs, LTrial, rhot;
+                double failurePlaneX, LTrial, tanRho;
 
                 // Seismic mode uses the seismic failure-plane angle FRho_S.
                 if (this.WallStructure.Seismic.SeismicOn)
-                    rhot = Math.Tan(this.WallStructure.InternalEP.FRho_S);
+                    tanRho = Math.Tan(this.WallStructure.InternalEP.FRho_S);
                 else
-                    rhot = Math.Tan(this.WallStructure.InternalEP.FRho);
+                    tanRho = Math.Tan(this.WallStructure.InternalEP.FRho);
 
                 // The length past the face uses Batter plus Tilt here, whereas GetPastFp uses
                 // Alpha.
                 LTrial = this.WallStructure.Reinforcing[idx].Lngth + this.WallStructure.Reinforcing[idx].ReinOrigin.Y * Math.Tan(this.WallStructure.Geometry.Batter + this.WallStructure.Geometry.Tilt);
-                StressFs = this.WallStructure.Reinforcing[idx].ReinOrigin.Y / rhot + this.WallStructure.GeoPts.BottomBack.X;
+                failurePlaneX = this.WallStructure.Reinforcing[idx].ReinOrigin.Y / tanRho + this.WallStructure.GeoPts.BottomBack.X;
 
             // Lengthens the layer by Increment until the length past the failure plane reaches
             // MinEmbedmentLength. Increment must be positive for the loop to end. Only layers at
             // least FixedLen long are extended.
-            if (LTE(this.WallStructure.Geometry.FixedLen, LTrial) && LTrial - StressFs < this.WallStructure.Geometry.MinEmbedmentLength)
+            if (LTE(this.WallStructure.Geometry.FixedLen, LTrial) && LTrial - failurePlaneX < this.WallStructure.Geometry.MinEmbedmentLength)
                 {
                     do
                     {
@@ -674,10 +674,10 @@ namespace AnalysisLibrary
                         // take as their starting length.
                         if (idx == this.WallStructure.Reinforcing.Count - 1)
                             this.WallStructure.ResultData.FreinLength = this.WallStructure.Reinforcing[idx].Lngth;
-                    } while (LTrial - StressFs < this.WallStructure.Geometry.MinEmbedmentLength);
+                    } while (LTrial - failurePlaneX < this.WallStructure.Geometry.MinEmbedmentLength);
                 }
 
-            return LTrial - StressFs;
+            return LTrial - failurePlaneX;
         }
     }
 }
