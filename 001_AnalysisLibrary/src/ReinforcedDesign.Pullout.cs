@@ -10,7 +10,7 @@ namespace AnalysisLibrary
         {
             // The running maximum length lives outside the layer loop, so it carries across layers
             // and also becomes FreinLength at the end.
-            double mTmax = 0;
+            double maxLength = 0;
             if (wallStructure.Seismic.SeismicOn)
             {
                 // The rho check runs once, before any layer is changed. Seismic runs test FRho_S
@@ -71,9 +71,9 @@ namespace AnalysisLibrary
                 {
                     foreach (Reinforcing item in wallStructure.Reinforcing)
                     {
-                        if (item.Lngth > mTmax)
-                            mTmax = item.Lngth;// find biggest grid length and make other grids that size, but only do it once
-                        wallStructure.Reinforcing[i].Lngth = mTmax;
+                        if (item.Lngth > maxLength)
+                            maxLength = item.Lngth;// find biggest grid length and make other grids that size, but only do it once
+                        wallStructure.Reinforcing[i].Lngth = maxLength;
                     }
 
                 }
@@ -121,7 +121,7 @@ namespace AnalysisLibrary
             if (wallStructure.CalcMode == TCalcMode.cmNewCalc &&
                 GlobalVar.Preferences.MakeGridsEqualLength) //need all to be same lenngth
             {
-                this.WallStructure.ResultData.FreinLength = mTmax;
+                this.WallStructure.ResultData.FreinLength = maxLength;
             }
             else
                 this.WallStructure.ResultData.FreinLength = wallStructure.Reinforcing[wallStructure.Reinforcing.Count - 1].Lngth;
@@ -232,8 +232,8 @@ namespace AnalysisLibrary
                             reinforcing.Tmax_Paw2 = reinforcing.Tmax_Paw1;
                             // d equals dInfluenceWidth, which is nonzero in this branch, so the
                             // division is defined.
-                            double s = WallStructure.InternalEP.FPaw3 / d * Math.Cos(WallStructure.InternalEP.ResultAngle);
-                            reinforcing.Tmax_Paw3 = reinforcing.Tmax_Paw2 + s;
+                            double waterIncrement = WallStructure.InternalEP.FPaw3 / d * Math.Cos(WallStructure.InternalEP.ResultAngle);
+                            reinforcing.Tmax_Paw3 = reinforcing.Tmax_Paw2 + waterIncrement;
                         }
                         if (reinforcing.Tmax_Paw1 < 0)
                             reinforcing.Tmax_Paw1 = 0;
@@ -317,9 +317,9 @@ namespace AnalysisLibrary
 
                             // The water increment is twice the growth from Paw2 to Paw3, spread
                             // over the influence width.
-                            double s = 2 * (WallStructure.InternalEP.FPaw3 - WallStructure.InternalEP.FPaw2) / dInfluenceWidth * Math.Cos(WallStructure.InternalEP.ResultAngle);
+                            double waterIncrement = 2 * (WallStructure.InternalEP.FPaw3 - WallStructure.InternalEP.FPaw2) / dInfluenceWidth * Math.Cos(WallStructure.InternalEP.ResultAngle);
 
-                            reinforcing.Tmax_Paw3 = reinforcing.Tmax_Paw1 + s;
+                            reinforcing.Tmax_Paw3 = reinforcing.Tmax_Paw1 + waterIncrement;
 
                         }
                         // Live, dead and uniform surcharges are zeroed in the water case.
@@ -408,31 +408,31 @@ namespace AnalysisLibrary
         {
             // this is the normal "axial" pullout
 
-            double g45 = WallStructure.ResultData.Weight[2] + WallStructure.ResultData.Weight[3] + WallStructure.ResultData.Weight[4] + WallStructure.ResultData.Weight[5] + WallStructure.ResultData.Weight[6];
+            double normal = WallStructure.ResultData.Weight[2] + WallStructure.ResultData.Weight[3] + WallStructure.ResultData.Weight[4] + WallStructure.ResultData.Weight[5] + WallStructure.ResultData.Weight[6];
 
             // multiply by sine of angle
 
             // NCMA web #703 says if it's zero them set it to zero - just a request from them don't know why they think it's necessary especially if surcharge is less than face shear
 
             double dblSlopedVert; //made up visbic to specify gridlength when there is a slope
-            double g45a;
+            double paVert;
             // With back water, the three water thrusts replace Pa.
             if (WallStructure.Geometry.Water == true && WallStructure.GeoPts.W_ElevBack.Y > 0)
-                g45a = (WallStructure.ExternalEP.FPaw1 + WallStructure.ExternalEP.FPaw2 + WallStructure.ExternalEP.FPaw3) * Math.Sin(WallStructure.ExternalEP.ResultAngle);
+                paVert = (WallStructure.ExternalEP.FPaw1 + WallStructure.ExternalEP.FPaw2 + WallStructure.ExternalEP.FPaw3) * Math.Sin(WallStructure.ExternalEP.ResultAngle);
             else
-                g45a = WallStructure.ExternalEP.FPa * Math.Sin(WallStructure.ExternalEP.ResultAngle);
-            double g45b = WallStructure.ExternalEP.FPqLL * Math.Sin(WallStructure.ExternalEP.ResultAngle);
-            double g45c = WallStructure.ExternalEP.FPqLL2 * Math.Sin(WallStructure.ExternalEP.ResultAngle);
-            double g45d = WallStructure.ExternalEP.FPqDL * Math.Sin(WallStructure.ExternalEP.ResultAngle);
-            double g45e = WallStructure.ExternalEP.FPqDL2 * Math.Sin(WallStructure.ExternalEP.ResultAngle);
-            double g45f = WallStructure.ExternalEP.FPaSUniform * Math.Sin(WallStructure.ExternalEP.ResultAngle);
+                paVert = WallStructure.ExternalEP.FPa * Math.Sin(WallStructure.ExternalEP.ResultAngle);
+            double llVert = WallStructure.ExternalEP.FPqLL * Math.Sin(WallStructure.ExternalEP.ResultAngle);
+            double ll2Vert = WallStructure.ExternalEP.FPqLL2 * Math.Sin(WallStructure.ExternalEP.ResultAngle);
+            double dlVert = WallStructure.ExternalEP.FPqDL * Math.Sin(WallStructure.ExternalEP.ResultAngle);
+            double dl2Vert = WallStructure.ExternalEP.FPqDL2 * Math.Sin(WallStructure.ExternalEP.ResultAngle);
+            double uniformVert = WallStructure.ExternalEP.FPaSUniform * Math.Sin(WallStructure.ExternalEP.ResultAngle);
 
             if(!this.Section.NCMAVerticalForceZero)
-                g45 = g45 + g45a + g45b + g45c + g45d + g45e + g45f;
+                normal = normal + paVert + llVert + ll2Vert + dlVert + dl2Vert + uniformVert;
 
             // Face weight Weight[1] is only added when ExcludeFaceShear is set.
             if (GlobalVar.Preferences.ExcludeFaceShear == true)
-                g45 = g45 + WallStructure.ResultData.Weight[1];
+                normal = normal + WallStructure.ResultData.Weight[1];
              
             //the new grid must consider slopes so add X direction according to slope 7/4/18
             dblSlopedVert = WallStructure.Geometry.DesignHt - GetDepth(WallStructure.Geometry.Ht, (double)WallStructure.Reinforcing[index].ReinOrigin.Y);
@@ -442,17 +442,17 @@ namespace AnalysisLibrary
             if (WallStructure.Geometry.DeadLoad > 0 || WallStructure.Geometry.DeadLoad2 > 0) //this is probably only build for standard dead load (see 7.28.15 change)
             {
                  //(x- x0) * (y - y0) formula that works but may be confusing (think about in terms of change in y / change in x * (change in x)
-                    double xx1 = WallStructure.GeoPts.DLOffset.X < dblGridLengthPastSlope ? WallStructure.GeoPts.DLOffset.X : dblGridLengthPastSlope;
-                    double xx2 = dblGridLengthPastSlope > WallStructure.GeoPts.DLWidth.X ? WallStructure.GeoPts.DLWidth.X : dblGridLengthPastSlope;
-                     if (xx2 - xx1 > 0)
-                         g45 = g45 + ((xx2 - xx1) * WallStructure.Geometry.DeadLoad);//fix bug of adding full wall length given grid length is shortened by load width
+                    double loadStart = WallStructure.GeoPts.DLOffset.X < dblGridLengthPastSlope ? WallStructure.GeoPts.DLOffset.X : dblGridLengthPastSlope;
+                    double loadEnd = dblGridLengthPastSlope > WallStructure.GeoPts.DLWidth.X ? WallStructure.GeoPts.DLWidth.X : dblGridLengthPastSlope;
+                     if (loadEnd - loadStart > 0)
+                         normal = normal + ((loadEnd - loadStart) * WallStructure.Geometry.DeadLoad);//fix bug of adding full wall length given grid length is shortened by load width
                                                                                        // if there is a second dead load area, add it here.
-                        xx1 = WallStructure.GeoPts.DL2Offset.X < dblGridLengthPastSlope ? WallStructure.GeoPts.DL2Offset.X : dblGridLengthPastSlope;
-                        xx2 = dblGridLengthPastSlope > WallStructure.GeoPts.DL2Width.X ? WallStructure.GeoPts.DL2Width.X : dblGridLengthPastSlope;
-                        if (xx2 - xx1 > 0)
-                            g45 = g45 + ((xx2 - xx1) * WallStructure.Geometry.DeadLoad2);//fix bug of adding full wall length given grid length is shortened by load width
+                        loadStart = WallStructure.GeoPts.DL2Offset.X < dblGridLengthPastSlope ? WallStructure.GeoPts.DL2Offset.X : dblGridLengthPastSlope;
+                        loadEnd = dblGridLengthPastSlope > WallStructure.GeoPts.DL2Width.X ? WallStructure.GeoPts.DL2Width.X : dblGridLengthPastSlope;
+                        if (loadEnd - loadStart > 0)
+                            normal = normal + ((loadEnd - loadStart) * WallStructure.Geometry.DeadLoad2);//fix bug of adding full wall length given grid length is shortened by load width
             }
-            return g45;
+            return normal;
         }
 
         /// <summary>
