@@ -163,7 +163,6 @@ namespace AnalysisLibrary
 
             double dLH = 0; //depth of the local height
             double dInfluenceWidth = 0;
-            double d = 0;
 
             // SETUP WATER FIRST AS LATER WATER IMPACTS OTHER FACTORS
             if (WallStructure.Geometry.Water && WallStructure.GeoPts.W_ElevBack.Y > 0)
@@ -181,12 +180,10 @@ namespace AnalysisLibrary
                 if (Routines.Routines.GT(dLH, WallStructure.InternalEP.FLocalHeight))  //ok to use GT because local heigh is not cumulative
                 {
                     dInfluenceWidth = 0;
-                    d = 0;
                 }
                 else
                 {
                     dInfluenceWidth = WallStructure.InternalEP.FLocalHeight - dLH;
-                    d = dInfluenceWidth;
 
                 }//else
             }
@@ -196,7 +193,6 @@ namespace AnalysisLibrary
             if (seismic == false)
             {
                 // This is where the gridpressure can change between the two static calcs 
-                double localSlope = WallStructure.InternalEP.FindSlopeIntercept(WallStructure, WallStructure.InternalEP.FRho, true).X;  //localslope set in CalcExtLocalHeight
                 // The sign of the summed pressure per local height chooses the branch. Pa is
                 // counted twice here to match the 2*Pa used for Tmax_Pa.
                 if ((2 * WallStructure.InternalEP.FPa + WallStructure.InternalEP.FPqLL + WallStructure.InternalEP.FPqLL2 + WallStructure.InternalEP.FPqDL + WallStructure.InternalEP.FPqDL2 + WallStructure.InternalEP.FPaSUniform - WallStructure.InternalEP.FPaC) / WallStructure.InternalEP.FLocalHeight > 0)
@@ -230,9 +226,8 @@ namespace AnalysisLibrary
                         {
                             reinforcing.Tmax_Paw1 = 2 * WallStructure.InternalEP.FPa / WallStructure.InternalEP.FLocalHeight * Math.Cos(WallStructure.InternalEP.ResultAngle);
                             reinforcing.Tmax_Paw2 = reinforcing.Tmax_Paw1;
-                            // d equals dInfluenceWidth, which is nonzero in this branch, so the
-                            // division is defined.
-                            double waterIncrement = WallStructure.InternalEP.FPaw3 / d * Math.Cos(WallStructure.InternalEP.ResultAngle);
+                            // dInfluenceWidth is nonzero in this branch, so the division is defined.
+                            double waterIncrement = WallStructure.InternalEP.FPaw3 / dInfluenceWidth * Math.Cos(WallStructure.InternalEP.ResultAngle);
                             reinforcing.Tmax_Paw3 = reinforcing.Tmax_Paw2 + waterIncrement;
                         }
                         if (reinforcing.Tmax_Paw1 < 0)
