@@ -12,11 +12,11 @@ namespace AnalysisLibrary
         /// <returns>Returns True after analysis if the design meets sliding requirements, or False if the design does not meet the safety factor</returns>
         public virtual bool CalcSlidingRein()
         {
-            double FR, temp;
+            double resistingForce, minSlidingFs;
             if (Section.WallStructure.Reinforcing.Count != 0)
             {
-                double pae, pa;
-                double sumpaw = 0;
+                double drivingForce, pa;
+                double waterThrust = 0;
                 // Reactions are first taken from elevation 0 using the top layer's length, before
                 // any per-layer evaluation.
                 CalcReactions(0, Section.WallStructure.Reinforcing[Section.WallStructure.Reinforcing.Count - 1].Lngth);
@@ -44,41 +44,41 @@ namespace AnalysisLibrary
 
                         CalcReactions(Section.WallStructure.Reinforcing[i].ReinOrigin.Y, Section.WallStructure.Reinforcing[i].Lngth);
 
-                        double pr, pp;
-                        double normal, ps;
+                        double liveLoadThrust, liveLoad2Thrust;
+                        double normal, deadLoadThrust;
 
                         normal = GetNormal(i);
                         // Resisting force is normal * tan(phi) * (Rc * Cd + 1 - Rc); with normal
                         // 100, tan(phi) 0.6, Rc 0.8 and Cd 0.9 that gives 100 * 0.6 * 0.92 = 55.2.
-                        FR = ((Section.WallStructure.Reinforcing[i].Rc * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi)) * Section.WallStructure.Reinforcing[i].Cd) + ((1 - Section.WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi));
+                        resistingForce = ((Section.WallStructure.Reinforcing[i].Rc * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi)) * Section.WallStructure.Reinforcing[i].Cd) + ((1 - Section.WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi));
                         // exclude face shear: don't include face shear for any layer except the bottom.
                         if (!GlobalVar.Preferences.ExcludeFaceShear || i == 0)
-                            FR = FR + Math.Min(GetShear(i), GetBaseShear());
+                            resistingForce = resistingForce + Math.Min(GetShear(i), GetBaseShear());
 
 
-                        FR = FR + Section.WallStructure.ExternalEP.FPwr;  //add residual water pressure
+                        resistingForce = resistingForce + Section.WallStructure.ExternalEP.FPwr;  //add residual water pressure
 
                         if (Section.WallStructure.Geometry.Water && Section.WallStructure.GeoPts.W_ElevBack.Y >= 0)
                         {
                             pa = (Section.WallStructure.ExternalEP.FPaw1 + Section.WallStructure.ExternalEP.FPaw2 + Section.WallStructure.ExternalEP.FPaw3) * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                            sumpaw = Section.WallStructure.ExternalEP.FPwd + Section.WallStructure.ExternalEP.FPwr;
+                            waterThrust = Section.WallStructure.ExternalEP.FPwd + Section.WallStructure.ExternalEP.FPwr;
                         }
                         else
                         {
                             pa = Section.WallStructure.ExternalEP.FPa * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
                         }
 
-                        pr = Section.WallStructure.ExternalEP.FPqLL * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                        pp = Section.WallStructure.ExternalEP.FPqLL2 * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                        ps = Section.WallStructure.ExternalEP.FPqDL * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                        double pss = Section.WallStructure.ExternalEP.FPqDL2 * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                        double pam = Section.WallStructure.ExternalEP.FPaC * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                        double pu = Section.WallStructure.ExternalEP.FPaSUniform * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                        liveLoadThrust = Section.WallStructure.ExternalEP.FPqLL * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                        liveLoad2Thrust = Section.WallStructure.ExternalEP.FPqLL2 * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                        deadLoadThrust = Section.WallStructure.ExternalEP.FPqDL * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                        double deadLoad2Thrust = Section.WallStructure.ExternalEP.FPqDL2 * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                        double cohesionThrust = Section.WallStructure.ExternalEP.FPaC * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                        double uniformThrust = Section.WallStructure.ExternalEP.FPaSUniform * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
 
-                        pae = pa + pr + pp + ps + pss - pam + pu + sumpaw;
+                        drivingForce = pa + liveLoadThrust + liveLoad2Thrust + deadLoadThrust + deadLoad2Thrust - cohesionThrust + uniformThrust + waterThrust;
 
-                        Section.WallStructure.Reinforcing[i].FRresisting = FR;
-                        Section.WallStructure.Reinforcing[i].OFoS.SlidingRein = FR / pae;
+                        Section.WallStructure.Reinforcing[i].FRresisting = resistingForce;
+                        Section.WallStructure.Reinforcing[i].OFoS.SlidingRein = resistingForce / drivingForce;
                         // A negative ratio, from a negative driving or resisting force, is stored
                         // as 1000 so it can never be taken as the governing minimum.
                         if (Section.WallStructure.Reinforcing[i].OFoS.SlidingRein < 0)
@@ -87,15 +87,15 @@ namespace AnalysisLibrary
 
                         if (Routines.Routines.LTE(Section.WallStructure.Geometry.FixedLen,0) && Section.WallStructure.CalcMode == TCalcMode.cmNewCalc)
                         {
-                            // The bottom layer (i == 0) is never lengthened here, and pae must be
+                            // The bottom layer (i == 0) is never lengthened here, and drivingForce must be
                             // positive so the ratio is meaningful and the loop can end.
-                            if (pae > 0 && i > 0)
+                            if (drivingForce > 0 && i > 0)
                             {
-                                // Lengthening repeats until FR / pae reaches the required sliding
+                                // Lengthening repeats until resistingForce / drivingForce reaches the required sliding
                                 // factor. Besides that, the only exit is the return below, so each
                                 // pass must re-read reactions, normal and pressures for the new
                                 // length.
-                                while ((FR / pae < Section.WallStructure.IFoS.Sliding))
+                                while ((resistingForce / drivingForce < Section.WallStructure.IFoS.Sliding))
                                 {
                                     Section.WallStructure.Reinforcing[i].Lngth = Section.WallStructure.Reinforcing[i].Lngth + WallStructure.Geometry.Increment;
                                     LengthenReinforcing(i, Section.WallStructure.Geometry.Increment);
@@ -109,29 +109,29 @@ namespace AnalysisLibrary
                                     CalcReactions(Section.WallStructure.Reinforcing[i].ReinOrigin.Y, Section.WallStructure.Reinforcing[i].Lngth);
 
                                     normal = GetNormal(i);
-                                    FR = ((Section.WallStructure.Reinforcing[i].Rc * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi)) * Section.WallStructure.Reinforcing[i].Cd) + ((1 - Section.WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi));
+                                    resistingForce = ((Section.WallStructure.Reinforcing[i].Rc * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi)) * Section.WallStructure.Reinforcing[i].Cd) + ((1 - Section.WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi));
                                     // exclude face shear: don't include face shear for any layer except the bottom.
                                     if (!GlobalVar.Preferences.ExcludeFaceShear || i == 0)
-                                        FR += GetShear(i);
+                                        resistingForce += GetShear(i);
 
                                     if (Section.WallStructure.Geometry.Water && Section.WallStructure.GeoPts.W_ElevBack.Y >= 0)
                                     {
                                         pa = (Section.WallStructure.ExternalEP.FPaw1 + Section.WallStructure.ExternalEP.FPaw2 + Section.WallStructure.ExternalEP.FPaw3) * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                                        sumpaw = Section.WallStructure.ExternalEP.FPwd - Section.WallStructure.ExternalEP.FPwr;
+                                        waterThrust = Section.WallStructure.ExternalEP.FPwd - Section.WallStructure.ExternalEP.FPwr;
                                     }
                                     else
                                     {
                                         pa = Section.WallStructure.ExternalEP.FPa * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
                                     }
 
-                                    pr = Section.WallStructure.ExternalEP.FPqLL * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                                    pp = Section.WallStructure.ExternalEP.FPqLL2 * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                                    ps = Section.WallStructure.ExternalEP.FPqDL * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                                    pss = Section.WallStructure.ExternalEP.FPqDL2 * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                                    pam = Section.WallStructure.ExternalEP.FPaC * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                                    pu = Section.WallStructure.ExternalEP.FPaSUniform * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                                    liveLoadThrust = Section.WallStructure.ExternalEP.FPqLL * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                                    liveLoad2Thrust = Section.WallStructure.ExternalEP.FPqLL2 * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                                    deadLoadThrust = Section.WallStructure.ExternalEP.FPqDL * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                                    deadLoad2Thrust = Section.WallStructure.ExternalEP.FPqDL2 * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                                    cohesionThrust = Section.WallStructure.ExternalEP.FPaC * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                                    uniformThrust = Section.WallStructure.ExternalEP.FPaSUniform * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
 
-                                    pae = pa + pr + pp + ps + pss - pam + pu + sumpaw;
+                                    drivingForce = pa + liveLoadThrust + liveLoad2Thrust + deadLoadThrust + deadLoad2Thrust - cohesionThrust + uniformThrust + waterThrust;
                                 }
                             }
                         }
@@ -140,54 +140,54 @@ namespace AnalysisLibrary
                         // above changed the reactions, and these values are the ones stored with
                         // the layer.
                         normal = GetNormal(i);
-                        FR = ((Section.WallStructure.Reinforcing[i].Rc * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi)) * Section.WallStructure.Reinforcing[i].Cd) + ((1 - Section.WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi));
+                        resistingForce = ((Section.WallStructure.Reinforcing[i].Rc * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi)) * Section.WallStructure.Reinforcing[i].Cd) + ((1 - Section.WallStructure.Reinforcing[i].Rc) * normal * Math.Tan(Section.WallStructure.InternalSoil.Phi));
 
                         if (Section.WallStructure.Geometry.Water && Section.WallStructure.GeoPts.W_ElevBack.Y >= 0)
                         {
                             pa = (Section.WallStructure.ExternalEP.FPaw1 + Section.WallStructure.ExternalEP.FPaw2 + Section.WallStructure.ExternalEP.FPaw3) * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                            sumpaw = Section.WallStructure.ExternalEP.FPwd + Section.WallStructure.ExternalEP.FPwr;
+                            waterThrust = Section.WallStructure.ExternalEP.FPwd + Section.WallStructure.ExternalEP.FPwr;
                         }
                         else
                         {
                             pa = Section.WallStructure.ExternalEP.FPa * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
                         }
 
-                        pr = Section.WallStructure.ExternalEP.FPqLL * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                        pp = Section.WallStructure.ExternalEP.FPqLL2 * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                        ps = Section.WallStructure.ExternalEP.FPqDL * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                        pss = Section.WallStructure.ExternalEP.FPqDL2 * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                        pam = Section.WallStructure.ExternalEP.FPaC * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                        pu = Section.WallStructure.ExternalEP.FPaSUniform * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                        liveLoadThrust = Section.WallStructure.ExternalEP.FPqLL * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                        liveLoad2Thrust = Section.WallStructure.ExternalEP.FPqLL2 * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                        deadLoadThrust = Section.WallStructure.ExternalEP.FPqDL * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                        deadLoad2Thrust = Section.WallStructure.ExternalEP.FPqDL2 * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                        cohesionThrust = Section.WallStructure.ExternalEP.FPaC * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                        uniformThrust = Section.WallStructure.ExternalEP.FPaSUniform * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
 
-                        pae = pa + pr + pp + ps + pss - pam + pu + sumpaw;
+                        drivingForce = pa + liveLoadThrust + liveLoad2Thrust + deadLoadThrust + deadLoad2Thrust - cohesionThrust + uniformThrust + waterThrust;
 
                         // extra data for the reinforcing results
                         Section.WallStructure.Reinforcing[i].PaExt = pa;
-                        Section.WallStructure.Reinforcing[i].PqExt = pr;
-                        Section.WallStructure.Reinforcing[i].Pq2Ext = pp;
-                        Section.WallStructure.Reinforcing[i].PqdExt = ps;
-                        Section.WallStructure.Reinforcing[i].Pqd2Ext = pss;
-                        Section.WallStructure.Reinforcing[i].PacExt = pam;
-                        Section.WallStructure.Reinforcing[i].PqUniformExt = pu;
-                        Section.WallStructure.Reinforcing[i].FDriving = pae;
+                        Section.WallStructure.Reinforcing[i].PqExt = liveLoadThrust;
+                        Section.WallStructure.Reinforcing[i].Pq2Ext = liveLoad2Thrust;
+                        Section.WallStructure.Reinforcing[i].PqdExt = deadLoadThrust;
+                        Section.WallStructure.Reinforcing[i].Pqd2Ext = deadLoad2Thrust;
+                        Section.WallStructure.Reinforcing[i].PacExt = cohesionThrust;
+                        Section.WallStructure.Reinforcing[i].PqUniformExt = uniformThrust;
+                        Section.WallStructure.Reinforcing[i].FDriving = drivingForce;
                         Section.WallStructure.Reinforcing[i].FaceShear = GetShear(i);
                         Section.WallStructure.Reinforcing[i].NormalSliding = normal;
                         Section.WallStructure.Reinforcing[i].DepthExternal = WallStructure.ExternalEP.DepthExternal;
                         // exclude face shear: don't include face shear for any layer except the bottom.
                         if (!GlobalVar.Preferences.ExcludeFaceShear || i == 0)
-                            FR = FR + Math.Min(GetShear(i), GetBaseShear());
+                            resistingForce = resistingForce + Math.Min(GetShear(i), GetBaseShear());
 
-                        Section.WallStructure.Reinforcing[i].FRresisting = FR;
-                        Section.WallStructure.Reinforcing[i].OFoS.SlidingRein = FR / pae;
+                        Section.WallStructure.Reinforcing[i].FRresisting = resistingForce;
+                        Section.WallStructure.Reinforcing[i].OFoS.SlidingRein = resistingForce / drivingForce;
                         if (Section.WallStructure.Reinforcing[i].OFoS.SlidingRein < 0)
                             Section.WallStructure.Reinforcing[i].OFoS.SlidingRein = 1000;
 
                         if (Section.WallStructure.Seismic.SeismicOn)
                         {
-                            pae = pae + Section.WallStructure.ExternalEP.FPae * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
+                            drivingForce = drivingForce + Section.WallStructure.ExternalEP.FPae * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
                             // The seismic ratio uses the same resisting force with the seismic
                             // thrust component added to the driving side.
-                            Section.WallStructure.Reinforcing[i].SeisOFoS.SlidingRein = (FR) / pae;
+                            Section.WallStructure.Reinforcing[i].SeisOFoS.SlidingRein = (resistingForce) / drivingForce;
                             if (Section.WallStructure.Reinforcing[i].SeisOFoS.SlidingRein < 0)
                                 Section.WallStructure.Reinforcing[i].SeisOFoS.SlidingRein = 1000;
                         }
@@ -198,19 +198,19 @@ namespace AnalysisLibrary
 
             // With no reinforcing layers the minimum stays at 1000, so a free standing wall always
             // passes this check.
-            temp = 1000; //start with a high number
+            minSlidingFs = 1000; //start with a high number
 
             foreach (Reinforcing reinforcing in Section.WallStructure.Reinforcing)    //find the lowest sliding fs
             {
-                if (reinforcing.OFoS.SlidingRein < temp)
+                if (reinforcing.OFoS.SlidingRein < minSlidingFs)
                 {
-                    temp = reinforcing.OFoS.SlidingRein;
+                    minSlidingFs = reinforcing.OFoS.SlidingRein;
                 }
             }
 
             // The design passes only if the weakest non-intermediate layer meets the required
             // sliding factor.
-            return (temp >= Section.WallStructure.IFoS.Sliding);
+            return (minSlidingFs >= Section.WallStructure.IFoS.Sliding);
         }
 
         /// <summary>
@@ -290,26 +290,26 @@ namespace AnalysisLibrary
         {
             for (int i = 0; i < Section.WallStructure.Reinforcing.Count; i++)
             {
-                double FR = GetShear(i);
+                double shearCapacity = GetShear(i);
 
-                double FaceShear;
+                double shearDemand;
                 if (i == 0)
                 {
                     // Face shear is half the layer's maximum tension per unit of vertical section,
                     // resolved horizontally.
-                    FaceShear = Section.WallStructure.Reinforcing[i].Tmax / Section.WallStructure.Reinforcing[i].VertSection * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle) / 2;
+                    shearDemand = Section.WallStructure.Reinforcing[i].Tmax / Section.WallStructure.Reinforcing[i].VertSection * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle) / 2;
                 }
                 else
                 {
                     if (Section.WallStructure.Reinforcing[i].VertSection > 0)
-                        FaceShear = Section.WallStructure.Reinforcing[i].Tmax / Section.WallStructure.Reinforcing[i].VertSection * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle) / 2;
+                        shearDemand = Section.WallStructure.Reinforcing[i].Tmax / Section.WallStructure.Reinforcing[i].VertSection * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle) / 2;
                     else
-                        FaceShear = -1;
+                        shearDemand = -1;
                 }
 
                 // Each pass overwrites the wall's shear factor, so after the loop it holds the
                 // value of the top layer.
-                Section.WallStructure.OFoS.Shear = FR / FaceShear;
+                Section.WallStructure.OFoS.Shear = shearCapacity / shearDemand;
             }
         }
 
@@ -356,13 +356,13 @@ namespace AnalysisLibrary
 
                             // This is half the vertical distance between this layer's origin and
                             // the origin of the layer below.
-                            double pa_tri = (Section.WallStructure.Reinforcing[i - 1].ReinOrigin.Y - Section.WallStructure.Reinforcing[i].ReinOrigin.Y) / 2;
+                            double halfSpacing = (Section.WallStructure.Reinforcing[i - 1].ReinOrigin.Y - Section.WallStructure.Reinforcing[i].ReinOrigin.Y) / 2;
 
-                            double sr_square = t_ave * (pa_tri) * (pa_tri) / 2;
-                            double sr_tri = (Section.WallStructure.Reinforcing[i].Tmax / Section.WallStructure.Reinforcing[i].VertSection - t_ave) / 2 * pa_tri / 3;
+                            double sr_square = t_ave * (halfSpacing) * (halfSpacing) / 2;
+                            double sr_tri = (Section.WallStructure.Reinforcing[i].Tmax / Section.WallStructure.Reinforcing[i].VertSection - t_ave) / 2 * halfSpacing / 3;
                             Mdr = sr_square + sr_tri;
 
-                            faceresist = GetResistForce(i, Routines.Routines.GetBlockDepth() - pa_tri) * 2 / 3 * Routines.Routines.GetBlockDepth() + Section.WallStructure.Reinforcing[i].VertSection / 2 * Routines.Routines.GetBlockDensity() * Routines.Routines.GetBlockDepth() * (Routines.Routines.GetBlockDepth() / 2 + Section.WallStructure.Reinforcing[i].VertSection / 2 * Math.Tan(Section.WallStructure.Geometry.Batter + Section.WallStructure.Geometry.Tilt)) + Section.WallStructure.Reinforcing[i].Tmax / Section.WallStructure.Reinforcing[i].VertSection * Math.Sin(Section.WallStructure.InternalEP.ResultAngle) * Routines.Routines.GetBlockDepth();
+                            faceresist = GetResistForce(i, Routines.Routines.GetBlockDepth() - halfSpacing) * 2 / 3 * Routines.Routines.GetBlockDepth() + Section.WallStructure.Reinforcing[i].VertSection / 2 * Routines.Routines.GetBlockDensity() * Routines.Routines.GetBlockDepth() * (Routines.Routines.GetBlockDepth() / 2 + Section.WallStructure.Reinforcing[i].VertSection / 2 * Math.Tan(Section.WallStructure.Geometry.Batter + Section.WallStructure.Geometry.Tilt)) + Section.WallStructure.Reinforcing[i].Tmax / Section.WallStructure.Reinforcing[i].VertSection * Math.Sin(Section.WallStructure.InternalEP.ResultAngle) * Routines.Routines.GetBlockDepth();
                         }
                     }
 
@@ -442,13 +442,13 @@ namespace AnalysisLibrary
         /// </summary>
         public virtual void SetSeismicSlidingLength()
         {
-            double staticLength = WallStructure.ResultData.FreinLength;
+            double trialLength = WallStructure.ResultData.FreinLength;
             // The seismic sliding factor only has to reach 0.75 of the required seismic value.
             // Each pass reruns the whole reaction, weight, force and sum chain in this order,
             // because each step reads the previous step's results.
             while (Section.WallStructure.seisOFoS.Sliding < 0.75 * Section.WallStructure.seisIFoS.Sliding)
             {
-                CalcReactions(Section.WallStructure.Geometry.DesignHt, staticLength);
+                CalcReactions(Section.WallStructure.Geometry.DesignHt, trialLength);
                 CalcWeights();
                 CalcVerticals();
                 CalcHorizontals();
@@ -458,13 +458,13 @@ namespace AnalysisLibrary
                 CalcSeismicExt();
                 if (Section.WallStructure.seisOFoS.Sliding < 0.75 * Section.WallStructure.seisIFoS.Sliding)
                 {
-                    staticLength += Section.WallStructure.Geometry.Increment;
+                    trialLength += Section.WallStructure.Geometry.Increment;
                 }
                 else
                 {
                     // The global length is written back only once the requirement is met; failing
                     // passes just grow the local length.
-                    WallStructure.ResultData.FreinLength = staticLength;
+                    WallStructure.ResultData.FreinLength = trialLength;
                 }
             }
         }
@@ -558,10 +558,10 @@ namespace AnalysisLibrary
 
                     // The connection factor is connection capacity over the maximum tension at the
                     // connection, and the lowest over all layers is kept.
-                    double t = WallStructure.Reinforcing[i].Conn / WallStructure.Reinforcing[i].Tmax_cn;
-                    if (t < WallStructure.OFoS.ConnPeak)
+                    double connFs = WallStructure.Reinforcing[i].Conn / WallStructure.Reinforcing[i].Tmax_cn;
+                    if (connFs < WallStructure.OFoS.ConnPeak)
                     {
-                        WallStructure.OFoS.ConnPeak = t;
+                        WallStructure.OFoS.ConnPeak = connFs;
                     }
                 }
             }
