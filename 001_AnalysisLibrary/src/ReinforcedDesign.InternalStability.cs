@@ -424,9 +424,6 @@ namespace AnalysisLibrary
         /// </summary>
         public virtual void CalcSeismicInt()
         {
-            double r = Section.WallStructure.InternalSoil.Gamma;
-            double t = Math.Pow(Section.WallStructure.Geometry.DesignHt, 2);
-            double PAE = Section.WallStructure.InternalEP.FD_Kae;
         }
 
         /// <summary>
