@@ -107,7 +107,7 @@ namespace AnalysisLibrary
                     double snappedLayerY = Util.ConvertUnits_in_ft(GlobalVar.Project.WallData[0].ReferenceElevation) + LayerLevel * WMaxSpacing - Util.ConvertUnits_in_ft(Section.WallStructure.Geometry.BaseElevation);
                     // If the snapped height is more than one block above o, the layer is moved
                     // down one spacing so it does not sit above the computed start.
-                    if (snappedLayerY - o - BlockHt > 0.001)
+                    if (snappedLayerY - o - BlockHt > GlobalVar.Tolerance)
                         o = snappedLayerY - WMaxSpacing;
                     else
                         o = snappedLayerY;

@@ -239,7 +239,7 @@ namespace AnalysisLibrary
 
             // Near-zero shear (under 0.001) is reported as -1 unless ReturnValueBaskets asks for
             // the raw value.
-            if (Routines.Routines.ReturnValueBaskets() || Math.Abs(Shear) >= 0.001)
+            if (Routines.Routines.ReturnValueBaskets() || Math.Abs(Shear) >= GlobalVar.Tolerance)
             {
                 return Shear;
             }
@@ -401,7 +401,7 @@ namespace AnalysisLibrary
         {
             // For a practically flat slope (under 0.001 rad) the mechanical height is the design
             // height.
-            if (Math.Abs(Section.WallStructure.Geometry.SlopeAngle) < .001)
+            if (Math.Abs(Section.WallStructure.Geometry.SlopeAngle) < GlobalVar.Tolerance)
             {
                 return Section.WallStructure.Geometry.DesignHt;
             }
