@@ -356,34 +356,34 @@ namespace AnalysisLibrary
         public void ReplaceBlock(BlockRec block1, BlockRec block2, PointF pty, Section section)
         {
             float dx = 0;
-            // gblock starts at Count so no block is shifted until a match is found.
-            int gblock = Blocks.Count;
-            var flag = false;
+            // replacedIndex starts at Count so no block is shifted until a match is found.
+            int replacedIndex = Blocks.Count;
+            var replaced = false;
             for (var a = 0; a < Blocks.Count; a++)
             {
                 if (Blocks[a].Blktype != null)
                 {
-                    if (Blocks[a].Blktype == block1.Blktype && !flag)
+                    if (Blocks[a].Blktype == block1.Blktype && !replaced)
                     {
                         // block2 is changed in place: it takes the origin of the block it replaces
                         // before being copied.
                         block2.BlockOrigin = Blocks[a].BlockOrigin;
                         Blocks[a] = new BlockRec(block2);
                         dx = (float)(Blocks[a].BlockOrigin.X + Blocks[a].Depth_M);
-                        gblock = a;
-                        flag = true;
+                        replacedIndex = a;
+                        replaced = true;
                     }
                 }
-                else if (Blocks[a].LongName == block1.LongName && !flag)
+                else if (Blocks[a].LongName == block1.LongName && !replaced)
                 {
                     block2.BlockOrigin = Blocks[a].BlockOrigin;
                     Blocks[a] = new BlockRec(block2);
                     dx = (float)(Blocks[a].BlockOrigin.X + Blocks[a].Depth_M);
-                    gblock = a;
-                    flag = true;
+                    replacedIndex = a;
+                    replaced = true;
                 }
 
-                if (a <= gblock)
+                if (a <= replacedIndex)
                 {
                     continue;
                 }
@@ -429,12 +429,12 @@ namespace AnalysisLibrary
             WallStructure vwall)
         {
             float dx = 0;
-            var flag = false;
+            var replaced = false;
             for (var a = 0; a < Blocks.Count; a++)
             {
                 if (Blocks[a].Blktype != null)
                 {
-                    if (Blocks[a].Blktype != trple.Blktype || flag)
+                    if (Blocks[a].Blktype != trple.Blktype || replaced)
                     {
                         continue;
                     }
@@ -443,11 +443,11 @@ namespace AnalysisLibrary
                     Blocks[a] = new BlockRec(ultra);
                     dx = (float)(Blocks[a].BlockOrigin.X + Blocks[a].Depth_M);
                     a = Blocks.Count;
-                    flag = true;
+                    replaced = true;
                 }
                 else
                 {
-                    if (Blocks[a].LongName != trple.LongName || flag)
+                    if (Blocks[a].LongName != trple.LongName || replaced)
                     {
                         continue;
                     }
@@ -456,7 +456,7 @@ namespace AnalysisLibrary
                     Blocks[a] = new BlockRec(ultra);
                     dx = (float)(Blocks[a].BlockOrigin.X + Blocks[a].Depth_M);
                     a = Blocks.Count;
-                    flag = true;
+                    replaced = true;
                 }
             }
 
@@ -634,12 +634,12 @@ namespace AnalysisLibrary
             }
 
             a = 0;
-            double ln = 0;
+            double densityDepthSum = 0;
             double dx = 0;
             for (var b = 0; b < Blocks.Count; b++)
             {
                 a += Blocks[b].Depth_M;
-                ln += Blocks[b].Density_M * Blocks[b].Depth_M;
+                densityDepthSum += Blocks[b].Density_M * Blocks[b].Depth_M;
                 if (b == 0)
                 {
                     Blocks[0].BlockOrigin = new PointF(wall.WallRows[row].BlockOrigin.X,
@@ -654,7 +654,7 @@ namespace AnalysisLibrary
                 dx = a;
             }
 
-            Density_M = ln / a;
+            Density_M = densityDepthSum / a;
             Length = a;
             CenterOfGravity_M = Length / 2.0;
         }
@@ -705,14 +705,14 @@ namespace AnalysisLibrary
             }
 
             double dx = 0;
-            double ln = 0;
+            double densityDepthSum = 0;
             for (var r = 0; r < Blocks.Count; r++)
             {
-                ln += Blocks[r].Density_M * Blocks[r].Depth_M;
+                densityDepthSum += Blocks[r].Density_M * Blocks[r].Depth_M;
                 dx += Blocks[r].Depth_M;
             }
 
-            Density_M = ln / dx;
+            Density_M = densityDepthSum / dx;
             Length = dx;
             CenterOfGravity_M = Length / 2.0;
         }
