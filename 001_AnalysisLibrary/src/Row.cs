@@ -307,7 +307,6 @@ namespace AnalysisLibrary
         public void CopyRow(Row source)
         {
             RowID = source.RowID;
-            var blockNames = "";
             for (var bl = 0; bl < source.Blocks.Count; bl++)
             {
                 if (Blocks.Count < source.Blocks.Count)
@@ -316,7 +315,6 @@ namespace AnalysisLibrary
                 }
 
                 Blocks[bl] = source.Blocks[bl];
-                blockNames += bl != source.Blocks.Count - 1 ? Blocks[bl].BlockName + "-" : Blocks[bl].BlockName;
             }
 
 
@@ -615,12 +613,6 @@ namespace AnalysisLibrary
         /// </summary>
         public void AddBlocks(int row, BlockRec block1, PointF pty, WallStructure wall)
         {
-            double a = 0;
-            for (var j = 0; j < wall.WallRows[row].Blocks.Count; j++)
-            {
-                a += wall.WallRows[row].Blocks[j].Depth_M;
-            }
-
             Blocks.Add(new BlockRec(block1));
             if (block1.Blktype == "F0")
             {
@@ -633,7 +625,7 @@ namespace AnalysisLibrary
                 Blocks = nblocks;
             }
 
-            a = 0;
+            double a = 0;
             double densityDepthSum = 0;
             double dx = 0;
             for (var b = 0; b < Blocks.Count; b++)
