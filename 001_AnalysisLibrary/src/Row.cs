@@ -459,7 +459,7 @@ namespace AnalysisLibrary
             }
 
             AddBlocks(row, dble,
-                new PointF((float)dx,
+                new PointF(dx,
                     (float)(pty.Y - Blocks[0].Depth_M * Math.Sin(vwall.Geometry.Alpha - (Math.PI / 2.0)))), vwall);
             // Blocks[1] is repositioned after the add, so the row must end up with at least two
             // blocks.
@@ -660,7 +660,7 @@ namespace AnalysisLibrary
             vblock1.BlockOrigin = vpty;
             Blocks.Add(vblock1);
             var dx = (float)(vpty.X + vblock1.Depth_M);
-            vblock2.BlockOrigin = new PointF(dx, (float)vpty.Y);
+            vblock2.BlockOrigin = new PointF(dx, vpty.Y);
             Blocks.Add(vblock2);
             Length = Length + vblock1.Depth_M + vblock2.Depth_M;
             Density_M = 0;
