@@ -215,8 +215,8 @@ namespace AnalysisLibrary
 
       for (var i = 0; i < count; i++)
       {
-        designMethodString = items.GetValue("BlockList_" + i, "");
-        BlockList.Add(designMethodString);
+        var blockName = items.GetValue("BlockList_" + i, "");
+        BlockList.Add(blockName);
       }
 
       BlockWidth = items.GetValue("BlockWidth", 1);
@@ -243,10 +243,10 @@ namespace AnalysisLibrary
       MnDOTDesign = items.GetValue("MnDOTDesign", false);
       Coulomb = items.GetValue("Coulomb", true);
       Boussinesq = items.GetValue("Boussinesq", false);
-      designMethodString = items.GetEnumValue("UnitCapType", TUnitCapType.ucsNone.ToString());
+      var unitCapTypeName = items.GetEnumValue("UnitCapType", TUnitCapType.ucsNone.ToString());
       // Enum.Parse throws if the stored name is not a TUnitCapType member, so removing or renaming
       // a member makes older files fail to load.
-      UnitCapType = (TUnitCapType)Enum.Parse(typeof(TUnitCapType), designMethodString);
+      UnitCapType = (TUnitCapType)Enum.Parse(typeof(TUnitCapType), unitCapTypeName);
     }
         public virtual void SaveObjectData(cSaveItems items)
         {
