@@ -230,8 +230,8 @@ namespace AnalysisLibrary
             // These are the same two densities expressed in each unit system: 135 pcf is about
             // 21.2 kN/m³ and 120 pcf is about 18.85 kN/m³. They are used only when the defaults
             // file has no entry for the key being read.
-            double foundationSoilMetricGamma = Util.EngUnits ? 135 : 21.2;
-            double externalSoilMetricGamma = Util.EngUnits ? 120 : 18.85;
+            double heavyDefaultGamma = Util.EngUnits ? 135 : 21.2;
+            double defaultGamma = Util.EngUnits ? 120 : 18.85;
 
             // This check comes after the defaults file is opened, so that file is opened even for
             // a null zone. Neither a null zone nor a zone name with no matching case changes soil.
@@ -255,7 +255,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "internalSoilsGamma", externalSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "internalSoilsGamma", defaultGamma.ToString()));
                     //
                     //Restore the value of internalSoil VoidRatio from the defaults file
                     //
@@ -292,7 +292,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "externalSoilsGamma", externalSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "externalSoilsGamma", defaultGamma.ToString()));
                     //
                     //Restore the value of externalSoil VoidRatio from the defaults file
                     //
@@ -322,7 +322,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "foundationSoilsGamma", externalSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "foundationSoilsGamma", defaultGamma.ToString()));
                     //
                     //Restore the value of foundationSoil VoidRatio from the defaults file
                     //
@@ -355,7 +355,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "levelingPadSoilsGamma", foundationSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "levelingPadSoilsGamma", heavyDefaultGamma.ToString()));
                     //
                     //Restore the value of levelingPadSoil SelectedSoilItemIndex from the defaults file
                     //
@@ -401,7 +401,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "SurchargeSoilGamma", externalSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "SurchargeSoilGamma", defaultGamma.ToString()));
 
                     break;
 
@@ -417,7 +417,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "inFillSoilsGamma", externalSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "inFillSoilsGamma", defaultGamma.ToString()));
                     //
                     //Restore the value of inFillSoil VoidRatio from the defaults file
                     //
@@ -448,7 +448,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "drainZoneGamma", externalSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "drainZoneGamma", defaultGamma.ToString()));
                     //
                     //Restore the value of drainZoneSoil VoidRatio from the defaults file
                     //
@@ -478,7 +478,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultInternalSoilsGamma", externalSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultInternalSoilsGamma", defaultGamma.ToString()));
                     //
                     //Restore the value of defaultInternalSoil VoidRatio from the defaults file
                     //
@@ -514,7 +514,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultExternalSoilsGamma", externalSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultExternalSoilsGamma", defaultGamma.ToString()));
                     //
                     //Restore the value of defaultExternalSoil VoidRatio from the defaults file
                     //
@@ -541,7 +541,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultFoundationSoilsGamma", externalSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultFoundationSoilsGamma", defaultGamma.ToString()));
                     //
                     //Restore the value of defaultFoundationSoil VoidRatio from the defaults file
                     //
@@ -575,7 +575,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultInFillSoilsGamma", externalSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultInFillSoilsGamma", defaultGamma.ToString()));
                     //
                     //Restore the value of defaultInFillSoil VoidRatio from the defaults file
                     //
@@ -602,7 +602,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultLevelingPadSoilsGamma", foundationSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultLevelingPadSoilsGamma", heavyDefaultGamma.ToString()));
                     //
                     //Restore the value of defaultLevelingSoil VoidRatio from the defaults file
                     //
@@ -650,7 +650,7 @@ namespace AnalysisLibrary
                     //
                     //Restore the value of Gamma from the defaults file
                     //
-                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultdrainZoneGamma", externalSoilMetricGamma.ToString()));
+                    soil.Gamma = Parser.CodeParser(fIni.IniReadValue("Soils", unitsStr + "defaultdrainZoneGamma", defaultGamma.ToString()));
                     //
                     //Restore the value of defaultdrainZoneSoil VoidRatio from the defaults file
                     //
