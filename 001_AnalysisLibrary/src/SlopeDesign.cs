@@ -201,25 +201,25 @@ namespace AnalysisLibrary
                 // Number of whole courses in the embedment depth. Convert.ToInt32 rounds half to
                 // even, so an Embed.Y of 0.6 with vHeight 0.2 gives 3, and 0.5 with 0.2 (2.5)
                 // gives 2.
-                int MaxIteration = Convert.ToInt32(SlopeStructure.GeoPts.Embed.Y / vHeight);
+                int firstCourse = Convert.ToInt32(SlopeStructure.GeoPts.Embed.Y / vHeight);
 
                 // Starting from at least one course keeps the first elevation above zero.
-                if (MaxIteration < 1)
+                if (firstCourse < 1)
                 {
-                    MaxIteration = 1;
+                    firstCourse = 1;
                 }
 
                 PointF origin = new PointF(0, 0);
-                PointF vpt2 = new PointF(0, 0);
-                int i = MaxIteration;
+                PointF backPoint = new PointF(0, 0);
+                int i = firstCourse;
 
                 // The do-while always adds at least one point, even when the wall height is under
                 // one course. Each pass moves up one course height until it reaches Geometry.Ht.
                 do
                 {
-                    // origin and vpt2 carry over between passes, so an elevation with no matching
+                    // origin and backPoint carry over between passes, so an elevation with no matching
                     // row repeats the previous point.
-                    FindBlockOrigin((i * vHeight), ref origin, ref vpt2);
+                    FindBlockOrigin((i * vHeight), ref origin, ref backPoint);
 
                     if (SlopeStructure.noFace)
                     {
@@ -229,7 +229,7 @@ namespace AnalysisLibrary
                     {
                         // ExitPts and FacePts get one point each per pass, so index j means the
                         // same course in both lists.
-                        ExitPts.Add(vpt2);
+                        ExitPts.Add(backPoint);
                     }
 
                     FacePts.Add(origin);
@@ -301,11 +301,11 @@ namespace AnalysisLibrary
             {
                 // Progress is the entry point's X position as a percentage of the span of entry
                 // points. For example, entries from 10 to 30 with the current one at 15 report 25.
-                int prgress = (int)(((EnterPts[i].X - EnterPts[0].X) / (EnterPts[EnterPts.Count - 1].X - EnterPts[0].X)) * 100);
+                int progress = (int)(((EnterPts[i].X - EnterPts[0].X) / (EnterPts[EnterPts.Count - 1].X - EnterPts[0].X)) * 100);
                 // Only values up to 100 are passed on to the progress callback.
-                if (prgress <= 100)
+                if (progress <= 100)
                 {
-                    setProgressBar(prgress);
+                    setProgressBar(progress);
                 }
 
                 // In a do-while, continue jumps to the loop test. Each skip path therefore
@@ -398,10 +398,10 @@ namespace AnalysisLibrary
                 throw new ArgumentOutOfRangeException(nameof(slht));
             }
 
-            double a = 2 * reinLength * slht * GlobalVar.LayerData[3].Soils.Gamma * Math.Tan(GlobalVar.LayerData[3].Soils.Phi) * 0.9 / 1.5;
-            if (a < ltds)
+            double capacity = 2 * reinLength * slht * GlobalVar.LayerData[3].Soils.Gamma * Math.Tan(GlobalVar.LayerData[3].Soils.Phi) * 0.9 / 1.5;
+            if (capacity < ltds)
             {
-                return a;
+                return capacity;
             }
             return ltds;
         }
@@ -411,15 +411,15 @@ namespace AnalysisLibrary
         /// no upper bound, so at least one slice must lie at or beyond Point3.X, or indexing runs
         /// past the end.
         /// </summary>
-        private static void CalcFace(ref double sumCoh, ref double sumVertical, List<Slices> sliceData)
+        private static void CalcFace(ref double sumWidth, ref double sumVertical, List<Slices> sliceData)
         {
             int i = 0;
-            double sumV = 0;
-            double sumC = 0;
+            double weight = 0;
+            double width = 0;
 
             while (sliceData[i].MidBase.X < GlobalVar.arc.Point3.X)
             {
-                sumC += sliceData[i].SliceWidth;
+                width += sliceData[i].SliceWidth;
 
                 // Both branches add the full slice weight, so a slice's weight counts once for
                 // each entry in its LayerInfo.
@@ -427,18 +427,18 @@ namespace AnalysisLibrary
                 {
                     if (j == sliceData[i].LayerInfo.Count() - 1)
                     {
-                        sumV += sliceData[i].Weight;
+                        weight += sliceData[i].Weight;
                     }
                     else
                     {
-                        sumV += sliceData[i].Weight;
+                        weight += sliceData[i].Weight;
                     }
                 }
                 i++;
             }
 
-            sumVertical = sumV;
-            sumCoh = sumC;
+            sumVertical = weight;
+            sumWidth = width;
         }
 
         /// <summary>
@@ -448,16 +448,16 @@ namespace AnalysisLibrary
         /// </summary>
         private double CalcFaceResistance(double normal, double length)
         {
-            double SRShear;
-            double SRConn;
-            double r = 0;
+            double baseShear;
+            double interfaceCapacity;
+            double connectionCapacity = 0;
 
             foreach (Reinforcing vRein in SlopeStructure.Reinforcing)
             {
                 // Only the first reinforcement layer within the tolerance is taken.
                 if (Math.Abs(vRein.ReinOrigin.Y - GlobalVar.arc.Point4.Y) < Util.ft_mt(0.1))
                 {
-                    r = normal * Math.Tan(vRein.ConnRec.PeakSlope1) + vRein.ConnRec.PeakIntercept1_M;
+                    connectionCapacity = normal * Math.Tan(vRein.ConnRec.PeakSlope1) + vRein.ConnRec.PeakIntercept1_M;
                     break;
                 }
             }
@@ -467,13 +467,13 @@ namespace AnalysisLibrary
             if (GlobalVar.Global)
             {
 
-                SRConn = length * SlopeStructure.WallRows[1].Intercept_M +
+                interfaceCapacity = length * SlopeStructure.WallRows[1].Intercept_M +
                          normal * Math.Tan(SlopeStructure.WallRows[1].Slope);
-                if (r > 0)
+                if (connectionCapacity > 0)
                 {
-                    return Math.Min(r, SRConn);
+                    return Math.Min(connectionCapacity, interfaceCapacity);
                 }
-                return SRConn;
+                return interfaceCapacity;
 
             }
             // A face point at or near zero elevation means the arc runs through the base, so base
@@ -487,25 +487,25 @@ namespace AnalysisLibrary
                     case TDesignMethod.AASHTO_17th_Ed:
                         // These design methods take the allowable stress vertical load; the others
                         // use the LRFD service load.
-                        SRShear = SlopeStructure.GetBaseShear(SlopeStructure.ResultData.SumV);
+                        baseShear = SlopeStructure.GetBaseShear(SlopeStructure.ResultData.SumV);
                         break;
                     default:
-                        SRShear = SlopeStructure.GetBaseShear(SlopeStructure.ResultData.SumVLRFD_Service);
+                        baseShear = SlopeStructure.GetBaseShear(SlopeStructure.ResultData.SumVLRFD_Service);
                         break;
                 }
 
-                return SRShear;
+                return baseShear;
             }
-            SRConn = length * SlopeStructure.WallRows[1].Intercept_M +
+            interfaceCapacity = length * SlopeStructure.WallRows[1].Intercept_M +
                      normal * Math.Tan(SlopeStructure.WallRows[1].Slope);
 
-            // r stays 0 when no reinforcement sits at the face point. The interface capacity is
-            // then used alone.
-            if (r > 0)
+            // connectionCapacity stays 0 when no reinforcement sits at the face point. The
+            // interface capacity is then used alone.
+            if (connectionCapacity > 0)
             {
-                return Math.Min(r, SRConn);
+                return Math.Min(connectionCapacity, interfaceCapacity);
             }
-            return SRConn;
+            return interfaceCapacity;
 
         }
 
@@ -527,8 +527,8 @@ namespace AnalysisLibrary
             double m = 0.0; // PCSTABLE DEVIATION
             double n = 0.0; // PCSTABLE DEVIATION
             double s = 0.0; // PCSTABLE DEVIATION
-            double normalSum = 0.0; // PCSTABLE DEVIATION
-            double normalSum2 = 0.0; // PCSTABLE DEVIATION
+            double faceWidth = 0.0; // PCSTABLE DEVIATION
+            double faceWeight = 0.0; // PCSTABLE DEVIATION
             double x = 0.0; // PCSTABLE DEVIATION
             double y;
             double z;
@@ -545,8 +545,8 @@ namespace AnalysisLibrary
             m = 0;
             n = 0;
             s = 0;
-            normalSum = 0;
-            normalSum2 = 0;
+            faceWidth = 0;
+            faceWeight = 0;
 
             foreach (Slices t in slicesData)
             {
@@ -565,8 +565,8 @@ namespace AnalysisLibrary
                             if (t.Slice_pts[0].X == GlobalVar.arc.Point3.X)
                             {
                                 // The slice that starts exactly at Point3 triggers the face sums,
-                                // which fill normalSum (width) and normalSum2 (weight).
-                                CalcFace(ref normalSum, ref normalSum2, slicesData);
+                                // which fill faceWidth and faceWeight.
+                                CalcFace(ref faceWidth, ref faceWeight, slicesData);
                             }
                             else
                             {
@@ -652,9 +652,9 @@ namespace AnalysisLibrary
                                                     // The smaller of the connection strength and the
                                                     // shear strength at the face controls, evaluated
                                                     // with the face width and weight sums.
-                                                    if ((normalSum * vRein.ConnRec.PeakIntercept1_M + normalSum2 *
+                                                    if ((faceWidth * vRein.ConnRec.PeakIntercept1_M + faceWeight *
                                                         Math.Tan(vRein.ConnRec.PeakSlope1)) <
-                                                        (normalSum * vRein.ShearRec.Intercept_M + normalSum2 *
+                                                        (faceWidth * vRein.ShearRec.Intercept_M + faceWeight *
                                                         Math.Tan(Util.Radians(vRein.ShearRec.Slope))))
                                                     {
                                                         t.Soil.Phi = vRein.ConnRec.PeakSlope1;
@@ -700,7 +700,7 @@ namespace AnalysisLibrary
                                     // Passive force ½·gamma·Embed²·Kp. For example, gamma 18,
                                     // embed 0.6 and Kp 3 give 0.5·18·0.36·3 ≈ 9.7.
                                     ap = 0.5 * GlobalVar.LayerData[0].Soils.Gamma * Util.Square(SlopeStructure.Geometry.Embed) * ao;
-                                    c[0] = normalSum * GlobalVar.LayerData[j].Soils.Coh + normalSum2 * Math.Tan(GlobalVar.LayerData[j].Soils.Phi) + ap;
+                                    c[0] = faceWidth * GlobalVar.LayerData[j].Soils.Coh + faceWeight * Math.Tan(GlobalVar.LayerData[j].Soils.Phi) + ap;
 
                                     if (SlopeStructure.noFace)
                                     {
@@ -730,7 +730,7 @@ namespace AnalysisLibrary
 
                                     l = l + c[3] * Math.Cos(t.Alpha - c[2]);
 
-                                    m = m + normalSum2 * SlopeStructure.Seismic.SeismicAm / 2 * al / am;
+                                    m = m + faceWeight * SlopeStructure.Seismic.SeismicAm / 2 * al / am;
                                 }
                                 else
                                 {
@@ -848,8 +848,8 @@ namespace AnalysisLibrary
         private double Bishop(double rotation, List<Slices> slicesData)
         {
             double sumV = 0;
-            double resistSumAASHTO = 0;
-            double resistSumNonAASHTO = 0;
+            double drivingSum = 0;
+            double reinforcementSum = 0;
             double l = 0;
             double length;
             double malpha;
@@ -859,30 +859,30 @@ namespace AnalysisLibrary
             double s = 0;
             double faceResistance = 0;
             double sumK = 0;
-            double sumC = 0;
-            double qLiveLikeWeight = 0;
+            double faceWidth = 0;
+            double faceWeight = 0;
             // Seeded from the ordinary method result. A zero or negative seed skips the loop
             // entirely, and the arc then scores 0.
             double funcResFs = GlobalVar.arc.MinNormalFs;
-            double max = 0;
+            double previousFs = 0;
 
             int iterationMaxIndex = 0;
-            while (Math.Abs(funcResFs - max) > 0.01 && funcResFs > 0.0)
+            while (Math.Abs(funcResFs - previousFs) > 0.01 && funcResFs > 0.0)
             {
                 if (iterationMaxIndex > 20)
                 {
                     return funcResFs;
                 }
 
-                max = funcResFs;
+                previousFs = funcResFs;
                 sumV = 0;
-                resistSumAASHTO = 0;
-                resistSumNonAASHTO = 0;
+                drivingSum = 0;
+                reinforcementSum = 0;
                 l = 0;
                 faceResistance = 0;
                 sumK = 0;
-                qLiveLikeWeight = 0;
-                sumC = 0;
+                faceWeight = 0;
+                faceWidth = 0;
 
                 bool listboolean = false;
 
@@ -895,7 +895,7 @@ namespace AnalysisLibrary
                     }
 
                     // fm is a fixed trial factor for this first m_alpha. The branches below
-                    // recompute it with the current estimate max.
+                    // recompute it with the current estimate previousFs.
                     double fm = 1.5;
 
                     malpha = Calculate_malpha(t, fm);
@@ -905,9 +905,9 @@ namespace AnalysisLibrary
                     // and weight, then skipped.
                     if (t.Slice_pts[1].X <= GlobalVar.arc.Point3.X && !GlobalVar.Global)
                     {
-                        sumC = sumC + t.SliceWidth;
+                        faceWidth = faceWidth + t.SliceWidth;
                         if (t.Weight > 0)
-                            qLiveLikeWeight = qLiveLikeWeight + t.Weight;
+                            faceWeight = faceWeight + t.Weight;
                     }
                     //Skip the slice if it is entirely located to the left of the failure arc
                     if (t.Slice_pts[1].X < GlobalVar.arc.Point3.X)
@@ -985,11 +985,11 @@ namespace AnalysisLibrary
                                 // tangential part l reduces driving.
                                 if (SlopeStructure.AASHTOMethod)
                                 {
-                                    resistSumNonAASHTO = resistSumNonAASHTO + y * Math.Cos(t.Alpha - x);
+                                    reinforcementSum = reinforcementSum + y * Math.Cos(t.Alpha - x);
                                 }
                                 else
                                 {
-                                    resistSumNonAASHTO = resistSumNonAASHTO + y * Math.Sin(x) * tanPhi / (max * Math.Cos(t.Alpha) + Math.Sin(t.Alpha) * tanPhi);
+                                    reinforcementSum = reinforcementSum + y * Math.Sin(x) * tanPhi / (previousFs * Math.Cos(t.Alpha) + Math.Sin(t.Alpha) * tanPhi);
                                     l = l + y * Math.Cos(t.Alpha - x);
                                 }
                             }
@@ -1005,16 +1005,16 @@ namespace AnalysisLibrary
                             // by the vertical seismic coefficient.
                             faceResistance += CalcFaceResistance(t.Weight * (1 - SlopeStructure.Seismic.FKvext), t.SliceWidth);
                             tanPhi = Math.Tan(t.LayerInfo[0].SoilLayer.Phi);
-                            malpha = Math.Cos(t.Alpha) + Math.Sin(t.Alpha) * tanPhi / max;
+                            malpha = Math.Cos(t.Alpha) + Math.Sin(t.Alpha) * tanPhi / previousFs;
 
                             if (SlopeStructure.Seismic.SeismicOn)
                             {
                                 double totalQd = weight + t.QDLWeight + t.QDL2Weight + t.QUniformWeight;
-                                resistSumAASHTO = resistSumAASHTO + totalQd * (1 - SlopeStructure.Seismic.FKvext) * Math.Sin(t.Alpha) + k * n / s;
+                                drivingSum = drivingSum + totalQd * (1 - SlopeStructure.Seismic.FKvext) * Math.Sin(t.Alpha) + k * n / s;
                             }
                             else
                             {
-                                resistSumAASHTO = resistSumAASHTO + (weight + t.QLiveWeight + t.QLl2Weight + t.QDLWeight + t.QUniformWeight) * Math.Sin(t.Alpha) + k * n / s;
+                                drivingSum = drivingSum + (weight + t.QLiveWeight + t.QLl2Weight + t.QDLWeight + t.QUniformWeight) * Math.Sin(t.Alpha) + k * n / s;
                             }
 
                             sumK = sumK + t.LayerInfo[0].SoilLayer.Coh * length / malpha * s;
@@ -1022,7 +1022,7 @@ namespace AnalysisLibrary
                         else
                         {
                             tanPhi = Math.Tan(t.LayerInfo[0].SoilLayer.Phi);
-                            malpha = Math.Cos(t.Alpha) + Math.Sin(t.Alpha) * tanPhi / max;
+                            malpha = Math.Cos(t.Alpha) + Math.Sin(t.Alpha) * tanPhi / previousFs;
 
                             if (this.SlopeStructure.Seismic.SeismicOn)
                             {
@@ -1032,7 +1032,7 @@ namespace AnalysisLibrary
                                                   length) + (1 - t.ru) *
                                               (totalQd * (1 - SlopeStructure.Seismic.FKvext)) *
                                               tanPhi) / malpha;
-                                resistSumAASHTO = resistSumAASHTO + totalQd * Math.Sin(t.Alpha) + k * n / s;
+                                drivingSum = drivingSum + totalQd * Math.Sin(t.Alpha) + k * n / s;
                             }
                             else
                             {
@@ -1040,7 +1040,7 @@ namespace AnalysisLibrary
                                                                           length) + (1 - t.ru) *
                                                                       (weight + t.QLiveWeight + t.QLl2Weight +
                                                                        t.QDLWeight) * tanPhi) / malpha;
-                                resistSumAASHTO = resistSumAASHTO +
+                                drivingSum = drivingSum +
                                                   (weight + t.QLiveWeight + t.QLl2Weight + t.QDLWeight + t.QUniformWeight) *
                                                   Math.Sin(t.Alpha) + k * n / s;
                             }
@@ -1053,7 +1053,7 @@ namespace AnalysisLibrary
                         //Reached Face @ Failure arc hard-coded line,  calc face resistance once
                         if (t.Slice_pts[0].X <= GlobalVar.arc.Point3.X)
                         {
-                            CalcFaceResistance(qLiveLikeWeight, sumC);
+                            CalcFaceResistance(faceWeight, faceWidth);
                         }
 
                         // The face or toe resistance is set once, on the first slice that reaches
@@ -1077,13 +1077,13 @@ namespace AnalysisLibrary
 
                                 // force on failure arc for top of wall failure is the smaller of two equations;
 
-                                var reinForceEq = sumC * GlobalVar.LayerData[3].Soils.Coh +
-                                         qLiveLikeWeight * Math.Tan(GlobalVar.LayerData[3].Soils.Phi) + p;
+                                var reinForceEq = faceWidth * GlobalVar.LayerData[3].Soils.Coh +
+                                         faceWeight * Math.Tan(GlobalVar.LayerData[3].Soils.Phi) + p;
                                 // For a reinforced slope, the top failure force is the smaller of
                                 // the reinforced fill (LayerData[3]) and foundation (LayerData[0])
                                 // friction along the face.
-                                var retainedEq = sumC * GlobalVar.LayerData[0].Soils.Coh +
-                                         qLiveLikeWeight * Math.Tan(GlobalVar.LayerData[0].Soils.Phi) + p;
+                                var retainedEq = faceWidth * GlobalVar.LayerData[0].Soils.Coh +
+                                         faceWeight * Math.Tan(GlobalVar.LayerData[0].Soils.Phi) + p;
 
                                 faceResistance = Math.Min(reinForceEq, retainedEq);
                             }
@@ -1099,13 +1099,13 @@ namespace AnalysisLibrary
                                 }
 
                                 double p = 0.5 * GlobalVar.LayerData[0].Soils.Gamma * Util.Square(SlopeStructure.Geometry.Embed) * soilK;
-                                faceResistance = CalcFaceResistance(qLiveLikeWeight, sumC) + p;
+                                faceResistance = CalcFaceResistance(faceWeight, faceWidth) + p;
                             }
                         }
                         else
                         {
                             tanPhi = Math.Tan(t.LayerInfo[0].SoilLayer.Phi);
-                            malpha = Math.Cos(t.Alpha) + Math.Sin(t.Alpha) * tanPhi / max;
+                            malpha = Math.Cos(t.Alpha) + Math.Sin(t.Alpha) * tanPhi / previousFs;
                             double weightNormal = 0;
 
                             if (SlopeStructure.Seismic.SeismicOn)
@@ -1117,7 +1117,7 @@ namespace AnalysisLibrary
                                 weightNormal = (weight + t.QLiveWeight + t.QLl2Weight + t.QDLWeight + t.QUniformWeight);
                             }
                             sumV = sumV + (t.LayerInfo[0].SoilLayer.Coh * (length) + (1 - t.ru) * (weightNormal) * tanPhi) / malpha;
-                            resistSumAASHTO = resistSumAASHTO + weightNormal * Math.Sin(t.Alpha) + k * n / s;
+                            drivingSum = drivingSum + weightNormal * Math.Sin(t.Alpha) + k * n / s;
 
                             sumK = sumK + t.LayerInfo[0].SoilLayer.Coh * (length) / malpha * s;
                         }
@@ -1130,7 +1130,7 @@ namespace AnalysisLibrary
                 }
 
                 // No driving force means the arc cannot slide, and it is scored 0.
-                if (resistSumAASHTO <= 0)
+                if (drivingSum <= 0)
                 {
                     return 0;
                 }
@@ -1139,46 +1139,46 @@ namespace AnalysisLibrary
                 {
                     // When the reinforcement tangential force exceeds driving, the arc cannot
                     // fail. A factor of 10000 marks it as stable.
-                    if (l > resistSumAASHTO || max < 0)
+                    if (l > drivingSum || previousFs < 0)
                     {
-                        max = 10000;
-                        funcResFs = max;
+                        previousFs = 10000;
+                        funcResFs = previousFs;
                     }
                     else
                     {
-                        funcResFs = (sumV + resistSumNonAASHTO + faceResistance) / resistSumAASHTO;
+                        funcResFs = (sumV + reinforcementSum + faceResistance) / drivingSum;
                         // Damping: the new factor is the mean of the computed value and the last
                         // one. For example, 1.6 computed after 1.2 gives 1.4.
-                        funcResFs = (funcResFs + max) / 2;
+                        funcResFs = (funcResFs + previousFs) / 2;
                     }
 
                     if (funcResFs < 0)
                     {
                         // A negative result is replaced by 10% above the previous factor so the
                         // iteration continues.
-                        funcResFs = max * 1.1;
+                        funcResFs = previousFs * 1.1;
                     }
 
                     iterationMaxIndex += 1;
                 }
                 else
                 {
-                    if (l > 0 && l > resistSumAASHTO)
+                    if (l > 0 && l > drivingSum)
                     {
-                        max = 10000;
-                        funcResFs = max;
+                        previousFs = 10000;
+                        funcResFs = previousFs;
                     }
                     else
                     {
                         try
                         {
-                            if (resistSumAASHTO - l == 0)
+                            if (drivingSum - l == 0)
                             {
                                 funcResFs = -1;
                             }
                             else
                             {
-                                funcResFs = (sumV - resistSumNonAASHTO + faceResistance) / (resistSumAASHTO - l);
+                                funcResFs = (sumV - reinforcementSum + faceResistance) / (drivingSum - l);
                             }
                         }
                         catch
@@ -1186,12 +1186,12 @@ namespace AnalysisLibrary
                             funcResFs = -1;
                         }
 
-                        funcResFs = (funcResFs + max) / 2;
+                        funcResFs = (funcResFs + previousFs) / 2;
                     }
 
                     if (funcResFs < 0)
                     {
-                        funcResFs = max * 1.1000000238418579;
+                        funcResFs = previousFs * 1.1000000238418579;
                     }
 
                     iterationMaxIndex += 1;
@@ -1208,17 +1208,17 @@ namespace AnalysisLibrary
 
                 if (SlopeStructure.AASHTOMethod)
                 {
-                    GlobalVar.arc.SResisting = (sumV + resistSumNonAASHTO + faceResistance) * s;
-                    GlobalVar.arc.SDriving = resistSumAASHTO * s;
+                    GlobalVar.arc.SResisting = (sumV + reinforcementSum + faceResistance) * s;
+                    GlobalVar.arc.SDriving = drivingSum * s;
                     GlobalVar.arc.STa = l;
-                    GlobalVar.arc.STb = resistSumNonAASHTO;
+                    GlobalVar.arc.STb = reinforcementSum;
                 }
                 else
                 {
-                    GlobalVar.arc.SResisting = (sumV + resistSumNonAASHTO + faceResistance) * s;
-                    GlobalVar.arc.SDriving = resistSumAASHTO * s;
+                    GlobalVar.arc.SResisting = (sumV + reinforcementSum + faceResistance) * s;
+                    GlobalVar.arc.SDriving = drivingSum * s;
                     GlobalVar.arc.STa = l;
-                    GlobalVar.arc.STb = resistSumNonAASHTO;
+                    GlobalVar.arc.STb = reinforcementSum;
                 }
 
             }
@@ -1352,10 +1352,10 @@ namespace AnalysisLibrary
             {
                 try
                 {
-                    double vSqrd = Util.Square(GlobalVar.arc.CenterPt.X - vpt);
-                    double vTemp = Util.Square(GlobalVar.arc.Radius);
-                    double vReturn = GlobalVar.arc.CenterPt.Y - Math.Sqrt(vTemp - vSqrd);
-                    vYCoor = vTemp - vSqrd >= 0 ? vReturn : GlobalVar.arc.CenterPt.Y;
+                    double dxSquared = Util.Square(GlobalVar.arc.CenterPt.X - vpt);
+                    double radiusSquared = Util.Square(GlobalVar.arc.Radius);
+                    double vReturn = GlobalVar.arc.CenterPt.Y - Math.Sqrt(radiusSquared - dxSquared);
+                    vYCoor = radiusSquared - dxSquared >= 0 ? vReturn : GlobalVar.arc.CenterPt.Y;
                 }
                 catch
                 {
@@ -1431,13 +1431,13 @@ namespace AnalysisLibrary
             int numBaseLines = 40;
             double baseDist, endPt;
             int k;
-            double iLeft, iRight;
-            double iIncrement;
+            double left, right;
+            double sliceStep;
 
             //Defines our slices
             baseDist = GlobalVar.Global ? (GlobalVar.arc.Point1.X - GlobalVar.arc.Point3.X) / numBaseLines : (GlobalVar.arc.Point1.X - GlobalVar.arc.Point4.X) / numBaseLines;
 
-            iIncrement = 0;
+            sliceStep = 0;
             k = 0;
             if (k >= vLayer.FacePt.Count - 1)
             {
@@ -1482,7 +1482,7 @@ namespace AnalysisLibrary
                                 numBaseLines = 1;
                             }
 
-                            iIncrement = (vLayer.FacePt[k + 1].Point.X - GlobalVar.arc.Point3.X) / numBaseLines;
+                            sliceStep = (vLayer.FacePt[k + 1].Point.X - GlobalVar.arc.Point3.X) / numBaseLines;
                             endPt = vLayer.FacePt[k + 1].Point.X;
                         }
                         else
@@ -1493,7 +1493,7 @@ namespace AnalysisLibrary
                                 numBaseLines = 1;
                             }
 
-                            iIncrement = (GlobalVar.arc.Point3.X - vLayer.FacePt[k].Point.X) / numBaseLines;
+                            sliceStep = (GlobalVar.arc.Point3.X - vLayer.FacePt[k].Point.X) / numBaseLines;
                             endPt = GlobalVar.arc.Point3.X;
                         }
                     }
@@ -1505,7 +1505,7 @@ namespace AnalysisLibrary
                             numBaseLines = 1;
                         }
 
-                        iIncrement = (vLayer.FacePt[k + 1].Point.X - vLayer.FacePt[k].Point.X) / numBaseLines;
+                        sliceStep = (vLayer.FacePt[k + 1].Point.X - vLayer.FacePt[k].Point.X) / numBaseLines;
                         endPt = vLayer.FacePt[k + 1].Point.X;
                     }
                 }
@@ -1520,7 +1520,7 @@ namespace AnalysisLibrary
                             numBaseLines = 1;
                         }
 
-                        iIncrement = (vLayer.FacePt[k + 1].Point.X - vLayer.FacePt[k].Point.X) / numBaseLines;
+                        sliceStep = (vLayer.FacePt[k + 1].Point.X - vLayer.FacePt[k].Point.X) / numBaseLines;
                         endPt = vLayer.FacePt[k + 1].Point.X;
                     }
                 }
@@ -1528,29 +1528,29 @@ namespace AnalysisLibrary
                 //Get all points for this Slice
                 do
                 {
-                    if (vStartPt + iIncrement < vLayer.FacePt[k + 1].Point.X && vStartPt + iIncrement < GlobalVar.arc.Point1.X)
+                    if (vStartPt + sliceStep < vLayer.FacePt[k + 1].Point.X && vStartPt + sliceStep < GlobalVar.arc.Point1.X)
                     {
-                        iRight = vStartPt + iIncrement;
+                        right = vStartPt + sliceStep;
                     }
-                    else if (vStartPt + iIncrement > GlobalVar.arc.Point1.X)
+                    else if (vStartPt + sliceStep > GlobalVar.arc.Point1.X)
                     {
-                        iRight = GlobalVar.arc.Point1.X;
+                        right = GlobalVar.arc.Point1.X;
                     }
                     else
                     {
-                        iRight = vLayer.FacePt[k + 1].Point.X;
+                        right = vLayer.FacePt[k + 1].Point.X;
                     }
 
-                    iLeft = vStartPt;
+                    left = vStartPt;
 
-                    vPoints[0] = new PointF((float)iLeft, (float)GetBottomPoint(iLeft));
-                    vPoints[1] = new PointF((float)iLeft, (float)GetTopPoint(iLeft));
-                    vPoints[2] = new PointF((float)iRight, (float)GetTopPoint(iRight));
-                    vPoints[3] = new PointF((float)iRight, (float)GetBottomPoint(iRight));
+                    vPoints[0] = new PointF((float)left, (float)GetBottomPoint(left));
+                    vPoints[1] = new PointF((float)left, (float)GetTopPoint(left));
+                    vPoints[2] = new PointF((float)right, (float)GetTopPoint(right));
+                    vPoints[3] = new PointF((float)right, (float)GetBottomPoint(right));
                     //Prevent slice widths of 0 -------------------------
                     if (vPoints[3].X - vPoints[0].X < 0.001)
                     {
-                        vStartPt = iRight;
+                        vStartPt = right;
                     }
                     else
                     {
@@ -1568,10 +1568,10 @@ namespace AnalysisLibrary
                         {
                             // Each slice records the segment increment as its width, even when it
                             // is clipped at a breakpoint or the arc end.
-                            slices.Add(new Slices(slices.Count, vPoints[0], vPoints[1], vPoints[2], vPoints[3], iIncrement, midPtBase, midPointTop));
+                            slices.Add(new Slices(slices.Count, vPoints[0], vPoints[1], vPoints[2], vPoints[3], sliceStep, midPtBase, midPointTop));
                         }
 
-                        vStartPt = iRight;
+                        vStartPt = right;
                         if (vStartPt >= GlobalVar.arc.Point1.X)
                         {
                             break;
@@ -1600,7 +1600,7 @@ namespace AnalysisLibrary
                 }
 
                 // Stops at the arc entry point or when ground segments run out.
-                if (iRight >= GlobalVar.arc.Point1.X || k + 1 == vLayer.FacePt.Count)
+                if (right >= GlobalVar.arc.Point1.X || k + 1 == vLayer.FacePt.Count)
                 {
                     break;
                 }
@@ -1798,7 +1798,7 @@ namespace AnalysisLibrary
             double y2 = -10000;
             double sumW = 0;
             double sumA = 0;
-            double[] Gamma = new double[2];
+            double[] grossTotals = new double[2];
 
             foreach (Slices t in sliceData)
             {
@@ -1953,15 +1953,15 @@ namespace AnalysisLibrary
                     }
                 }
 
-                Gamma[0] += (t.MidTop.Y - t.MidBase.Y) * t.SliceWidth;
+                grossTotals[0] += (t.MidTop.Y - t.MidBase.Y) * t.SliceWidth;
                 // LayerData[1], the leveling pad, sets the gross unit weight used in GrossArea.
-                Gamma[1] += (t.MidTop.Y - t.MidBase.Y) * t.SliceWidth * GlobalVar.LayerData[1].Soils.Gamma;
+                grossTotals[1] += (t.MidTop.Y - t.MidBase.Y) * t.SliceWidth * GlobalVar.LayerData[1].Soils.Gamma;
             }
 
             GlobalVar.arc.TotalWeight = sumW;
             GlobalVar.arc.TotalArea = sumA;
-            GlobalVar.arc.GrossArea[0] = Gamma[0];
-            GlobalVar.arc.GrossArea[1] = Gamma[1];
+            GlobalVar.arc.GrossArea[0] = grossTotals[0];
+            GlobalVar.arc.GrossArea[1] = grossTotals[1];
         }
 
         /// <summary>
@@ -2020,8 +2020,8 @@ namespace AnalysisLibrary
         public bool FindCenters(System.Drawing.PointF vpt2)
         {
             PointF vpt1 = new PointF(vpt2.X, vpt2.Y);
-            PointF deltaPt = new PointF(0, 0);
-            double deltaX;
+            PointF curvePt = new PointF(0, 0);
+            double radius;
             PointF vCenter;
 
             PointF vMidPt = new PointF((GlobalVar.arc.Point1.X + GlobalVar.arc.Point3.X) / 2,
@@ -2041,21 +2041,21 @@ namespace AnalysisLibrary
             double y = -1 / m2c * (x - (GlobalVar.arc.Point1.X + vpt1.X) / 2) + (GlobalVar.arc.Point1.Y + vpt1.Y) / 2;
             vCenter = new PointF((float)x, (float)y);
 
-            deltaX = Math.Sqrt(Util.Square(x - GlobalVar.arc.Point3.X)
+            radius = Math.Sqrt(Util.Square(x - GlobalVar.arc.Point3.X)
                    + Util.Square(y - GlobalVar.arc.Point3.Y));
-            deltaPt.X = (float)(vCenter.X + deltaX * Math.Cos(Math.Atan(m2)));
-            deltaPt.Y = (float)(vCenter.Y + deltaX * Math.Sin(Math.Atan(m2)));
+            curvePt.X = (float)(vCenter.X + radius * Math.Cos(Math.Atan(m2)));
+            curvePt.Y = (float)(vCenter.Y + radius * Math.Sin(Math.Atan(m2)));
 
             GlobalVar.arc.AbMidPt = vMidPt;
-            GlobalVar.arc.Radius = deltaX;
+            GlobalVar.arc.Radius = radius;
             GlobalVar.arc.CenterPt = vCenter;
             GlobalVar.arc.Angle = m1;
-            GlobalVar.arc.CurvePt = deltaPt;
-            GlobalVar.arc.Point2 = deltaPt;
+            GlobalVar.arc.CurvePt = curvePt;
+            GlobalVar.arc.Point2 = curvePt;
 
             if (GlobalVar.Global)
             {
-                if (vCenter.Y < GlobalVar.arc.Point1.Y || deltaPt.Y > GlobalVar.arc.Point1.Y)
+                if (vCenter.Y < GlobalVar.arc.Point1.Y || curvePt.Y > GlobalVar.arc.Point1.Y)
                 {
                     return false;
                 }
@@ -2415,15 +2415,15 @@ namespace AnalysisLibrary
             List<PointF> backpts = CalcBackofWall();
 
             //Add the back of wall points
-            int iMax = Wall.FacePt.Count;
-            int vMaxY;
+            int pointIdx = Wall.FacePt.Count;
+            int slopeCase;
             for (int i = 0; i < backpts.Count; i++)
             {
-                Wall.FacePt.Add(new FacePts(iMax, iMax - 1, iMax + 1, backpts[i]));
-                iMax += 1;
+                Wall.FacePt.Add(new FacePts(pointIdx, pointIdx - 1, pointIdx + 1, backpts[i]));
+                pointIdx += 1;
             }
 
-            Wall.FacePt.Add(new FacePts(iMax + 1, iMax - 1, -1, Wall.FacePt[0].Point));
+            Wall.FacePt.Add(new FacePts(pointIdx + 1, pointIdx - 1, -1, Wall.FacePt[0].Point));
 
             Wall.FaceLine = CreateLines(Wall.FacePt);
             vMinX = 0.0;
@@ -2436,7 +2436,7 @@ namespace AnalysisLibrary
 
             ReinforcedFill.FacePt = new List<FacePts>();
 
-            iMax = 0;
+            pointIdx = 0;
 
             double extendCrushedStone = SlopeStructure.InternalSoil.CrushedStoneOffset;
             double extendBackFill;
@@ -2446,26 +2446,26 @@ namespace AnalysisLibrary
             {
                 // Steps to BottomBack in the wall outline. It must be present, or the index runs
                 // out of range.
-                while (Wall.FacePt[iMax].Point != SlopeStructure.GeoPts.BottomBack)
+                while (Wall.FacePt[pointIdx].Point != SlopeStructure.GeoPts.BottomBack)
                 {
-                    iMax += 1;
+                    pointIdx += 1;
                 }
                 var j1 = 0;
                 // Walks back up the wall outline so the reinforced fill shares the wall's back
                 // boundary point for point.
-                while (Wall.FacePt[iMax].Point.Y <= SlopeStructure.GeoPts.GradeTop.Y)
+                while (Wall.FacePt[pointIdx].Point.Y <= SlopeStructure.GeoPts.GradeTop.Y)
                 {
                     ReinforcedFill.FacePt.Add
-                        (new FacePts(j1, j1 + 1, j1 - 1, new PointF(Wall.FacePt[iMax].Point.X, Wall.FacePt[iMax].Point.Y)));
+                        (new FacePts(j1, j1 + 1, j1 - 1, new PointF(Wall.FacePt[pointIdx].Point.X, Wall.FacePt[pointIdx].Point.Y)));
 
                     j1 += 1;
 
-                    if (Wall.FacePt[iMax].Point.Y == SlopeStructure.GeoPts.GradeTop.Y)
+                    if (Wall.FacePt[pointIdx].Point.Y == SlopeStructure.GeoPts.GradeTop.Y)
                     {
                         break;
                     }
 
-                    iMax -= 1;
+                    pointIdx -= 1;
                 }
 
                 extendBackFill = SlopeStructure.InternalSoil.CrushedStoneOffset;
@@ -2476,11 +2476,11 @@ namespace AnalysisLibrary
                     // gap between the base back and the grade top.
                     extendCrushedStone = 0;
                     extendBackFill = SlopeStructure.GeoPts.BottomBack.X - SlopeStructure.GeoPts.GradeTop.X;
-                    vMaxY = GetSlopePts(extendBackFill, SlopeStructure.GeoPts.MaxXTop.X);
+                    slopeCase = GetSlopePts(extendBackFill, SlopeStructure.GeoPts.MaxXTop.X);
                 }
                 else
                 {
-                    vMaxY = GetSlopePts(extendCrushedStone, SlopeStructure.GeoPts.MaxXTop.X);
+                    slopeCase = GetSlopePts(extendCrushedStone, SlopeStructure.GeoPts.MaxXTop.X);
                 }
 
                 ReinforcedFill.FacePt.Add
@@ -2525,11 +2525,11 @@ namespace AnalysisLibrary
                 ReinforcedFill.FacePt.Add
                     (new FacePts(j, j - 1, j + 1, SlopeStructure.GeoPts.GradeTop)); //Reinforced Fill Outline has reverse order to retainedfill
                 j += 1;
-                vMaxY = GetSlopePts(SlopeStructure.GeoPts.GradeTop.X, SlopeStructure.GeoPts.CalcReinEndTop.X);
+                slopeCase = GetSlopePts(SlopeStructure.GeoPts.GradeTop.X, SlopeStructure.GeoPts.CalcReinEndTop.X);
                 j += 1;
                 // The GetSlopePts code picks which slope breakpoints lie inside the reinforced
                 // zone's top edge.
-                switch (vMaxY)
+                switch (slopeCase)
                 {
                     case 11:
                         ReinforcedFill.FacePt.Add
@@ -2601,12 +2601,12 @@ namespace AnalysisLibrary
 
             //Create Retained Fill
             RetainedFill.FacePt = new List<FacePts>();
-            iMax = 1;
+            pointIdx = 1;
             // Finds the reinforced fill point at base elevation. The retained fill starts from it
             // so the two regions meet.
-            while (ReinforcedFill.FacePt[iMax].Point.Y != SlopeStructure.GeoPts.BottomBack.Y)
+            while (ReinforcedFill.FacePt[pointIdx].Point.Y != SlopeStructure.GeoPts.BottomBack.Y)
             {
-                iMax += 1;
+                pointIdx += 1;
             }
 
             if (GlobalVar.Gravity)
@@ -2630,33 +2630,33 @@ namespace AnalysisLibrary
                             else
                             {
                                 RetainedFill.FacePt.Add
-                                    (new FacePts(k, k + 1, k - 1, ReinforcedFill.FacePt[iMax].Point));
+                                    (new FacePts(k, k + 1, k - 1, ReinforcedFill.FacePt[pointIdx].Point));
                             }
                             k += 1;
                         }
                         else
                         {
                             RetainedFill.FacePt.Add
-                                (new FacePts(k, k + 1, k - 1, ReinforcedFill.FacePt[iMax].Point));
+                                (new FacePts(k, k + 1, k - 1, ReinforcedFill.FacePt[pointIdx].Point));
                             k += 1;
                         }
                         // Stops once the grade top is reached, so the retained fill follows only
                         // the back face of the reinforced zone.
-                        if (ReinforcedFill.FacePt[iMax].Point == SlopeStructure.GeoPts.GradeTop)
+                        if (ReinforcedFill.FacePt[pointIdx].Point == SlopeStructure.GeoPts.GradeTop)
                         {
                             break;
                         }
 
-                        iMax -= 1;
-                    } while (iMax >= 0);
+                        pointIdx -= 1;
+                    } while (pointIdx >= 0);
 
-                    iMax = ReinforcedFill.FacePt.Count - 3;
+                    pointIdx = ReinforcedFill.FacePt.Count - 3;
 
                     // Determine the position of the retained fill points based on the 
                     // offset.
 
-                    vMaxY = GetSlopePts(ReinforcedFill.FacePt[3].Point.X, SlopeStructure.GeoPts.MaxXTop.X);
-                    switch (vMaxY)
+                    slopeCase = GetSlopePts(ReinforcedFill.FacePt[3].Point.X, SlopeStructure.GeoPts.MaxXTop.X);
+                    switch (slopeCase)
                     {
                         case 11:
                             RetainedFill.FacePt.Add
@@ -2871,10 +2871,10 @@ namespace AnalysisLibrary
                     RetainedFill.FacePt.Add
                         (new FacePts(k, k + 1, k - 1, RockFill.FacePt[RockFill.FacePt.Count - 4].Point));
 
-                    iMax = 1;
+                    pointIdx = 1;
 
-                    vMaxY = GetSlopePts(RockFill.FacePt[RockFill.FacePt.Count - 4].Point.X, SlopeStructure.GeoPts.MaxXTop.X);
-                    switch (vMaxY)
+                    slopeCase = GetSlopePts(RockFill.FacePt[RockFill.FacePt.Count - 4].Point.X, SlopeStructure.GeoPts.MaxXTop.X);
+                    switch (slopeCase)
                     {
                         case 11:
                             RetainedFill.FacePt.Add
@@ -3004,7 +3004,7 @@ namespace AnalysisLibrary
                 //Non-Gravity Stuff
                 j = 0;
 
-                vMaxY = GetSlopePts(ReinforcedFill.FacePt[ReinforcedFill.FacePt.Count - 2].Point.X, SlopeStructure.GeoPts.MaxXTop.X);
+                slopeCase = GetSlopePts(ReinforcedFill.FacePt[ReinforcedFill.FacePt.Count - 2].Point.X, SlopeStructure.GeoPts.MaxXTop.X);
 
                 RetainedFill.FacePt.Add
                     (new FacePts(j, j + 1, j - 1, ReinforcedFill.FacePt[ReinforcedFill.FacePt.Count - 2].Point));
@@ -3012,7 +3012,7 @@ namespace AnalysisLibrary
                     (new FacePts(j, j + 1, j - 1, ReinforcedFill.FacePt[ReinforcedFill.FacePt.Count - 3].Point));
 
 
-                switch (vMaxY)
+                switch (slopeCase)
                 {
                     case 11:
                         RetainedFill.FacePt.Add
@@ -3247,24 +3247,24 @@ namespace AnalysisLibrary
                 Wall.Soils = GlobalVar.SlopeDesign.Wall.Soils;
             }
 
-            int v1 = 0, h2 = 0;
+            int entryIdx = 0, exitIdx = 0;
 
             // The SelectedInput and SelectedOutput values are 1-based; 0 or below means no filter.
             if (GlobalVar.SlopeDesign.SelectedInput > 0)
             {
-                v1 = GlobalVar.SlopeDesign.SelectedInput - 1;
+                entryIdx = GlobalVar.SlopeDesign.SelectedInput - 1;
             }
 
             if (GlobalVar.SlopeDesign.SelectedOutput > 0)
             {
-                h2 = GlobalVar.SlopeDesign.SelectedOutput - 1;
+                exitIdx = GlobalVar.SlopeDesign.SelectedOutput - 1;
             }
 
             PointF backPoint = SlopeStructure.GeoPts.BottomBack;
 
             do
             {
-                int progress = (int)(((EnterPts[v1].X - EnterPts[0].X) / (EnterPts[EnterPts.Count - 1].X - EnterPts[0].X)) * 100);
+                int progress = (int)(((EnterPts[entryIdx].X - EnterPts[0].X) / (EnterPts[EnterPts.Count - 1].X - EnterPts[0].X)) * 100);
 
                 if (progress <= 100)
                 {
@@ -3276,27 +3276,27 @@ namespace AnalysisLibrary
                     //Check for user defined input and output points
                     if (GlobalVar.SlopeDesign.SelectedInput > 0)
                     {
-                        if (v1 < GlobalVar.SlopeDesign.SelectedInput - 1)
+                        if (entryIdx < GlobalVar.SlopeDesign.SelectedInput - 1)
                         {
-                            v1 += 1;
+                            entryIdx += 1;
                             continue;
                         }
-                        else if (v1 > GlobalVar.SlopeDesign.SelectedInputTo - 1)
+                        else if (entryIdx > GlobalVar.SlopeDesign.SelectedInputTo - 1)
                         {
-                            // Leaving here advances to the next entry point with h2 back at 0.
+                            // Leaving here advances to the next entry point with exitIdx back at 0.
                             break;
                         }
                     }
                     if (GlobalVar.SlopeDesign.SelectedOutput > 0)
                     {
-                        if (h2 < GlobalVar.SlopeDesign.SelectedOutput - 1)
+                        if (exitIdx < GlobalVar.SlopeDesign.SelectedOutput - 1)
                         {
-                            h2 += 1;
+                            exitIdx += 1;
                             continue;
                         }
-                        else if (h2 > GlobalVar.SlopeDesign.SelectedOutputTo - 1)
+                        else if (exitIdx > GlobalVar.SlopeDesign.SelectedOutputTo - 1)
                         {
-                            h2 += 1;
+                            exitIdx += 1;
                             continue;
                         }
                     }
@@ -3304,37 +3304,37 @@ namespace AnalysisLibrary
                     //  Neue Berechnung des Schnittpunktes der Kreismittelpunktlinie zur Geraden Kreis/Geländeoberfläche
                     //  Anfang
 
-                    double mx = (EnterPts[v1].Y - backPoint.Y) /
-                                  (EnterPts[v1].X - backPoint.X);
+                    double backPointSlope = (EnterPts[entryIdx].Y - backPoint.Y) /
+                                  (EnterPts[entryIdx].X - backPoint.X);
 
-                    double max = ((EnterPts[v1].Y - ExitPts[h2].Y) / (EnterPts[v1].X - ExitPts[h2].X));
+                    double chordSlope = ((EnterPts[entryIdx].Y - ExitPts[exitIdx].Y) / (EnterPts[entryIdx].X - ExitPts[exitIdx].X));
 
                     // um eine genaue Berechnung zu haben durch nE iterationsschritte den geschnittenen punkt ermitteln
                     //
-                    while (mx < max && ((EnterPts[v1].X - backPoint.X) > 0))
+                    while (backPointSlope < chordSlope && ((EnterPts[entryIdx].X - backPoint.X) > 0))
                     {
                         backPoint.X += (float)GlobalVar.SlopeDesign.SearchIncrements;
-                        mx = (EnterPts[v1].Y - backPoint.Y) / (EnterPts[v1].X - backPoint.X);
+                        backPointSlope = (EnterPts[entryIdx].Y - backPoint.Y) / (EnterPts[entryIdx].X - backPoint.X);
                     }
                     // ENDE
 
-                    GlobalVar.arc = new FailurePointData(EnterPts[v1], backPoint, ExitPts[h2]);
+                    GlobalVar.arc = new FailurePointData(EnterPts[entryIdx], backPoint, ExitPts[exitIdx]);
                     GlobalVar.arc.ID += 1;
 
                     // Pairs whose fitted circle fails the FindCenters checks are skipped.
                     if (!FindCenters(backPoint))
                     {
-                        h2 += 1;
+                        exitIdx += 1;
                         continue;
                     }
 
                     GlobalDesign();
-                    h2 += 1;
-                } while (h2 < ExitPts.Count);
-                v1 += 1;
-                h2 = 0;
+                    exitIdx += 1;
+                } while (exitIdx < ExitPts.Count);
+                entryIdx += 1;
+                exitIdx = 0;
 
-            } while (v1 < EnterPts.Count);
+            } while (entryIdx < EnterPts.Count);
 
             SlopeStructure.GlobalData.Sort(delegate (FailurePointData p1, FailurePointData p2) { return p1.MinBishopFs.CompareTo(p2.MinBishopFs); });
         }
