@@ -1793,7 +1793,6 @@ namespace AnalysisLibrary
             }
 
             List<double> bLeft = new List<double>();
-            List<double> bRight = new List<double>();
             double y1 = -10000;
             double y2 = -10000;
             double sumW = 0;
@@ -1803,7 +1802,6 @@ namespace AnalysisLibrary
             foreach (Slices t in sliceData)
             {
                 bLeft.Clear();
-                bRight.Clear();
                 sumW = 0;
                 double vSliceArea = 0;
 
@@ -1877,7 +1875,6 @@ namespace AnalysisLibrary
                     if (y1 >= t.MidBase.Y)
                     {
                         bLeft.Add(y1);
-                        bRight.Add(y2);
 
                         t.LayerInfo.Add(new LayerInfo(vLayer.Soils, vLayer.Name_));
 
@@ -1926,7 +1923,6 @@ namespace AnalysisLibrary
                     if (GlobalVar.Global)
                     {
                         bLeft.Add(y1);
-                        bRight.Add(y2);
 
                         t.LayerInfo.Add(new LayerInfo(vLayers[vLayersCount - 1].Soils, vLayers[vLayersCount - 1].Name_));
 
@@ -1940,7 +1936,6 @@ namespace AnalysisLibrary
                     else
                     {
                         bLeft.Add(vLayers[vLayersCount - 1].TopPt);
-                        bRight.Add(y2);
 
                         t.LayerInfo.Add(new LayerInfo(vLayers[vLayersCount - 1].Soils, vLayers[vLayersCount - 1].Name_));
 
