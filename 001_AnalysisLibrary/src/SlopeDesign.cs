@@ -1476,7 +1476,7 @@ namespace AnalysisLibrary
                         {
                             // Truncation with a floor of 1. For example, a 1.1 m segment with base
                             // 0.2 gives 5 slices of 0.22 m.
-                            numBaseLines = Convert.ToInt32(Math.Truncate((double)(int)((vLayer.FacePt[k + 1].Point.X - GlobalVar.arc.Point3.X) / baseDist)));
+                            numBaseLines = (int)((vLayer.FacePt[k + 1].Point.X - GlobalVar.arc.Point3.X) / baseDist);
                             if (numBaseLines == 0)
                             {
                                 numBaseLines = 1;
@@ -1487,7 +1487,7 @@ namespace AnalysisLibrary
                         }
                         else
                         {
-                            numBaseLines = Convert.ToInt32(Math.Truncate((double)(int)((GlobalVar.arc.Point3.X - vLayer.FacePt[k].Point.X) / baseDist)));
+                            numBaseLines = (int)((GlobalVar.arc.Point3.X - vLayer.FacePt[k].Point.X) / baseDist);
                             if (numBaseLines == 0)
                             {
                                 numBaseLines = 1;
@@ -1499,7 +1499,7 @@ namespace AnalysisLibrary
                     }
                     else
                     {
-                        numBaseLines = Convert.ToInt32(Math.Truncate((double)(int)((vLayer.FacePt[k + 1].Point.X - vLayer.FacePt[k].Point.X) / baseDist)));
+                        numBaseLines = (int)((vLayer.FacePt[k + 1].Point.X - vLayer.FacePt[k].Point.X) / baseDist);
                         if (numBaseLines == 0)
                         {
                             numBaseLines = 1;
@@ -1514,7 +1514,7 @@ namespace AnalysisLibrary
                     if (k < vLayer.FacePt.Count - 1)
                     {
                         numBaseLines =
-                            Convert.ToInt32(Math.Truncate((double)(int)((vLayer.FacePt[k + 1].Point.X - vLayer.FacePt[k].Point.X) / baseDist)));
+                            (int)((vLayer.FacePt[k + 1].Point.X - vLayer.FacePt[k].Point.X) / baseDist);
                         if (numBaseLines == 0)
                         {
                             numBaseLines = 1;
@@ -1831,7 +1831,7 @@ namespace AnalysisLibrary
                         y1 = y2;
                     }
 
-                    if (SlopeStructure.Geometry.Water && t.MidBase.Y < (float)SlopeStructure.GeoPts.W_ElevFront.Y)
+                    if (SlopeStructure.Geometry.Water && t.MidBase.Y < SlopeStructure.GeoPts.W_ElevFront.Y)
                     {
                         t.MidWater = GetWaterElevation(t.MidBase);
                         t.HeightOfWater = t.MidWater;
