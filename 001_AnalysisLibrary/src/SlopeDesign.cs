@@ -1548,7 +1548,7 @@ namespace AnalysisLibrary
                     vPoints[2] = new PointF((float)right, (float)GetTopPoint(right));
                     vPoints[3] = new PointF((float)right, (float)GetBottomPoint(right));
                     //Prevent slice widths of 0 -------------------------
-                    if (vPoints[3].X - vPoints[0].X < 0.001)
+                    if (vPoints[3].X - vPoints[0].X < GlobalVar.Tolerance)
                     {
                         vStartPt = right;
                     }
