@@ -439,7 +439,7 @@ namespace AnalysisLibrary.Routines
 		/// replace/add, the old and new units, and the number of units involved. The result is null
 		/// when no branch applies, for example a short row whose second-last block is not AT.
 		/// </summary>
-		private static Tuple<bool, BlockRec, BlockRec, int> nextBlock(Section section, WallStructure wallStructure, Row tmpWallRow)
+		private static Tuple<bool, BlockRec, BlockRec, int> nextBlock(Section section, WallStructure wallStructure, Row row)
 		{
 			Tuple<bool, BlockRec, BlockRec, int> result = null;
 			bool replace = true;
@@ -512,11 +512,11 @@ namespace AnalysisLibrary.Routines
 			{
 				core = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Core", GlobalVar.AllBlocksAvailable)]);
 			}
-			if (tmpWallRow.Blocks.Count == 1)
+			if (row.Blocks.Count == 1)
 			{
 				if (GlobalVar.BlockVendor.CompanyName == "GravityStone Tradition")
 				{
-					if (tmpWallRow.Blocks[0].BlockName == "CR")
+					if (row.Blocks[0].BlockName == "CR")
 					{
 						if (GlobalVar.Preferences.DesignWithFullAnchors)
 						{
@@ -527,11 +527,11 @@ namespace AnalysisLibrary.Routines
 							result = new Tuple<bool, BlockRec, BlockRec, int>(replace, core, miniCell, 1);
 						}
 					}
-					else if (tmpWallRow.Blocks[0].BlockName == "MNI")
+					else if (row.Blocks[0].BlockName == "MNI")
 					{
 						result = new Tuple<bool, BlockRec, BlockRec, int>(replace, miniCell, singleCell, 1);
 					}
-					else if (tmpWallRow.Blocks[0].BlockName == "SC")
+					else if (row.Blocks[0].BlockName == "SC")
 					{
 						if (GlobalVar.Preferences.DesignWithFullAnchors)
 						{
@@ -556,10 +556,10 @@ namespace AnalysisLibrary.Routines
 			}
 			else
 			{
-				int index = tmpWallRow.Blocks.Count - 2;
-				if (tmpWallRow.Length < Util.ft_mt(2.0))
+				int index = row.Blocks.Count - 2;
+				if (row.Length < Util.ft_mt(2.0))
 				{
-					if (tmpWallRow.Blocks[index].BlockName == "AT")
+					if (row.Blocks[index].BlockName == "AT")
 					{
 						result = new Tuple<bool, BlockRec, BlockRec, int>(replace, anchorTrunk, trunk, 1);
 					}
@@ -568,7 +568,7 @@ namespace AnalysisLibrary.Routines
 				{
 					result = new Tuple<bool, BlockRec, BlockRec, int>(add, trunk, anchorJunction, 2);
 				}
-				else if (tmpWallRow.Blocks[index].BlockName == "AT")
+				else if (row.Blocks[index].BlockName == "AT")
 				{
 					result = new Tuple<bool, BlockRec, BlockRec, int>(replace, trunk, trunk, 2);
 				}
@@ -651,21 +651,21 @@ namespace AnalysisLibrary.Routines
 				{
 					return;
 				}
-				BlockRec blockRec = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[fullIndex]);
-				BlockRec replacementBlk = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[doubleIndex]);
+				BlockRec fullBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[fullIndex]);
+				BlockRec doubleBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[doubleIndex]);
 				double x = wallStructure.WallRows[kk].Blocks[wallStructure.WallRows[kk].Blocks.Count - 1].BlockOrigin.X + wallStructure.WallRows[kk].Blocks[wallStructure.WallRows[kk].Blocks.Count - 1].Depth_M;
 				double y = wallStructure.WallRows[kk].Blocks[0].BlockOrigin.Y;
 				if (wallStructure.WallRows[kk].Blocks.Count == 1)
 				{
 					if (wallStructure.WallRows[kk].Blocks[0].LongName == "Full")
 					{
-						wallStructure.WallRows[kk].ReplaceBlock(blockRec, replacementBlk, wallStructure.WallRows[kk].Blocks[0].BlockOrigin, section);
+						wallStructure.WallRows[kk].ReplaceBlock(fullBlock, doubleBlock, wallStructure.WallRows[kk].Blocks[0].BlockOrigin, section);
 						return;
 					}
 					if (wallStructure.WallRows[kk].Blocks[0].LongName == "Double")
 					{
-						wallStructure.WallRows[kk].ReplaceBlock(replacementBlk, blockRec, wallStructure.WallRows[kk].Blocks[0].BlockOrigin, section);
-						wallStructure.WallRows[kk].AddBlocks(kk, replacementBlk, new PointF((float)x, (float)y), wallStructure);
+						wallStructure.WallRows[kk].ReplaceBlock(doubleBlock, fullBlock, wallStructure.WallRows[kk].Blocks[0].BlockOrigin, section);
+						wallStructure.WallRows[kk].AddBlocks(kk, doubleBlock, new PointF((float)x, (float)y), wallStructure);
 						return;
 					}
 				}
@@ -673,15 +673,15 @@ namespace AnalysisLibrary.Routines
 				{
 					if (wallStructure.WallRows[kk].Blocks[0].LongName == "Full")
 					{
-						wallStructure.WallRows[kk].ReplaceBlock(blockRec, replacementBlk, new PointF(wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X, (float)y), section);
+						wallStructure.WallRows[kk].ReplaceBlock(fullBlock, doubleBlock, new PointF(wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X, (float)y), section);
 						// The second block is re-seated at the new front depth and dropped by
 						// depth * sin(tilt) so it stays on the tilted bed.
-						wallStructure.WallRows[kk].Blocks[1].BlockOrigin = new PointF((float)((double)wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X + replacementBlk.Depth_M), (float)((double)y - replacementBlk.Depth_M * Math.Sin(wallStructure.Geometry.Tilt)));
+						wallStructure.WallRows[kk].Blocks[1].BlockOrigin = new PointF((float)((double)wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X + doubleBlock.Depth_M), (float)((double)y - doubleBlock.Depth_M * Math.Sin(wallStructure.Geometry.Tilt)));
 						return;
 					}
 					if (wallStructure.WallRows[kk].Blocks[0].LongName == "Double")
 					{
-						wallStructure.WallRows[kk].AddBlocks(kk, blockRec, new PointF((float)x, (float)y), wallStructure);
+						wallStructure.WallRows[kk].AddBlocks(kk, fullBlock, new PointF((float)x, (float)y), wallStructure);
 						return;
 					}
 				}
@@ -698,21 +698,21 @@ namespace AnalysisLibrary.Routines
 				{
 					return;
 				}
-				BlockRec blockRec2 = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[standardIndex]);
-				BlockRec replacementBlk2 = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[tieBackIndex]);
-				double x2 = wallStructure.WallRows[kk].Blocks[wallStructure.WallRows[kk].Blocks.Count - 1].BlockOrigin.X + wallStructure.WallRows[kk].Blocks[wallStructure.WallRows[kk].Blocks.Count - 1].Depth_M;
-				double y2 = wallStructure.WallRows[kk].Blocks[0].BlockOrigin.Y;
+				BlockRec standardBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[standardIndex]);
+				BlockRec tieBackBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[tieBackIndex]);
+				double x = wallStructure.WallRows[kk].Blocks[wallStructure.WallRows[kk].Blocks.Count - 1].BlockOrigin.X + wallStructure.WallRows[kk].Blocks[wallStructure.WallRows[kk].Blocks.Count - 1].Depth_M;
+				double y = wallStructure.WallRows[kk].Blocks[0].BlockOrigin.Y;
 				if (wallStructure.WallRows[kk].Blocks.Count == 1)
 				{
 					if (wallStructure.WallRows[kk].Blocks[0].LongName == "Standard")
 					{
-						wallStructure.WallRows[kk].ReplaceBlock(blockRec2, replacementBlk2, wallStructure.WallRows[kk].Blocks[0].BlockOrigin, section);
+						wallStructure.WallRows[kk].ReplaceBlock(standardBlock, tieBackBlock, wallStructure.WallRows[kk].Blocks[0].BlockOrigin, section);
 						return;
 					}
 					if (wallStructure.WallRows[kk].Blocks[0].LongName == "TieBack")
 					{
-						wallStructure.WallRows[kk].ReplaceBlock(replacementBlk2, blockRec2, wallStructure.WallRows[kk].Blocks[0].BlockOrigin, section);
-						wallStructure.WallRows[kk].AddBlocks(kk, replacementBlk2, new PointF((float)x2, (float)y2), wallStructure);
+						wallStructure.WallRows[kk].ReplaceBlock(tieBackBlock, standardBlock, wallStructure.WallRows[kk].Blocks[0].BlockOrigin, section);
+						wallStructure.WallRows[kk].AddBlocks(kk, tieBackBlock, new PointF((float)x, (float)y), wallStructure);
 						return;
 					}
 				}
@@ -720,13 +720,13 @@ namespace AnalysisLibrary.Routines
 				{
 					if (wallStructure.WallRows[kk].Blocks[0].LongName == "Standard")
 					{
-						wallStructure.WallRows[kk].ReplaceBlock(blockRec2, replacementBlk2, new PointF(wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X, (float)y2), section);
-						wallStructure.WallRows[kk].Blocks[1].BlockOrigin = new PointF((float)((double)wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X + replacementBlk2.Depth_M), (float)((double)y2 - replacementBlk2.Depth_M * Math.Sin(wallStructure.Geometry.Tilt)));
+						wallStructure.WallRows[kk].ReplaceBlock(standardBlock, tieBackBlock, new PointF(wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X, (float)y), section);
+						wallStructure.WallRows[kk].Blocks[1].BlockOrigin = new PointF((float)((double)wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X + tieBackBlock.Depth_M), (float)((double)y - tieBackBlock.Depth_M * Math.Sin(wallStructure.Geometry.Tilt)));
 						return;
 					}
 					if (wallStructure.WallRows[kk].Blocks[0].LongName == "TieBack")
 					{
-						wallStructure.WallRows[kk].AddBlocks(kk, blockRec2, new PointF((float)x2, (float)y2), wallStructure);
+						wallStructure.WallRows[kk].AddBlocks(kk, standardBlock, new PointF((float)x, (float)y), wallStructure);
 					}
 				}
 			}
@@ -755,30 +755,30 @@ namespace AnalysisLibrary.Routines
 			{
 				return;
 			}
-			BlockRec blockRec = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[fullIndex]);
-			BlockRec replacementBlk = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[doubleIndex]);
-			BlockRec replacementBlk2 = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[tripleIndex]);
+			BlockRec fullBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[fullIndex]);
+			BlockRec doubleBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[doubleIndex]);
+			BlockRec tripleBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[tripleIndex]);
 			if (wallStructure.WallRows[kk].Blocks.Count == 2)
 			{
 				if (wallStructure.WallRows[kk].Blocks[0].LongName == "Full")
 				{
-					wallStructure.WallRows[kk].ReplaceBlock(blockRec, replacementBlk2, wallStructure.WallRows[kk].Blocks[0].BlockOrigin, section);
+					wallStructure.WallRows[kk].ReplaceBlock(fullBlock, tripleBlock, wallStructure.WallRows[kk].Blocks[0].BlockOrigin, section);
 					// The trailing block is removed after the replace, so the row holds only the
 					// Triple.
 					wallStructure.WallRows[kk].Blocks.Remove(wallStructure.WallRows[kk].Blocks[wallStructure.WallRows[kk].Blocks.Count - 1]);
 				}
-				wallStructure.WallRows[kk].Length = replacementBlk2.Depth_M;
-				wallStructure.WallRows[kk].Density_M = replacementBlk2.Density_M;
+				wallStructure.WallRows[kk].Length = tripleBlock.Depth_M;
+				wallStructure.WallRows[kk].Density_M = tripleBlock.Density_M;
 				return;
 			}
 			if (wallStructure.WallRows[kk].Blocks.Count == 1)
 			{
 				if (wallStructure.WallRows[kk].Blocks[0].LongName == "Triple")
 				{
-					wallStructure.WallRows[kk].ReplaceBlock(kk, replacementBlk2, blockRec, replacementBlk, wallStructure.WallRows[kk].Blocks[0].BlockOrigin, wallStructure);
+					wallStructure.WallRows[kk].ReplaceBlock(kk, tripleBlock, fullBlock, doubleBlock, wallStructure.WallRows[kk].Blocks[0].BlockOrigin, wallStructure);
 				}
-				wallStructure.WallRows[kk].Length = replacementBlk2.Depth_M;
-				wallStructure.WallRows[kk].Density_M = replacementBlk2.Density_M;
+				wallStructure.WallRows[kk].Length = tripleBlock.Depth_M;
+				wallStructure.WallRows[kk].Density_M = tripleBlock.Density_M;
 			}
 		}
 
@@ -903,19 +903,19 @@ namespace AnalysisLibrary.Routines
 			return 0.5 * verticalHt * (topWidth + bottomWidth);
 		}
 
-		private static Tuple<int, double> FindCurrentDepth(WallStructure structure, int sn)
+		private static Tuple<int, double> FindCurrentDepth(WallStructure structure, int baseIndex)
 		{
 			Tuple<int, double> result = new Tuple<int, double>(0, 0.0);
 			if (GetCalcLevelingPad(structure))
 			{
 				// FindMaximumDepth is called twice and, on the pad path, rewrites
 				// BottomBackLvlPd.X each time. The results agree, since the inputs are unchanged.
-				result = new Tuple<int, double>(FindMaximumDepth(structure, sn).Item1, FindMaximumDepth(structure, sn).Item2);
+				result = new Tuple<int, double>(FindMaximumDepth(structure, baseIndex).Item1, FindMaximumDepth(structure, baseIndex).Item2);
 			}
 			else
 			{
-				double depth = structure.WallRows[sn].Length * Math.Cos(structure.Geometry.Tilt);
-				result = new Tuple<int, double>(sn, depth);
+				double depth = structure.WallRows[baseIndex].Length * Math.Cos(structure.Geometry.Tilt);
+				result = new Tuple<int, double>(baseIndex, depth);
 			}
 			return result;
 		}
@@ -952,11 +952,11 @@ namespace AnalysisLibrary.Routines
 			return result;
 		}
 
-		private static Tuple<int, double> FindNextMaximumDepth(int i, WallStructure wallStructure, int sn)
+		private static Tuple<int, double> FindNextMaximumDepth(int i, WallStructure wallStructure, int baseIndex)
 		{
 			Tuple<int, double> result = new Tuple<int, double>(wallStructure.WallRows.Count - 1, 0.0);
 			int index = wallStructure.WallRows.Count - 1;
-			double depth = (double)wallStructure.WallRows[sn].Blocks[0].BlockOrigin.X + wallStructure.WallRows[sn].Length * Math.Cos(wallStructure.Geometry.Tilt);
+			double depth = (double)wallStructure.WallRows[baseIndex].Blocks[0].BlockOrigin.X + wallStructure.WallRows[baseIndex].Length * Math.Cos(wallStructure.Geometry.Tilt);
 			result = new Tuple<int, double>(index, depth);
 			if (GetCalcLevelingPad(wallStructure))
 			{
@@ -966,7 +966,7 @@ namespace AnalysisLibrary.Routines
 			}
 			else
 			{
-				for (int j = i; j <= sn; j++)
+				for (int j = i; j <= baseIndex; j++)
 				{
 					if (j > 0 && wallStructure.WallRows[j].Length > wallStructure.WallRows[j - 1].Length && (double)wallStructure.WallRows[j].Blocks[0].BlockOrigin.X + wallStructure.WallRows[j].Length * Math.Cos(wallStructure.Geometry.Tilt) > result.Item2)
 					{
@@ -1011,9 +1011,9 @@ namespace AnalysisLibrary.Routines
 				{
 					// A zero top width is a right triangle, so the centroid sits at one third of
 					// the base and height. A zero bottom width returns the origin.
-					double x2 = bottom / 3.0;
-					double y2 = height / 3.0;
-					result = new PointF((float)x2, (float)y2);
+					double x = bottom / 3.0;
+					double y = height / 3.0;
+					result = new PointF((float)x, (float)y);
 				}
 			}
 			return result;
@@ -1403,7 +1403,7 @@ namespace AnalysisLibrary.Routines
 
 		private static string NameNoDigits(string companyName)
 		{
-			string text = "";
+			string stripped = "";
 			companyName = ReplaceWhitespace(companyName, "");
 			foreach (char c in companyName)
 			{
@@ -1411,11 +1411,11 @@ namespace AnalysisLibrary.Routines
 				{
 					if (c != '.')
 					{
-						text += c.ToString();
+						stripped += c.ToString();
 					}
 				}
 			}
-			return text;
+			return stripped;
 		}
 
 		public static string ReplaceWhitespace(string input, string replacement)
@@ -1459,15 +1459,15 @@ namespace AnalysisLibrary.Routines
 			}
 			else
 			{
-				foreach (WallBlocks wallBlocks2 in GlobalVar.BlocksAvailable)
+				foreach (WallBlocks wallBlocks in GlobalVar.BlocksAvailable)
 				{
-					if (name == wallBlocks2.BlockName.ToUpper())
+					if (name == wallBlocks.BlockName.ToUpper())
 					{
-						if (wallBlocks2.Description == "")
+						if (wallBlocks.Description == "")
 						{
-							return wallBlocks2.LongName;
+							return wallBlocks.LongName;
 						}
-						return wallBlocks2.Description;
+						return wallBlocks.Description;
 					}
 				}
 			}
@@ -1895,18 +1895,18 @@ namespace AnalysisLibrary.Routines
 			// the row height. Example: 0.3 of a 0.6 m row submerged removes half of GammaWater.
 			if (wallStructure.GeoPts.W_ElevFront.Y == wallStructure.GeoPts.W_ElevBack.Y)
 			{
-				float y = wallStructure.GeoPts.W_ElevFront.Y;
+				float waterY = wallStructure.GeoPts.W_ElevFront.Y;
 				blockOrigin = wallRow.BlockOrigin;
-				double submerged = (double)(y - blockOrigin.Y);
+				double submerged = (double)(waterY - blockOrigin.Y);
 				return density - submerged / wallRow.Height_M * GlobalVar.GammaWater;
 			}
 			double previousX = 0.0;
 			for (int i = 0; i < wallStructure.WallRows.Count; i++)
 			{
 				blockOrigin = wallRow.BlockOrigin;
-				float y2 = blockOrigin.Y;
+				float rowBaseY = blockOrigin.Y;
 				blockOrigin = wallStructure.WallRows[i].BlockOrigin;
-				if (y2 > blockOrigin.Y)
+				if (rowBaseY > blockOrigin.Y)
 				{
 					// Reads i - 1. If the first row already sits below wallRow, i is 0 and the
 					// index is out of range.
@@ -2031,15 +2031,15 @@ namespace AnalysisLibrary.Routines
 			{
 				if ((double)wallRows[wallRows.Count - 1].BlockOrigin.Y < waterElevation)
 				{
-					// submerged is the pad bottom elevation, not a thickness difference. The
+					// padBottomY is the pad bottom elevation, not a thickness difference. The
 					// weights therefore add to LpThickness only when this is measured from 0.
-					double submerged = (double)wallRows[wallRows.Count - 1].BlockOrigin.Y - wallStructure.Geometry.LpThickness;
-					double dry = wallStructure.Geometry.LpThickness - submerged;
+					double padBottomY = (double)wallRows[wallRows.Count - 1].BlockOrigin.Y - wallStructure.Geometry.LpThickness;
+					double dry = wallStructure.Geometry.LpThickness - padBottomY;
 					if (wallStructure.LevelingPad == LevelingPdTypes.lpConcrete)
 					{
-						return new Tuple<string, double>("Bouyant", (submerged * (wallStructure.LevelingPadSoil.Gamma - GlobalVar.GammaWater) + dry * wallStructure.LevelingPadSoil.Gamma) / wallStructure.Geometry.LpThickness);
+						return new Tuple<string, double>("Bouyant", (padBottomY * (wallStructure.LevelingPadSoil.Gamma - GlobalVar.GammaWater) + dry * wallStructure.LevelingPadSoil.Gamma) / wallStructure.Geometry.LpThickness);
 					}
-					return new Tuple<string, double>("Bouyant", (submerged * (wallStructure.LevelingPadSoil.Gamma - GlobalVar.GammaWater) + dry * wallStructure.LevelingPadSoil.Gamma) / wallStructure.Geometry.LpThickness);
+					return new Tuple<string, double>("Bouyant", (padBottomY * (wallStructure.LevelingPadSoil.Gamma - GlobalVar.GammaWater) + dry * wallStructure.LevelingPadSoil.Gamma) / wallStructure.Geometry.LpThickness);
 				}
 			}
 			return new Tuple<string, double>("", wallStructure.LevelingPadSoil.Gamma);
@@ -2355,21 +2355,21 @@ namespace AnalysisLibrary.Routines
 			{
 				return;
 			}
-			BlockRec blockRec = new BlockRec((BlockRec)blocksAvailable[fullIndex]);
-			BlockRec replacementBlk = new BlockRec((BlockRec)blocksAvailable[doubleIndex]);
+			BlockRec fullBlock = new BlockRec((BlockRec)blocksAvailable[fullIndex]);
+			BlockRec doubleBlock = new BlockRec((BlockRec)blocksAvailable[doubleIndex]);
 			double x = (double)gravityWall.WallRows[kk].Blocks[gravityWall.WallRows[kk].Blocks.Count - 1].BlockOrigin.X + gravityWall.WallRows[kk].Blocks[gravityWall.WallRows[kk].Blocks.Count - 1].Depth_M;
 			double y = (double)gravityWall.WallRows[kk].Blocks[0].BlockOrigin.Y;
 			if (gravityWall.WallRows[kk].Blocks.Count == 1)
 			{
 				if (gravityWall.WallRows[kk].Blocks[0].LongName == "Full")
 				{
-					gravityWall.WallRows[kk].ReplaceBlock(blockRec, replacementBlk, gravityWall.WallRows[kk].Blocks[0].BlockOrigin, section);
+					gravityWall.WallRows[kk].ReplaceBlock(fullBlock, doubleBlock, gravityWall.WallRows[kk].Blocks[0].BlockOrigin, section);
 					return;
 				}
 				if (gravityWall.WallRows[kk].Blocks[0].LongName == "Double")
 				{
-					gravityWall.WallRows[kk].ReplaceBlock(replacementBlk, blockRec, gravityWall.WallRows[kk].Blocks[0].BlockOrigin, section);
-					gravityWall.WallRows[kk].AddBlocks(kk, replacementBlk, new PointF((float)x, (float)y), gravityWall);
+					gravityWall.WallRows[kk].ReplaceBlock(doubleBlock, fullBlock, gravityWall.WallRows[kk].Blocks[0].BlockOrigin, section);
+					gravityWall.WallRows[kk].AddBlocks(kk, doubleBlock, new PointF((float)x, (float)y), gravityWall);
 					return;
 				}
 			}
@@ -2377,13 +2377,13 @@ namespace AnalysisLibrary.Routines
 			{
 				if (gravityWall.WallRows[kk].Blocks[0].LongName == "Full")
 				{
-					gravityWall.WallRows[kk].ReplaceBlock(blockRec, replacementBlk, new PointF(gravityWall.WallRows[kk].Blocks[0].BlockOrigin.X, (float)y), section);
-					gravityWall.WallRows[kk].Blocks[1].BlockOrigin = new PointF((float)((double)gravityWall.WallRows[kk].Blocks[0].BlockOrigin.X + replacementBlk.Depth_M), (float)((double)y - replacementBlk.Depth_M * Math.Sin(section.WallStructure.Geometry.Tilt)));
+					gravityWall.WallRows[kk].ReplaceBlock(fullBlock, doubleBlock, new PointF(gravityWall.WallRows[kk].Blocks[0].BlockOrigin.X, (float)y), section);
+					gravityWall.WallRows[kk].Blocks[1].BlockOrigin = new PointF((float)((double)gravityWall.WallRows[kk].Blocks[0].BlockOrigin.X + doubleBlock.Depth_M), (float)((double)y - doubleBlock.Depth_M * Math.Sin(section.WallStructure.Geometry.Tilt)));
 					return;
 				}
 				if (gravityWall.WallRows[kk].Blocks[0].LongName == "Double")
 				{
-					gravityWall.WallRows[kk].AddBlocks(kk, blockRec, new PointF((float)x, (float)y), gravityWall);
+					gravityWall.WallRows[kk].AddBlocks(kk, fullBlock, new PointF((float)x, (float)y), gravityWall);
 				}
 			}
 		}
@@ -2409,28 +2409,28 @@ namespace AnalysisLibrary.Routines
 			{
 				return;
 			}
-			BlockRec blockRec = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[fullIndex]);
-			BlockRec replacementBlk = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[doubleIndex]);
-			BlockRec replacementBlk2 = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[tripleIndex]);
+			BlockRec fullBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[fullIndex]);
+			BlockRec doubleBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[doubleIndex]);
+			BlockRec tripleBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[tripleIndex]);
 			if (_gravityWall.WallRows[kk].Blocks.Count == 2)
 			{
 				if (_gravityWall.WallRows[kk].Blocks[0].LongName == "Full")
 				{
-					_gravityWall.WallRows[kk].ReplaceBlock(blockRec, replacementBlk2, _gravityWall.WallRows[kk].Blocks[0].BlockOrigin, _section);
+					_gravityWall.WallRows[kk].ReplaceBlock(fullBlock, tripleBlock, _gravityWall.WallRows[kk].Blocks[0].BlockOrigin, _section);
 					_gravityWall.WallRows[kk].Blocks.Remove(_gravityWall.WallRows[kk].Blocks[_gravityWall.WallRows[kk].Blocks.Count - 1]);
 				}
-				_gravityWall.WallRows[kk].Length = replacementBlk2.Depth_M;
-				_gravityWall.WallRows[kk].Density_M = replacementBlk2.Density_M;
+				_gravityWall.WallRows[kk].Length = tripleBlock.Depth_M;
+				_gravityWall.WallRows[kk].Density_M = tripleBlock.Density_M;
 				return;
 			}
 			if (_gravityWall.WallRows[kk].Blocks.Count == 1)
 			{
 				if (_gravityWall.WallRows[kk].Blocks[0].LongName == "Triple")
 				{
-					_gravityWall.WallRows[kk].ReplaceBlock(kk, replacementBlk2, blockRec, replacementBlk, _gravityWall.WallRows[kk].Blocks[0].BlockOrigin, _gravityWall);
+					_gravityWall.WallRows[kk].ReplaceBlock(kk, tripleBlock, fullBlock, doubleBlock, _gravityWall.WallRows[kk].Blocks[0].BlockOrigin, _gravityWall);
 				}
-				_gravityWall.WallRows[kk].Length = replacementBlk2.Depth_M;
-				_gravityWall.WallRows[kk].Density_M = replacementBlk2.Density_M;
+				_gravityWall.WallRows[kk].Length = tripleBlock.Depth_M;
+				_gravityWall.WallRows[kk].Density_M = tripleBlock.Density_M;
 			}
 		}
 
@@ -2697,31 +2697,31 @@ namespace AnalysisLibrary.Routines
 			// remains reduces the soil thrust. Example: pas = 5, pac = 8 leaves pas 0 and pac 3.
 			if (pac > 0.0)
 			{
-				Tuple<double, double> tuple = ReturnPressuresSurcharge(pas, pac);
-				pas = tuple.Item1;
-				pac = tuple.Item2;
+				Tuple<double, double> surchargeSplit = ReturnPressuresSurcharge(pas, pac);
+				pas = surchargeSplit.Item1;
+				pac = surchargeSplit.Item2;
 			}
 			if (pac > 0.0)
 			{
-				Tuple<double, double> tuple2 = ReturnPressuresSurcharge(pas2, pac);
-				pas2 = tuple2.Item1;
-				pac = tuple2.Item2;
+				Tuple<double, double> surchargeSplit = ReturnPressuresSurcharge(pas2, pac);
+				pas2 = surchargeSplit.Item1;
+				pac = surchargeSplit.Item2;
 			}
 			if (pac > 0.0)
 			{
-				Tuple<double, double> tuple3 = ReturnPressuresSurcharge(pasd, pac);
-				pasd = tuple3.Item1;
-				pac = tuple3.Item2;
+				Tuple<double, double> surchargeSplit = ReturnPressuresSurcharge(pasd, pac);
+				pasd = surchargeSplit.Item1;
+				pac = surchargeSplit.Item2;
 			}
 			if (pac > 0.0)
 			{
-				Tuple<double, double> tuple4 = ReturnPressuresSurcharge(pasd2, pac);
-				pasd2 = tuple4.Item1;
-				pac = tuple4.Item2;
+				Tuple<double, double> surchargeSplit = ReturnPressuresSurcharge(pasd2, pac);
+				pasd2 = surchargeSplit.Item1;
+				pac = surchargeSplit.Item2;
 			}
-			Tuple<double, double> tuple5 = ReturnPressuresPa(pa, pac, designHt);
-			pa = tuple5.Item1;
-			pac = tuple5.Item2;
+			Tuple<double, double> paSplit = ReturnPressuresPa(pa, pac, designHt);
+			pa = paSplit.Item1;
+			pac = paSplit.Item2;
 			return new Tuple<double, double, double, double, double, double>(pa, pas, pas2, pasd, pasd2, pac);
 		}
 
@@ -2769,33 +2769,33 @@ namespace AnalysisLibrary.Routines
 		{
 			if (pac > 0.0)
 			{
-				Tuple<double, double> tuple = ReturnPressuresSurcharge(pas, pac);
-				pas = tuple.Item1;
-				pac = tuple.Item2;
+				Tuple<double, double> surchargeSplit = ReturnPressuresSurcharge(pas, pac);
+				pas = surchargeSplit.Item1;
+				pac = surchargeSplit.Item2;
 			}
 			if (pac > 0.0)
 			{
-				Tuple<double, double> tuple2 = ReturnPressuresSurcharge(pas2, pac);
-				pas2 = tuple2.Item1;
-				pac = tuple2.Item2;
+				Tuple<double, double> surchargeSplit = ReturnPressuresSurcharge(pas2, pac);
+				pas2 = surchargeSplit.Item1;
+				pac = surchargeSplit.Item2;
 			}
 			if (pac > 0.0)
 			{
-				Tuple<double, double> tuple3 = ReturnPressuresSurcharge(pasd, pac);
-				pasd = tuple3.Item1;
-				pac = tuple3.Item2;
+				Tuple<double, double> surchargeSplit = ReturnPressuresSurcharge(pasd, pac);
+				pasd = surchargeSplit.Item1;
+				pac = surchargeSplit.Item2;
 			}
 			if (pac > 0.0)
 			{
-				Tuple<double, double> tuple4 = ReturnPressuresSurcharge(pasd2, pac);
-				pasd2 = tuple4.Item1;
-				pac = tuple4.Item2;
+				Tuple<double, double> surchargeSplit = ReturnPressuresSurcharge(pasd2, pac);
+				pasd2 = surchargeSplit.Item1;
+				pac = surchargeSplit.Item2;
 			}
-			Tuple<double, double, double, double> tuple5 = ReturnPressuresPaw(paw1, paw2, paw3, pac, depthToWater, designHeight);
-			paw1 = tuple5.Item1;
-			paw2 = tuple5.Item2;
-			paw3 = tuple5.Item3;
-			pac = tuple5.Item4;
+			Tuple<double, double, double, double> paSplit = ReturnPressuresPaw(paw1, paw2, paw3, pac, depthToWater, designHeight);
+			paw1 = paSplit.Item1;
+			paw2 = paSplit.Item2;
+			paw3 = paSplit.Item3;
+			pac = paSplit.Item4;
 			return new Tuple<double, double, double, double, double, double, double, Tuple<double>>(paw1, paw2, paw3, pas, pas2, pasd, pasd2, Tuple.Create<double>(pac));
 		}
 
@@ -2916,27 +2916,27 @@ namespace AnalysisLibrary.Routines
 		public static string GetLoadCase(WallStructure wallStructure)
 		{
 			string result = "A";
-			Loads loads = new Loads("LiveLoad", wallStructure.Geometry.LiveLoad, wallStructure.Geometry.LiveOffset, wallStructure.Geometry.LiveWidth);
-			Loads loads2 = new Loads("LiveLoad2", wallStructure.Geometry.LiveLoad2, wallStructure.Geometry.LiveLoad2Offset, wallStructure.Geometry.LiveLoad2Width);
-			if (loads.Load == 0.0 && loads2.Load == 0.0)
+			Loads liveLoad = new Loads("LiveLoad", wallStructure.Geometry.LiveLoad, wallStructure.Geometry.LiveOffset, wallStructure.Geometry.LiveWidth);
+			Loads liveLoad2 = new Loads("LiveLoad2", wallStructure.Geometry.LiveLoad2, wallStructure.Geometry.LiveLoad2Offset, wallStructure.Geometry.LiveLoad2Width);
+			if (liveLoad.Load == 0.0 && liveLoad2.Load == 0.0)
 			{
 				result = "A";
 			}
 			// The load case is A for no loads, B1 or B2 for one, and C12 when both are present.
-			if ((loads.Load > 0.0 && loads2.Load == 0.0) || (loads.Load == 0.0 && loads2.Load > 0.0) || (loads.Load == 0.0 && loads2.Load == 0.0))
+			if ((liveLoad.Load > 0.0 && liveLoad2.Load == 0.0) || (liveLoad.Load == 0.0 && liveLoad2.Load > 0.0) || (liveLoad.Load == 0.0 && liveLoad2.Load == 0.0))
 			{
-				if (loads.Load > 0.0)
+				if (liveLoad.Load > 0.0)
 				{
 					result = "B1";
 				}
-				else if (loads2.Load > 0.0)
+				else if (liveLoad2.Load > 0.0)
 				{
 					result = "B2";
 				}
 			}
-			else if ((loads.Load > 0.0 && loads2.Load > 0.0) || (loads.Load > 0.0 && loads2.Load == 0.0) || (loads.Load == 0.0 && loads2.Load > 0.0))
+			else if ((liveLoad.Load > 0.0 && liveLoad2.Load > 0.0) || (liveLoad.Load > 0.0 && liveLoad2.Load == 0.0) || (liveLoad.Load == 0.0 && liveLoad2.Load > 0.0))
 			{
-				if (loads.Load > 0.0 && loads2.Load > 0.0)
+				if (liveLoad.Load > 0.0 && liveLoad2.Load > 0.0)
 				{
 					result = "C12";
 				}
@@ -3098,14 +3098,14 @@ namespace AnalysisLibrary.Routines
 			}
 			else
 			{
-				double tilt2 = wallStructure.Geometry.Tilt;
-				double offsetX2 = wallStructure.WallRows[i].BlockOrigin.X - wallStructure.WallRows[counter].BlockOrigin.X;
+				double tilt = wallStructure.Geometry.Tilt;
+				double offsetX = wallStructure.WallRows[i].BlockOrigin.X - wallStructure.WallRows[counter].BlockOrigin.X;
 				double centerOfGravity_M = wallStructure.WallRows[i].CenterOfGravity_M;
 				double halfHeight = wallStructure.WallRows[i].Height_M / 2.0;
-				double radius2 = Math.Sqrt(Math.Pow(centerOfGravity_M + offsetX2, 2.0) + Math.Pow(halfHeight, 2.0));
-				double horizontal2 = halfHeight * Math.Sin(tilt2) + (centerOfGravity_M + offsetX2) * Math.Cos(tilt2);
-				double vertical2 = Math.Sqrt(Math.Pow(radius2, 2.0) - Math.Pow(horizontal2, 2.0));
-				result = Tuple.Create<double, double>(horizontal2, vertical2);
+				double radius = Math.Sqrt(Math.Pow(centerOfGravity_M + offsetX, 2.0) + Math.Pow(halfHeight, 2.0));
+				double horizontal = halfHeight * Math.Sin(tilt) + (centerOfGravity_M + offsetX) * Math.Cos(tilt);
+				double vertical = Math.Sqrt(Math.Pow(radius, 2.0) - Math.Pow(horizontal, 2.0));
+				result = Tuple.Create<double, double>(horizontal, vertical);
 			}
 			return result;
 		}
@@ -3138,9 +3138,9 @@ namespace AnalysisLibrary.Routines
 			{
 				// Without a pad, the centroid already holds the row's offset (AddSoilBlocks), so
 				// neither the radius nor the horizontal arm adds offsetX.
-				double radius2 = Math.Sqrt(Math.Pow(wallStructure.SoilBlocks[i].Centroid.X, 2.0) + Math.Pow((double)wallStructure.SoilBlocks[i].Centroid.Y, 2.0));
+				double radius = Math.Sqrt(Math.Pow(wallStructure.SoilBlocks[i].Centroid.X, 2.0) + Math.Pow((double)wallStructure.SoilBlocks[i].Centroid.Y, 2.0));
 				horizontal = (double)wallStructure.SoilBlocks[i].Centroid.Y * Math.Sin(tilt) + (double)wallStructure.SoilBlocks[i].Centroid.X * Math.Cos(tilt);
-				vertical = Math.Sqrt(Math.Pow(radius2, 2.0) - Math.Pow(horizontal, 2.0));
+				vertical = Math.Sqrt(Math.Pow(radius, 2.0) - Math.Pow(horizontal, 2.0));
 			}
 			return Tuple.Create<double, double>(horizontal, vertical);
 		}
