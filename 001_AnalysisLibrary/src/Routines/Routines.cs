@@ -389,7 +389,7 @@ namespace AnalysisLibrary.Routines
 					{
 						if (GlobalVar.Preferences.DesignWithFullAnchors)
 						{
-							row.AddBlocks(trunk, anchorJunction, new PointF((float)newOrigin.X, (float)((double)row.Blocks[row.Blocks.Count - 1].BlockOrigin.Y - row.Blocks[row.Blocks.Count - 1].Depth_M * Math.Tan(section.WallStructure.Geometry.Tilt))), section);
+							row.AddBlocks(trunk, anchorJunction, new PointF(newOrigin.X, (float)((double)row.Blocks[row.Blocks.Count - 1].BlockOrigin.Y - row.Blocks[row.Blocks.Count - 1].Depth_M * Math.Tan(section.WallStructure.Geometry.Tilt))), section);
 						}
 						else
 						{
@@ -399,11 +399,11 @@ namespace AnalysisLibrary.Routines
 				}
 				else if (GlobalVar.Preferences.DesignWithFullAnchors)
 				{
-					row.AddBlocks(trunk, anchorJunction, new PointF((float)newOrigin.X, (float)newY), section);
+					row.AddBlocks(trunk, anchorJunction, new PointF(newOrigin.X, (float)newY), section);
 				}
 				else
 				{
-					row.AddBlocks(anchorUnit, anchorJunction, new PointF((float)newOrigin.X, (float)newY), section);
+					row.AddBlocks(anchorUnit, anchorJunction, new PointF(newOrigin.X, (float)newY), section);
 				}
 			}
 			else
@@ -415,20 +415,20 @@ namespace AnalysisLibrary.Routines
 				{
 					if (row.Blocks[index].BlockName == "AT")
 					{
-						row.ReplaceBlock(anchorTrunk, trunk, new PointF((float)newOrigin.X, row.Blocks[index].BlockOrigin.Y), section);
+						row.ReplaceBlock(anchorTrunk, trunk, new PointF(newOrigin.X, row.Blocks[index].BlockOrigin.Y), section);
 					}
 				}
 				else if (GlobalVar.Preferences.DesignWithFullAnchors)
 				{
-					row.AddBlocks(trunk, anchorJunction, new PointF((float)newOrigin.X, (float)((double)row.Blocks[row.Blocks.Count - 1].BlockOrigin.Y - row.Blocks[row.Blocks.Count - 1].Depth_M * Math.Tan(section.WallStructure.Geometry.Tilt))), section);
+					row.AddBlocks(trunk, anchorJunction, new PointF(newOrigin.X, (float)((double)row.Blocks[row.Blocks.Count - 1].BlockOrigin.Y - row.Blocks[row.Blocks.Count - 1].Depth_M * Math.Tan(section.WallStructure.Geometry.Tilt))), section);
 				}
 				else if (row.Blocks[index].BlockName == "AT")
 				{
-					row.ReplaceBlock(anchorUnit, trunk, new PointF((float)newOrigin.X, row.Blocks[index].BlockOrigin.Y), section);
+					row.ReplaceBlock(anchorUnit, trunk, new PointF(newOrigin.X, row.Blocks[index].BlockOrigin.Y), section);
 				}
 				else
 				{
-					row.AddBlocks(anchorUnit, anchorJunction, new PointF((float)newOrigin.X, (float)((double)row.Blocks[row.Blocks.Count - 1].BlockOrigin.Y - row.Blocks[row.Blocks.Count - 1].Depth_M * Math.Tan(section.WallStructure.Geometry.Tilt))), section);
+					row.AddBlocks(anchorUnit, anchorJunction, new PointF(newOrigin.X, (float)((double)row.Blocks[row.Blocks.Count - 1].BlockOrigin.Y - row.Blocks[row.Blocks.Count - 1].Depth_M * Math.Tan(section.WallStructure.Geometry.Tilt))), section);
 				}
 			}
 			return true;
@@ -676,7 +676,7 @@ namespace AnalysisLibrary.Routines
 						wallStructure.WallRows[kk].ReplaceBlock(fullBlock, doubleBlock, new PointF(wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X, (float)y), section);
 						// The second block is re-seated at the new front depth and dropped by
 						// depth * sin(tilt) so it stays on the tilted bed.
-						wallStructure.WallRows[kk].Blocks[1].BlockOrigin = new PointF((float)((double)wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X + doubleBlock.Depth_M), (float)((double)y - doubleBlock.Depth_M * Math.Sin(wallStructure.Geometry.Tilt)));
+						wallStructure.WallRows[kk].Blocks[1].BlockOrigin = new PointF((float)((double)wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X + doubleBlock.Depth_M), (float)(y - doubleBlock.Depth_M * Math.Sin(wallStructure.Geometry.Tilt)));
 						return;
 					}
 					if (wallStructure.WallRows[kk].Blocks[0].LongName == "Double")
@@ -721,7 +721,7 @@ namespace AnalysisLibrary.Routines
 					if (wallStructure.WallRows[kk].Blocks[0].LongName == "Standard")
 					{
 						wallStructure.WallRows[kk].ReplaceBlock(standardBlock, tieBackBlock, new PointF(wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X, (float)y), section);
-						wallStructure.WallRows[kk].Blocks[1].BlockOrigin = new PointF((float)((double)wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X + tieBackBlock.Depth_M), (float)((double)y - tieBackBlock.Depth_M * Math.Sin(wallStructure.Geometry.Tilt)));
+						wallStructure.WallRows[kk].Blocks[1].BlockOrigin = new PointF((float)((double)wallStructure.WallRows[kk].Blocks[0].BlockOrigin.X + tieBackBlock.Depth_M), (float)(y - tieBackBlock.Depth_M * Math.Sin(wallStructure.Geometry.Tilt)));
 						return;
 					}
 					if (wallStructure.WallRows[kk].Blocks[0].LongName == "TieBack")
@@ -825,7 +825,7 @@ namespace AnalysisLibrary.Routines
 				}
 				else
 				{
-					height_M = (double)wallStructure.Geometry.Ht - wallStructure.WallRows[0].Blocks[0].BlockOrigin.Y;
+					height_M = wallStructure.Geometry.Ht - wallStructure.WallRows[0].Blocks[0].BlockOrigin.Y;
 				}
 				double depth = currentDepth.Item2;
 				double rise;
@@ -839,23 +839,23 @@ namespace AnalysisLibrary.Routines
 				}
 				// Back face reach at the row top and bottom: depth plus rise * tan(face angle).
 				// Example: depth 1.2, rise 2, angle 10 deg gives 1.2 + 0.353 = 1.553.
-				double topReach = depth + (rise + (double)wallStructure.WallRows[i].Height_M * Math.Cos(wallStructure.Geometry.Tilt)) * Math.Tan(faceAngle);
+				double topReach = depth + (rise + wallStructure.WallRows[i].Height_M * Math.Cos(wallStructure.Geometry.Tilt)) * Math.Tan(faceAngle);
 				double bottomReach = depth + rise * Math.Tan(faceAngle);
 				double baseDepth = depth;
 				if (baseDepth < 0.0)
 				{
 					baseDepth = 0.0;
 				}
-				double overhang = baseDepth + rise * Math.Tan(faceAngle) - (double)wallStructure.WallRows[i].Length;
+				double overhang = baseDepth + rise * Math.Tan(faceAngle) - wallStructure.WallRows[i].Length;
 				// If the wedge meets the row back within the row height, the wedge height is cut
 				// to where it starts. The next check caps the height at the tilted row height.
-				if (Math.Abs(overhang / Math.Tan(faceAngle)) < (double)wallStructure.WallRows[i].Height_M)
+				if (Math.Abs(overhang / Math.Tan(faceAngle)) < wallStructure.WallRows[i].Height_M)
 				{
 					height_M = Math.Abs(overhang / Math.Tan(faceAngle));
 				}
-				if (height_M > (double)wallStructure.WallRows[i].Height_M)
+				if (height_M > wallStructure.WallRows[i].Height_M)
 				{
-					height_M = (double)wallStructure.WallRows[i].Height_M * Math.Cos(wallStructure.Geometry.Tilt);
+					height_M = wallStructure.WallRows[i].Height_M * Math.Cos(wallStructure.Geometry.Tilt);
 				}
 				double gamma = wallStructure.SoilWedgeSoil.Gamma;
 				float offsetX = wallStructure.WallRows[i].Blocks[0].BlockOrigin.X - wallStructure.WallRows[baseIndex].Blocks[0].BlockOrigin.X;
@@ -880,7 +880,7 @@ namespace AnalysisLibrary.Routines
 				double bottomWidth = (bottomReach - (offsetX + wallStructure.WallRows[i].Length) > 0.0) ? ((bottomReach - (offsetX + wallStructure.WallRows[i].Length)) / Math.Cos(wallStructure.Geometry.Tilt)) : 0.0;
 				PointF centroid = CalcCentroid(topWidth, bottomWidth, height_M);
 				centroid.X += offsetX + (float)wallStructure.WallRows[i].Length;
-				centroid.Y += (float)wallStructure.WallRows[i].Blocks[0].BlockOrigin.Y;
+				centroid.Y += wallStructure.WallRows[i].Blocks[0].BlockOrigin.Y;
 				double area = CalcArea(topWidth, bottomWidth, height_M);
 				// Type 3 is a triangle (no top width) and type 4 a trapezoid. This matches the two
 				// cases in CalcCentroid.
@@ -1825,7 +1825,7 @@ namespace AnalysisLibrary.Routines
 			double slope = Math.Tan(structure.Geometry.SlopeAngle);
 			float x = voffsetX;
 			// Grade elevation at x along the slope, measured from the batter-shifted wall top.
-			float y = (float)((double)structure.Geometry.Ht + ((double)voffsetX - (double)structure.Geometry.Ht * Math.Tan(structure.Geometry.Batter)) * slope);
+			float y = (float)(structure.Geometry.Ht + ((double)voffsetX - structure.Geometry.Ht * Math.Tan(structure.Geometry.Batter)) * slope);
 			return new PointF(x, y);
 		}
 
@@ -1929,16 +1929,16 @@ namespace AnalysisLibrary.Routines
 			waterPoint.X = x - (blockOrigin.X - (float)previousX);
 			// The wet part is the block depth behind the water line. It is clamped to between 0
 			// and the full depth, so the buoyancy reduction never exceeds GammaWater.
-			double wetDepth = (double)wallRow.Blocks[0].Depth_M - (double)waterPoint.X;
-			if (wetDepth > (double)wallRow.Blocks[0].Depth_M)
+			double wetDepth = wallRow.Blocks[0].Depth_M - (double)waterPoint.X;
+			if (wetDepth > wallRow.Blocks[0].Depth_M)
 			{
-				wetDepth = (double)wallRow.Blocks[0].Depth_M;
+				wetDepth = wallRow.Blocks[0].Depth_M;
 			}
 			if (wetDepth < 0.0)
 			{
 				wetDepth = 0.0;
 			}
-			return density - wetDepth / (double)wallRow.Blocks[0].Depth_M * GlobalVar.GammaWater;
+			return density - wetDepth / wallRow.Blocks[0].Depth_M * GlobalVar.GammaWater;
 		}
 
 		public static double GetGravelBouyantWeight(WallStructure wallStructure, Row wallRow)
@@ -2000,7 +2000,7 @@ namespace AnalysisLibrary.Routines
 			}
 			// Dry height is measured from the wall top down to the back water, and wet height from
 			// the water down to the elevation. If both are 0 the division below yields NaN.
-			double dryHeight = (wallStructure.Geometry.Ht - (double)wallStructure.GeoPts.W_ElevBack.Y > 0.0) ? ((double)wallStructure.Geometry.Ht - (double)wallStructure.GeoPts.W_ElevBack.Y) : 0.0;
+			double dryHeight = (wallStructure.Geometry.Ht - (double)wallStructure.GeoPts.W_ElevBack.Y > 0.0) ? (wallStructure.Geometry.Ht - (double)wallStructure.GeoPts.W_ElevBack.Y) : 0.0;
 			double wetHeight = ((double)wallStructure.GeoPts.W_ElevBack.Y - elevation > 0.0) ? ((double)wallStructure.GeoPts.W_ElevBack.Y - elevation) : 0.0;
 			double buoyant = GlobalVar.GammaWater * (wallStructure.FoundationSoil.SpecificGravity + 0.4) / 1.4 - GlobalVar.GammaWater;
 			return (dryHeight * soilZone.Gamma + wetHeight * buoyant) / (dryHeight + wetHeight);
@@ -2016,7 +2016,7 @@ namespace AnalysisLibrary.Routines
 			{
 				return new Tuple<string, double>("", wallStructure.LevelingPadSoil.Gamma);
 			}
-			double waterElevation = (double)wallStructure.Geometry.ElevFront;
+			double waterElevation = wallStructure.Geometry.ElevFront;
 			// Rounded to 2 decimals so that a pad bottom numerically equal to the front water is
 			// not treated as submerged.
 			if (Math.Round((double)wallRows[wallRows.Count - 1].BlockOrigin.Y - wallStructure.Geometry.LpThickness, 2) < waterElevation)
@@ -2055,18 +2055,18 @@ namespace AnalysisLibrary.Routines
 			double waterHeight;
 			if (GlobalVar.Gravity)
 			{
-				double depthToWater = (double)wallStructure.Geometry.Ht - (double)wallStructure.GeoPts.W_ElevBack.Y;
+				double depthToWater = wallStructure.Geometry.Ht - (double)wallStructure.GeoPts.W_ElevBack.Y;
 				// In gravity mode the water height is the part of the design height below the back
 				// water. It is clamped to 0 when the water lies below the design base.
 				waterHeight = ((wallStructure.Geometry.DesignHt - depthToWater > 0.0) ? (wallStructure.Geometry.DesignHt - depthToWater) : 0.0);
 			}
-			else if (wallStructure.Geometry.DesignHt < (double)wallStructure.Geometry.Ht - wallStructure.Geometry.ElevMSEBack)
+			else if (wallStructure.Geometry.DesignHt < wallStructure.Geometry.Ht - wallStructure.Geometry.ElevMSEBack)
 			{
 				waterHeight = 0.0;
 			}
 			else
 			{
-				waterHeight = GetEffectiveHeight(wallStructure, vertInterface) - ((double)wallStructure.Geometry.Ht - wallStructure.Geometry.ElevMSEBack);
+				waterHeight = GetEffectiveHeight(wallStructure, vertInterface) - (wallStructure.Geometry.Ht - wallStructure.Geometry.ElevMSEBack);
 			}
 			if (waterHeight < 0.0)
 			{
@@ -2316,7 +2316,7 @@ namespace AnalysisLibrary.Routines
 						// A Tradition core row is swapped for the face unit and then given an
 						// anchor pair behind that unit.
 						wallStructures[kk].WallRows[kk].ReplaceBlock(core, faceUnit, wallStructures[kk].WallRows[kk].Blocks[0].BlockOrigin, _section);
-						wallStructures[kk].WallRows[kk].AddBlocks(anchorUnit, anchorJunction, new PointF((float)((double)wallStructures[kk].WallRows[kk].Blocks[0].BlockOrigin.X + (double)faceUnit.Depth_M), (float)y), _section);
+						wallStructures[kk].WallRows[kk].AddBlocks(anchorUnit, anchorJunction, new PointF((float)((double)wallStructures[kk].WallRows[kk].Blocks[0].BlockOrigin.X + faceUnit.Depth_M), (float)y), _section);
 					}
 				}
 				else
@@ -2378,7 +2378,7 @@ namespace AnalysisLibrary.Routines
 				if (gravityWall.WallRows[kk].Blocks[0].LongName == "Full")
 				{
 					gravityWall.WallRows[kk].ReplaceBlock(fullBlock, doubleBlock, new PointF(gravityWall.WallRows[kk].Blocks[0].BlockOrigin.X, (float)y), section);
-					gravityWall.WallRows[kk].Blocks[1].BlockOrigin = new PointF((float)((double)gravityWall.WallRows[kk].Blocks[0].BlockOrigin.X + doubleBlock.Depth_M), (float)((double)y - doubleBlock.Depth_M * Math.Sin(section.WallStructure.Geometry.Tilt)));
+					gravityWall.WallRows[kk].Blocks[1].BlockOrigin = new PointF((float)((double)gravityWall.WallRows[kk].Blocks[0].BlockOrigin.X + doubleBlock.Depth_M), (float)(y - doubleBlock.Depth_M * Math.Sin(section.WallStructure.Geometry.Tilt)));
 					return;
 				}
 				if (gravityWall.WallRows[kk].Blocks[0].LongName == "Double")
@@ -3065,7 +3065,7 @@ namespace AnalysisLibrary.Routines
 			{
 				for (int i = 0; i < wallStructure.WallRows.Count; i++)
 				{
-					if (GTE((double)wallStructure.Geometry.Ht - (double)wallStructure.WallRows[i].Blocks[0].BlockOrigin.Y, wallStructure.Geometry.DesignHt))
+					if (GTE(wallStructure.Geometry.Ht - (double)wallStructure.WallRows[i].Blocks[0].BlockOrigin.Y, wallStructure.Geometry.DesignHt))
 					{
 						result = i;
 						break;
@@ -3197,7 +3197,7 @@ namespace AnalysisLibrary.Routines
 			int result = 0;
 			for (int i = 0; i < wallStructureRef.WallRows.Count; i++)
 			{
-				if (GTE((double)wallStructureRef.Geometry.Ht - (double)wallStructureRef.WallRows[i].Blocks[0].BlockOrigin.Y, depth))
+				if (GTE(wallStructureRef.Geometry.Ht - (double)wallStructureRef.WallRows[i].Blocks[0].BlockOrigin.Y, depth))
 				{
 					result = i;
 					break;
