@@ -262,23 +262,23 @@ namespace AnalysisLibrary.Routines
 			BlockRec anchorTrunk = null;
 			if (trunkIndex > -1)
 			{
-				new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[trunkIndex]);
+				new BlockRec(GlobalVar.AllBlocksAvailable[trunkIndex]);
 			}
 			if (anchorJunctionIndex > -1)
 			{
-				new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[anchorJunctionIndex]);
+				new BlockRec(GlobalVar.AllBlocksAvailable[anchorJunctionIndex]);
 			}
 			if (capIndex > -1)
 			{
-				new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[capIndex]);
+				new BlockRec(GlobalVar.AllBlocksAvailable[capIndex]);
 			}
 			if (anchorTrunkIndex > -1)
 			{
-				anchorTrunk = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[anchorTrunkIndex]);
+				anchorTrunk = new BlockRec(GlobalVar.AllBlocksAvailable[anchorTrunkIndex]);
 			}
 			if (edgeIndex > 0)
 			{
-				new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[edgeIndex]);
+				new BlockRec(GlobalVar.AllBlocksAvailable[edgeIndex]);
 			}
 			BlockRec miniCell = null;
 			BlockRec singleCell = null;
@@ -290,21 +290,21 @@ namespace AnalysisLibrary.Routines
 			BlockRec singleCellUnit = null;
 			if (trunkIndex > -1)
 			{
-				trunk = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[trunkIndex]);
+				trunk = new BlockRec(GlobalVar.AllBlocksAvailable[trunkIndex]);
 			}
 			if (anchorJunctionIndex > -1)
 			{
-				anchorJunction = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[anchorJunctionIndex]);
+				anchorJunction = new BlockRec(GlobalVar.AllBlocksAvailable[anchorJunctionIndex]);
 			}
 			if (anchorTrunkIndex > -1)
 			{
-				anchorUnit = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[anchorTrunkIndex]);
+				anchorUnit = new BlockRec(GlobalVar.AllBlocksAvailable[anchorTrunkIndex]);
 			}
 			if (GlobalVar.BlockVendor.CompanyName == "GravityStone Edge" || GlobalVar.BlockVendor.CompanyName == "GravityStone Edge (CAN)" || GlobalVar.BlockVendor.CompanyName == "GravityStone Edge (RAP)" || GlobalVar.BlockVendor.CompanyName == "GravityStone Edge 0.33")
 			{
 				// edgeIndex can be -1 here when no Edge block exists, and then indexing throws.
 				// new BlockRec never returns null, so the check that follows never fires.
-				faceUnit = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[edgeIndex]);
+				faceUnit = new BlockRec(GlobalVar.AllBlocksAvailable[edgeIndex]);
 				if (faceUnit == null)
 				{
 					return false;
@@ -314,17 +314,17 @@ namespace AnalysisLibrary.Routines
 			{
 				if (FindBlock(GlobalVar.BlockVendor.CompanyName, "Mini Cell", GlobalVar.AllBlocksAvailable) >= 0)
 				{
-					faceUnit = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Mini Cell", GlobalVar.AllBlocksAvailable)]);
-					miniCell = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Mini Cell", GlobalVar.AllBlocksAvailable)]);
+					faceUnit = new BlockRec(GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Mini Cell", GlobalVar.AllBlocksAvailable)]);
+					miniCell = new BlockRec(GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Mini Cell", GlobalVar.AllBlocksAvailable)]);
 				}
 				if (FindBlock(GlobalVar.BlockVendor.CompanyName, "Single Cell", GlobalVar.AllBlocksAvailable) >= 0)
 				{
-					singleCellUnit = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Single Cell", GlobalVar.AllBlocksAvailable)]);
-					singleCell = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Single Cell", GlobalVar.AllBlocksAvailable)]);
+					singleCellUnit = new BlockRec(GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Single Cell", GlobalVar.AllBlocksAvailable)]);
+					singleCell = new BlockRec(GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Single Cell", GlobalVar.AllBlocksAvailable)]);
 				}
 				if (FindBlock(GlobalVar.BlockVendor.CompanyName, "Core", GlobalVar.AllBlocksAvailable) >= 0)
 				{
-					core = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Core", GlobalVar.AllBlocksAvailable)]);
+					core = new BlockRec(GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Core", GlobalVar.AllBlocksAvailable)]);
 				}
 				// Non-short-circuit &: both sides are evaluated, which is harmless here because
 				// they are plain null comparisons.
@@ -456,23 +456,23 @@ namespace AnalysisLibrary.Routines
 			BlockRec anchorTrunk = null;
 			if (trunkIndex > -1)
 			{
-				new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[trunkIndex]);
+				new BlockRec(GlobalVar.AllBlocksAvailable[trunkIndex]);
 			}
 			if (anchorJunctionIndex > -1)
 			{
-				new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[anchorJunctionIndex]);
+				new BlockRec(GlobalVar.AllBlocksAvailable[anchorJunctionIndex]);
 			}
 			if (capIndex > -1)
 			{
-				new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[capIndex]);
+				new BlockRec(GlobalVar.AllBlocksAvailable[capIndex]);
 			}
 			if (anchorTrunkIndex > -1)
 			{
-				anchorTrunk = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[anchorTrunkIndex]);
+				anchorTrunk = new BlockRec(GlobalVar.AllBlocksAvailable[anchorTrunkIndex]);
 			}
 			if (edgeIndex > 0)
 			{
-				new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[edgeIndex]);
+				new BlockRec(GlobalVar.AllBlocksAvailable[edgeIndex]);
 			}
 			BlockRec miniCell = null;
 			BlockRec singleCell = null;
@@ -482,35 +482,35 @@ namespace AnalysisLibrary.Routines
 			BlockRec anchorUnit = null;
 			if (trunkIndex > -1)
 			{
-				trunk = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[trunkIndex]);
+				trunk = new BlockRec(GlobalVar.AllBlocksAvailable[trunkIndex]);
 			}
 			if (anchorJunctionIndex > -1)
 			{
-				anchorJunction = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[anchorJunctionIndex]);
+				anchorJunction = new BlockRec(GlobalVar.AllBlocksAvailable[anchorJunctionIndex]);
 			}
 			if (anchorTrunkIndex > -1)
 			{
-				anchorUnit = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[anchorTrunkIndex]);
+				anchorUnit = new BlockRec(GlobalVar.AllBlocksAvailable[anchorTrunkIndex]);
 			}
 			if (GlobalVar.BlockVendor.CompanyName == "GravityStone Edge" || GlobalVar.BlockVendor.CompanyName == "GravityStone Edge (CAN)" || GlobalVar.BlockVendor.CompanyName == "GravityStone Edge (RAP)" || GlobalVar.BlockVendor.CompanyName == "GravityStone Edge 0.33")
 			{
 				// For edge vendors the face unit is not kept here. With edgeIndex of -1 this
 				// indexing throws.
-				new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[edgeIndex]);
+				new BlockRec(GlobalVar.AllBlocksAvailable[edgeIndex]);
 			}
 			else if (FindBlock(GlobalVar.BlockVendor.CompanyName, "Mini Cell", GlobalVar.AllBlocksAvailable) >= 0)
 			{
-				new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Mini Cell", GlobalVar.AllBlocksAvailable)]);
-				miniCell = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Mini Cell", GlobalVar.AllBlocksAvailable)]);
+				new BlockRec(GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Mini Cell", GlobalVar.AllBlocksAvailable)]);
+				miniCell = new BlockRec(GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Mini Cell", GlobalVar.AllBlocksAvailable)]);
 			}
 			if (FindBlock(GlobalVar.BlockVendor.CompanyName, "Single Cell", GlobalVar.AllBlocksAvailable) >= 0)
 			{
-				new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Single Cell", GlobalVar.AllBlocksAvailable)]);
-				singleCell = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Single Cell", GlobalVar.AllBlocksAvailable)]);
+				new BlockRec(GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Single Cell", GlobalVar.AllBlocksAvailable)]);
+				singleCell = new BlockRec(GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Single Cell", GlobalVar.AllBlocksAvailable)]);
 			}
 			if (FindBlock(GlobalVar.BlockVendor.CompanyName, "Core", GlobalVar.AllBlocksAvailable) >= 0)
 			{
-				core = new BlockRec((BlockRec)GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Core", GlobalVar.AllBlocksAvailable)]);
+				core = new BlockRec(GlobalVar.AllBlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Core", GlobalVar.AllBlocksAvailable)]);
 			}
 			if (row.Blocks.Count == 1)
 			{
@@ -651,8 +651,8 @@ namespace AnalysisLibrary.Routines
 				{
 					return;
 				}
-				BlockRec fullBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[fullIndex]);
-				BlockRec doubleBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[doubleIndex]);
+				BlockRec fullBlock = new BlockRec(GlobalVar.BlocksAvailable[fullIndex]);
+				BlockRec doubleBlock = new BlockRec(GlobalVar.BlocksAvailable[doubleIndex]);
 				double x = wallStructure.WallRows[kk].Blocks[wallStructure.WallRows[kk].Blocks.Count - 1].BlockOrigin.X + wallStructure.WallRows[kk].Blocks[wallStructure.WallRows[kk].Blocks.Count - 1].Depth_M;
 				double y = wallStructure.WallRows[kk].Blocks[0].BlockOrigin.Y;
 				if (wallStructure.WallRows[kk].Blocks.Count == 1)
@@ -698,8 +698,8 @@ namespace AnalysisLibrary.Routines
 				{
 					return;
 				}
-				BlockRec standardBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[standardIndex]);
-				BlockRec tieBackBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[tieBackIndex]);
+				BlockRec standardBlock = new BlockRec(GlobalVar.BlocksAvailable[standardIndex]);
+				BlockRec tieBackBlock = new BlockRec(GlobalVar.BlocksAvailable[tieBackIndex]);
 				double x = wallStructure.WallRows[kk].Blocks[wallStructure.WallRows[kk].Blocks.Count - 1].BlockOrigin.X + wallStructure.WallRows[kk].Blocks[wallStructure.WallRows[kk].Blocks.Count - 1].Depth_M;
 				double y = wallStructure.WallRows[kk].Blocks[0].BlockOrigin.Y;
 				if (wallStructure.WallRows[kk].Blocks.Count == 1)
@@ -755,9 +755,9 @@ namespace AnalysisLibrary.Routines
 			{
 				return;
 			}
-			BlockRec fullBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[fullIndex]);
-			BlockRec doubleBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[doubleIndex]);
-			BlockRec tripleBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[tripleIndex]);
+			BlockRec fullBlock = new BlockRec(GlobalVar.BlocksAvailable[fullIndex]);
+			BlockRec doubleBlock = new BlockRec(GlobalVar.BlocksAvailable[doubleIndex]);
+			BlockRec tripleBlock = new BlockRec(GlobalVar.BlocksAvailable[tripleIndex]);
 			if (wallStructure.WallRows[kk].Blocks.Count == 2)
 			{
 				if (wallStructure.WallRows[kk].Blocks[0].LongName == "Full")
@@ -2244,23 +2244,23 @@ namespace AnalysisLibrary.Routines
 			BlockRec anchorTrunk = null;
 			if (trunkIndex > -1)
 			{
-				new BlockRec((BlockRec)GlobalVar.BlocksAvailable[trunkIndex]);
+				new BlockRec(GlobalVar.BlocksAvailable[trunkIndex]);
 			}
 			if (anchorJunctionIndex > -1)
 			{
-				new BlockRec((BlockRec)GlobalVar.BlocksAvailable[anchorJunctionIndex]);
+				new BlockRec(GlobalVar.BlocksAvailable[anchorJunctionIndex]);
 			}
 			if (capIndex > -1)
 			{
-				new BlockRec((BlockRec)GlobalVar.BlocksAvailable[capIndex]);
+				new BlockRec(GlobalVar.BlocksAvailable[capIndex]);
 			}
 			if (anchorTrunkIndex > -1)
 			{
-				anchorTrunk = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[anchorTrunkIndex]);
+				anchorTrunk = new BlockRec(GlobalVar.BlocksAvailable[anchorTrunkIndex]);
 			}
 			if (edgeIndex > 0)
 			{
-				new BlockRec((BlockRec)GlobalVar.BlocksAvailable[edgeIndex]);
+				new BlockRec(GlobalVar.BlocksAvailable[edgeIndex]);
 			}
 			BlockRec thinFace = null;
 			BlockRec core = null;
@@ -2270,31 +2270,31 @@ namespace AnalysisLibrary.Routines
 			BlockRec anchorUnit = null;
 			if (trunkIndex > -1)
 			{
-				trunk = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[trunkIndex]);
+				trunk = new BlockRec(GlobalVar.BlocksAvailable[trunkIndex]);
 			}
 			if (anchorJunctionIndex > -1)
 			{
-				anchorJunction = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[anchorJunctionIndex]);
+				anchorJunction = new BlockRec(GlobalVar.BlocksAvailable[anchorJunctionIndex]);
 			}
 			if (anchorTrunkIndex > -1)
 			{
-				anchorUnit = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[anchorTrunkIndex]);
+				anchorUnit = new BlockRec(GlobalVar.BlocksAvailable[anchorTrunkIndex]);
 			}
 			if (_section.WallStructure.BlkVendor == "GravityStone Edge" || GlobalVar.BlockVendor.CompanyName == "GravityStone Edge (CAN)" || GlobalVar.BlockVendor.CompanyName == "GravityStone Edge (RAP)" || _section.WallStructure.BlkVendor == "GravityStone Edge 0.33")
 			{
 				// edgeIndex is -1 when the Edge lookup failed, and indexing then throws.
-				faceUnit = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[edgeIndex]);
+				faceUnit = new BlockRec(GlobalVar.BlocksAvailable[edgeIndex]);
 			}
 			else
 			{
 				if (FindBlock(GlobalVar.BlockVendor.CompanyName, "Thin Face", GlobalVar.BlocksAvailable) >= 0)
 				{
-					faceUnit = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Thin Face", GlobalVar.BlocksAvailable)]);
-					thinFace = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Thin Face", GlobalVar.BlocksAvailable)]);
+					faceUnit = new BlockRec(GlobalVar.BlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Thin Face", GlobalVar.BlocksAvailable)]);
+					thinFace = new BlockRec(GlobalVar.BlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Thin Face", GlobalVar.BlocksAvailable)]);
 				}
 				if (FindBlock(GlobalVar.BlockVendor.CompanyName, "Core", GlobalVar.BlocksAvailable) >= 0)
 				{
-					core = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Core", GlobalVar.BlocksAvailable)]);
+					core = new BlockRec(GlobalVar.BlocksAvailable[FindBlock(GlobalVar.BlockVendor.CompanyName, "Core", GlobalVar.BlocksAvailable)]);
 				}
 				if (thinFace == null & core == null)
 				{
@@ -2355,8 +2355,8 @@ namespace AnalysisLibrary.Routines
 			{
 				return;
 			}
-			BlockRec fullBlock = new BlockRec((BlockRec)blocksAvailable[fullIndex]);
-			BlockRec doubleBlock = new BlockRec((BlockRec)blocksAvailable[doubleIndex]);
+			BlockRec fullBlock = new BlockRec(blocksAvailable[fullIndex]);
+			BlockRec doubleBlock = new BlockRec(blocksAvailable[doubleIndex]);
 			double x = (double)gravityWall.WallRows[kk].Blocks[gravityWall.WallRows[kk].Blocks.Count - 1].BlockOrigin.X + gravityWall.WallRows[kk].Blocks[gravityWall.WallRows[kk].Blocks.Count - 1].Depth_M;
 			double y = (double)gravityWall.WallRows[kk].Blocks[0].BlockOrigin.Y;
 			if (gravityWall.WallRows[kk].Blocks.Count == 1)
@@ -2409,9 +2409,9 @@ namespace AnalysisLibrary.Routines
 			{
 				return;
 			}
-			BlockRec fullBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[fullIndex]);
-			BlockRec doubleBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[doubleIndex]);
-			BlockRec tripleBlock = new BlockRec((BlockRec)GlobalVar.BlocksAvailable[tripleIndex]);
+			BlockRec fullBlock = new BlockRec(GlobalVar.BlocksAvailable[fullIndex]);
+			BlockRec doubleBlock = new BlockRec(GlobalVar.BlocksAvailable[doubleIndex]);
+			BlockRec tripleBlock = new BlockRec(GlobalVar.BlocksAvailable[tripleIndex]);
 			if (_gravityWall.WallRows[kk].Blocks.Count == 2)
 			{
 				if (_gravityWall.WallRows[kk].Blocks[0].LongName == "Full")
