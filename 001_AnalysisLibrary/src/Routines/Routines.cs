@@ -141,7 +141,7 @@ namespace AnalysisLibrary.Routines
 		{
 			// Two values count as equal within 0.001. The LT and GT tests compare after rounding
 			// to 3 places, so values that round alike are not less than each other.
-			return Math.Abs(x1 - x2) < 0.001;
+			return Math.Abs(x1 - x2) < GlobalVar.Tolerance;
 		}
 
 		public static bool LT(double x1, double x2)
