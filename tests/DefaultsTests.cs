@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J13: preferences, soil and section defaults in the vendor's INI file under GlobalVar.DefaultPath.
+    // Preferences, soil and section defaults in the vendor's INI file under GlobalVar.DefaultPath.
     public class DefaultsTests
     {
         private static readonly string[] Saved = new string[2];

@@ -9,7 +9,7 @@ namespace Tests
 {
     /// <summary>
     /// A gravity wall laid out by the NCMA engine that BlockSystem picks, from the example's
-    /// catalogue and section, so the earth pressure and slope jobs get the geometry points a
+    /// catalogue and section, so the earth pressure and slope tests get the geometry points a
     /// designed section has.
     /// </summary>
     internal static class DesignedWall
@@ -33,7 +33,7 @@ namespace Tests
         }
     }
 
-    // J9: closed form and trial wedge, water, seismic and the Boussinesq strip surcharge, each on
+    // Closed form and trial wedge, water, seismic and the Boussinesq strip surcharge, each on
     // the soil a caller gives over a designed wall.
     public class EarthPressureTests
     {

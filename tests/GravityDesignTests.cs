@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J1 and J2: a gravity wall designs through the block system, as the example calls it, and a
+    // A gravity wall designs through the block system, as the example calls it, and a
     // re-check of the rows it made gives the same factors.
     public class GravityDesignTests
     {

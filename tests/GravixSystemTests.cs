@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J6 to J8 for the Gravix system: the selection panel, the section's stack code and a column
+    // The Gravix system: the selection panel, the section's stack code and a column
     // of the wall elevation drawn through the host's callbacks. Heights in feet, units 2 ft high.
     public class GravixSystemTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J6 to J8 for the PRIROLIO stacked system: the selection panel, the section's stack code and
+    // The PRIROLIO stacked system: the selection panel, the section's stack code and
     // the layout of one elevation column, on an 8 in course of 60 in units cut in 6 in steps.
     public class PrirolioStackedSystemTests
     {

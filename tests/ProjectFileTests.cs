@@ -63,7 +63,7 @@ namespace Tests
         }
     }
 
-    // J11 and J12: a project and a supplier data file saved and loaded back.
+    // A project and a supplier data file saved and loaded back.
     public class ProjectFileTests
     {
         private static ProjectObjectToSerialize MakeProject()

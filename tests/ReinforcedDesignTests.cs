@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J3 and J4: a wall too tall for a gravity wall designs its geogrid layers through the block
+    // A wall too tall for a gravity wall designs its geogrid layers through the block
     // system (gravity = false), as the example calls it, and a re-check of those layers gives the
     // same factors. One method of each engine family: NCMA, AASHTO 17th, LRFD 6th/7th, App B,
     // the 9th/10th stiffness method and CSA.

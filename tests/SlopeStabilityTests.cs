@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J10: compound and global slope stability of a designed gravity wall, with the search
+    // Compound and global slope stability of a designed gravity wall, with the search
     // settings a caller sets on the SlopeDesign it makes.
     public class SlopeStabilityTests
     {

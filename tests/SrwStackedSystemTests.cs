@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J6, J7 and J8 for the SRW stacked system, and the shared StackSystem.TopBaseStackCodes cap rules.
+    // The SRW stacked system, and the shared StackSystem.TopBaseStackCodes cap rules.
     public class SrwStackedSystemTests
     {
         private static readonly string Dir = Path.Combine(Path.GetTempPath(), "SrwStackedSystemTests");
@@ -63,7 +63,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J8_PanelListsInSortOrderKeepsFollowersAndCapsInStepAndSetsTheTags()
+        public void PanelListsInSortOrderKeepsFollowersAndCapsInStepAndSetsTheTags()
         {
             var (blocks, caps) = Panel();
             Assert.Equal(new[] { "Face 12", "Face 24", "Half face", "Cap", "Half cap", "Deep cap" },
@@ -97,7 +97,7 @@ namespace Tests
         [Theory]
         [InlineData(2.5, "0.00,F,F,F,CD", "F,F,F,C0D")]
         [InlineData(6.0, "0.00,F,F,F,F,F,F,F,F,F,C", "F,F,F,F,F,F,F,F,F,C00")]
-        public void J6_StackCodeOfTheSection(double heightFt, string layoutCode, string sectionCode)
+        public void StackCodeOfTheSection(double heightFt, string layoutCode, string sectionCode)
         {
             Select();
             Section section = Example.Program.MakeSection(heightFt, TDesignMethod.NCMA_09_3rd_Ed);
@@ -118,7 +118,7 @@ namespace Tests
         [InlineData(StackedTopOptionType.HalfOpenCap, "0.00,-,FH,-,FH,-,CHr|0.00,B,-,F,-,T|0.00,-,F,-,T,-|0.00,BH,-,FH,-,CHl", "40,40,32,32")]
         [InlineData(StackedTopOptionType.HalfClosedCap, "0.00,-,FH,-,FH,-,CHr|0.00,B,-,F,-,C,CHl|0.00,-,F,-,F,-|0.00,BH,-,FH,-,CHl", "40,32,32,32")]
         [InlineData(StackedTopOptionType.DualSteppedCap, "0.00,-,FH,-,FH,-,CHr|0.00,B,-,F,-,CD|0.00,-,F,-,F,-|0.00,BH,-,FH,-", "40,32,32,24")]
-        public void J7_ColumnsOfAWallElevationByTopOption(StackedTopOptionType option, string codes, string heights)
+        public void ColumnsOfAWallElevationByTopOption(StackedTopOptionType option, string codes, string heights)
         {
             Select();
             var system = new SRWStackedSystem(Example.Program.MakeSection(4, TDesignMethod.NCMA_09_3rd_Ed), true);
@@ -155,7 +155,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J5_SelectionWithTheDeepCapSizesTheWall()
+        public void SelectionWithTheDeepCapSizesTheWall()
         {
             Select();
             Section section = Example.Program.MakeSection(5, TDesignMethod.NCMA_09_3rd_Ed);
@@ -173,7 +173,7 @@ namespace Tests
         [InlineData(StackedTopOptionType.DoubleCap, false, 44, 44, 44, "0.00,B,-,F,-,F,-,C", 4, "F12@0 F12@16 F12@32 C00@48")]
         [InlineData(StackedTopOptionType.DualSteppedCap, false, 38, 38, 38, "0.00,B,-,F,-,T2", 8, "F12@0 F12@16")]
         [InlineData(StackedTopOptionType.HalfEndTop, true, 40, 40, 40, "0.00,BH,-,FH,-,CHr", 4, "FH0@0 FH0@16 CH0@32")]
-        public void J7_TopBaseStackCodesFollowTheSelectedTopOption(StackedTopOptionType option, bool end, double left, double right, double center,
+        public void TopBaseStackCodesFollowTheSelectedTopOption(StackedTopOptionType option, bool end, double left, double right, double center,
                                                                     string code, double capTop, string placed)
         {
             Select();

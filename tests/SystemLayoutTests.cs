@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J5: SystemLayout sizes the units of a section: each stage's bottom row gets the unit that
+    // SystemLayout sizes the units of a section: each stage's bottom row gets the unit that
     // meets the minimum length-to-height ratio, deepened until the stage passes.
     public class SystemLayoutTests
     {

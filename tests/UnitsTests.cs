@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J15: unit conversion in both unit systems, labels, Greek symbols and number parsing.
+    // Unit conversion in both unit systems, labels, Greek symbols and number parsing.
     public class UnitsTests
     {
         [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J6 to J8 for the VELNONOR stacked system: the selection panel, the section's stack code and
+    // The VELNONOR stacked system: the selection panel, the section's stack code and
     // the layout of one elevation column, on an 8 in course with a 4 in cap.
     public class VelnonorStackedSystemTests
     {

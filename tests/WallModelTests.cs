@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J14: copies of the wall model and the row edits.
+    // Copies of the wall model and the row edits.
     public class WallModelTests
     {
         [Theory]
