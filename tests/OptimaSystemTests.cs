@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J6 to J8 for the Optima system: caps and panel widths picked in the caller's group boxes,
+    // The Optima system: caps and panel widths picked in the caller's group boxes,
     // the section's stack code (drawing units are inches by default) and columns drawn through
     // the host's callbacks.
     public class OptimaSystemTests
@@ -37,7 +37,7 @@ namespace Tests
             return Example.Program.MakeSection(height, TDesignMethod.NCMA_09_3rd_Ed);
         }
 
-        static void Select(string top, int width)
+        static void Select(string top, int widthIndex)
         {
             var caps = new GroupBox();
             var widths = new GroupBox();
@@ -46,7 +46,7 @@ namespace Tests
             Assert.Equal("Top", caps.Controls.OfType<RadioButton>().Single(r => r.Checked).Text);
             Assert.StartsWith("8'0\"", widths.Controls.OfType<RadioButton>().Single(r => r.Checked).Text);
             caps.Controls.OfType<RadioButton>().First(r => r.Text.StartsWith(top)).Checked = true;
-            ((RadioButton)widths.Controls[width]).Checked = true;
+            ((RadioButton)widths.Controls[widthIndex]).Checked = true;
             GlobalVar.BlocksAvailable = new List<WallBlocks>();
             OptimaSystemRoutines.SetOptimaBlockAvailable(caps, widths);
         }

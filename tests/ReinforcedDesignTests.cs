@@ -116,9 +116,9 @@ namespace Tests
         {
             Func<FactorsOfSafety> gravity = () =>
             {
-                Section wall = Program.MakeSection(4, TDesignMethod.NCMA_09_3rd_Ed);
-                new SRWStackedSystem(wall, true).Design.Layout(TCalcMode.cmNewCalc);
-                return wall.WallStructure.OFoS;
+                Section gravitySection = Program.MakeSection(4, TDesignMethod.NCMA_09_3rd_Ed);
+                new SRWStackedSystem(gravitySection, true).Design.Layout(TCalcMode.cmNewCalc);
+                return gravitySection.WallStructure.OFoS;
             };
             Section section = Layout(TDesignMethod.AASHTO_17th_Ed);
             FactorsOfSafety before = gravity();
