@@ -57,7 +57,7 @@ namespace AnalysisLibrary
         #region Public Data Members
         public PointF Origin { get; }
         public double PaeEnd1 { get; }
-        private readonly int n;
+        private readonly int wedgeNumber;
         #endregion
 
 
@@ -117,7 +117,7 @@ namespace AnalysisLibrary
             }
             
             // header is the wedge number written to the print record.
-            n = header;
+            wedgeNumber = header;
             rho = angle;
             if (external)
             {
@@ -762,16 +762,16 @@ namespace AnalysisLibrary
         }
 
         /// <summary>
-        /// The second argument is an angle despite the parameter name breakPt0. The callers pass
+        /// slopeBreakAngle is the angle of the break ray to the slope toe. The callers pass
         /// breakAngle0. This is the triangle between the break ray, the failure plane and the slope
         /// surface.
         /// </summary>
-        private double CalcAreaSlope(double breakPt0, double rho)
+        private double CalcAreaSlope(double slopeBreakAngle, double rho)
         {
-            double angle1Slope = breakPt0 - rho;
+            double angle1Slope = slopeBreakAngle - rho;
             double angle2Slope = rho - slopeAngle;
-            double angle3Slope = 0.5 * Math.PI + (0.5 * Math.PI - breakPt0) + slopeAngle;
-            var hypotenuse = yDistance / Math.Cos(0.5 * Math.PI - breakPt0);
+            double angle3Slope = 0.5 * Math.PI + (0.5 * Math.PI - slopeBreakAngle) + slopeAngle;
+            var hypotenuse = yDistance / Math.Cos(0.5 * Math.PI - slopeBreakAngle);
             var base0 = hypotenuse * Math.Sin(angle3Slope) / Math.Sin(angle2Slope);
             var height0 = hypotenuse * Math.Sin(angle1Slope);
             if (0.5 * base0 * height0 < 0.0)
@@ -781,7 +781,7 @@ namespace AnalysisLibrary
             return 0.5 * base0 * height0;
         }
 
-        private double CalcAreaTop(double breakPt1, double rho)
+        private double CalcAreaTop(double topBreakAngle, double rho)
         {
             // A plane steeper than the top break angle never reaches the top region.
             if (rho > breakAngle1)
@@ -814,12 +814,12 @@ namespace AnalysisLibrary
                 if (wallStructureRef.GeoPts.SlopeOff.X > wallStructureRef.GeoPts.CalcReinEndBottom.X)
                 {
                     base1 = (yDistance + (wallStructureRef.GeoPts.SlopeOff.X - wallStructureRef.GeoPts.CalcReinEndBottom.X) * Math.Tan(slopeAngle)) / Math.Sin(rho);
-                    base2 = (yDistance + (wallStructureRef.GeoPts.SlopeOff.X - wallStructureRef.GeoPts.CalcReinEndBottom.X) * Math.Tan(slopeAngle)) / Math.Sin(breakPt1);
+                    base2 = (yDistance + (wallStructureRef.GeoPts.SlopeOff.X - wallStructureRef.GeoPts.CalcReinEndBottom.X) * Math.Tan(slopeAngle)) / Math.Sin(topBreakAngle);
                 }
                 else
                 {
                     base1 = yDistance / Math.Sin(rho);
-                    base2 = yDistance / Math.Sin(breakPt1);
+                    base2 = yDistance / Math.Sin(topBreakAngle);
                 }
             }
             var height2 = base2 * Math.Sin(angle1Top);
@@ -983,7 +983,7 @@ namespace AnalysisLibrary
         {
             if (external)
             {
-                double lengthSurcharge3 = offset;
+                double loadStart = offset;
 
                 if (!Gravity)
                 {
@@ -991,7 +991,7 @@ namespace AnalysisLibrary
                     if (offset < tiltAtSlopeOff)
                     {
                         // The load start is clipped to the back of the reinforced zone.
-                        lengthSurcharge3 = tiltAtSlopeOff;
+                        loadStart = tiltAtSlopeOff;
                     }
                     if (loadWidth <= tiltAtSlopeOff)
                     {
@@ -1000,11 +1000,11 @@ namespace AnalysisLibrary
                 }
                 // A load entirely past the plane or the crest, or one ending before the toe break,
                 // has no slope length.
-                if (lengthSurcharge3 > FPLinesExtLocal.X || lengthSurcharge3 > breakPt1 || loadWidth < breakPt0)
+                if (loadStart > FPLinesExtLocal.X || loadStart > breakPt1 || loadWidth < breakPt0)
                 {
                     return 0.0;
                 }
-                if (lengthSurcharge3 <= breakPt0 && loadWidth > FPLinesExtLocal.X)
+                if (loadStart <= breakPt0 && loadWidth > FPLinesExtLocal.X)
                 {
                     if (FPLinesExtLocal.X > breakPt1)
                     {
@@ -1019,48 +1019,48 @@ namespace AnalysisLibrary
                         return FPLinesExtLocal.X - breakPt0;
                     }
                 }
-                if (lengthSurcharge3 > breakPt0 && loadWidth > FPLinesExtLocal.X)
+                if (loadStart > breakPt0 && loadWidth > FPLinesExtLocal.X)
                 {
                     if (FPLinesExtLocal.X > breakPt1)
                     {
-                        return breakPt1 - lengthSurcharge3;
+                        return breakPt1 - loadStart;
                     }
-                    return FPLinesExtLocal.X - lengthSurcharge3;
+                    return FPLinesExtLocal.X - loadStart;
                 }
                 if (loadWidth >= breakPt1)
                 {
-                    if (lengthSurcharge3 <= breakPt0 && FPLinesExtLocal.X >= breakPt1)
+                    if (loadStart <= breakPt0 && FPLinesExtLocal.X >= breakPt1)
                     {
                         return breakPt1 - breakPt0;
                     }
-                    else if (lengthSurcharge3 >= breakPt0 && FPLinesExtLocal.X >= breakPt1)
+                    else if (loadStart >= breakPt0 && FPLinesExtLocal.X >= breakPt1)
                     {
-                        return breakPt1 - lengthSurcharge3;
+                        return breakPt1 - loadStart;
                     }
-                    else if (lengthSurcharge3 > breakPt0)
+                    else if (loadStart > breakPt0)
                     {
-                        return FPLinesExtLocal.X - lengthSurcharge3;
+                        return FPLinesExtLocal.X - loadStart;
                     }
                 }
                 if (FPLinesExtLocal.X > loadWidth)
                 {
-                    return loadWidth - lengthSurcharge3;
+                    return loadWidth - loadStart;
                 }
                 {
-                    var math = FPLinesExtLocal.X < breakPt1 ? FPLinesExtLocal.X : breakPt1;
-                    return math - lengthSurcharge3;
+                    var clipX = FPLinesExtLocal.X < breakPt1 ? FPLinesExtLocal.X : breakPt1;
+                    return clipX - loadStart;
                 }
             }
             // internal zone
-            int indQ = Routines.Routines.FindReinforcingIndex(wallStructureRef, yDistance, wallStructureRef.Reinforcing);
+            int reinforcingIndex = Routines.Routines.FindReinforcingIndex(wallStructureRef, yDistance, wallStructureRef.Reinforcing);
             double tiltAtSlopeOffTop;
-            if (indQ == -1)
+            if (reinforcingIndex == -1)
             {
                 tiltAtSlopeOffTop = wallStructureRef.GeoPts.CalcReinEndBottom.X;
             }
             else
             {
-                tiltAtSlopeOffTop = wallStructureRef.Reinforcing[indQ].Lngth;
+                tiltAtSlopeOffTop = wallStructureRef.Reinforcing[reinforcingIndex].Lngth;
             }
 
             // A load starting at or beyond the reinforcement back contributes nothing internally.
@@ -1116,7 +1116,7 @@ namespace AnalysisLibrary
 
         private double CalcLenSurchargeTop(bool external, double offset, double loadWidth, double breakPt1)
         {
-            var lengthSurcharge3 = offset;
+            var loadStart = offset;
             if (!Gravity)
             {
                 if (external)
@@ -1125,7 +1125,7 @@ namespace AnalysisLibrary
                     // is clipped to its back.
                     if (offset < wallStructureRef.GeoPts.ReinEndBottom.X)
                     {
-                        lengthSurcharge3 = wallStructureRef.GeoPts.ReinEndBottom.X;
+                        loadStart = wallStructureRef.GeoPts.ReinEndBottom.X;
                     }
                 }
             }
@@ -1134,7 +1134,7 @@ namespace AnalysisLibrary
             {
                 // Nothing lands on the top region unless the plane reaches past both the load
                 // start and the crest break point.
-                if (FPLinesExtLocal.X <= lengthSurcharge3)
+                if (FPLinesExtLocal.X <= loadStart)
                 {
                     return 0.0;
                 }
@@ -1142,15 +1142,15 @@ namespace AnalysisLibrary
                 {
                     return 0.0;
                 }
-                else if (lengthSurcharge3 <= breakPt1 && loadWidth >= FPLinesExtLocal.X)
+                else if (loadStart <= breakPt1 && loadWidth >= FPLinesExtLocal.X)
                 {
                     return FPLinesExtLocal.X - this.breakPt1;
                 }
-                else if (lengthSurcharge3 > breakPt1 && loadWidth > FPLinesExtLocal.X)
+                else if (loadStart > breakPt1 && loadWidth > FPLinesExtLocal.X)
                 {
-                    return FPLinesExtLocal.X - lengthSurcharge3;
+                    return FPLinesExtLocal.X - loadStart;
                 }
-                else if (loadWidth < FPLinesExtLocal.X && lengthSurcharge3 < breakPt1)
+                else if (loadWidth < FPLinesExtLocal.X && loadStart < breakPt1)
                 {
                     return loadWidth - breakPt1;
                 }
@@ -1161,15 +1161,15 @@ namespace AnalysisLibrary
             }
             else
             {
-                var indQ = Routines.Routines.FindReinforcingIndex(wallStructureRef, yDistance, wallStructureRef.Reinforcing);
+                var reinforcingIndex = Routines.Routines.FindReinforcingIndex(wallStructureRef, yDistance, wallStructureRef.Reinforcing);
                 double tiltAtSlopeOffTop;
-                if (indQ == -1)
+                if (reinforcingIndex == -1)
                 {
                     tiltAtSlopeOffTop = wallStructureRef.GeoPts.CalcReinEndBottom.X;
                 }
                 else
                 {
-                    tiltAtSlopeOffTop = wallStructureRef.Reinforcing[indQ].Lngth;
+                    tiltAtSlopeOffTop = wallStructureRef.Reinforcing[reinforcingIndex].Lngth;
                 }
 
                 if (offset >= tiltAtSlopeOffTop)
@@ -1185,11 +1185,11 @@ namespace AnalysisLibrary
                 {
                     return 0.0;
                 }
-                if (lengthSurcharge3 <= breakPt1 && loadWidth >= FPLinesIntLocal.X)
+                if (loadStart <= breakPt1 && loadWidth >= FPLinesIntLocal.X)
                 {
                     return FPLinesIntLocal.X - breakPt1;
                 }
-                if (lengthSurcharge3 > breakPt1 && loadWidth > FPLinesIntLocal.X)
+                if (loadStart > breakPt1 && loadWidth > FPLinesIntLocal.X)
                 {
                     // A negative length is floored at zero.
                     if (FPLinesIntLocal.X - offset < 0.0)
@@ -1204,7 +1204,7 @@ namespace AnalysisLibrary
                     return loadWidth - breakPt1;
                 }
 
-                return loadWidth - lengthSurcharge3;
+                return loadWidth - loadStart;
             }
         }
 
@@ -1226,10 +1226,10 @@ namespace AnalysisLibrary
             {
                 return 0.0;
             }
-            double length2 = CalcLenSurchargeOffset(true, offset, loadWidth, breakPt0);
-            double length3 = CalcLenSurchargeSlope(true, offset, loadWidth, breakPt0, breakPt1);
-            double length4 = CalcLenSurchargeTop(true, offset, loadWidth, breakPt1);
-            return length2 + length3 + length4;
+            double offsetLength = CalcLenSurchargeOffset(true, offset, loadWidth, breakPt0);
+            double slopeLength = CalcLenSurchargeSlope(true, offset, loadWidth, breakPt0, breakPt1);
+            double topLength = CalcLenSurchargeTop(true, offset, loadWidth, breakPt1);
+            return offsetLength + slopeLength + topLength;
         }
 
         private double CalcLength()
@@ -1304,64 +1304,64 @@ namespace AnalysisLibrary
 
         private double CalcLiveLoads(bool external, double load, double offset, double llWidth)
         {
-            double area;
+            double loadedLength;
             if (external)
             {
                 if (Gravity)
                 {
-                    area = CalcSurchargeLength(true,
+                    loadedLength = CalcSurchargeLength(true,
                         offset, llWidth, breakPt0, breakPt1, rho);
-                    return area * load;
+                    return loadedLength * load;
                 }
-                // test is the back of the reinforced zone at height H, shifted by the batter. For
+                // reinforcedBackX is the back of the reinforced zone at height H, shifted by the batter. For
                 // example, ReinEndBottom.X 8, H 10 and a 5° batter give 8 + 10·0.0875 ≈ 8.87.
-                var test = wallStructureRef.GeoPts.ReinEndBottom.X + yDistance * Math.Tan(wallStructureRef.Geometry.Batter);
+                var reinforcedBackX = wallStructureRef.GeoPts.ReinEndBottom.X + yDistance * Math.Tan(wallStructureRef.Geometry.Batter);
                 // The load contributes nothing if it ends before that line, starts past the plane,
                 // or if the plane itself lies inside the reinforced zone.
-                if (llWidth < test || offset > FPLinesExtLocal.X || FPLinesExtLocal.X < test)
+                if (llWidth < reinforcedBackX || offset > FPLinesExtLocal.X || FPLinesExtLocal.X < reinforcedBackX)
                 {
                     return 0.0;
                 }
                 if (llWidth > FPLinesExtLocal.X)
                 {
-                    if (offset < test)
+                    if (offset < reinforcedBackX)
                     {
                         if (FPLinesExtLocal.X < llWidth)
                         {
-                            area = FPLinesExtLocal.X - test;
+                            loadedLength = FPLinesExtLocal.X - reinforcedBackX;
                         }
                         else
                         {
-                            area = llWidth - test;
+                            loadedLength = llWidth - reinforcedBackX;
                         }
-                        return area * load;
+                        return loadedLength * load;
                     }
                     if (FPLinesExtLocal.X < llWidth)
                     {
-                        area = FPLinesExtLocal.X - offset;
+                        loadedLength = FPLinesExtLocal.X - offset;
                     }
                     else
                     {
-                        area = llWidth - offset;
+                        loadedLength = llWidth - offset;
                     }
-                    return area * load;
+                    return loadedLength * load;
                 }
                 else 
                 {
-                    if (offset < test)
+                    if (offset < reinforcedBackX)
                     {
-                        area = llWidth - test;
-                        return area * load;
+                        loadedLength = llWidth - reinforcedBackX;
+                        return loadedLength * load;
                     }
                     if (FPLinesExtLocal.X >= llWidth)
                     {
-                        area = llWidth - offset;
+                        loadedLength = llWidth - offset;
                     }
                     else
                     {
-                        area = FPLinesExtLocal.X - offset;
+                        loadedLength = FPLinesExtLocal.X - offset;
                     }
-                    return area * load;
+                    return loadedLength * load;
                 }
             }
             if (offset > FPLinesIntLocal.X)
@@ -1370,13 +1370,13 @@ namespace AnalysisLibrary
             }
             if (llWidth > FPLinesIntLocal.X)
             {
-                area = FPLinesIntLocal.X - offset;
+                loadedLength = FPLinesIntLocal.X - offset;
             }
             else
             {
-                area = llWidth - offset;
+                loadedLength = llWidth - offset;
             }
-            return area * load;
+            return loadedLength * load;
         }
 
         private double CalcLiveLoad(bool external)
@@ -1419,7 +1419,7 @@ namespace AnalysisLibrary
                 deadLoadAngle1 = breakAngleDeadLoad21;
             }
 
-            double area = 0.0;
+            double deadLoadForce = 0.0;
             double length = 0.0;
 
             // A plane steeper than the angle to the near edge of the footing passes beneath it and
@@ -1442,10 +1442,10 @@ namespace AnalysisLibrary
                     // offset, slope and top regions.
                     if (deadLoadEmbedment == 0.0)
                     {
-                        double waste = CalcLenSurchargeOffset(true, deadLoadOffsets.X, deadWidth, breakPt0);
-                        double waste1 = CalcLenSurchargeSlope(true, deadLoadOffsets.X, deadWidth, breakPt0, breakPt1);
-                        double waste2 = CalcLenSurchargeTop(true, deadLoadOffsets.X, deadWidth, breakPt1);
-                        length = waste + waste1 + waste2;
+                        double offsetLength = CalcLenSurchargeOffset(true, deadLoadOffsets.X, deadWidth, breakPt0);
+                        double slopeLength = CalcLenSurchargeSlope(true, deadLoadOffsets.X, deadWidth, breakPt0, breakPt1);
+                        double topLength = CalcLenSurchargeTop(true, deadLoadOffsets.X, deadWidth, breakPt1);
+                        length = offsetLength + slopeLength + topLength;
                         return length * deadload;
                     }
                     // For a sloping interface, h0 is the footing's horizontal distance from the
@@ -1465,7 +1465,7 @@ namespace AnalysisLibrary
                         {
                             length = 0.0;
                         }
-                        area = length * deadload;
+                        deadLoadForce = length * deadload;
                     }
                     else if (depth2_dl >= deadWidth - wallStructureRef.GeoPts.GradeTop.X)
                     {
@@ -1476,7 +1476,7 @@ namespace AnalysisLibrary
                         // The law of cosines gives the distance between the two points that lie aa
                         // and bb from the heel with included angle cc.
                         length = Math.Sqrt(Util.Square(aa) + Util.Square(bb) - 2.0 * aa * bb * Math.Cos(cc));
-                        area = length * deadload;
+                        deadLoadForce = length * deadload;
                     }
                     else //depth2_dl < deadWidth - wallStructureRef.GeoPts.GradeTop.X
                     {
@@ -1488,7 +1488,7 @@ namespace AnalysisLibrary
                         {
                             length = Math.Sqrt(Util.Square(aa) + Util.Square(bb) - 2.0 * aa * bb * Math.Cos(cc));
                         }
-                        area = length * deadload;
+                        deadLoadForce = length * deadload;
                     }
                 }
                 else
@@ -1510,7 +1510,7 @@ namespace AnalysisLibrary
                         // loaded. Otherwise the length is capped at the footing width.
                         if (depth2_dl <= h0)
                         {
-                            area = 0.0;
+                            deadLoadForce = 0.0;
                         }
                         else
                         {
@@ -1523,7 +1523,7 @@ namespace AnalysisLibrary
                             {
                                 length = depth2_dl - h0;
                             }
-                            area = length * deadload;
+                            deadLoadForce = length * deadload;
                         }
                     }
                     else
@@ -1533,7 +1533,7 @@ namespace AnalysisLibrary
                                                         wallStructureRef.GeoPts.ReinEndBottom.X : 0.0;
                         if (depth2_dl <= h0)
                         {
-                            area = 0.0;
+                            deadLoadForce = 0.0;
                         }
                         else
                         {
@@ -1546,7 +1546,7 @@ namespace AnalysisLibrary
                             {
                                 length = depth2_dl - h0;
                             }
-                            area = length * deadload;
+                            deadLoadForce = length * deadload;
                         }
                     }
                 }
@@ -1561,10 +1561,10 @@ namespace AnalysisLibrary
                 }
                 if (deadLoadEmbedment == 0.0)
                 {
-                    double waste = CalcLenSurchargeOffset(false, deadLoadOffsets.X, deadWidth, breakPt0);
-                    double waste1 = CalcLenSurchargeSlope(false, deadLoadOffsets.X, deadWidth, breakPt0, breakPt1);
-                    double waste2 = CalcLenSurchargeTop(false, deadLoadOffsets.X, deadWidth, breakPt1); 
-                    length = waste + waste1 + waste2;
+                    double offsetLength = CalcLenSurchargeOffset(false, deadLoadOffsets.X, deadWidth, breakPt0);
+                    double slopeLength = CalcLenSurchargeSlope(false, deadLoadOffsets.X, deadWidth, breakPt0, breakPt1);
+                    double topLength = CalcLenSurchargeTop(false, deadLoadOffsets.X, deadWidth, breakPt1); 
+                    length = offsetLength + slopeLength + topLength;
                     return length * deadload;
                 }
                 if (rho < deadLoadAngle1)
@@ -1581,7 +1581,7 @@ namespace AnalysisLibrary
                     {
                         length = depth1_dl_alt - h0;
                     }
-                    area = length * deadload;
+                    deadLoadForce = length * deadload;
                 }
                 else
                 {
@@ -1597,10 +1597,10 @@ namespace AnalysisLibrary
                     {
                         length = depth_dl_alt - h0;
                     }
-                    area = length * deadload;
+                    deadLoadForce = length * deadload;
                 }
             }
-            return area;
+            return deadLoadForce;
         }
 
         private double CalcLiveLoad2(bool external)
@@ -1612,23 +1612,23 @@ namespace AnalysisLibrary
         private double CalcUniformLoad(bool external, double breakPt0, double breakPt1)
         {
             // UNIFORM BELOW
-            double length = 0.0;
+            double uniformForce = 0.0;
             if (external)
             {
                 if (Gravity)
                 {
-                    var offsetLength2 = CalcLenSurchargeOffset(true, wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.UniformWidth.X, breakPt0);
-                    var slopeLength3 = CalcLenSurchargeSlope(true, wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.UniformWidth.X, breakPt0, breakPt1);
-                    var length4 = CalcLenSurchargeTop(true, wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.UniformWidth.X, breakPt1);
+                    var offsetLength = CalcLenSurchargeOffset(true, wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.UniformWidth.X, breakPt0);
+                    var slopeLength = CalcLenSurchargeSlope(true, wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.UniformWidth.X, breakPt0, breakPt1);
+                    var topLength = CalcLenSurchargeTop(true, wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.UniformWidth.X, breakPt1);
                     // The three strips are summed region by region, then multiplied by the single
                     // uniform pressure.
-                    var length2bis = offsetLength2 + CalcLenSurchargeOffset(true, wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.UniformWidth2.X, breakPt0);
-                    slopeLength3 += CalcLenSurchargeSlope(true, wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.UniformWidth2.X, breakPt0, breakPt1);
-                    length4 += CalcLenSurchargeTop(true, wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.UniformWidth2.X, breakPt1);
-                    var length2tris = length2bis + CalcLenSurchargeOffset(true, wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.UniformWidth3.X, breakPt0);
-                    slopeLength3 += CalcLenSurchargeSlope(true, wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.UniformWidth3.X, breakPt0, breakPt1);
-                    length4 += CalcLenSurchargeTop(true, wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.UniformWidth3.X, breakPt1);
-                    return (length2tris + slopeLength3 + length4) * wallStructureRef.Geometry.UniformLoad;
+                    offsetLength += CalcLenSurchargeOffset(true, wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.UniformWidth2.X, breakPt0);
+                    slopeLength += CalcLenSurchargeSlope(true, wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.UniformWidth2.X, breakPt0, breakPt1);
+                    topLength += CalcLenSurchargeTop(true, wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.UniformWidth2.X, breakPt1);
+                    offsetLength += CalcLenSurchargeOffset(true, wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.UniformWidth3.X, breakPt0);
+                    slopeLength += CalcLenSurchargeSlope(true, wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.UniformWidth3.X, breakPt0, breakPt1);
+                    topLength += CalcLenSurchargeTop(true, wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.UniformWidth3.X, breakPt1);
+                    return (offsetLength + slopeLength + topLength) * wallStructureRef.Geometry.UniformLoad;
                 }
                 // If all three strips end inside the reinforced zone and start beyond the plane,
                 // there is no contribution.
@@ -1653,32 +1653,32 @@ namespace AnalysisLibrary
                         if (wallStructureRef.GeoPts.UniformOffset.X < wallStructureRef.GeoPts.CalcReinEndBottom.X +
                             yDistance * wallStructureRef.Geometry.Batter)
                         {
-                            length =
+                            uniformForce =
                                 (FPLinesExtLocal.X - (wallStructureRef.GeoPts.CalcReinEndBottom.X +
                                                    yDistance * wallStructureRef.Geometry.Batter)) *
                                 wallStructureRef.Geometry.UniformLoad;
                         }
                         else
                         {
-                            length = (FPLinesExtLocal.X - wallStructureRef.GeoPts.UniformOffset.X) *
+                            uniformForce = (FPLinesExtLocal.X - wallStructureRef.GeoPts.UniformOffset.X) *
                                      wallStructureRef.Geometry.UniformLoad;
                         }
                     }
                     else if (wallStructureRef.GeoPts.UniformWidth.X > wallStructureRef.GeoPts.CalcReinEndBottom.X +
                              yDistance * wallStructureRef.Geometry.Batter)
                     {
-                        length = (wallStructureRef.GeoPts.UniformWidth.X - Math.Max(wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.CalcReinEndBottom.X +
+                        uniformForce = (wallStructureRef.GeoPts.UniformWidth.X - Math.Max(wallStructureRef.GeoPts.UniformOffset.X, wallStructureRef.GeoPts.CalcReinEndBottom.X +
                                                                 wallStructureRef.Geometry.Batter * yDistance)) *
                                  wallStructureRef.Geometry.UniformLoad;
                     }
                 }
                 else
                 {
-                    length = 0.0;
+                    uniformForce = 0.0;
                 }
 
                 // second uniform load
-                double length2 = 0.0;
+                double uniformForce2 = 0.0;
                 if (wallStructureRef.GeoPts.UniformOffset2.X < FPLinesExtLocal.X)
                 {
                     if (wallStructureRef.GeoPts.UniformWidth2.X > FPLinesExtLocal.X)
@@ -1686,28 +1686,28 @@ namespace AnalysisLibrary
                         if (wallStructureRef.GeoPts.UniformOffset2.X < wallStructureRef.GeoPts.CalcReinEndBottom.X +
                            yDistance * wallStructureRef.Geometry.Batter)
                         {
-                            length2 = (FPLinesExtLocal.X - (wallStructureRef.GeoPts.CalcReinEndBottom.X +
+                            uniformForce2 = (FPLinesExtLocal.X - (wallStructureRef.GeoPts.CalcReinEndBottom.X +
                                         yDistance * wallStructureRef.Geometry.Batter)) * wallStructureRef.Geometry.UniformLoad;
                         }
                         else
                         {
-                            length2 = (FPLinesExtLocal.X - wallStructureRef.GeoPts.UniformOffset2.X) * wallStructureRef.Geometry.UniformLoad;
+                            uniformForce2 = (FPLinesExtLocal.X - wallStructureRef.GeoPts.UniformOffset2.X) * wallStructureRef.Geometry.UniformLoad;
                         }
                     }
                     else if (wallStructureRef.GeoPts.UniformWidth2.X > wallStructureRef.GeoPts.CalcReinEndBottom.X
                         + yDistance * wallStructureRef.Geometry.Batter)
                     {
-                        length2 = (wallStructureRef.GeoPts.UniformWidth2.X - Math.Max(wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.CalcReinEndBottom.X +
+                        uniformForce2 = (wallStructureRef.GeoPts.UniformWidth2.X - Math.Max(wallStructureRef.GeoPts.UniformOffset2.X, wallStructureRef.GeoPts.CalcReinEndBottom.X +
                                      yDistance * wallStructureRef.Geometry.Batter)) * wallStructureRef.Geometry.UniformLoad;
                     }
                 }
                 else
                 {
-                    length2 = 0.0;
+                    uniformForce2 = 0.0;
                 }
 
                 // third uniform load
-                double length3 = 0.0;
+                double uniformForce3 = 0.0;
                 // The third strip is counted only when both live loads are positive.
                 if (wallStructureRef.Geometry.LiveLoad > 0.0 && wallStructureRef.Geometry.LiveLoad2 > 0.0)
                 {
@@ -1718,31 +1718,31 @@ namespace AnalysisLibrary
                             if (wallStructureRef.GeoPts.UniformOffset3.X < wallStructureRef.GeoPts.CalcReinEndBottom.X +
                                yDistance * wallStructureRef.Geometry.Batter)
                             {
-                                length3 = (FPLinesExtLocal.X - (wallStructureRef.GeoPts.CalcReinEndBottom.X +
+                                uniformForce3 = (FPLinesExtLocal.X - (wallStructureRef.GeoPts.CalcReinEndBottom.X +
                                             yDistance * wallStructureRef.Geometry.Batter)) * wallStructureRef.Geometry.UniformLoad;
                             }
                             else
                             {
-                                length3 = (FPLinesExtLocal.X - wallStructureRef.GeoPts.UniformOffset3.X) * wallStructureRef.Geometry.UniformLoad;
+                                uniformForce3 = (FPLinesExtLocal.X - wallStructureRef.GeoPts.UniformOffset3.X) * wallStructureRef.Geometry.UniformLoad;
                             }
                         }
                         else if (wallStructureRef.GeoPts.UniformWidth3.X > wallStructureRef.GeoPts.CalcReinEndBottom.X
                                  + yDistance * wallStructureRef.Geometry.Batter)
                         {
-                            length3 = (wallStructureRef.GeoPts.UniformWidth3.X - Math.Max(wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.CalcReinEndBottom.X +
+                            uniformForce3 = (wallStructureRef.GeoPts.UniformWidth3.X - Math.Max(wallStructureRef.GeoPts.UniformOffset3.X, wallStructureRef.GeoPts.CalcReinEndBottom.X +
                                             yDistance * wallStructureRef.Geometry.Batter)) * wallStructureRef.Geometry.UniformLoad;
                         }
                     }
                     else
                     {
-                        length3 = 0.0;
+                        uniformForce3 = 0.0;
                     }
                 }
                 else
                 {
-                    length3 = 0.0;
+                    uniformForce3 = 0.0;
                 }
-                return length + length2 + length3;
+                return uniformForce + uniformForce2 + uniformForce3;
             }
             // Internal Zone
 
@@ -1750,32 +1750,32 @@ namespace AnalysisLibrary
                 wallStructureRef.GeoPts.UniformOffset2.X > FPLinesIntLocal.X &&
                     wallStructureRef.GeoPts.UniformOffset3.X > FPLinesIntLocal.X)
             {
-                length = 0.0;
+                uniformForce = 0.0;
             }
             else if (wallStructureRef.GeoPts.UniformOffset.X >= FPLinesIntLocal.X)
             {
-                length = 0.0;
+                uniformForce = 0.0;
             }
             else if (wallStructureRef.GeoPts.UniformWidth.X > FPLinesIntLocal.X)
             {
-                length = (FPLinesIntLocal.X - wallStructureRef.GeoPts.UniformOffset.X) *
+                uniformForce = (FPLinesIntLocal.X - wallStructureRef.GeoPts.UniformOffset.X) *
                                  wallStructureRef.Geometry.UniformLoad;
             }
             else
             {
-                length = (wallStructureRef.GeoPts.UniformWidth.X - wallStructureRef.GeoPts.UniformOffset.X) *
+                uniformForce = (wallStructureRef.GeoPts.UniformWidth.X - wallStructureRef.GeoPts.UniformOffset.X) *
                          wallStructureRef.Geometry.UniformLoad;
             }
             if (wallStructureRef.GeoPts.UniformOffset2.X < FPLinesIntLocal.X)
             {
                 if (wallStructureRef.GeoPts.UniformWidth2.X > FPLinesIntLocal.X)
                 {
-                    length += (FPLinesIntLocal.X - wallStructureRef.GeoPts.UniformOffset2.X) *
+                    uniformForce += (FPLinesIntLocal.X - wallStructureRef.GeoPts.UniformOffset2.X) *
                              wallStructureRef.Geometry.UniformLoad;
                 }
                 else
                 {
-                    length += (wallStructureRef.GeoPts.UniformWidth2.X - wallStructureRef.GeoPts.UniformOffset2.X) *
+                    uniformForce += (wallStructureRef.GeoPts.UniformWidth2.X - wallStructureRef.GeoPts.UniformOffset2.X) *
                               wallStructureRef.Geometry.UniformLoad;
                 }
             }
@@ -1783,16 +1783,16 @@ namespace AnalysisLibrary
             {
                 if (wallStructureRef.GeoPts.UniformWidth3.X > FPLinesIntLocal.X)
                 {
-                    length += (FPLinesIntLocal.X - wallStructureRef.GeoPts.UniformOffset3.X) *
+                    uniformForce += (FPLinesIntLocal.X - wallStructureRef.GeoPts.UniformOffset3.X) *
                              wallStructureRef.Geometry.UniformLoad;
                 }
                 else
                 {
-                    length += (wallStructureRef.GeoPts.UniformWidth3.X - wallStructureRef.GeoPts.UniformOffset3.X) *
+                    uniformForce += (wallStructureRef.GeoPts.UniformWidth3.X - wallStructureRef.GeoPts.UniformOffset3.X) *
                               wallStructureRef.Geometry.UniformLoad;
                 }
             }
-            return length;
+            return uniformForce;
         }
 
         #endregion
@@ -1805,8 +1805,8 @@ namespace AnalysisLibrary
             var length = FZoneInternalLocal ? CalcLengthOfPlane(FPLinesIntLocal) : CalcLengthOfPlane(FPLinesExtLocal);
             double phi = FZoneInternalLocal ? wallStructureRef.InternalEP.FPhi : wallStructureRef.ExternalEP.FPhi;
             double delta = FZoneInternalLocal ? wallStructureRef.InternalEP.FDelta : wallStructureRef.ExternalEP.FDelta;
-            var KhExt = 0.0;
-            var KvExt = 0.0;
+            var kh = 0.0;
+            var kv = 0.0;
             // EarthPressure is shared. Each constructed wedge overwrites its Weight and force
             // fields, so callers must read the results right after each construction.
             Ep.Weight = weight;
@@ -1827,14 +1827,14 @@ namespace AnalysisLibrary
                 // The cohesion resistance along the plane uses the slant plane length computed at
                 // the top of this method. It is resolved into the same direction as the weight
                 // term, tan(ρ-φ).
-                double f = Ep.FCoh * length * (Math.Sin(rho) * Math.Tan(rho - phi) + Math.Cos(rho));
+                double cohesionTerm = Ep.FCoh * length * (Math.Sin(rho) * Math.Tan(rho - phi) + Math.Cos(rho));
                 // The force is only positive when the driving weight term exceeds the cohesion
                 // term. Otherwise the wedge is self-supporting and the force is zero.
-                if (weight * Math.Tan(rho - phi) > f)
+                if (weight * Math.Tan(rho - phi) > cohesionTerm)
                 {
                     // k is 90° - α, the inclination of the back face from vertical. It enters with
                     // δ as the direction of the wall reaction.
-                    fpa = (weight * Math.Tan(rho - phi) - f) / ((1 + Math.Tan(delta + k) * Math.Tan(rho - phi)) * Math.Cos(delta + k));
+                    fpa = (weight * Math.Tan(rho - phi) - cohesionTerm) / ((1 + Math.Tan(delta + k) * Math.Tan(rho - phi)) * Math.Cos(delta + k));
                 }
                 else
                 {
@@ -1923,25 +1923,25 @@ namespace AnalysisLibrary
 
             if (wallStructureRef.Seismic.SeismicOn)
             {
-                KhExt = wallStructureRef.Seismic.FKhext;
-                KvExt = wallStructureRef.Seismic.FKvext;
+                kh = wallStructureRef.Seismic.FKhext;
+                kv = wallStructureRef.Seismic.FKvext;
                 // The internal zone uses its own φ, δ and internal seismic coefficients in place
                 // of the external ones.
                 if (FZoneInternalLocal)
                 {
                     phi = wallStructureRef.InternalEP.FPhi;
                     delta = wallStructureRef.InternalEP.FDelta;
-                    KhExt = wallStructureRef.Seismic.FKhint;
-                    KvExt = wallStructureRef.Seismic.FKvint;
+                    kh = wallStructureRef.Seismic.FKhint;
+                    kv = wallStructureRef.Seismic.FKvint;
                 }
                 var beta1 = Util.Radians(90) - fAlpha;
-                double f2 = Ep.FCoh * length * (Math.Sin(rho) * Math.Tan(rho - phi) + Math.Cos(rho));
+                double cohesionTerm = Ep.FCoh * length * (Math.Sin(rho) * Math.Tan(rho - phi) + Math.Cos(rho));
                 // This is the seismic wedge equilibrium. Vertical acceleration scales the weight
                 // by (1 - Kv), and horizontal acceleration adds Kh·W directly. As in the static
                 // case, the force is zero unless it exceeds the cohesion term.
-                if (weight * ((1 - KvExt) * Math.Tan(rho - phi) + KhExt) > f2)
+                if (weight * ((1 - kv) * Math.Tan(rho - phi) + kh) > cohesionTerm)
                 {
-                    Ep.FPae = (weight * ((1 - KvExt) * Math.Tan(rho - phi) + KhExt) - f2) / ((1 + Math.Tan(delta + beta1) * Math.Tan(rho - phi)) * Math.Cos(delta + beta1));
+                    Ep.FPae = (weight * ((1 - kv) * Math.Tan(rho - phi) + kh) - cohesionTerm) / ((1 + Math.Tan(delta + beta1) * Math.Tan(rho - phi)) * Math.Cos(delta + beta1));
                 }
                 else
                 {
@@ -2018,7 +2018,7 @@ namespace AnalysisLibrary
             {
                 var data = new GlobalVar.TrialWedgePrintDetails()
                 {
-                    Wedge = n,
+                    Wedge = wedgeNumber,
                     YDistance =yDistance,
                     Rho = rho,
                     W = weight,
@@ -2056,7 +2056,7 @@ namespace AnalysisLibrary
 
                 var data = new GlobalVar.TrialWedgePrintDetailsSeismic()
                 {
-                    Wedge = n,
+                    Wedge = wedgeNumber,
                     YDistance = yDistance,
                     Rho = rho,
                     Theta = theta,
