@@ -41,23 +41,23 @@ namespace SystemsLibrary
         private Row FindBlock(string code, double depth)
 		{
 			int i;
-			string code1;
+			string typePrefix;
 
 			i = code.Length;
 			foreach (BlockRec br in GlobalVar.BlocksAvailable)
 			{
 				// Substring throws if a Blktype is shorter than the code being searched for, so
 				// every block type must be at least that long.
-				code1 = br.Blktype.Substring(0, i);
-				if (code == code1)
+				typePrefix = br.Blktype.Substring(0, i);
+				if (code == typePrefix)
 				{
 					if (br.Depth_M >= depth)
 					{
-						Row retnr = new Row(br);
-						retnr.Blocks = new List<BlockRec>();
-						retnr.Blocks.Add(new WallBlocks(br));
-						retnr.Depth_M = br.Depth_M;
-						return retnr;
+						Row row = new Row(br);
+						row.Blocks = new List<BlockRec>();
+						row.Blocks.Add(new WallBlocks(br));
+						row.Depth_M = br.Depth_M;
+						return row;
 					}
 				}
 			}
@@ -80,34 +80,34 @@ namespace SystemsLibrary
                 // two characters.
                 if (wb.Blktype[0] == 'T' && wb.Blktype[1] != 'B')
                 {
-                    double wid = wb.Depth_M;
+                    double depth = wb.Depth_M;
                     topindex = i;
                     // Custom1 holds up to five comma-separated numbers in inches. The first is an
                     // area in square inches; the other four are lengths. Missing trailing entries
                     // count as zero. A non-numeric entry makes double.Parse throw.
-                    string[] widths = wb.Custom1.Split(',');
+                    string[] customValues = wb.Custom1.Split(',');
                     // ft2_mt2() converts from square feet to square metres, so the value is divided by 144.0 first.
-                    double total_area = widths.Length >= 1 ? Util.ft2_mt2(double.Parse(widths[0]) / 144.0) : 0.0;
+                    double total_area = customValues.Length >= 1 ? Util.ft2_mt2(double.Parse(customValues[0]) / 144.0) : 0.0;
                     // Lengths go from inches to feet (divide by 12) and then to metres. For
                     // example, 6 in becomes 0.5 ft, which is about 0.1524 m.
-                    double height_adj = widths.Length >= 2 ? Util.ft_mt(double.Parse(widths[1]) / 12.0) : 0.0;
-                    double widthT = widths.Length >= 3 ? Util.ft_mt(double.Parse(widths[2]) / 12.0) : 0.0;
-                    double widthT2 = widths.Length >= 4 ? Util.ft_mt(double.Parse(widths[3]) / 12.0) : 0.0;
-                    double wid3 = widths.Length >= 5 ? Util.ft_mt(double.Parse(widths[4]) / 12.0) : 0.0;
+                    double height_adj = customValues.Length >= 2 ? Util.ft_mt(double.Parse(customValues[1]) / 12.0) : 0.0;
+                    double widthT = customValues.Length >= 3 ? Util.ft_mt(double.Parse(customValues[2]) / 12.0) : 0.0;
+                    double widthT2 = customValues.Length >= 4 ? Util.ft_mt(double.Parse(customValues[3]) / 12.0) : 0.0;
+                    double wid3 = customValues.Length >= 5 ? Util.ft_mt(double.Parse(customValues[4]) / 12.0) : 0.0;
                     // Any length taken up by height_adj is left out of the block's own span.
-                    double hgt_blocky = wid - height_adj;
+                    double hgt_blocky = depth - height_adj;
                     // The pitch is the block width plus the spacing gap, which is converted from
                     // inches to metres. Areas are spread over this pitch, so the results are per
                     // unit of pitch.
-                    double total_height = wb.Width_M + Util.ft_mt(Util.in_ft(GlobalVar.SpacingGap));
-                    // total_height cancels out of this expression, so vol_blockx is simply wid *
+                    double pitch = wb.Width_M + Util.ft_mt(Util.in_ft(GlobalVar.SpacingGap));
+                    // pitch cancels out of this expression, so vol_blockx is simply depth *
                     // height.
-                    double vol_blockx = total_height * wid * height / total_height;
-                    double area = total_area * height / total_height;
+                    double vol_blockx = pitch * depth * height / pitch;
+                    double area = total_area * height / pitch;
                     // Uses the mean of the two widths, multiplied by widthT and hgt_blocky and
                     // divided by the pitch. For example, widths of 0.3 and 0.2 give a mean of
                     // 0.25.
-                    double area_avg = (widthT2 + wid3) / 2 * widthT * hgt_blocky / total_height;
+                    double area_avg = (widthT2 + wid3) / 2 * widthT * hgt_blocky / pitch;
                     double MomSurch = area * wb.Density_M * (height_adj / 2);
                     double MomBlock = area_avg * wb.Density_M * (hgt_blocky / 2 + height_adj);
                     double WtBlock = (area + area_avg) * wb.Density_M;
@@ -118,7 +118,7 @@ namespace SystemsLibrary
                     wb.Concrete_Vol = area + area_avg;
                     wb.Concrete_CG = new PointF((float)CGX, 0F);
                     // Granular volume is what remains of the gross volume after the concrete. It
-                    // goes negative if the concrete areas are larger than wid * height.
+                    // goes negative if the concrete areas are larger than depth * height.
                     wb.Granular_V = vol_blockx - (area + area_avg);
                     wb.Granular_CG = new PointF((float)(hgt_blocky / 2 + height_adj), 0F);
                 }
@@ -139,31 +139,31 @@ namespace SystemsLibrary
                 WallBlocks wb = GlobalVar.BlocksAvailable[i];
                 if (wb.Blktype[0] == 'L')
                 {
-                    double wid = wb.Depth_M;
+                    double depth = wb.Depth_M;
                     topindex = i;
-                    string[] widths = wb.Custom1.Split(',');
+                    string[] customValues = wb.Custom1.Split(',');
                     // ft2_mt2() converts from square feet to square metres, so the value is divided by 144.0 first.
-                    double total_area = widths.Length >= 1 ? Util.ft2_mt2(double.Parse(widths[0]) / 144.0) : 0.0;
-                    double height_adj = widths.Length >= 2 ? Util.ft_mt(double.Parse(widths[1]) / 12.0) : 0.0;
-                    double widthT = widths.Length >= 3 ? Util.ft_mt(double.Parse(widths[2]) / 12.0) : 0.0;
-                    double widthT2 = widths.Length >= 4 ? Util.ft_mt(double.Parse(widths[3]) / 12.0) : 0.0;
-                    double wid3 = widths.Length >= 5 ? Util.ft_mt(double.Parse(widths[4]) / 12.0) : 0.0;
-                    double hgt_blocky = wid - height_adj;
-                    double total_height = wb.Width_M + Util.ft_mt(Util.in_ft(GlobalVar.SpacingGap));
-                    double vol_blockx = total_height * wid * height / total_height;
-                    double area = total_area * height / total_height;
-                    double area_avg = (widthT2 + wid3) / 2 * widthT * hgt_blocky / total_height;
+                    double total_area = customValues.Length >= 1 ? Util.ft2_mt2(double.Parse(customValues[0]) / 144.0) : 0.0;
+                    double height_adj = customValues.Length >= 2 ? Util.ft_mt(double.Parse(customValues[1]) / 12.0) : 0.0;
+                    double widthT = customValues.Length >= 3 ? Util.ft_mt(double.Parse(customValues[2]) / 12.0) : 0.0;
+                    double widthT2 = customValues.Length >= 4 ? Util.ft_mt(double.Parse(customValues[3]) / 12.0) : 0.0;
+                    double wid3 = customValues.Length >= 5 ? Util.ft_mt(double.Parse(customValues[4]) / 12.0) : 0.0;
+                    double hgt_blocky = depth - height_adj;
+                    double pitch = wb.Width_M + Util.ft_mt(Util.in_ft(GlobalVar.SpacingGap));
+                    double vol_blockx = pitch * depth * height / pitch;
+                    double area = total_area * height / pitch;
+                    double area_avg = (widthT2 + wid3) / 2 * widthT * hgt_blocky / pitch;
                     double MomSurch = area * wb.Density_M * (height_adj / 2);
                     double MomBlock = area_avg * wb.Density_M * (hgt_blocky / 2 + height_adj);
                     // This part grows with height above widthT. If height is below widthT it turns
                     // negative and reduces the weight.
-                    double MomBlock2 = ((height - widthT) * widthT2 * hgt_blocky / total_height) * wb.Density_M * (hgt_blocky / 2 + height_adj);
-                    double WtBlock = (area + area_avg + ((height - widthT) * widthT2 * hgt_blocky / total_height)) * wb.Density_M;
+                    double MomBlock2 = ((height - widthT) * widthT2 * hgt_blocky / pitch) * wb.Density_M * (hgt_blocky / 2 + height_adj);
+                    double WtBlock = (area + area_avg + ((height - widthT) * widthT2 * hgt_blocky / pitch)) * wb.Density_M;
                     double CGX = (MomSurch + MomBlock + MomBlock2) / WtBlock;
                     wb.Height_M = height;
-                    wb.Concrete_Vol = area + area_avg + ((height - widthT) * widthT2 * hgt_blocky / total_height);
+                    wb.Concrete_Vol = area + area_avg + ((height - widthT) * widthT2 * hgt_blocky / pitch);
                     wb.Concrete_CG = new PointF((float)CGX, 0F);
-                    wb.Granular_V = vol_blockx - (area + area_avg + ((height - widthT) * widthT2 * hgt_blocky / total_height));
+                    wb.Granular_V = vol_blockx - (area + area_avg + ((height - widthT) * widthT2 * hgt_blocky / pitch));
                     wb.Granular_CG = new PointF((float)(hgt_blocky / 2 + height_adj), 0F);
                 }
             }
@@ -182,7 +182,7 @@ namespace SystemsLibrary
                 return 0;
             }
             // The structure and the row are both indexed by k, so k must be valid for both lists.
-            PointF thispt = Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin;
+            PointF origin = Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin;
             int i = 0;
             // The starting point is the first block with this prefix and at least mindepth. If
             // none exists, i stays 0 and block 0 gets swapped in.
@@ -198,30 +198,30 @@ namespace SystemsLibrary
             {
                 for (; i < GlobalVar.BlocksAvailable.Count - 1; i++)
                 {
-                    WallBlocks temp = GlobalVar.BlocksAvailable[i];
-                    if (temp.Blktype.Substring(0, 1) != prefix)
+                    WallBlocks block = GlobalVar.BlocksAvailable[i];
+                    if (block.Blktype.Substring(0, 1) != prefix)
                     {
                         break;
                     }
                     // The search only goes further once it reaches the block whose depth equals
                     // the current row length.
-                    if (temp.Depth_M == Design.Section.WallStructures[k].WallRows[k].Length)
+                    if (block.Depth_M == Design.Section.WallStructures[k].WallRows[k].Length)
                     {
-                        temp = GlobalVar.BlocksAvailable[i];
-                        if (temp.Blktype.Substring(0, 1) != prefix)
+                        block = GlobalVar.BlocksAvailable[i];
+                        if (block.Blktype.Substring(0, 1) != prefix)
                         {
                             break;
                         }
-                        if (temp.Depth_M / designHt < GlobalVar.Preferences.MinLh)
+                        if (block.Depth_M / designHt < GlobalVar.Preferences.MinLh)
                         {
                             // Stops at the first block that meets MinLh, at the first block with a
                             // different prefix, or at the next-to-last index, whichever comes
                             // first.
-                            while (temp.Blktype.Substring(0, 1) == prefix && temp.Depth_M / designHt < GlobalVar.Preferences.MinLh
+                            while (block.Blktype.Substring(0, 1) == prefix && block.Depth_M / designHt < GlobalVar.Preferences.MinLh
                                    && i < GlobalVar.BlocksAvailable.Count - 1)
                             {
                                 i++;
-                                temp = GlobalVar.BlocksAvailable[i];
+                                block = GlobalVar.BlocksAvailable[i];
                             }
                         }
                         break;
@@ -244,7 +244,7 @@ namespace SystemsLibrary
             Design.Section.WallStructures[k].WallRows[k].Length += Design.Section.WallStructures[k].WallRows[k].Blocks[0].Depth_M;
             Design.Section.WallStructures[k].WallRows[k].Density_M += Design.Section.WallStructures[k].WallRows[k].Blocks[0].Density_M;
             // The new block takes over the old block's origin, so it stays in place.
-            Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin = thispt;
+            Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin = origin;
             Design.Section.WallStructures[k].WallRows[k].CopyBlock(Design.Section.WallStructures[k].WallRows[k].Blocks[0]);
             Design.Section.WallStructures[k].WallRows[k].Granular_V = Design.Section.WallStructures[k].WallRows[k].Blocks[0].Granular_V;
 
@@ -278,8 +278,8 @@ namespace SystemsLibrary
                     BlockLabelType blocklabel = BlockLabelType.Normal;
                     if (gscr.BlockLayouts != null)
                     {
-                        BlockLayout blureal = new BlockLayout(br.Blktype, blockname, blocklayer, pt, blocklabel, code);
-                        gscr.BlockLayouts.Add(blureal);
+                        BlockLayout layout = new BlockLayout(br.Blktype, blockname, blocklayer, pt, blocklabel, code);
+                        gscr.BlockLayouts.Add(layout);
                     }
                     if (drawcallback != null)
                     {
@@ -290,11 +290,11 @@ namespace SystemsLibrary
         }
 
         /// <summary>
-        /// Brings both side heights into the range [bhd2, blkheight] by taking off whole steps and
-        /// then adding half-block steps. For example, with blkheight 12 and bhd2 4, a height of 30
+        /// Brings both side heights into the range [halfBlock, blkheight] by taking off whole steps and
+        /// then adding half-block steps. For example, with blkheight 12 and halfBlock 4, a height of 30
         /// becomes 6. The first argument is not used.
         /// </summary>
-        private void GetLTHeight(ref GravixStackCodeRecord gscr, double blkheight, double bhd2,
+        private void GetLTHeight(ref GravixStackCodeRecord gscr, double blkheight, double halfBlock,
                                  bool first)
         {
             // On the first pass with UseXFirst set, 1.5 steps are taken off first to leave room
@@ -309,10 +309,10 @@ namespace SystemsLibrary
                 gscr.LeftSHeight -= blkheight;
                 gscr.RightSHeight -= blkheight;
             }
-            while (gscr.LeftSHeight < bhd2 || gscr.RightSHeight < bhd2)
+            while (gscr.LeftSHeight < halfBlock || gscr.RightSHeight < halfBlock)
             {
-                gscr.LeftSHeight += bhd2;
-                gscr.RightSHeight += bhd2;
+                gscr.LeftSHeight += halfBlock;
+                gscr.RightSHeight += halfBlock;
             }
         }
 
@@ -336,34 +336,34 @@ namespace SystemsLibrary
         public void CreateStackCode(ref GravixStackCodeRecord gscr, CreateGravixLTBlock createcallback,
                                     DrawGravixBlock drawcallback)
         {
-            double bhd2 = gscr.BlockHeight / 2.0;
-            double bh3da2 = gscr.BlockHeight * 1.5;
-            string txt = "";
+            double halfBlock = gscr.BlockHeight / 2.0;
+            double blockAndHalf = gscr.BlockHeight * 1.5;
+            string stackEntry = "";
             double newy = 0.0;
             gscr.StackCode = "";
             gscr.DesignHeight = 0.0;
             gscr.LeftSHeight = 0.0;
             gscr.RightSHeight = 0.0;
             List<LineD> lines = new List<LineD>();
-            bool topgtbh3da2 = false;
+            bool halfBlockFirst = false;
             bool justplaced = false;
             if (gscr.TopBlock == GravixTopBlockType.TopLevel)
             {
                 // With a top-level block, each top is raised to at least half a block.
-                if (Routines.LTE(gscr.LeftYTop, bhd2))
+                if (Routines.LTE(gscr.LeftYTop, halfBlock))
                 {
-                    gscr.LeftYTop = bhd2;
+                    gscr.LeftYTop = halfBlock;
                 }
-                if (Routines.LTE(gscr.RightYTop, bhd2))
+                if (Routines.LTE(gscr.RightYTop, halfBlock))
                 {
-                    gscr.RightYTop = bhd2;
+                    gscr.RightYTop = halfBlock;
                 }
             }
             else
             {
                 // With a capped top, each top below 1.5 blocks is snapped to either one block or
                 // 1.5 blocks.
-                if (Routines.LT(gscr.LeftYTop, bh3da2))
+                if (Routines.LT(gscr.LeftYTop, blockAndHalf))
                 {
                     if (Routines.LTE(gscr.LeftYTop, gscr.BlockHeight))
                     {
@@ -371,10 +371,10 @@ namespace SystemsLibrary
                     }
                     else
                     {
-                        gscr.LeftYTop = bh3da2;
+                        gscr.LeftYTop = blockAndHalf;
                     }
                 }
-                if (Routines.LT(gscr.RightYTop, bh3da2))
+                if (Routines.LT(gscr.RightYTop, blockAndHalf))
                 {
                     if (Routines.LTE(gscr.RightYTop, gscr.BlockHeight))
                     {
@@ -382,7 +382,7 @@ namespace SystemsLibrary
                     }
                     else
                     {
-                        gscr.RightYTop = bh3da2;
+                        gscr.RightYTop = blockAndHalf;
                     }
                 }
                 // The cap sits TopBlockOffset below the top. Its angle follows the slope between
@@ -399,7 +399,7 @@ namespace SystemsLibrary
                 gscr.DesignHeight = gscr.TopBlockOffset;
                 // If the cap already fills almost all of the height down to Bottom, the not-first
                 // path aligns Bottom in half-block steps.
-                if (gscr.LeftYTop - gscr.Bottom < bh3da2 && gscr.RightYTop - gscr.Bottom < bh3da2)
+                if (gscr.LeftYTop - gscr.Bottom < blockAndHalf && gscr.RightYTop - gscr.Bottom < blockAndHalf)
                 {
                     justplaced = true;
                 }
@@ -414,11 +414,11 @@ namespace SystemsLibrary
                 // setup our transitional height to the next block 
                 if (gscr.XBlockWall)
                 {
-                    GetLTHeight(ref gscr, bh3da2, bhd2, true);
+                    GetLTHeight(ref gscr, blockAndHalf, halfBlock, true);
                 }
                 else
                 {
-                    GetLTHeight(ref gscr, bh3da2, bhd2, true);
+                    GetLTHeight(ref gscr, blockAndHalf, halfBlock, true);
                 }
                 // setup the new Y Position of the LT block which lays on the base course
                 newy = gscr.LeftYTop - gscr.LeftSHeight;
@@ -437,7 +437,7 @@ namespace SystemsLibrary
                 }
                 gscr.LeftSHeight = gscr.LeftYTop - gscr.Bottom;
                 gscr.RightSHeight = gscr.RightYTop - gscr.Bottom;
-                GetLTHeight(ref gscr, gscr.BlockHeight, bhd2, false);
+                GetLTHeight(ref gscr, gscr.BlockHeight, halfBlock, false);
                 newy = gscr.LeftYTop - gscr.LeftSHeight;
             }
             else
@@ -446,17 +446,17 @@ namespace SystemsLibrary
                 {
                     while (gscr.Bottom < gscr.MinBase)
                     {
-                        gscr.Bottom += bhd2;
+                        gscr.Bottom += halfBlock;
                     }
                     while (gscr.Bottom > gscr.MinBase)
                     {
-                        gscr.Bottom -= bhd2;
+                        gscr.Bottom -= halfBlock;
                     }
                     gscr.LeftSHeight = gscr.LeftYTop - gscr.Bottom;
                     gscr.RightSHeight = gscr.RightYTop - gscr.Bottom;
-                    if (gscr.LeftSHeight < bhd2 && gscr.RightSHeight < bhd2)
+                    if (gscr.LeftSHeight < halfBlock && gscr.RightSHeight < halfBlock)
                     {
-                        gscr.Bottom -= bhd2;
+                        gscr.Bottom -= halfBlock;
                         gscr.LeftSHeight = gscr.LeftYTop - gscr.Bottom;
                         gscr.RightSHeight = gscr.RightYTop - gscr.Bottom;
                     }
@@ -473,25 +473,25 @@ namespace SystemsLibrary
                     }
                     gscr.LeftSHeight = gscr.LeftYTop - gscr.Bottom;
                     gscr.RightSHeight = gscr.RightYTop - gscr.Bottom;
-                    GetLTHeight(ref gscr, gscr.BlockHeight, bhd2, false);
+                    GetLTHeight(ref gscr, gscr.BlockHeight, halfBlock, false);
                 }
                 newy = gscr.LeftYTop - gscr.LeftSHeight;
                 if (!justplaced)
                 {
                     // If this course is one half block off from the previous one, it is shifted
                     // half a block to line up with the earlier section.
-                    int i = (int)Math.Round((gscr.PrevY - newy) / bhd2);
+                    int i = (int)Math.Round((gscr.PrevY - newy) / halfBlock);
                     if (i == 1)
                     {
-                        newy += bhd2;
-                        gscr.LeftSHeight -= bhd2;
-                        gscr.RightSHeight -= bhd2;
+                        newy += halfBlock;
+                        gscr.LeftSHeight -= halfBlock;
+                        gscr.RightSHeight -= halfBlock;
                     }
                     if (i == -1)
                     {
-                        newy -= bhd2;
-                        gscr.LeftSHeight += bhd2;
-                        gscr.RightSHeight += bhd2;
+                        newy -= halfBlock;
+                        gscr.LeftSHeight += halfBlock;
+                        gscr.RightSHeight += halfBlock;
                     }
                 }
                 justplaced = false;
@@ -500,14 +500,14 @@ namespace SystemsLibrary
             {
                 // Keeps the LT block between about half a block and 1.5 blocks high by moving it
                 // one whole block.
-                if (Routines.LTE(gscr.LeftSHeight, bhd2) || Routines.LTE(gscr.RightSHeight, bhd2))
+                if (Routines.LTE(gscr.LeftSHeight, halfBlock) || Routines.LTE(gscr.RightSHeight, halfBlock))
                 {
                     //Adjust down to slightly over half block height
                     newy -= gscr.BlockHeight;
                     gscr.LeftSHeight += gscr.BlockHeight;
                     gscr.RightSHeight += gscr.BlockHeight;
                 }
-                if (Routines.GT(gscr.LeftSHeight, bh3da2) || Routines.GT(gscr.RightSHeight, bh3da2))
+                if (Routines.GT(gscr.LeftSHeight, blockAndHalf) || Routines.GT(gscr.RightSHeight, blockAndHalf))
                 {
                     //Adjust up to slightly under 1.5 blocks height
                     newy += gscr.BlockHeight;
@@ -521,26 +521,26 @@ namespace SystemsLibrary
             if (Routines.GT(gscr.LeftYTop, gscr.MinBase) || Routines.GT(gscr.RightYTop, gscr.MinBase))
             {
                 gscr.SHeight = (gscr.LeftSHeight + gscr.RightSHeight) / 2.0;
-                if (gscr.TopBlock == GravixTopBlockType.TopLevel && gscr.SHeight < bhd2)
+                if (gscr.TopBlock == GravixTopBlockType.TopLevel && gscr.SHeight < halfBlock)
                 {
                     // An H block tag exists (H00 >= 0), so the LT block is raised half a block and
                     // an H block fills the gap below. Without an H block, a whole block is used.
                     if (GravixSystemRoutines.Tags.H00 >= 0)
                     {
-                        topgtbh3da2 = true;
-                        newy -= AdjustLTHeight(ref gscr, bhd2);
+                        halfBlockFirst = true;
+                        newy -= AdjustLTHeight(ref gscr, halfBlock);
                     }
                     else
                     {
                         newy -= AdjustLTHeight(ref gscr, gscr.BlockHeight);
                     }
                 }
-                else if (gscr.LeftSHeight < bhd2 || gscr.RightSHeight < bhd2)
+                else if (gscr.LeftSHeight < halfBlock || gscr.RightSHeight < halfBlock)
                 {
                     if (GravixSystemRoutines.Tags.H00 >= 0)
                     {
-                        topgtbh3da2 = true;
-                        newy -= AdjustLTHeight(ref gscr, bhd2);
+                        halfBlockFirst = true;
+                        newy -= AdjustLTHeight(ref gscr, halfBlock);
                     }
                 }
 
@@ -553,15 +553,15 @@ namespace SystemsLibrary
                     hashcode = "T" + (gscr.Index + 1).ToString("000");
                     if (gscr.Inches)
                     {
-                        txt = "T" + (gscr.SHeight / 12.0).ToString("000.00");
+                        stackEntry = "T" + (gscr.SHeight / 12.0).ToString("000.00");
                     }
                     else if (gscr.Millimeters)
                     {
-                        txt = "T" + (gscr.SHeight / 1000.0).ToString("000.00");
+                        stackEntry = "T" + (gscr.SHeight / 1000.0).ToString("000.00");
                     }
                     else
                     {
-                        txt = "T" + gscr.SHeight.ToString("000.00");
+                        stackEntry = "T" + gscr.SHeight.ToString("000.00");
                     }
                 }
                 else
@@ -569,15 +569,15 @@ namespace SystemsLibrary
                     hashcode = "L" + (gscr.Index + 1).ToString("000");
                     if (gscr.Inches)
                     {
-                        txt = "L" + (gscr.SHeight / 12.0).ToString("000.00");
+                        stackEntry = "L" + (gscr.SHeight / 12.0).ToString("000.00");
                     }
                     else if (gscr.Millimeters)
                     {
-                        txt = "L" + (gscr.SHeight / 1000.0).ToString("000.00");
+                        stackEntry = "L" + (gscr.SHeight / 1000.0).ToString("000.00");
                     }
                     else
                     {
-                        txt = "L" + gscr.SHeight.ToString("000.00");
+                        stackEntry = "L" + gscr.SHeight.ToString("000.00");
                     }
                 }
                 // The T or L unit is made for this column's heights and drawn under the hashcode,
@@ -590,11 +590,11 @@ namespace SystemsLibrary
                 }
                 if (gscr.TopBlock == GravixTopBlockType.TopLevel)
                 {
-                    PlaceBlock(ref gscr, txt, null, newy, 0.0, GravixSystemRoutines.Tags.T00, false);
+                    PlaceBlock(ref gscr, stackEntry, null, newy, 0.0, GravixSystemRoutines.Tags.T00, false);
                 }
                 else
                 {
-                    PlaceBlock(ref gscr, txt, null, newy, 0.0, GravixSystemRoutines.Tags.L00, false);
+                    PlaceBlock(ref gscr, stackEntry, null, newy, 0.0, GravixSystemRoutines.Tags.L00, false);
                 }
                 if (gscr.BlockLayouts != null)
                 {
@@ -607,8 +607,8 @@ namespace SystemsLibrary
                 {
                     // Counts the half blocks from newy down to MinBase and rounds any remainder of
                     // more than 0.001 up to one more half block.
-                    int i = (int)Math.Truncate((newy - gscr.MinBase) / bhd2);
-                    if (Math.Abs((newy - gscr.MinBase) % bhd2) > 0.001)
+                    int i = (int)Math.Truncate((newy - gscr.MinBase) / halfBlock);
+                    if (Math.Abs((newy - gscr.MinBase) % halfBlock) > 0.001)
                     {
                         i++;
                     }
@@ -616,41 +616,41 @@ namespace SystemsLibrary
                     // block ends the loop.
                     while (i > 0)
                     {
-                        if (topgtbh3da2)
+                        if (halfBlockFirst)
                         {
                             if (i == 1)
                             {
-                                newy -= bhd2;
+                                newy -= halfBlock;
                                 PlaceBlock(ref gscr, "H", drawcallback, newy, 0.0, GravixSystemRoutines.Tags.H00, true);
-                                gscr.DesignHeight += bhd2;
+                                gscr.DesignHeight += halfBlock;
                                 gscr.LastY = newy;
                                 break;
                             }
                             if (i > 3)
                             {
-                                newy -= bhd2;
+                                newy -= halfBlock;
                                 PlaceBlock(ref gscr, "H", drawcallback, newy, 0.0, GravixSystemRoutines.Tags.H00, false);
-                                gscr.DesignHeight += bhd2;
+                                gscr.DesignHeight += halfBlock;
                                 gscr.LastY = newy;
                                 i--;
                             }
-                            topgtbh3da2 = false;
+                            halfBlockFirst = false;
                         }
                         if (i == 3)
                         {
-                            newy -= gscr.BlockHeight + bhd2;
+                            newy -= gscr.BlockHeight + halfBlock;
                             PlaceBlock(ref gscr, "X", drawcallback, newy, 0.0, GravixSystemRoutines.Tags.X00, true);
-                            gscr.DesignHeight += gscr.BlockHeight + bhd2;
+                            gscr.DesignHeight += gscr.BlockHeight + halfBlock;
                             gscr.LastY = newy;
                             break;
                         }
                         if (i == 1 && GravixSystemRoutines.Tags.H00 >= 0)
                         {
-                            newy -= bhd2;
+                            newy -= halfBlock;
                             PlaceBlock(ref gscr, "H", drawcallback, newy, 0.0, GravixSystemRoutines.Tags.H00, true);
                             // This adds a full block less a half block to DesignHeight, while newy
                             // only drops by half a block.
-                            gscr.DesignHeight += gscr.BlockHeight - bhd2;
+                            gscr.DesignHeight += gscr.BlockHeight - halfBlock;
                             gscr.LastY = newy;
                             break;
                         }
@@ -674,9 +674,9 @@ namespace SystemsLibrary
                             }
                             else
                             {
-                                newy -= gscr.BlockHeight + bhd2;
+                                newy -= gscr.BlockHeight + halfBlock;
                                 PlaceBlock(ref gscr, "X", drawcallback, newy, 0.0, GravixSystemRoutines.Tags.X00, false);
-                                gscr.DesignHeight += gscr.BlockHeight + bhd2;
+                                gscr.DesignHeight += gscr.BlockHeight + halfBlock;
                                 gscr.LastY = newy;
                                 i -= 3;
                             }
@@ -801,17 +801,17 @@ namespace SystemsLibrary
 		/// </summary>
 		private void NewCalcMethod(string prefix, int blocki, int k, int j)
 		{
-			double designHt;
+			double previousLength;
 
 			if (Design == null)
 				return;
-			designHt = 0.0;
-			// designHt holds the previous length. When no deeper block exists, the same block is
+			previousLength = 0.0;
+			// previousLength is the length before the swap. When no deeper block exists, the same block is
 			// put back and the length does not grow, which ends the loop.
-			while (!Design.Calculate(TCalcMode.BallastCheck) && Design.Section.WallStructures[k].WallRows[k].Length > designHt)
+			while (!Design.Calculate(TCalcMode.BallastCheck) && Design.Section.WallStructures[k].WallRows[k].Length > previousLength)
 			{
-				designHt = Design.Section.WallStructures[k].WallRows[k].Length;
-				PointF thispt = Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin;
+				previousLength = Design.Section.WallStructures[k].WallRows[k].Length;
+				PointF origin = Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin;
 				if (blocki < GlobalVar.BlocksAvailable.Count - 1 && GlobalVar.BlocksAvailable[blocki + 1].Blktype.Substring(0, 1) == prefix)
 				{
 					blocki++;
@@ -832,7 +832,7 @@ namespace SystemsLibrary
 					Design.Section.WallStructures[k].WallRows[k].Length += Design.Section.WallStructures[k].WallRows[k].Blocks[0].Depth_M;
 					Design.Section.WallStructures[k].WallRows[k].Density_M += Design.Section.WallStructures[k].WallRows[k].Blocks[0].Density_M;
 				}
-				Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin = thispt;
+				Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin = origin;
 				Design.Section.WallStructures[k].WallRows[k].CopyBlock(Design.Section.WallStructures[k].WallRows[k].Blocks[0]);
 				Design.Section.WallStructures[k].WallRows[k].Granular_V = Design.Section.WallStructures[k].WallRows[k].Blocks[0].Granular_V;
 				j++;

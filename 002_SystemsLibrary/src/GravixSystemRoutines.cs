@@ -109,24 +109,24 @@ namespace SystemsLibrary
                 foreach (Control ctrl in ButtonBox.Controls)
                     if (ctrl is RadioButton)
                     {
-                        RadioButton ctest = rbx != null ? rbx : ctrl as RadioButton;
+                        RadioButton radio = rbx != null ? rbx : ctrl as RadioButton;
 
-                        if (IsBarrier(ctest.Text))
+                        if (IsBarrier(radio.Text))
                         {
-                            if (ctest.Checked)
+                            if (radio.Checked)
                             {
                                 found = true;
-                                rb = ctest;
+                                rb = radio;
                             }
                         }
 
-                        if (ctest.Text == "Top")
+                        if (radio.Text == "Top")
                         {
-                            if (ctest.Checked)
+                            if (radio.Checked)
                             {
                                 foundTop = true;
-                                rb = ctest;
-                                rbtop = ctest;
+                                rb = radio;
+                                rbtop = radio;
                             }
                         }
                     }
@@ -157,16 +157,16 @@ namespace SystemsLibrary
                 foreach (Control ctrl in ButtonBox.Controls)
                     if (ctrl is RadioButton)
                     {
-                        RadioButton ctest = ctrl as RadioButton;
+                        RadioButton radio = ctrl as RadioButton;
 
-                        if (IsBarrier(ctest.Text))
+                        if (IsBarrier(radio.Text))
                         {
-                            if (ctest.Checked)
+                            if (radio.Checked)
                                 found = true;
                         }
 
-                        if (ctest.Text == "Top")
-                            rb = ctest;
+                        if (radio.Text == "Top")
+                            rb = radio;
                     }
 
                 if (!found && (rb != null))
@@ -371,12 +371,12 @@ namespace SystemsLibrary
             ComboBox cb = new ComboBox();
             // TopExposed has the form "option,option,...|selected"; the part after the bar is the
             // stored choice and may be absent.
-            string[] stemp = block.TopExposed.Split('|');
-            string selected = (stemp.Length == 2) ? stemp[1] : "";
+            string[] options = block.TopExposed.Split('|');
+            string selected = (options.Length == 2) ? options[1] : "";
 
-            stemp = stemp[0].Split(',');
+            options = options[0].Split(',');
 
-            foreach (string str in stemp)
+            foreach (string str in options)
             {
                 int id = cb.Items.Add(prefix + ": " + str);
 
@@ -384,7 +384,7 @@ namespace SystemsLibrary
                     cb.SelectedIndex = id;
             }
 
-            if (selected == "" && stemp.Length > 0)
+            if (selected == "" && options.Length > 0)
                 cb.SelectedIndex = 1;
 
             cb.Location = new Point(offset, locationy);
@@ -591,10 +591,10 @@ namespace SystemsLibrary
             Tags.X00 = -1;
             Tags.H00 = -1;
 
-            int idtemp = -1;
+            int blockIndex = -1;
             HalfBlocks.Clear();
 
-            bool centerfound = false;
+            bool barrierFound = false;
             bool isE90 = false;
             string exposedText = "";
             int count = GVar.AllBlocksAvailable.Count;
@@ -603,14 +603,14 @@ namespace SystemsLibrary
             // and the E90 combo box; the panel loop below handles F, X and H blocks.
             for (int ctr = 0; ctr < group.Controls.Count; ctr++)
             {
-                idtemp = -1;
+                blockIndex = -1;
 
                 if (group.Controls[ctr] is ComboBox)
                 {
-                    string[] strarray = (group.Controls[ctr] as ComboBox).SelectedItem.ToString().Split(':');
+                    string[] parts = (group.Controls[ctr] as ComboBox).SelectedItem.ToString().Split(':');
 
-                    if (strarray.Length == 2)
-                        exposedText = strarray[1].Trim();
+                    if (parts.Length == 2)
+                        exposedText = parts[1].Trim();
                 }
 
                 if (group.Controls[ctr] is RadioButton)
@@ -620,7 +620,7 @@ namespace SystemsLibrary
                     // The Top radio carries tag -1, so it fails the range check and adds no block.
                     if (rb.Enabled && rb.Checked && (rb.Tag != null))
                     {
-                        idtemp = (int)rb.Tag;
+                        blockIndex = (int)rb.Tag;
                     }
                 }
 
@@ -630,18 +630,18 @@ namespace SystemsLibrary
 
                     if (cb.Enabled && cb.Checked && (cb.Tag != null))
                     {
-                        idtemp = (int)cb.Tag;
+                        blockIndex = (int)cb.Tag;
                     }
                 }
 
-                if (idtemp >= 0 && idtemp < count)
+                if (blockIndex >= 0 && blockIndex < count)
                 {
-                    WallBlocks brec = GVar.AllBlocksAvailable[idtemp];
+                    WallBlocks brec = GVar.AllBlocksAvailable[blockIndex];
 
                     if (IsBarrier(brec.Blktype))
                     {
                         AssignBlock(brec, ref Tags.C00);
-                        centerfound = true;
+                        barrierFound = true;
 
                         if (brec.Blktype == "E90")
                             isE90 = true;
@@ -661,7 +661,7 @@ namespace SystemsLibrary
 
             // C00 indexes BlocksAvailable, not AllBlocksAvailable, because AssignBlock stores the
             // list position of the first block it added.
-            if (centerfound)
+            if (barrierFound)
             {
                 WallBlocks bk = GVar.BlocksAvailable[Tags.C00];
 
@@ -671,8 +671,8 @@ namespace SystemsLibrary
                     // read as inches, converted to feet and then to metres, and written back after
                     // the bar so the choice is kept for the next build.
                     bk.TopExpose = Tool.ft_mt(Tool.in_ft(Convert.ToDouble(exposedText)));
-                    string[] strtemp = bk.TopExposed.Split('|');
-                    bk.TopExposed = strtemp[0] + "|" + exposedText;
+                    string[] exposedParts = bk.TopExposed.Split('|');
+                    bk.TopExposed = exposedParts[0] + "|" + exposedText;
                 }
                 else
                 {
@@ -684,7 +684,7 @@ namespace SystemsLibrary
 
             for (int ctr = 0; ctr < panel.Controls.Count; ctr++)
             {
-                idtemp = -1;
+                blockIndex = -1;
 
                 if (panel.Controls[ctr] is CheckBox)
                 {
@@ -692,13 +692,13 @@ namespace SystemsLibrary
 
                     if (cb.Enabled && cb.Checked && (cb.Tag != null))
                     {
-                        idtemp = (int)cb.Tag;
+                        blockIndex = (int)cb.Tag;
                     }
                 }
 
-                if (idtemp >= 0 && idtemp < count)
+                if (blockIndex >= 0 && blockIndex < count)
                 {
-                    WallBlocks brec = GVar.AllBlocksAvailable[idtemp];
+                    WallBlocks brec = GVar.AllBlocksAvailable[blockIndex];
 
                     switch (brec.Blktype[0])
                     {
