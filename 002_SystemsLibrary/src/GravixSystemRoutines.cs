@@ -182,8 +182,6 @@ namespace SystemsLibrary
         /// </summary>
         public static bool GravixValid()
         {
-            bool valid = false;
-
             foreach (Control ctrl in ButtonBox.Controls)
                 if (ctrl is RadioButton)
                 {
@@ -226,7 +224,7 @@ namespace SystemsLibrary
 
             MessageBox.Show("Invalid Gravix Block Selection");
 
-            return valid;
+            return false;
         }
 
         public static void RadioButton_Click(object sender, EventArgs e)
