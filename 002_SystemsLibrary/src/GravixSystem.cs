@@ -557,7 +557,7 @@ namespace SystemsLibrary
                     }
                     else if (gscr.Millimeters)
                     {
-                        stackEntry = "T" + (gscr.SHeight / 1000.0).ToString("000.00");
+                        stackEntry = "T" + (gscr.SHeight / Util.mttomm).ToString("000.00");
                     }
                     else
                     {
@@ -573,7 +573,7 @@ namespace SystemsLibrary
                     }
                     else if (gscr.Millimeters)
                     {
-                        stackEntry = "L" + (gscr.SHeight / 1000.0).ToString("000.00");
+                        stackEntry = "L" + (gscr.SHeight / Util.mttomm).ToString("000.00");
                     }
                     else
                     {
