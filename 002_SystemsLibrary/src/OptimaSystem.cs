@@ -45,8 +45,8 @@ namespace SystemsLibrary
         {
             // Tracks whether a cap (TB or PP) is already chosen; if none is, the plain "Top"
             // button is checked, so the first box always ends up with a selection.
-            var blk1set = false;
-            RadioButton std1rb = null;
+            var capChecked = false;
+            RadioButton topRadio = null;
 
             if (ButtonBox1.Controls.Count > 0)
             {
@@ -61,18 +61,18 @@ namespace SystemsLibrary
                         {
                             if (radio.Checked)
                             {
-                                blk1set = true;
+                                capChecked = true;
                             }
                         }
                         if (radio.Text == "Top")
                         {
-                            std1rb = radio;
+                            topRadio = radio;
                         }
                     }
                 }
-                if (!blk1set && (std1rb != null))
+                if (!capChecked && (topRadio != null))
                 {
-                    std1rb.Checked = true;
+                    topRadio.Checked = true;
                 }
             }
             // The width buttons are added in the order 5'4", 8'0", 10'8", so passing 2 checks the
@@ -83,9 +83,9 @@ namespace SystemsLibrary
             }
         }
 
-        private static void SetWidthRadios(int width)
+        private static void SetWidthRadios(int position)
         {
-            (ButtonBox2.Controls[width - 1] as RadioButton).Checked = true;
+            (ButtonBox2.Controls[position - 1] as RadioButton).Checked = true;
         }
 
         public static void BlockButton_Click(object sender, EventArgs e)
@@ -100,16 +100,16 @@ namespace SystemsLibrary
             {
                 // The text is measured first so the button height fits the text when it wraps at
                 // 495 px.
-                var gr0 = grpbox.CreateGraphics();
+                var graphics = grpbox.CreateGraphics();
                 try
                 {
-                    var sz = gr0.MeasureString(text, rb.Font, 495);
+                    var sz = graphics.MeasureString(text, rb.Font, 495);
                     rb.Text = text;
                     rb.Height = (int)Math.Ceiling(sz.Height);
                 }
                 finally
                 {
-                    if (gr0 != null) ((IDisposable)gr0).Dispose();
+                    if (graphics != null) ((IDisposable)graphics).Dispose();
                 }
             }
 
@@ -307,12 +307,12 @@ namespace SystemsLibrary
         /// </summary>
         public static BlockRec FindPanelName(string code)
         {
-            var nc = 2;
-            if (code.Substring(0, 1) == "C") nc = 1;
-            if (code.Substring(0, 1) == "T") nc = 1;
+            var prefixLength = 2;
+            if (code.Substring(0, 1) == "C") prefixLength = 1;
+            if (code.Substring(0, 1) == "T") prefixLength = 1;
             foreach (var blk in GlobalVar.BlocksAvailable)
             {
-                if (code.Substring(0, nc) == blk.Blktype.Substring(0, nc))
+                if (code.Substring(0, prefixLength) == blk.Blktype.Substring(0, prefixLength))
                 {
                     return (blk);
                 }
@@ -352,13 +352,13 @@ namespace SystemsLibrary
         public static bool TestConnector(double x, double y)
         {
             if (x > deltax) return (false);
-            var yy = slope * x + lineb;
-            var term1 = yy - y;
-            if (term1 < 0) return (false);
+            var lineY = slope * x + lineb;
+            var belowLine = lineY - y;
+            if (belowLine < 0) return (false);
             // This is the standard point-to-line distance: the cross product of the line direction
             // and the point offset, divided by the line length.
-            var term2 = Math.Abs(deltax * (Y1 - y) - deltay * (X1 - x)) / denom;
-            return (term2 > limit);
+            var distanceToLine = Math.Abs(deltax * (Y1 - y) - deltay * (X1 - x)) / denom;
+            return (distanceToLine > limit);
         }
 
         public static void AddConnector(ref List<CircleD> circles, double x, double y,
@@ -495,12 +495,12 @@ namespace SystemsLibrary
 
         private Row FindPanel(string code, double depth)
         {
-            var nc = 2;
-            if (code.Substring(0, 1) == "C") nc = 1;
-            if (code.Substring(0, 1) == "T") nc = 1;
+            var prefixLength = 2;
+            if (code.Substring(0, 1) == "C") prefixLength = 1;
+            if (code.Substring(0, 1) == "T") prefixLength = 1;
             foreach (var blk in GlobalVar.BlocksAvailable)
             {
-                if (code.Substring(0, nc) == blk.Blktype.Substring(0, nc))
+                if (code.Substring(0, prefixLength) == blk.Blktype.Substring(0, prefixLength))
                 {
                     var row = new Row(blk);
                     row.Blocks = new List<BlockRec>();
@@ -539,9 +539,9 @@ namespace SystemsLibrary
         private void AdjustReference1(ref double leftht, ref double rightht,
             ref double refy)
         {
-            var leftixy = (int)Math.Truncate((leftht - refy) / bhgap);
-            var rightxy = (int)Math.Truncate((rightht - refy) / bhgap);
-            refy += Math.Min(bhgap * leftixy, bhgap * rightxy);
+            var leftPanels = (int)Math.Truncate((leftht - refy) / bhgap);
+            var rightPanels = (int)Math.Truncate((rightht - refy) / bhgap);
+            refy += Math.Min(bhgap * leftPanels, bhgap * rightPanels);
 
             leftht = leftht - refy;
             rightht = rightht - refy;
@@ -563,8 +563,8 @@ namespace SystemsLibrary
             bh5q = bscr.PanelHeight5Q;
             bh3q = bscr.PanelHeight3Q;
             step = bscr.PanelStep;
-            var index = 0;
-            var codeindex = "";
+            var quarterSteps = 0;
+            var panelCodes = "";
             var yoffset = 0d;
             bscr.StackCode = "";
             bscr.DesignHeight = 0;
@@ -612,35 +612,35 @@ namespace SystemsLibrary
             else
             {
                 // adjust phase
-                index = 0;
+                quarterSteps = 0;
                 // Steps the base to MinBase, counting quarter steps with a wrap at 0..3. The phase
                 // table then picks the bottom panel for the new base.
                 while (bscr.Bottom < bscr.MinBase)
                 {
                     bscr.Bottom += step;
-                    index = (index == 3) ? 0 : index + 1;
+                    quarterSteps = (quarterSteps == 3) ? 0 : quarterSteps + 1;
                 }
                 while (bscr.Bottom > bscr.MinBase)
                 {
                     bscr.Bottom -= step;
-                    index = (index == 0) ? 3 : index - 1;
+                    quarterSteps = (quarterSteps == 0) ? 3 : quarterSteps - 1;
                 }
                 switch (bscr.BottomPanel)
                 {
                     case OptimaPanelType.PS:
-                        bscr.BottomPanel = PSUpDn[index];
+                        bscr.BottomPanel = PSUpDn[quarterSteps];
                         break;
 
                     case OptimaPanelType.PH:
-                        bscr.BottomPanel = PHUpDn[index];
+                        bscr.BottomPanel = PHUpDn[quarterSteps];
                         break;
 
                     case OptimaPanelType.P5:
-                        bscr.BottomPanel = P5UpDn[index];
+                        bscr.BottomPanel = P5UpDn[quarterSteps];
                         break;
 
                     case OptimaPanelType.P3:
-                        bscr.BottomPanel = P3UpDn[index];
+                        bscr.BottomPanel = P3UpDn[quarterSteps];
                         break;
                 }
             }
@@ -667,7 +667,7 @@ namespace SystemsLibrary
                     h = bhstd;
                     break;
             }
-            codeindex = "";
+            panelCodes = "";
             yoffset = bscr.Bottom;
             // The bottom panel is placed only when both edges leave room for it, its gap and at
             // least one more step.
@@ -686,7 +686,7 @@ namespace SystemsLibrary
                         }
                         bscr.DesignHeight = bscr.DesignHeight + bhstd + bscr.BlockGap;
                         yoffset = yoffset + bhstd + bscr.BlockGap;
-                        codeindex = ",FS";
+                        panelCodes = ",FS";
                         break;
 
                     case OptimaPanelType.PH:
@@ -697,7 +697,7 @@ namespace SystemsLibrary
                         }
                         bscr.DesignHeight = bscr.DesignHeight + bhd2 + bscr.BlockGap;
                         yoffset = yoffset + bhd2 + bscr.BlockGap;
-                        codeindex = ",FH";
+                        panelCodes = ",FH";
                         break;
 
                     case OptimaPanelType.P5:
@@ -708,7 +708,7 @@ namespace SystemsLibrary
                         }
                         bscr.DesignHeight = bscr.DesignHeight + bh5q + bscr.BlockGap;
                         yoffset = yoffset + bh5q + bscr.BlockGap;
-                        codeindex = ",F5";
+                        panelCodes = ",F5";
                         break;
 
                     case OptimaPanelType.P3:
@@ -719,7 +719,7 @@ namespace SystemsLibrary
                         }
                         bscr.DesignHeight = bscr.DesignHeight + bh3q + bscr.BlockGap;
                         yoffset = yoffset + bh3q + bscr.BlockGap;
-                        codeindex = ",F3";
+                        panelCodes = ",F3";
                         break;
                 }
                 // normal panel
@@ -735,9 +735,9 @@ namespace SystemsLibrary
                     }
                     bscr.DesignHeight = bscr.DesignHeight + bhstd + bscr.BlockGap;
                     yoffset = yoffset + bhstd + bscr.BlockGap;
-                    // New standard panels are put in front of codeindex, so the code ends with the
+                    // New standard panels are put in front of panelCodes, so the code ends with the
                     // bottom panel.
-                    codeindex = ",FS" + codeindex;
+                    panelCodes = ",FS" + panelCodes;
                 }
             }
             // end panel
@@ -747,13 +747,13 @@ namespace SystemsLibrary
             // line at RightX instead.
             if ((bscr.TopBlock == OptimaTopBlockType.TopLevel) && ((bscr.LeftX < bscr.EndWallX) && (bscr.EndWallX < bscr.RightX)))
             {
-                var ytest = bscr.EndWallSlope * bscr.RightX + bscr.EndWallB;
-                bscr.RightSHeight = ytest - yoffset;
+                var endWallY = bscr.EndWallSlope * bscr.RightX + bscr.EndWallB;
+                bscr.RightSHeight = endWallY - yoffset;
             }
 
             // When no panel fits, a top leftover under half a step is grown by one step, and the
             // base drops one step with it.
-            if (string.IsNullOrEmpty(codeindex))
+            if (string.IsNullOrEmpty(panelCodes))
             {
                 // this is the end of the wall layout
                 // no full Panel was added
@@ -769,7 +769,7 @@ namespace SystemsLibrary
             // get average
             bscr.SHeight = (bscr.LeftSHeight + bscr.RightSHeight) / 2;
             // build the code
-            var codestart = "T" + (bscr.Index + 1).ToString("000");
+            var topBlockName = "T" + (bscr.Index + 1).ToString("000");
             // The code becomes "T" plus the top height, with "C," in front when a cap is present.
             // For example, a cap over two standard panels gives "C,T002.50,FS,FS".
             bscr.StackCode = string.IsNullOrEmpty(bscr.StackCode) ? "T" :
@@ -798,13 +798,13 @@ namespace SystemsLibrary
                 OptimaSystemRoutines.AddConnectors(ref circles, bscr.PanelWidth,
                     bscr.LeftSHeight, bscr.RightSHeight);
                 // create the top
-                createcallback(codestart, "_BlockTop", bscr.PanelWidth,
+                createcallback(topBlockName, "_BlockTop", bscr.PanelWidth,
                     bscr.LeftSHeight, bscr.RightSHeight, null, circles);
                 var tpoint = new PointD((float)bscr.LeftX, (float)yoffset);
-                drawcallback(tpoint, 0d, codestart, "_BlockTop", 0.09f, -1);
+                drawcallback(tpoint, 0d, topBlockName, "_BlockTop", 0.09f, -1);
             }
             bscr.DesignHeight = bscr.DesignHeight + bscr.SHeight;
-            bscr.StackCode += codeindex;
+            bscr.StackCode += panelCodes;
             bscr.LastY = bscr.Bottom;
         }
 
