@@ -109,7 +109,7 @@ namespace SystemsLibrary
                 }
                 finally
                 {
-                    if (graphics != null) ((IDisposable)graphics).Dispose();
+                    if (graphics != null) graphics.Dispose();
                 }
             }
 
@@ -224,7 +224,7 @@ namespace SystemsLibrary
                 // Box height is one button pitch per row plus one extra row for the caption. For
                 // example, 3 rows with a 20 px button give 4 * 22 = 88 px.
                 var buttonHeight = ButtonBox1.Controls[0].Height + 2;
-                ButtonBox1.Height = Convert.ToInt32(row1 + 1) * buttonHeight;
+                ButtonBox1.Height = (row1 + 1) * buttonHeight;
                 ButtonBox1.Width = 180;
             }
 
