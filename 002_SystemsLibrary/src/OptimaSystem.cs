@@ -782,7 +782,7 @@ namespace SystemsLibrary
             }
             else if (bscr.Millimeters)
             {
-                bscr.StackCode = bscr.StackCode + (bscr.SHeight / 1000.0).ToString(
+                bscr.StackCode = bscr.StackCode + (bscr.SHeight / Util.mttomm).ToString(
                     "000.00");
             }
             else
