@@ -47,11 +47,11 @@ namespace SystemsLibrary
             {
                 if (code == br.Blktype.Substring(0, len) && br.Depth_M >= depth)
                 {
-                    Row retr = new Row(br);
-                    retr.Blocks = new List<BlockRec>();
-                    retr.Blocks.Add(new WallBlocks(br));
-                    retr.Depth_M = br.Depth_M;
-                    return retr;
+                    Row row = new Row(br);
+                    row.Blocks = new List<BlockRec>();
+                    row.Blocks.Add(new WallBlocks(br));
+                    row.Depth_M = br.Depth_M;
+                    return row;
                 }
             }
             return null;
@@ -85,7 +85,7 @@ namespace SystemsLibrary
         {
             if (Design == null)
                 return 0;
-            PointF bo = Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin;
+            PointF origin = Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin;
             int i = 0;
             int bi;
             // get first block of this row to get minimum depth
@@ -102,20 +102,20 @@ namespace SystemsLibrary
             {
                 while (i < GlobalVar.BlocksAvailable.Count - 1)
                 {
-                    WallBlocks bloc = GlobalVar.BlocksAvailable[i];
-                    if (!(BlockTypeValid(bloc.Blktype, prefix)))
+                    WallBlocks block = GlobalVar.BlocksAvailable[i];
+                    if (!(BlockTypeValid(block.Blktype, prefix)))
                         break;
-                    if (bloc.Depth_M == Design.Section.WallStructures[k].WallRows[k].Length)
+                    if (block.Depth_M == Design.Section.WallStructures[k].WallRows[k].Length)
                     {
                         // found a block equal size to current row, look for bigger block
-                        while ((bloc.Depth_M / designHt) < GlobalVar.Preferences.MinLh)
+                        while ((block.Depth_M / designHt) < GlobalVar.Preferences.MinLh)
                         {
                             if (i < GlobalVar.BlocksAvailable.Count - 1)
                             {
                                 if (BlockTypeValid(GlobalVar.BlocksAvailable[i + 1].Blktype, prefix))
                                 {
                                     i++;
-                                    bloc = GlobalVar.BlocksAvailable[i];
+                                    block = GlobalVar.BlocksAvailable[i];
                                 }
                                 else
                                     break;
@@ -142,7 +142,7 @@ namespace SystemsLibrary
                 Design.Section.WallStructures[k].WallRows[k].Blocks[0].Depth_M;
             Design.Section.WallStructures[k].WallRows[k].Density_M +=
                 Design.Section.WallStructures[k].WallRows[k].Blocks[0].Density_M;
-            Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin = bo;
+            Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin = origin;
             Design.Section.WallStructures[k].WallRows[k].CopyBlock(Design.Section.WallStructures[k].WallRows[k].Blocks[0]);
             Design.Section.WallStructures[k].WallRows[k].Granular_V = Design.Section.WallStructures[k].WallRows[k].Blocks[0].Granular_V;
             return i;
@@ -150,35 +150,35 @@ namespace SystemsLibrary
 
         private string GetLayerName(SRWLayer layer, string given)
         {
-            string retstr = given;
+            string layerName = given;
             switch (layer)
             {
                 // End and Corner share the cap layer. Unknown layers keep the name given.
                 case SRWLayer.Cap:
-                    retstr = "_BlockCap";
+                    layerName = "_BlockCap";
                     break;
                 case SRWLayer.Top:
-                    retstr = "_BlockTop";
+                    layerName = "_BlockTop";
                     break;
                 case SRWLayer.Wall:
-                    retstr = "_BlockWall";
+                    layerName = "_BlockWall";
                     break;
                 case SRWLayer.Base:
-                    retstr = "_BlockBase";
+                    layerName = "_BlockBase";
                     break;
                 case SRWLayer.Half:
-                    retstr = "_BlockHalf";
+                    layerName = "_BlockHalf";
                     break;
                 case SRWLayer.End:
-                    retstr = "_BlockCap";
+                    layerName = "_BlockCap";
                     break;
                 case SRWLayer.Corner:
-                    retstr = "_BlockCap";
+                    layerName = "_BlockCap";
                     break;
                 default:
                     break;
             }
-            return retstr;
+            return layerName;
         }
 
 
@@ -187,13 +187,13 @@ namespace SystemsLibrary
         {
             double offset = 0;
             bscr.StackCode += "," + code;
-            string c0 = code;
+            string baseCode = code;
             // "F10l"/"F10r" become "F10" so the extender check reads only the type letter and
             // digits. Other lengths pass unchanged.
-            if (c0.Length == 4)  // strip l or r suffix
+            if (baseCode.Length == 4)  // strip l or r suffix
             {
-                if (c0.EndsWith("l") || c0.EndsWith("r"))
-                    c0 = c0.Substring(0, 3);
+                if (baseCode.EndsWith("l") || baseCode.EndsWith("r"))
+                    baseCode = baseCode.Substring(0, 3);
             }
             if (index >= 0)
             {
@@ -203,12 +203,12 @@ namespace SystemsLibrary
                 {
                     PointD loc = new PointD((float)(x), (float)(thisy + offset));
                     string bname = br.DrawingName;
-                    int bs = 0;
+                    int extender = 0;
                     // When the code carries a two-digit extender, the drawing name gets it
-                    // appended, e.g. "_13". For a plain "F", bs stays 0 and the layout width below
+                    // appended, e.g. "_13". For a plain "F", extender stays 0 and the layout width below
                     // is 0.
-                    if (StackedSystemRoutines.CheckForExtender(c0, 'F', out bs))
-                        bname = bname + "_" + bs.ToString("D2");
+                    if (StackedSystemRoutines.CheckForExtender(baseCode, 'F', out extender))
+                        bname = bname + "_" + extender.ToString("D2");
                     string lname = br.LayerName;
                     string layerstr = GetLayerName(layer, lname);
                     // The layer from the layer argument replaces the block's own layer name
@@ -220,11 +220,11 @@ namespace SystemsLibrary
                     // null, so it only builds the code string.
                     if (bscr.BlockLayouts != null)
                     {
-                        double bwidth = bs * Util.ConvertUnits_ft_in(0.5);
-                        BlockLayout blo = new BlockLayout(br.Blktype, bname, lname, loc, bwidth, lt, code);
-                        blo.LeftHeight = thisy;
-                        blo.RightHeight = thisy;
-                        bscr.BlockLayouts.Add(blo);
+                        double bwidth = extender * Util.ConvertUnits_ft_in(0.5);
+                        BlockLayout layout = new BlockLayout(br.Blktype, bname, lname, loc, bwidth, lt, code);
+                        layout.LeftHeight = thisy;
+                        layout.RightHeight = thisy;
+                        bscr.BlockLayouts.Add(layout);
                     }
                     drawcallback?.Invoke(loc, 0, bname, lname, 0.09f, 0);
                 }
@@ -298,10 +298,10 @@ namespace SystemsLibrary
         {
             // Number of full block rows under topy, truncated. Example: topy 50, height 8 gives 6
             // rows.
-            int mh = (int)System.Math.Truncate(topy / bscr.BlockHeight);
+            int rowCount = (int)System.Math.Truncate(topy / bscr.BlockHeight);
             bscr.TopStackY = 0;
             bscr.SHeight = 0;
-            for (int j = 0; j < mh; j++)
+            for (int j = 0; j < rowCount; j++)
             {
                 PlaceBlock(ref bscr, "F", drawcallback, 0, thisy, PRIROLIOStackedRoutines.Tags.F00, SRWLayer.Wall);
                 bscr.TopStackY += bhd1;
@@ -334,7 +334,7 @@ namespace SystemsLibrary
                     bool br = GT(thisy, cyf1);
                     bool bl1 = GT(thisy + bhd1, cyf2);
                     bool br1 = GT(thisy + bhd1, cyf3);
-                    double dx;
+                    double dy;
                     double dx1 = 0;
                     double we = 0;
                     double frac = 0;
@@ -367,8 +367,8 @@ namespace SystemsLibrary
                             cxt = bscr.RightX;
                             cyf1 = bscr.RightYTop;
                         }
-                        dx = cyf1 - cyf;
-                        if (EQ(dx, 0))
+                        dy = cyf1 - cyf;
+                        if (EQ(dy, 0))
                         {
                             PlaceBlock(ref bscr, "F", drawcallback, 0, thisy, PRIROLIOStackedRoutines.Tags.F00, SRWLayer.Top);
                         }
@@ -377,7 +377,7 @@ namespace SystemsLibrary
                             // Linear interpolation along the top segment. frac is how far thisy
                             // lies between the two segment ends, and dx1 is the matching x
                             // distance.
-                            frac = (thisy - cyf) / dx;
+                            frac = (thisy - cyf) / dy;
                             dx1 = (cxt - cxf) * frac;
                             we = cxf - bscr.LeftX + dx1;
                             // Counts half-unit steps from the cut point to the block's right edge,
@@ -425,14 +425,14 @@ namespace SystemsLibrary
                                 cyf = pt.Y;
                             }
                         }
-                        dx = cyf - cyf1;
-                        if (EQ(dx, 0))
+                        dy = cyf - cyf1;
+                        if (EQ(dy, 0))
                         {
                             PlaceBlock(ref bscr, "F", drawcallback, 0, thisy, PRIROLIOStackedRoutines.Tags.F00, SRWLayer.Top);
                         }
                         else
                         {
-                            frac = (cyf - thisy) / dx;
+                            frac = (cyf - thisy) / dy;
                             dx1 = (cxt - cxf) * frac;
                             dx1 += cxf - bscr.LeftX;
                             // dx1 here is the absolute distance from LeftX to the crossing, so the
@@ -479,14 +479,14 @@ namespace SystemsLibrary
                             cxt = bscr.RightX;
                             cyf3 = bscr.RightYBase;
                         }
-                        dx = cyf2 - cyf3;
-                        if (EQ(dx, 0))
+                        dy = cyf2 - cyf3;
+                        if (EQ(dy, 0))
                             PlaceBlock(ref bscr, "F", drawcallback, 0, thisy, PRIROLIOStackedRoutines.Tags.F00, SRWLayer.Base);
                         else
                         {
                             // Same interpolation as the top case, but measured at the block's
                             // upper edge against the base segment.
-                            frac = (cyf2 - (thisy + bhd1)) / dx;
+                            frac = (cyf2 - (thisy + bhd1)) / dy;
                             dx1 = (cxt - cxf) * frac;
                             we = cxf - bscr.LeftX + dx1;
                             int ind = (int)System.Math.Truncate((bscr.BlockWidth - we) / this.increment) + 1;
@@ -526,12 +526,12 @@ namespace SystemsLibrary
                                 cyf2 = pt.Y;
                             }
                         }
-                        dx = cyf3 - cyf2;
-                        if (EQ(dx, 0))
+                        dy = cyf3 - cyf2;
+                        if (EQ(dy, 0))
                             PlaceBlock(ref bscr, "F", drawcallback, 0, thisy, PRIROLIOStackedRoutines.Tags.F00, SRWLayer.Base);
                         else
                         {
-                            frac = (thisy + bhd1 - cyf2) / dx;
+                            frac = (thisy + bhd1 - cyf2) / dy;
                             dx1 = (cxt - cxf) * frac;
                             dx1 += cxf - bscr.LeftX;
                             int ind = (int)System.Math.Truncate(dx1 / this.increment) + 1;
@@ -808,7 +808,7 @@ namespace SystemsLibrary
             // the next valid block of the prefix, or reinserts the current one if none remains.
             while (!Design.Calculate(TCalcMode.Design) && (j < 4))
             {
-                PointF bo = Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin;
+                PointF origin = Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin;
                 if ((blocki < GlobalVar.BlocksAvailable.Count - 1) && (BlockTypeValid(GlobalVar.BlocksAvailable[blocki + 1].Blktype, prefix)))
                 {
                     blocki++;
@@ -837,7 +837,7 @@ namespace SystemsLibrary
                     Design.Section.WallStructures[k].WallRows[k].Density_M +=
                         Design.Section.WallStructures[k].WallRows[k].Blocks[0].Density_M;
                 }
-                Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin = bo;
+                Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin = origin;
                 Design.Section.WallStructures[k].WallRows[k].CopyBlock(Design.Section.WallStructures[k].WallRows[k].Blocks[0]);
                 Design.Section.WallStructures[k].WallRows[k].Granular_V = Design.Section.WallStructures[k].WallRows[k].Blocks[0].Granular_V;
                 j++;
