@@ -766,11 +766,9 @@ namespace SystemsLibrary
             bhd4 = bh / 4;
 
             int nblocks = (int)System.Math.Truncate(height / bh);
-            double thisy = 0;
             for (int j = 0; j < nblocks; j++)
             {
                 retstr += (retstr == "" ? "F" : ",F");
-                thisy += bhd1;
             }
             return retstr;
         }
