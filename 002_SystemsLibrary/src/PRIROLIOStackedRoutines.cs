@@ -19,7 +19,7 @@ namespace SystemsLibrary
 
       private static void MakeCheckBox(string name, string order, int tag, int offset, string btype, string select, string follow)
       {
-          int i;
+          int rowHeight;
 
           string LongName_ = name;
 
@@ -42,11 +42,11 @@ namespace SystemsLibrary
           cb.Text = LongName_;
           cb.AutoSize = true;
 
-          // The base Y and the indent grow with the measured text height. With a height of 17, i
-          // is 22, so the box sits at X offset + 11 and Y 22.
-          i = Convert.ToInt32(1.3 * cb.Height);
+          // The base Y and the indent grow with the measured text height. With a height of 17,
+          // rowHeight is 22, so the box sits at X offset + 11 and Y 22.
+          rowHeight = Convert.ToInt32(1.3 * cb.Height);
 
-          cb.Location = new Point(offset + i / 2, i);
+          cb.Location = new Point(offset + rowHeight / 2, rowHeight);
           cb.Name = LongName_;
           cb.Size = new Size(66, 17);
 
@@ -68,8 +68,8 @@ namespace SystemsLibrary
 
           if (!string.IsNullOrEmpty(select))
           {
-              CheckBoxControl x = new CheckBoxControl(select, name, false, cb, null);
-              StackedSystemRoutines.CheckBoxControls.Add(x);
+              CheckBoxControl control = new CheckBoxControl(select, name, false, cb, null);
+              StackedSystemRoutines.CheckBoxControls.Add(control);
           }
 
           // A box with a follow type starts disabled and has no click handler. Only its
@@ -83,8 +83,8 @@ namespace SystemsLibrary
           {
               cb.Enabled = false;
 
-              CheckBoxControl x = new CheckBoxControl(follow, name, false, null, cb);
-              StackedSystemRoutines.CheckBoxControls.Add(x);
+              CheckBoxControl control = new CheckBoxControl(follow, name, false, null, cb);
+              StackedSystemRoutines.CheckBoxControls.Add(control);
           }
 
           ButtonBox1.Controls.Add(cb);
@@ -94,7 +94,7 @@ namespace SystemsLibrary
                                              GroupBox grpbox2,
                                              List<WallBlocks> blocks)
       {
-          int Y = 0;
+          int rank = 0;
 
           StackedSystemRoutines.CheckBoxes = grpbox1;
           ButtonBox1 = grpbox1;
@@ -104,7 +104,7 @@ namespace SystemsLibrary
 
           ButtonBox2.Controls.Clear();
 
-          Y = 0;
+          rank = 0;
 
           CheckBoxOrders.Clear();
 
@@ -130,12 +130,12 @@ namespace SystemsLibrary
 
           foreach (CheckBoxOrder cbo in CheckBoxOrders)
           {
-              int X = cbo.CheckBox.Location.X;
-              int YY = cbo.CheckBox.Location.Y;
+              int x = cbo.CheckBox.Location.X;
+              int baseY = cbo.CheckBox.Location.Y;
 
               // Boxes are re-placed in sort order, and each one's Y is its rank (1, 2, 3...) times
               // its own base Y. With a base Y of 22, the first three land at 22, 44 and 66.
-              cbo.CheckBox.Location = new System.Drawing.Point(X, (++Y) * YY);
+              cbo.CheckBox.Location = new System.Drawing.Point(x, (++rank) * baseY);
           }
       }
 
