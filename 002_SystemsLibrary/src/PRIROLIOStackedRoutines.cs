@@ -21,16 +21,14 @@ namespace SystemsLibrary
       {
           int rowHeight;
 
-          string LongName_ = name;
-
           CheckBox cb = new CheckBox();
 
           Graphics g = ButtonBox1.CreateGraphics();
 
           try
           {
-              SizeF stringSize = g.MeasureString(LongName_, cb.Font, 495);
-              cb.Text = LongName_;
+              SizeF stringSize = g.MeasureString(name, cb.Font, 495);
+              cb.Text = name;
               cb.Height = (int)(Math.Ceiling(stringSize.Height));
           }
           finally
@@ -39,7 +37,7 @@ namespace SystemsLibrary
                   g.Dispose();
           }
 
-          cb.Text = LongName_;
+          cb.Text = name;
           cb.AutoSize = true;
 
           // The base Y and the indent grow with the measured text height. With a height of 17,
@@ -47,7 +45,7 @@ namespace SystemsLibrary
           rowHeight = Convert.ToInt32(1.3 * cb.Height);
 
           cb.Location = new Point(offset + rowHeight / 2, rowHeight);
-          cb.Name = LongName_;
+          cb.Name = name;
           cb.Size = new Size(66, 17);
 
           // An "INV" box is still added to the panel and still gets its tag and links, but it is
