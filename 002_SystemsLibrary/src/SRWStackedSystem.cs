@@ -81,7 +81,7 @@ namespace SystemsLibrary
         /// </summary>
         private int AdjustForMinLH(string prefix, int k, Row newRow, double designHt, double mindepth,
                                     List<WallBlocks> blocks) {
-            int set_depth_var_to,
+            int firstFit,
                 blocki;
             PointF blockOrigin;
 
@@ -92,15 +92,15 @@ namespace SystemsLibrary
             // new block sits where the old one was.
             blockOrigin = Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin;
 
-            set_depth_var_to = 0;
+            firstFit = 0;
 
             for (int j = 0; j < blocks.Count; j++)
                 if (blocks[j].Blktype.Substring(0, 1) == prefix && blocks[j].Depth_M >= mindepth) {
-                    set_depth_var_to = j;
+                    firstFit = j;
                     break;
                 }
 
-            blocki = set_depth_var_to;
+            blocki = firstFit;
 
             // When the row's length-to-height ratio is under MinLh, the scan walks forward through
             // consecutive valid blocks of the same prefix. It stops at the first invalid type and
@@ -139,14 +139,14 @@ namespace SystemsLibrary
         /// blocks from it.
         /// </summary>
         private bool CheckHalfVisibleBase(double lefty2, double lefty, double righty, double righty2, double thisy) {
-            bool a, b, c, d;
+            bool leftAbove, leftBelow, rightAbove, rightBelow;
 
-            a = (lefty2 > thisy) || (lefty > thisy);
-            b = (lefty2 < thisy) || (lefty < thisy);
-            c = (righty > thisy) || (righty2 > thisy);
-            d = (righty2 < thisy) || (righty < thisy);
+            leftAbove = (lefty2 > thisy) || (lefty > thisy);
+            leftBelow = (lefty2 < thisy) || (lefty < thisy);
+            rightAbove = (righty > thisy) || (righty2 > thisy);
+            rightBelow = (righty2 < thisy) || (righty < thisy);
 
-            return (a && d) || (b && c);
+            return (leftAbove && rightBelow) || (leftBelow && rightAbove);
         }
 
         /// <summary>
@@ -178,8 +178,8 @@ namespace SystemsLibrary
                                 double xoff, double thisy, int index, SRWLayer layer) {
             sscr.StackCode += "," + code;
 
-            BlockLabelType labelType = BlockLabelType.Normal;
-            BlockLabelType otherLabelType = BlockLabelType.Normal;
+            BlockLabelType rightCornerLabel = BlockLabelType.Normal;
+            BlockLabelType leftCornerLabel = BlockLabelType.Normal;
 
             if (index >= 0) {
                 // Face blocks at an outside corner are replaced by the corner block tag when that
@@ -218,8 +218,8 @@ namespace SystemsLibrary
 
                     // These two label types swap with SwapCorners in the same way as the corner
                     // tags above.
-                    otherLabelType = GlobalVar.SwapCorners ? BlockLabelType.LeftCorner : BlockLabelType.RightCorner;
-                    labelType = GlobalVar.SwapCorners ? BlockLabelType.RightCorner : BlockLabelType.LeftCorner;
+                    leftCornerLabel = GlobalVar.SwapCorners ? BlockLabelType.LeftCorner : BlockLabelType.RightCorner;
+                    rightCornerLabel = GlobalVar.SwapCorners ? BlockLabelType.RightCorner : BlockLabelType.LeftCorner;
 
                     // The first matching label option wins, in the order of LabelOptions. Inside
                     // corners are tested before outside corners, and the standalone layer override
@@ -240,14 +240,14 @@ namespace SystemsLibrary
                             break;
                         }
 
-                        if (sscr.OutsideCornerLeft && option.LabelType == otherLabelType) {
+                        if (sscr.OutsideCornerLeft && option.LabelType == leftCornerLabel) {
                             drawingName = option.DrawingName;
                             layername = option.LayerName;
                             thisLabelType = BlockLabelType.Normal;
                             break;
                         }
 
-                        if (sscr.OutsideCornerRight && option.LabelType == labelType) {
+                        if (sscr.OutsideCornerRight && option.LabelType == rightCornerLabel) {
                             drawingName = option.DrawingName;
                             layername = option.LayerName;
                             thisLabelType = BlockLabelType.Normal;
@@ -317,7 +317,7 @@ namespace SystemsLibrary
             topy = Math.Max(Math.Max(sscr.LeftYTop, sscr.RightYTop), sscr.CenterYTop);
 
             // In analysis mode spacers are written as F, so the code counts them as full courses.
-            string anchor = analysis ? "F" : "-";
+            string spacerCode = analysis ? "F" : "-";
 
             thisy = bottomv;
             sscr.PrevY = thisy;
@@ -335,12 +335,12 @@ namespace SystemsLibrary
             // BlockHeight, whichever of the two it placed.
             while (thisy <= topy) {
                 if (spacer) {
-                    sscr.StackCode += "," + anchor;
+                    sscr.StackCode += "," + spacerCode;
                     sscr.TopStackY += bhd1;
                     sscr.SHeight += bhd1;
                     spacer = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, spacerCode) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-"
                     };
@@ -434,19 +434,19 @@ namespace SystemsLibrary
         /// </summary>
         private void CreateNoCapsStack(ref SRWStackedStackCodeRecord sscr, DrawSRWStackedBlock drawcallback,
                                        bool analysis) {
-            string anchor = analysis ? "F" : "-";
+            string spacerCode = analysis ? "F" : "-";
 
             int f00_index = SRWStackedRoutines.Tags.F00;
 
             while (thisy <= topy) {
                 if (spacer) {
-                    sscr.StackCode += "," + anchor;
+                    sscr.StackCode += "," + spacerCode;
                     sscr.TopStackY += bhd1;
                     sscr.SHeight += bhd1;
                     spacer = false;
                     bbase = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, spacerCode) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-",
                     };
@@ -504,20 +504,20 @@ namespace SystemsLibrary
         /// </summary>
         private void CreateDoubleCapStack(ref SRWStackedStackCodeRecord sscr, DrawSRWStackedBlock drawcallback,
                                           bool analysis) {
-            string anchor = analysis ? "F" : "-";
+            string spacerCode = analysis ? "F" : "-";
 
             needcap = true;
 
             while (thisy <= topy) {
                 if (spacer) {
-                    sscr.StackCode += "," + anchor;
+                    sscr.StackCode += "," + spacerCode;
                     sscr.TopStackY += bhd1;
                     sscr.SHeight += bhd1;
                     spacer = false;
                     bbase = false;
                     dobottom = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, spacerCode) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-"
                     };
@@ -606,18 +606,18 @@ namespace SystemsLibrary
         /// </summary>
         private void CreateHalfOpenCapStack(ref SRWStackedStackCodeRecord sscr, DrawSRWStackedBlock drawcallback,
                                             bool analysis) {
-            string anchor = analysis ? "F" : "-";
+            string spacerCode = analysis ? "F" : "-";
 
             while (thisy <= topy) {
                 if (spacer) {
-                    sscr.StackCode += "," + anchor;
+                    sscr.StackCode += "," + spacerCode;
                     sscr.TopStackY += bhd1;
                     sscr.SHeight += bhd1;
                     spacer = false;
                     bbase = false;
                     dobottom = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, spacerCode) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-"
                     };
@@ -708,20 +708,20 @@ namespace SystemsLibrary
         /// </summary>
         private void CreateHalfClosedCapStack(ref SRWStackedStackCodeRecord sscr, DrawSRWStackedBlock drawcallback,
                                               bool analysis) {
-            string anchor = analysis ? "F" : "-";
+            string spacerCode = analysis ? "F" : "-";
 
             needcap = true;
 
             while (thisy <= topy) {
                 if (spacer) {
-                    sscr.StackCode += "," + anchor;
+                    sscr.StackCode += "," + spacerCode;
                     sscr.TopStackY += bhd1;
                     sscr.SHeight += bhd1;
                     spacer = false;
                     bbase = false;
                     dobottom = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, spacerCode) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-"
                     };
@@ -811,18 +811,18 @@ namespace SystemsLibrary
         /// </summary>
         private void CreateSteppedCapStack(ref SRWStackedStackCodeRecord sscr, DrawSRWStackedBlock drawcallback,
                                            bool analysis) {
-            string anchor = analysis ? "F" : "-";
+            string spacerCode = analysis ? "F" : "-";
 
             while (thisy <= topy) {
                 if (spacer) {
-                    sscr.StackCode += "," + anchor;
+                    sscr.StackCode += "," + spacerCode;
                     sscr.TopStackY += bhd1;
                     sscr.SHeight += bhd1;
                     spacer = false;
                     bbase = false;
                     dobottom = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, spacerCode) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-"
                     };
@@ -891,11 +891,11 @@ namespace SystemsLibrary
         /// form assumes the base is at 0.
         /// </summary>
         private void CreateAnalysisCapStack(ref SRWStackedStackCodeRecord sscr, DrawSRWStackedBlock drawcallback) {
-            int x = (int)Math.Truncate(topy / sscr.BlockHeight);
+            int courses = (int)Math.Truncate(topy / sscr.BlockHeight);
             sscr.TopStackY = 0;
             sscr.SHeight = 0;
 
-            for (int t = 0; t < x; t++) {
+            for (int t = 0; t < courses; t++) {
                 PlaceBlock(ref sscr, "F", drawcallback, 0, thisy, SRWStackedRoutines.Tags.F00, SRWLayer.Wall);
                 sscr.TopStackY += bhd1;
                 sscr.SHeight += bhd1;
@@ -938,7 +938,7 @@ namespace SystemsLibrary
         /// </summary>
         private void CreateLastStack(ref SRWStackedStackCodeRecord sscr, DrawSRWStackedBlock drawcallback,
                                      bool analysis) {
-            string anchor = analysis ? "F" : "-";
+            string spacerCode = analysis ? "F" : "-";
 
             int ch_index = SRWStackedRoutines.Tags.CH0;
             int fh_index = SRWStackedRoutines.Tags.FH0;
@@ -954,13 +954,13 @@ namespace SystemsLibrary
 
             while (thisy <= topy) {
                 if (spacer) {
-                    sscr.StackCode += "," + anchor;
+                    sscr.StackCode += "," + spacerCode;
                     sscr.TopStackY += bhd1;
                     sscr.SHeight += bhd1;
                     spacer = false;
                     dobottom = false;
 
-                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, anchor) {
+                    BlockLayout bl = new BlockLayout("-", "", "", null, BlockLabelType.Normal, spacerCode) {
                         ColumnIndex = sscr.Index,
                         StackCode = "-"
                     };
@@ -1212,17 +1212,17 @@ namespace SystemsLibrary
             bhd2 = bheight / 2;
             bhd4 = bheight / 4;
 
-            int k = (int)Math.Truncate(height / bheight);
+            int courses = (int)Math.Truncate(height / bheight);
 
-            double bh = 0;
+            double stackHeight = 0;
 
-            for (int j = 0; j < k; j++) {
+            for (int j = 0; j < courses; j++) {
                 code += code == "" ? "F" : ",F";
-                bh += bhd1;
+                stackHeight += bhd1;
             }
 
             if ((SRWStackedRoutines.Tags.C00 >= 0) && (SRWStackedRoutines.Tags.C0D >= 0)) {
-                if (height - bh > bhd2) {
+                if (height - stackHeight > bhd2) {
                     code += code == "" ? "C0D" : ",C0D";
                 }
                 else {
@@ -1230,10 +1230,10 @@ namespace SystemsLibrary
                 }
             }
             else if ((SRWStackedRoutines.Tags.C00 >= 0) && (SRWStackedRoutines.Tags.C0D < 0)) {
-                if (height - bh > bhd2) {
+                if (height - stackHeight > bhd2) {
                     code += code == "" ? "F" : ",F";
                     code += code == "" ? "C00" : ",C00";
-                    bh += bhd1;
+                    stackHeight += bhd1;
                 }
                 else {
                     code += code == "" ? "C00" : ",C00";
@@ -1242,7 +1242,7 @@ namespace SystemsLibrary
             else if ((SRWStackedRoutines.Tags.C00 < 0) && (SRWStackedRoutines.Tags.C0D >= 0)) {
                 // With only a deep cap and an exact fit, the last F becomes C0D. Removing one
                 // character turns ",F" into ",C0D".
-                if (Routines.EQ(height, k * bheight)) {
+                if (Routines.EQ(height, courses * bheight)) {
                     if (code.EndsWith("F"))
                         code = code.Remove(code.Length - 1, 1) + "C0D";
                     else
@@ -1252,7 +1252,7 @@ namespace SystemsLibrary
                     code += code == "" ? "C0D" : ",C0D";
                 }
             }
-            else if (Routines.GT(height, k * bheight)) {
+            else if (Routines.GT(height, courses * bheight)) {
                 code += code == "" ? "T" : ",T";
             }
 
