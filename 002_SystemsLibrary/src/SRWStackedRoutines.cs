@@ -73,11 +73,11 @@ namespace SystemsLibrary
             rbHalfClosedCap.Enabled = false;
             rbDualSteppedCap.Enabled = false;
 
-            bool LeftCapFull = false;
-            bool LeftCapCH0 = false;
-            bool LeftCapCOD = false;
-            double BlockWidth = 0;
-            double BlockHeight = 0;
+            bool c00Checked = false;
+            bool ch0Checked = false;
+            bool c0dChecked = false;
+            double capWidth = 0;
+            double capHeight = 0;
             // When more than one C00 box is checked, the last one in control order supplies the
             // size used for the double-cap test.
             foreach (var ctrl in ButtonBox1.Controls)
@@ -93,36 +93,36 @@ namespace SystemsLibrary
                         var wb = GlobalVar.AllBlocksAvailable[index];
                         if (wb.Blktype == "C00" && cb.Checked)
                         {
-                            LeftCapFull = true;
-                            BlockWidth = wb.Width_M;
-                            BlockHeight = wb.Height_M;
+                            c00Checked = true;
+                            capWidth = wb.Width_M;
+                            capHeight = wb.Height_M;
                         }
                         if (wb.Blktype == "CH0" && cb.Checked)
-                            LeftCapCH0 = true;
+                            ch0Checked = true;
                         if (wb.Blktype == "C0D" && cb.Checked)
-                            LeftCapCOD = true;
+                            c0dChecked = true;
 
                     }
                 }
             }
-            if (LeftCapFull)
+            if (c00Checked)
             {
                 // The double cap is offered only when the C00 block has exactly the face block's
                 // width and exactly half its height. The comparison is exact floating-point
                 // equality, so for a face 0.2 m high the cap must be exactly 0.1 m.
-                if (BlockWidth == GlobalVar.FaceBlockWidth && BlockHeight == GlobalVar.FaceBlockHeight / 2)
+                if (capWidth == GlobalVar.FaceBlockWidth && capHeight == GlobalVar.FaceBlockHeight / 2)
                     rbDoubleCap.Enabled = true;
-                rbHalfOpenCap.Enabled = LeftCapCH0;
+                rbHalfOpenCap.Enabled = ch0Checked;
                 // The half-closed cap needs both a CH0 block and the double cap to be enabled.
                 // This is why rbDoubleCap is evaluated first.
-                rbHalfClosedCap.Enabled = LeftCapCH0 && rbDoubleCap.Enabled;
+                rbHalfClosedCap.Enabled = ch0Checked && rbDoubleCap.Enabled;
             }
             
-            if (LeftCapCOD)
+            if (c0dChecked)
             {
                 rbVELNONORSteppedCap.Enabled = true;
                 // The dual stepped cap needs C0D and C00 blocks checked together.
-                rbDualSteppedCap.Enabled = LeftCapFull;
+                rbDualSteppedCap.Enabled = c00Checked;
             }
 
 
@@ -229,7 +229,7 @@ namespace SystemsLibrary
             ButtonBox2 = grpbox2; //grpbox2
             ButtonBox1.Controls.Clear();
 
-            int j = 0;
+            int rank = 0;
             hidespacing = 0;
             //ButtonBox2 not changed.
             CheckBoxOrders.Clear();
@@ -271,9 +271,9 @@ namespace SystemsLibrary
             {
                 var x = order.CheckBox.Location.X;
                 var y = order.CheckBox.Location.Y;
-                // Incrementing j gives the k-th box in sorted order the y value k × pitch. For
+                // Incrementing rank gives the k-th box in sorted order the y value k × pitch. For
                 // example, with a pitch of 17 the third box sits at y = 51.
-                order.CheckBox.Location = new System.Drawing.Point(x, ++j * y);
+                order.CheckBox.Location = new System.Drawing.Point(x, ++rank * y);
             }
 
             foreach (Control ctrl in ButtonBox2.Controls)
