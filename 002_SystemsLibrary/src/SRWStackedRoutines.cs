@@ -149,23 +149,22 @@ namespace SystemsLibrary
         }
         private static CheckBox MakeCheckBox(string name, string order, int tag, int offset,  string btype, string select, string follow, bool hide)
         {
-            string s = name;
             CheckBox checkBox = new CheckBox();
 
             using (Graphics g = ButtonBox1.CreateGraphics())
                 //from https://stackoverflow.com/questions/8270439/calculate-size-of-a-string-in-a-label
             {
-                SizeF size = g.MeasureString(s, checkBox.Font, 495);
-                checkBox.Text = s;
+                SizeF size = g.MeasureString(name, checkBox.Font, 495);
+                checkBox.Text = name;
                 checkBox.Height = (int)Math.Ceiling(size.Height);
             }
-            checkBox.Text = s;
+            checkBox.Text = name;
 
             checkBox.AutoSize = true;
             // The row pitch is 1.3 times the measured text height. For example, a 13-pixel-high
             // box gives a pitch of 17.
             int spacing = Convert.ToInt32(1.3 * checkBox.Height);
-            checkBox.Name = s;
+            checkBox.Name = name;
             checkBox.Size = new Size(66, 17);
             if (hide)
             {
