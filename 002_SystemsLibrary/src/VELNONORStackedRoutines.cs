@@ -26,7 +26,7 @@ namespace SystemsLibrary
 
         public static void SetEnables()
         {
-            Boolean antiEnable = false;
+            Boolean topCapChecked = false;
             // TopOption changes only when a checked radio button is found, and the last checked
             // one wins. If none is checked, the previous value stays.
             if (ButtonBox1.Controls.Count > 0)
@@ -37,7 +37,7 @@ namespace SystemsLibrary
                     {
                         RadioButton r = c as RadioButton;
                         if (r.Text == "Top Cap")
-                            antiEnable = r.Checked;
+                            topCapChecked = r.Checked;
                         if (r.Checked)
                         {
                           if (r.Name == "TCBtn")
@@ -62,7 +62,7 @@ namespace SystemsLibrary
                     if (!String.IsNullOrEmpty(cb.Text))
                     {
                         if (cb.Text.Substring(0, 1) == "F")
-                            cb.Enabled = antiEnable;
+                            cb.Enabled = topCapChecked;
                     }
                 }
             }
@@ -217,12 +217,12 @@ namespace SystemsLibrary
                 cb.Enabled = false;
                 // The follow string has the form "type" or "type*E". Only a second part equal to
                 // "E" sets the flag given to CheckBoxControl.
-                string[] slist = follow.Split(new char[] { '*' });
-                Boolean eo = false;
-                if (slist.Length >= 2)
-                    if (slist[1] == "E")
-                        eo = true;
-                CheckBoxControl cbc = new CheckBoxControl(slist[0], name, eo, null, cb);
+                string[] followParts = follow.Split(new char[] { '*' });
+                Boolean enable = false;
+                if (followParts.Length >= 2)
+                    if (followParts[1] == "E")
+                        enable = true;
+                CheckBoxControl cbc = new CheckBoxControl(followParts[0], name, enable, null, cb);
                 StackedSystemRoutines.CheckBoxControls.Add(cbc);
                 cb.CheckedChanged += new System.EventHandler(BlockCheck_CheckChanged);
             }
@@ -253,8 +253,8 @@ namespace SystemsLibrary
 
             // Separate row counters are kept for the left column (offset 0) and the B/H column
             // (offset 80).
-            int cb1tag = 0;
-            int cb2tag = 0;
+            int leftRow = 0;
+            int rightRow = 0;
             hidespacing = 0;
 
             for (int i = 0; i < blocks.Count; i++)
@@ -270,53 +270,53 @@ namespace SystemsLibrary
                 string longname = wb.LongName.Trim();
                 string order = wb.SortOrder;
                 Boolean hide = longname.StartsWith("{") && longname.EndsWith("}");
-                string[] xx = wb.BlockKey.Split(new char[] { '_' });
-                string cbt = "";
+                string[] keyParts = wb.BlockKey.Split(new char[] { '_' });
+                string selectType = "";
                 // The select type is the first three characters of a four-character suffix after a
                 // single '_' in the block key. Any other key shape leaves it empty, and no select
                 // control is registered.
-                if (xx.Length == 2)
-                    if (xx[1].Length == 4)
-                        cbt = xx[1].Substring(0, 3);
+                if (keyParts.Length == 2)
+                    if (keyParts[1].Length == 4)
+                        selectType = keyParts[1].Substring(0, 3);
 
                 if (prefix == "C00")
                 {
                     // The tag is the catalogue index i, which SetVELNONORStackedBlockAvailable later
                     // uses to look up AllBlocksAvailable. This only works when the list passed in
                     // is that same list in the same order.
-                    cbCap = MakeCheckBox(longname, order, i, 0, prefix, cbt, wb.BlkTypeFollow, hide, true);
+                    cbCap = MakeCheckBox(longname, order, i, 0, prefix, selectType, wb.BlkTypeFollow, hide, true);
                 }
                 else if (prefix == "T00")
                 {
-                    cbTop = MakeCheckBox(longname, order, i, 0, prefix, cbt, wb.BlkTypeFollow, hide, true);
+                    cbTop = MakeCheckBox(longname, order, i, 0, prefix, selectType, wb.BlkTypeFollow, hide, true);
                 }
                 else if (prefix == "T0H")
                 {
-                    cbTopHS = MakeCheckBox(longname, order, i, 0, prefix, cbt, wb.BlkTypeFollow, hide, true);
+                    cbTopHS = MakeCheckBox(longname, order, i, 0, prefix, selectType, wb.BlkTypeFollow, hide, true);
                 }
                 else
                 if (prefix[0] == 'C')
                 {
-                    MakeCheckBox(longname, order, i, 0, prefix, cbt, wb.BlkTypeFollow, hide, false);
+                    MakeCheckBox(longname, order, i, 0, prefix, selectType, wb.BlkTypeFollow, hide, false);
 
                 }
                 else if (prefix[0] == 'T')
                 {
-                    MakeCheckBox(longname, order, i, 0, prefix, cbt, wb.BlkTypeFollow, hide, false);
+                    MakeCheckBox(longname, order, i, 0, prefix, selectType, wb.BlkTypeFollow, hide, false);
                 }
                 else if (prefix[0] == 'F')
                 {
-                    MakeCheckBox(longname, order, i, 0, prefix, cbt,  wb.BlkTypeFollow, hide, false);
+                    MakeCheckBox(longname, order, i, 0, prefix, selectType,  wb.BlkTypeFollow, hide, false);
                     
                 }
                 else if (prefix[0] == 'B')
                 {
-                    MakeCheckBox(longname, order, i, 80, prefix, cbt,  wb.BlkTypeFollow, hide, false);
+                    MakeCheckBox(longname, order, i, 80, prefix, selectType,  wb.BlkTypeFollow, hide, false);
                     
                 }
                 else if (prefix[0] == 'H')
                 {
-                    MakeCheckBox(longname, order, i, 80, prefix, cbt, wb.BlkTypeFollow, hide, false);
+                    MakeCheckBox(longname, order, i, 80, prefix, selectType, wb.BlkTypeFollow, hide, false);
                 }
             }
 
@@ -329,17 +329,17 @@ namespace SystemsLibrary
             {
                 // X and Y still hold the column offset and one-row spacing set in MakeCheckBox,
                 // and the new location is derived from them.
-                int l = cbr.CheckBox.Location.X;
-                int u = cbr.CheckBox.Location.Y;
+                int x = cbr.CheckBox.Location.X;
+                int baseY = cbr.CheckBox.Location.Y;
                 if(cbr.BlkType == "F00")
-                    cb1tag = cb2tag = Math.Max(cb1tag, cb2tag) + 1;
+                    leftRow = rightRow = Math.Max(leftRow, rightRow) + 1;
                 if (cbr.BlkType[0] == 'B')
                 {
-                    cbr.CheckBox.Location = new Point(l + 60, (++cb2tag)*u);
+                    cbr.CheckBox.Location = new Point(x + 60, (++rightRow)*baseY);
                 }
                 else
                 {
-                    cbr.CheckBox.Location = new Point(l, (++cb1tag)*u);
+                    cbr.CheckBox.Location = new Point(x, (++leftRow)*baseY);
                 }      
             }
         }
@@ -429,12 +429,12 @@ namespace SystemsLibrary
 
                 if (group.Controls[i] is CheckBox)
                 {
-                    CheckBox rb = group.Controls[i] as CheckBox;
-                    if (rb.Checked)
+                    CheckBox cb = group.Controls[i] as CheckBox;
+                    if (cb.Checked)
                     {
-                        if (rb.Tag != null)
+                        if (cb.Tag != null)
                         {
-                            index = (int)rb.Tag;
+                            index = (int)cb.Tag;
                         }
                     }
                 }
