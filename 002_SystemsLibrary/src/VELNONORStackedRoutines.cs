@@ -151,22 +151,20 @@ namespace SystemsLibrary
         private static CheckBox MakeCheckBox(string name, string order, int tag, int offset, string btype, string select, string follow,
             bool hide, bool radioish)
         {
-            string name2 = name;
-            
             CheckBox cb = new CheckBox();
 
             using (Graphics g = ButtonBox1.CreateGraphics())
             {
-                SizeF size = g.MeasureString(name2, cb.Font, 495);
-                cb.Text = name2;
+                SizeF size = g.MeasureString(name, cb.Font, 495);
+                cb.Text = name;
                 cb.Height = (int)Math.Ceiling(size.Height);
             }
-            cb.Text = name2;
+            cb.Text = name;
             cb.AutoSize = true;
             // The row spacing is one third larger than the measured text height and is used as a
             // per-row unit. For example, a height of 15 gives Convert.ToInt32(19.95) = 20.
             int spacing = Convert.ToInt32(1.33 * cb.Height);
-            cb.Name = name2;
+            cb.Name = name;
             cb.Size = new System.Drawing.Size(66, 17);
             if (hide)
             {
