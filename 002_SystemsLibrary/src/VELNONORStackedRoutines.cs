@@ -694,10 +694,10 @@ namespace SystemsLibrary
 
             // Z-type blocks are always made available, whether or not they are checked, and they
             // are appended after every selected block.
-            foreach (BlockRec b in GlobalVar.AllBlocksAvailable)
+            foreach (WallBlocks b in GlobalVar.AllBlocksAvailable)
             {
                 if (b.Blktype[0] == 'Z')
-                    AssignBlock((WallBlocks)b);
+                    AssignBlock(b);
             }
         }
         
