@@ -48,7 +48,7 @@ namespace SystemsLibrary
             // Both calls index WallStructures and WallRows by the same k, so row k must exist in
             // structure k.
             if (Design == null) return 0;
-            PointF tmppnt = ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].BlockOrigin;
+            PointF origin = ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].BlockOrigin;
             int newBlockIndex = 0;
             // Starts from the first extender block with this one-letter prefix that meets
             // mindepth. If none matches, index 0 is used.
@@ -87,7 +87,7 @@ namespace SystemsLibrary
             ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].BlockName = GlobalVar.BlocksAvailable[newBlockIndex].BlockName;
             ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Length += ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Depth_M;
             ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Density_M += ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Density_M;
-            ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].BlockOrigin = tmppnt;
+            ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].BlockOrigin = origin;
             ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].CopyBlock(((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0]);
             ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Granular_V = ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Granular_V;
             return newBlockIndex;
@@ -149,20 +149,20 @@ namespace SystemsLibrary
         private void PlaceBlock(ref VELNONORStackedCodeRecord pscr, string code, DrawVELNONORStackedBlock drawcallback, double xoff, double thisy, int index, SRWLayer layer)
         {
             pscr.StackCode += "," + code;
-            BlockLabelType outLayer = 0;
+            BlockLabelType rightCornerLabel = 0;
             // A negative tag means no such block is available. The code is still added to
             // StackCode, but nothing is recorded or drawn.
             if (index >= 0) {
                 WallBlocks blk = GlobalVar.BlocksAvailable[index];
                 if (blk != null) {
-                    PointD pd = new PointD((float)(pscr.LeftX + xoff), (float)thisy);
+                    PointD position = new PointD((float)(pscr.LeftX + xoff), (float)thisy);
                     string blockName = blk.DrawingName;
                     string layerName = blk.LayerName;
                     BlockLabelType labelType = 0;
                     string requiredLayer = GetLayerName(layer, layerName);
                     // SwapCorners exchanges which label marks a left or right outside corner.
-                    BlockLabelType outsideCornerRequired = GlobalVar.SwapCorners ? BlockLabelType.LeftCorner : BlockLabelType.RightCorner;
-                    outLayer = GlobalVar.SwapCorners ? BlockLabelType.RightCorner : BlockLabelType.LeftCorner;
+                    BlockLabelType leftCornerLabel = GlobalVar.SwapCorners ? BlockLabelType.LeftCorner : BlockLabelType.RightCorner;
+                    rightCornerLabel = GlobalVar.SwapCorners ? BlockLabelType.RightCorner : BlockLabelType.LeftCorner;
                     // The first matching label wins. Inside corners are checked before outside
                     // ones, and the layer match comes last.
                     foreach (LabelOption label in blk.LabelOptions) {
@@ -172,11 +172,11 @@ namespace SystemsLibrary
                         if (pscr.InsideCornerRight && label.LabelType == BlockLabelType.InsideCornerRight) {
                             blockName = label.DrawingName; layerName = label.LayerName; labelType = label.LabelType; break;
                         }
-                        if (pscr.OutsideCornerLeft && (label.LabelType == outsideCornerRequired || label.LabelType == BlockLabelType.OutsideCornerLeft)) {
+                        if (pscr.OutsideCornerLeft && (label.LabelType == leftCornerLabel || label.LabelType == BlockLabelType.OutsideCornerLeft)) {
                             blockName = label.DrawingName; layerName = label.LayerName;
                             labelType = BlockLabelType.Normal; break;
                         }
-                        if (pscr.OutsideCornerRight && (label.LabelType == outLayer || label.LabelType == BlockLabelType.OutsideCornerRight)) {
+                        if (pscr.OutsideCornerRight && (label.LabelType == rightCornerLabel || label.LabelType == BlockLabelType.OutsideCornerRight)) {
                             blockName = label.DrawingName; layerName = label.LayerName;
                             labelType = BlockLabelType.Normal; break;
                         }
@@ -187,14 +187,14 @@ namespace SystemsLibrary
                         }
                     }
                     if (pscr.BlockLayouts != null) {
-                        BlockLayout bl = new BlockLayout(blk.Blktype, blockName, layerName, pd, labelType, code);
+                        BlockLayout bl = new BlockLayout(blk.Blktype, blockName, layerName, position, labelType, code);
                         bl.ColumnIndex = pscr.Index;
                         bl.BlockIndex = index;
                         bl.StackCode = code;
                         pscr.BlockLayouts.Add(bl);
                     }
                     if (drawcallback != null)
-                        drawcallback(pd, 0, blockName, layerName, 0.09f, 0);
+                        drawcallback(position, 0, blockName, layerName, 0.09f, 0);
                 }
             }
         }
@@ -228,12 +228,12 @@ namespace SystemsLibrary
             double halfheight = pscr.BlockHeight / 2.0;
             double capheight = pscr.CapBlockHeight;
             double bottom = 0;
-            double temp;
+            double topLimit;
             double checky = 0;
             bool spacer = pscr.Spacer;
             bool allok = true;
             bool dohalftop = false, dofulltop = false, dolefttop = false, dorighttop = false;
-            bool notop = false, somflag = true;
+            bool notop = false, firstCourse = true;
             bool havetopblock = (pscr.TopOption == VELNONORStackedTopOptionType.TopCap);
 
             if (pscr.First) {
@@ -273,7 +273,7 @@ namespace SystemsLibrary
                             if (pscr.LeftYTop < checky + capheight && pscr.RightYTop < checky + capheight)
                                 PlaceLeftRightCap(ref pscr, "CHr", drawcallback, xoff, checky);
                             else {
-                                if ((somflag && VELNONORStackedRoutines.Tags.BH0 >= 0))
+                                if ((firstCourse && VELNONORStackedRoutines.Tags.BH0 >= 0))
                                     PlaceBlock(ref pscr, "BH", drawcallback, xoff, checky, VELNONORStackedRoutines.Tags.BH0, SRWLayer.Base);
                                 else
                                     PlaceBlock(ref pscr, "FH", drawcallback, xoff, checky, VELNONORStackedRoutines.Tags.FH0, SRWLayer.Wall);
@@ -285,7 +285,7 @@ namespace SystemsLibrary
                             } else if (pscr.TopFull && pscr.LeftYTop < checky + blockHeight && pscr.RightYTop < checky + blockHeight) {
                                 PlaceBlock(ref pscr, "TH2", drawcallback, xoff, checky, VELNONORStackedRoutines.Tags.TH0, SRWLayer.Top); break;
                             } else {
-                                if (somflag && VELNONORStackedRoutines.Tags.BH0 >= 0)
+                                if (firstCourse && VELNONORStackedRoutines.Tags.BH0 >= 0)
                                     PlaceBlock(ref pscr, "BH", drawcallback, xoff, checky, VELNONORStackedRoutines.Tags.BH0, SRWLayer.Base);
                                 else
                                     PlaceBlock(ref pscr, "FH", drawcallback, xoff, checky, VELNONORStackedRoutines.Tags.FH0, SRWLayer.Wall);
@@ -295,7 +295,7 @@ namespace SystemsLibrary
                         spacer = true;
                     }
                     checky += pscr.BlockHeight;
-                    somflag = false;
+                    firstCourse = false;
                 }
             } else {
                 // A new base is taken only when the right base, snapped to this column's course
@@ -339,7 +339,7 @@ namespace SystemsLibrary
                 pscr.Spacer = !spacer;
                 pscr.StackCode = checky.ToString("F2");
                 pscr.DesignHeight = pscr.CenterYTop - bottom;
-                somflag = true;
+                firstCourse = true;
                 while (checky <= maxtop) {
                     // Any course where the base line crosses the column (higher on one side, lower
                     // on the other) clears allok. From then on, only full wall or top blocks are
@@ -347,28 +347,28 @@ namespace SystemsLibrary
                     if (CheckHalfVisibleBase(pscr.LeftYBase2, pscr.LeftYBase, pscr.RightYBase, pscr.RightYBase2, checky)) allok = false;
                     notop = false; dohalftop = false; dofulltop = false;
                     if (pscr.TopOption == VELNONORStackedTopOptionType.TopCap) {
-                        temp = checky + capheight;
+                        topLimit = checky + capheight;
                         // With a cap, the stack stops once a cap placed on this course would reach
                         // every top. At an outside corner, the top on the far side of the
                         // neighbouring column is included too.
-                        notop = pscr.LeftYTop <= temp && pscr.CenterYTop <= temp && pscr.RightYTop <= temp;
-                        if (pscr.OutsideCornerLeft) notop = notop && pscr.RightYTop2 <= temp;
-                        if (pscr.OutsideCornerRight) notop = notop && pscr.LeftYTop2 <= temp;
+                        notop = pscr.LeftYTop <= topLimit && pscr.CenterYTop <= topLimit && pscr.RightYTop <= topLimit;
+                        if (pscr.OutsideCornerLeft) notop = notop && pscr.RightYTop2 <= topLimit;
+                        if (pscr.OutsideCornerRight) notop = notop && pscr.LeftYTop2 <= topLimit;
                     } else {
-                        temp = checky + blockHeight;
-                        double temp1 = checky + halfheight;
-                        dohalftop = pscr.TopHalf && temp1 > pscr.LeftYTop && temp1 > pscr.RightYTop;
-                        dofulltop = pscr.TopFull && (temp > pscr.LeftYTop || temp > pscr.RightYTop);
+                        topLimit = checky + blockHeight;
+                        double halfLimit = checky + halfheight;
+                        dohalftop = pscr.TopHalf && halfLimit > pscr.LeftYTop && halfLimit > pscr.RightYTop;
+                        dofulltop = pscr.TopFull && (topLimit > pscr.LeftYTop || topLimit > pscr.RightYTop);
                         // A full top is skipped while the centre still reaches above this course,
                         // even when one side is already low enough.
-                        if (dofulltop && pscr.CenterYTop >= temp) dofulltop = false;
+                        if (dofulltop && pscr.CenterYTop >= topLimit) dofulltop = false;
                     }
                     if (spacer) {
                         pscr.StackCode += "," + space;
                         pscr.TopStackY += blockHeight; pscr.SHeight += blockHeight;
-                        // A spacer also clears allok and somflag, so only the course before the
+                        // A spacer also clears allok and firstCourse, so only the course before the
                         // first spacer can take a base or BH block.
-                        spacer = false; allok = false; somflag = false;
+                        spacer = false; allok = false; firstCourse = false;
                         BlockLayout bl = new BlockLayout("-", "", "", null, 0, space);
                         bl.ColumnIndex = pscr.Index;
                         pscr.BlockLayouts?.Add(bl);
@@ -378,7 +378,7 @@ namespace SystemsLibrary
                                 if (pscr.LeftYTop < checky + capheight && pscr.RightYTop < checky + capheight)
                                     PlaceLeftRightCap(ref pscr, "CHl", drawcallback, 0.0, checky);
                                 else {
-                                    if (somflag && VELNONORStackedRoutines.Tags.BH0 >= 0)
+                                    if (firstCourse && VELNONORStackedRoutines.Tags.BH0 >= 0)
                                         PlaceBlock(ref pscr, "BH", drawcallback, 0, checky, VELNONORStackedRoutines.Tags.BH0, SRWLayer.Base);
                                     else
                                         PlaceBlock(ref pscr, "FH", drawcallback, 0, checky, VELNONORStackedRoutines.Tags.FH0, SRWLayer.Wall);
@@ -390,19 +390,19 @@ namespace SystemsLibrary
                                 } else if (pscr.TopFull && pscr.LeftYTop < checky + blockHeight && pscr.RightYTop < checky + blockHeight) {
                                     PlaceBlock(ref pscr, "TH2", drawcallback, 0, checky, VELNONORStackedRoutines.Tags.TH0, SRWLayer.Top); break;
                                 } else {
-                                    if (somflag && VELNONORStackedRoutines.Tags.BH0 >= 0)
+                                    if (firstCourse && VELNONORStackedRoutines.Tags.BH0 >= 0)
                                         PlaceBlock(ref pscr, "BH", drawcallback, 0, checky, VELNONORStackedRoutines.Tags.BH0, SRWLayer.Base);
                                     else
                                         PlaceBlock(ref pscr, "FH", drawcallback, 0, checky, VELNONORStackedRoutines.Tags.FH0, SRWLayer.Wall);
                                     pscr.TopStackY += blockHeight; pscr.SHeight += blockHeight;
                                 }
                             }
-                            somflag = false;
+                            firstCourse = false;
                         } else if (allok) {
-                            // temp holds the cap or full-block height limit set above for this
+                            // topLimit holds the cap or full-block height limit set above for this
                             // course. With no cap, the stack finishes with a full top once it
                             // passes the highest top.
-                            if (pscr.TopOption != VELNONORStackedTopOptionType.TopCap && temp > maxtop) {
+                            if (pscr.TopOption != VELNONORStackedTopOptionType.TopCap && topLimit > maxtop) {
                                 PlaceBlock(ref pscr, "T2", drawcallback, 0, checky, VELNONORStackedRoutines.Tags.T00, SRWLayer.Top);
                                 pscr.TopStackY += blockHeight;
                             } else {
@@ -432,19 +432,19 @@ namespace SystemsLibrary
                 if (VELNONORStackedRoutines.Tags.C00 >= 0) PlaceBlock(ref pscr, "C00", drawcallback, 0, checky, VELNONORStackedRoutines.Tags.C00, SRWLayer.Cap);
                 else if (VELNONORStackedRoutines.Tags.C0D >= 0) PlaceBlock(ref pscr, "C0D", drawcallback, 0, checky, VELNONORStackedRoutines.Tags.C0D, SRWLayer.Cap);
             } else if (!spacer && pscr.TopOption == VELNONORStackedTopOptionType.TopCap) {
-                // check is the height a cap reaches when set on the last placed block course, one
+                // capLine is the height a cap reaches when set on the last placed block course, one
                 // course below checky.
-                double check = checky - blockHeight + capheight;
-                bool cap1=pscr.LeftYTop2>=check, cap2=pscr.LeftYTop>=check, cap3=pscr.CenterYTop>=check;
-                bool cap4=pscr.RightYTop>=check, cap5=pscr.RightYTop2>=check;
+                double capLine = checky - blockHeight + capheight;
+                bool cap1=pscr.LeftYTop2>=capLine, cap2=pscr.LeftYTop>=capLine, cap3=pscr.CenterYTop>=capLine;
+                bool cap4=pscr.RightYTop>=capLine, cap5=pscr.RightYTop2>=capLine;
                 // When no edge or centre top reaches the cap line, no cap is placed at all.
                 if (!cap1 && !cap2 && !cap3 && !cap4 && !cap5) havetopblock = false;
                 if (havetopblock) {
                     // A half cap is set on the left when only left-side tops reach the cap line
                     // and the centre is at or below it, and on the right in the mirror case. The
                     // first and last columns always take the left half.
-                    dolefttop = (cap2 || cap1) && pscr.CenterYTop <= check && !cap4 && !cap5;
-                    dorighttop = !cap2 && !cap1 && pscr.CenterYTop <= check && (cap4 || cap5);
+                    dolefttop = (cap2 || cap1) && pscr.CenterYTop <= capLine && !cap4 && !cap5;
+                    dorighttop = !cap2 && !cap1 && pscr.CenterYTop <= capLine && (cap4 || cap5);
                     if (pscr.First || pscr.Last || dolefttop)
                         PlaceLeftRightCap(ref pscr, "CHl", drawcallback, 0.0, checky);
                     else if (dorighttop)
@@ -577,50 +577,50 @@ namespace SystemsLibrary
             double bh = Util.ConvertUnits_ft_in(GlobalVar.FaceBlockHeight);
             double bw = Util.ConvertUnits_ft_in(GlobalVar.FaceBlockWidth);
             double capblockheight = 0, capblockend = 0, halfblockheight = 0;
-            VELNONORStackedTopOptionType topop = VELNONORStackedTopOptionType.None;
+            VELNONORStackedTopOptionType topOption = VELNONORStackedTopOptionType.None;
             if (VELNONORStackedRoutines.Tags.C00 >= 0 || VELNONORStackedRoutines.Tags.C0D >= 0) {
-                topop = VELNONORStackedTopOptionType.TopCap;
+                topOption = VELNONORStackedTopOptionType.TopCap;
                 capblockheight = GetBlockHeight(VELNONORStackedRoutines.Tags.C00);
                 capblockend = GetBlockHeight(VELNONORStackedRoutines.Tags.C0D);
             } else if (VELNONORStackedRoutines.Tags.T00 >= 0) {
-                topop = VELNONORStackedRoutines.Tags.F0H >= 0 ? VELNONORStackedTopOptionType.TopBlock2412 : VELNONORStackedTopOptionType.TopBlock24;
+                topOption = VELNONORStackedRoutines.Tags.F0H >= 0 ? VELNONORStackedTopOptionType.TopBlock2412 : VELNONORStackedTopOptionType.TopBlock24;
                 GetBlockHeight(VELNONORStackedRoutines.Tags.T00);
                 halfblockheight = GetBlockHeight(VELNONORStackedRoutines.Tags.T0H);
             }
-            VELNONORStackedRoutines.TopOption = topop;
+            VELNONORStackedRoutines.TopOption = topOption;
             // Whole courses below the height. Example: height 50, course 8 gives 6 F blocks and 2
             // left over for the top.
-            int index = (int)Math.Truncate(height / bh);
-            double top1 = 0.0;
-            for (int r = 0; r < index; r++) { stackcode += stackcode == "" ? "F" : ",F"; top1 += bh; }
+            int courses = (int)Math.Truncate(height / bh);
+            double stackHeight = 0.0;
+            for (int r = 0; r < courses; r++) { stackcode += stackcode == "" ? "F" : ",F"; stackHeight += bh; }
             if (VELNONORStackedRoutines.Tags.C00 >= 0 && VELNONORStackedRoutines.Tags.C0D >= 0) {
-                if ((height - top1) > capblockend) stackcode += stackcode == "" ? "C0D" : ",C0D";
+                if ((height - stackHeight) > capblockend) stackcode += stackcode == "" ? "C0D" : ",C0D";
                 else stackcode += stackcode == "" ? "C00" : ",C00";
             } else if (VELNONORStackedRoutines.Tags.C00 >= 0 && VELNONORStackedRoutines.Tags.C0D < 0) {
-                if ((height - top1) > capblockheight) {
-                    stackcode += stackcode == "" ? "F" : ",F"; stackcode += stackcode == "" ? "C00" : ",C00"; top1 += bh;
+                if ((height - stackHeight) > capblockheight) {
+                    stackcode += stackcode == "" ? "F" : ",F"; stackcode += stackcode == "" ? "C00" : ",C00"; stackHeight += bh;
                 } else stackcode += stackcode == "" ? "C00" : ",C00";
             } else if (VELNONORStackedRoutines.Tags.C00 < 0 && VELNONORStackedRoutines.Tags.C0D >= 0) {
                 // When the height is an exact number of courses, the last F becomes the top
                 // instead of adding a course.
-                if (EQ(height, index * bh)) stackcode = ReplaceCode(stackcode, "F", "C0D");
+                if (EQ(height, courses * bh)) stackcode = ReplaceCode(stackcode, "F", "C0D");
                 else stackcode += stackcode == "" ? "C0D" : ",C0D";
             } else if (VELNONORStackedRoutines.Tags.T00 >= 0) {
                 if (VELNONORStackedRoutines.Tags.T0H >= 0) {
-                    if ((height - top1) > halfblockheight) {
-                        if (EQ(height, index * bh)) stackcode = ReplaceCode(stackcode, "F", "T00");
+                    if ((height - stackHeight) > halfblockheight) {
+                        if (EQ(height, courses * bh)) stackcode = ReplaceCode(stackcode, "F", "T00");
                         else stackcode += stackcode == "" ? "T00" : ",T00";
                     } else {
-                        if (EQ(height, index * bh)) stackcode = ReplaceCode(stackcode, "F", "T00");
+                        if (EQ(height, courses * bh)) stackcode = ReplaceCode(stackcode, "F", "T00");
                         else stackcode += stackcode == "" ? "T0H" : ",T0H";
                     }
                 } else {
-                    if (EQ(height, index * bh)) stackcode = ReplaceCode(stackcode, "F", "T00");
+                    if (EQ(height, courses * bh)) stackcode = ReplaceCode(stackcode, "F", "T00");
                     else stackcode += stackcode == "" ? "T00" : ",T00";
                 }
             } else {
                 // Without caps or tops, T is added only when a part course remains.
-                if (GT(height, index * bh)) stackcode += stackcode == "" ? "T" : ",T";
+                if (GT(height, courses * bh)) stackcode += stackcode == "" ? "T" : ",T";
             }
             return stackcode;
         }
@@ -656,7 +656,7 @@ namespace SystemsLibrary
             // block of this prefix each time. When none is left, the same block is put back and
             // the check runs again.
             while (!Design.Calculate(TCalcMode.Text) && j < 4) {
-                PointF tmppnt = ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].BlockOrigin;
+                PointF origin = ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].BlockOrigin;
                 if (blocki < GlobalVar.BlocksAvailable.Count - 1 && StackedSystemRoutines.CheckForExtender(GlobalVar.BlocksAvailable[blocki + 1].Blktype, prefix[0])) {
                     blocki++;
                     ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Length -= ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Depth_M;
@@ -674,7 +674,7 @@ namespace SystemsLibrary
                     ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Length += ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Depth_M;
                     ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Density_M += ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Density_M;
                 }
-                ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].BlockOrigin = tmppnt;
+                ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].BlockOrigin = origin;
                 ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].CopyBlock(((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0]);
                 ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Granular_V = ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Granular_V;
                 j++;
