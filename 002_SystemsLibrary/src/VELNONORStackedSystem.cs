@@ -48,7 +48,7 @@ namespace SystemsLibrary
             // Both calls index WallStructures and WallRows by the same k, so row k must exist in
             // structure k.
             if (Design == null) return 0;
-            PointF origin = ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].BlockOrigin;
+            PointF origin = Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin;
             int newBlockIndex = 0;
             // Starts from the first extender block with this one-letter prefix that meets
             // mindepth. If none matches, index 0 is used.
@@ -64,7 +64,7 @@ namespace SystemsLibrary
                 for (; newBlockIndex < GlobalVar.BlocksAvailable.Count - 1; newBlockIndex++) {
                     BlockRec br = GlobalVar.BlocksAvailable[newBlockIndex];
                     if (br.Blktype.Substring(0, 1) != prefix) break;
-                    if (br.Depth_M == ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Length) {
+                    if (br.Depth_M == Design.Section.WallStructures[k].WallRows[k].Length) {
                         br = GlobalVar.BlocksAvailable[newBlockIndex];
                         if (br.Blktype.Substring(0, 1) != prefix) break;
                         if (br.Depth_M / designHt < GlobalVar.Preferences.MinLh) {
@@ -80,16 +80,16 @@ namespace SystemsLibrary
                     if (newBlockIndex >= GlobalVar.BlocksAvailable.Count - 1) break;
                 }
             }
-            ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Length -= ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Depth_M;
-            ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Density_M -= ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Density_M;
-            ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks.Remove(((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0]);
-            ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks.Add(new WallBlocks(GlobalVar.BlocksAvailable[newBlockIndex]));
-            ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].BlockName = GlobalVar.BlocksAvailable[newBlockIndex].BlockName;
-            ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Length += ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Depth_M;
-            ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Density_M += ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Density_M;
-            ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].BlockOrigin = origin;
-            ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].CopyBlock(((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0]);
-            ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Granular_V = ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Granular_V;
+            Design.Section.WallStructures[k].WallRows[k].Length -= Design.Section.WallStructures[k].WallRows[k].Blocks[0].Depth_M;
+            Design.Section.WallStructures[k].WallRows[k].Density_M -= Design.Section.WallStructures[k].WallRows[k].Blocks[0].Density_M;
+            Design.Section.WallStructures[k].WallRows[k].Blocks.Remove(Design.Section.WallStructures[k].WallRows[k].Blocks[0]);
+            Design.Section.WallStructures[k].WallRows[k].Blocks.Add(new WallBlocks(GlobalVar.BlocksAvailable[newBlockIndex]));
+            Design.Section.WallStructures[k].WallRows[k].BlockName = GlobalVar.BlocksAvailable[newBlockIndex].BlockName;
+            Design.Section.WallStructures[k].WallRows[k].Length += Design.Section.WallStructures[k].WallRows[k].Blocks[0].Depth_M;
+            Design.Section.WallStructures[k].WallRows[k].Density_M += Design.Section.WallStructures[k].WallRows[k].Blocks[0].Density_M;
+            Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin = origin;
+            Design.Section.WallStructures[k].WallRows[k].CopyBlock(Design.Section.WallStructures[k].WallRows[k].Blocks[0]);
+            Design.Section.WallStructures[k].WallRows[k].Granular_V = Design.Section.WallStructures[k].WallRows[k].Blocks[0].Granular_V;
             return newBlockIndex;
         }
 
@@ -543,8 +543,8 @@ namespace SystemsLibrary
             pscr.First = false; pscr.Last = false; pscr.Column = false;
             pscr.StackCode = ""; pscr.TopStackY = 0; pscr.BottomStackY = 0;
             pscr.LeftX = 0; pscr.RightX = bw;
-            double capoff = Util.ConvertUnits_ft_in(((EarthStructure)section.WallStructure).Geometry.CapOffset);
-            pscr.LeftYTop = Util.ConvertUnits_ft_in(((EarthStructure)section.WallStructure).Geometry.Ht) - capoff;
+            double capoff = Util.ConvertUnits_ft_in(section.WallStructure.Geometry.CapOffset);
+            pscr.LeftYTop = Util.ConvertUnits_ft_in(section.WallStructure.Geometry.Ht) - capoff;
             pscr.RightYTop = pscr.LeftYTop; pscr.CenterYTop = pscr.LeftYTop;
             pscr.LeftYTop2 = pscr.LeftYTop; pscr.RightYTop2 = pscr.LeftYTop;
             pscr.LeftYTop3 = pscr.LeftYTop; pscr.RightYTop3 = pscr.LeftYTop;
@@ -656,27 +656,27 @@ namespace SystemsLibrary
             // block of this prefix each time. When none is left, the same block is put back and
             // the check runs again.
             while (!Design.Calculate(TCalcMode.Text) && j < 4) {
-                PointF origin = ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].BlockOrigin;
+                PointF origin = Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin;
                 if (blocki < GlobalVar.BlocksAvailable.Count - 1 && StackedSystemRoutines.CheckForExtender(GlobalVar.BlocksAvailable[blocki + 1].Blktype, prefix[0])) {
                     blocki++;
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Length -= ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Depth_M;
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Density_M -= ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Density_M;
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks.Remove(((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0]);
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks.Add(new WallBlocks(GlobalVar.BlocksAvailable[blocki]));
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].BlockName = GlobalVar.BlocksAvailable[blocki].BlockName;
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Length += ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Depth_M;
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Density_M += ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Density_M;
+                    Design.Section.WallStructures[k].WallRows[k].Length -= Design.Section.WallStructures[k].WallRows[k].Blocks[0].Depth_M;
+                    Design.Section.WallStructures[k].WallRows[k].Density_M -= Design.Section.WallStructures[k].WallRows[k].Blocks[0].Density_M;
+                    Design.Section.WallStructures[k].WallRows[k].Blocks.Remove(Design.Section.WallStructures[k].WallRows[k].Blocks[0]);
+                    Design.Section.WallStructures[k].WallRows[k].Blocks.Add(new WallBlocks(GlobalVar.BlocksAvailable[blocki]));
+                    Design.Section.WallStructures[k].WallRows[k].BlockName = GlobalVar.BlocksAvailable[blocki].BlockName;
+                    Design.Section.WallStructures[k].WallRows[k].Length += Design.Section.WallStructures[k].WallRows[k].Blocks[0].Depth_M;
+                    Design.Section.WallStructures[k].WallRows[k].Density_M += Design.Section.WallStructures[k].WallRows[k].Blocks[0].Density_M;
                 } else {
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Length -= ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Depth_M;
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Density_M -= ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Density_M;
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks.Remove(((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0]);
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks.Add(new WallBlocks(GlobalVar.BlocksAvailable[blocki]));
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Length += ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Depth_M;
-                    ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Density_M += ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Density_M;
+                    Design.Section.WallStructures[k].WallRows[k].Length -= Design.Section.WallStructures[k].WallRows[k].Blocks[0].Depth_M;
+                    Design.Section.WallStructures[k].WallRows[k].Density_M -= Design.Section.WallStructures[k].WallRows[k].Blocks[0].Density_M;
+                    Design.Section.WallStructures[k].WallRows[k].Blocks.Remove(Design.Section.WallStructures[k].WallRows[k].Blocks[0]);
+                    Design.Section.WallStructures[k].WallRows[k].Blocks.Add(new WallBlocks(GlobalVar.BlocksAvailable[blocki]));
+                    Design.Section.WallStructures[k].WallRows[k].Length += Design.Section.WallStructures[k].WallRows[k].Blocks[0].Depth_M;
+                    Design.Section.WallStructures[k].WallRows[k].Density_M += Design.Section.WallStructures[k].WallRows[k].Blocks[0].Density_M;
                 }
-                ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].BlockOrigin = origin;
-                ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].CopyBlock(((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0]);
-                ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Granular_V = ((EarthStructure)Design.Section.WallStructures[k]).WallRows[k].Blocks[0].Granular_V;
+                Design.Section.WallStructures[k].WallRows[k].Blocks[0].BlockOrigin = origin;
+                Design.Section.WallStructures[k].WallRows[k].CopyBlock(Design.Section.WallStructures[k].WallRows[k].Blocks[0]);
+                Design.Section.WallStructures[k].WallRows[k].Granular_V = Design.Section.WallStructures[k].WallRows[k].Blocks[0].Granular_V;
                 j++;
             }
         }
