@@ -80,7 +80,7 @@ namespace SystemsLibrary
                 if (blkr != null)
                 {
                     // The coordinates pass through float, so they are rounded to single precision.
-                    PointD PProp = new PointD(((float)scr.LeftX + offset), (double)((float)thisy));
+                    PointD position = new PointD(((float)scr.LeftX + offset), (double)((float)thisy));
                     string sDrawingName = blkr.DrawingName;
                     string sDrawingLayer = blkr.LayerName;
                     BlockLabelType labeltype = BlockLabelType.Normal;
@@ -147,8 +147,8 @@ namespace SystemsLibrary
                     // With no layout list the block is dropped without error.
                     if (scr.BlockLayouts != null)
                     {
-                        BlockLayout BL = new BlockLayout(blkr.Blktype, sDrawingName, sDrawingLayer, PProp, labeltype, tag.StackCode, ix);
-                        scr.BlockLayouts.Add(BL);
+                        BlockLayout layout = new BlockLayout(blkr.Blktype, sDrawingName, sDrawingLayer, position, labeltype, tag.StackCode, ix);
+                        scr.BlockLayouts.Add(layout);
                     }
                 }
             }
@@ -571,8 +571,8 @@ namespace SystemsLibrary
                 if (tag.StackCode == "-")
                 {
                     // A dash places no drawing and has a null position and block index -1.
-                    BlockLayout BL = new BlockLayout("-", "", "", null, BlockLabelType.Normal, "-", -1);
-                    scr.BlockLayouts.Add(BL);
+                    BlockLayout layout = new BlockLayout("-", "", "", null, BlockLabelType.Normal, "-", -1);
+                    scr.BlockLayouts.Add(layout);
                 }
                 else
                 {
