@@ -225,7 +225,6 @@ namespace SystemsLibrary
         {
             scr.CapTop = scr.CapHeight;
             double capy = topcode.BlockY + scr.CapHeight;
-            double ty = topcode.BlockY;
             if (topcode.TagIndex == TagEnum.BaseBlock)
             {	//straight block
                 bool left_below_cap = (topcode.LeftY > capy);
@@ -246,7 +245,6 @@ namespace SystemsLibrary
             }
             else
             {
-                bool top_left_above_cap = topcode.LeftY < capy;
                 bool top_left_below_cap = topcode.LeftY < capy;
                 bool top_right_below_cap = topcode.RightY2 > capy;
                 bool top_left_above_top = topcode.LeftY2 > capy;
