@@ -321,19 +321,19 @@ namespace AnalysisLibrary
                 case "SA":
                     {
                         float[] arr = (float[])item.Value;
-                        string str5 = "";
+                        string line = "";
                         for (int sj = 0; sj < arr.Length; sj++)
-                            str5 = str5 + arr[sj].ToString("R") + " ";
-                        file.WriteLine(str5);
+                            line = line + arr[sj].ToString("R") + " ";
+                        file.WriteLine(line);
                         break;
                     }
                 case "DA":
                     {
                         double[] arr = (double[])item.Value;
-                        string str5 = "";
+                        string line = "";
                         for (int sj = 0; sj < arr.Length; sj++)
-                            str5 = str5 + arr[sj].ToString("R") + " ";
-                        file.WriteLine(str5);
+                            line = line + arr[sj].ToString("R") + " ";
+                        file.WriteLine(line);
                         break;
                     }
                 // Only the flattened values are written, not the dimensions. Load has no "DA2"
@@ -341,14 +341,14 @@ namespace AnalysisLibrary
                 case "DA2":
                     {
                         double[,] arr = (double[,])item.Value;
-                        string str5 = "";
+                        string line = "";
                         for (int sj = arr.GetLowerBound(0); sj <= arr.GetUpperBound(0); sj++)
                             for (int sj2 = arr.GetLowerBound(1); sj2 <= arr.GetUpperBound(1); sj2++)
                             {
                                 double d = arr[sj, sj2];
-                                str5 = str5 + d.ToString() + " ";
+                                line = line + d.ToString() + " ";
                             }
-                        file.WriteLine(str5);
+                        file.WriteLine(line);
                         break;
                     }
                 case "PT": PointF pt = (PointF)item.Value; file.WriteLine(pt.X.ToString("R") + " " + pt.Y.ToString("R")); break;
@@ -439,7 +439,7 @@ namespace AnalysisLibrary
                 // index is a byte, so a record longer than 255 bytes wraps around and corrupts the
                 // size byte.
                 byte index = 0;
-                byte num = 0;
+                byte valueSize = 0;
                 byte[] bytes = new byte[1000];
                 byte[] bytes2 = new byte[32];
                 // Level is cast to byte. Nesting deeper than 255 would wrap around.
@@ -470,40 +470,40 @@ namespace AnalysisLibrary
                             WriteLine(file, bytes, index);
                             break;
                         case "I2":
-                            num = 2;
-                            Array.Copy(BitConverter.GetBytes((short)item.Value), 0, bytes, index, num);
-                            index += num;
+                            valueSize = 2;
+                            Array.Copy(BitConverter.GetBytes((short)item.Value), 0, bytes, index, valueSize);
+                            index += valueSize;
                             WriteLine(file, bytes, index);
                             break;
                         case "I4":
-                            num = 4;
-                            Array.Copy(BitConverter.GetBytes((int)item.Value), 0, bytes, index, num);
-                            index += num;
+                            valueSize = 4;
+                            Array.Copy(BitConverter.GetBytes((int)item.Value), 0, bytes, index, valueSize);
+                            index += valueSize;
                             WriteLine(file, bytes, index);
                             break;
                         case "I8":
-                            num = 8;
-                            Array.Copy(BitConverter.GetBytes((long)item.Value), 0, bytes, index, num);
-                            index += num;
+                            valueSize = 8;
+                            Array.Copy(BitConverter.GetBytes((long)item.Value), 0, bytes, index, valueSize);
+                            index += valueSize;
                             WriteLine(file, bytes, index);
                             break;
                         case "FS":
-                            num = 4;
-                            Array.Copy(BitConverter.GetBytes((float)item.Value), 0, bytes, index, num);
-                            index += num;
+                            valueSize = 4;
+                            Array.Copy(BitConverter.GetBytes((float)item.Value), 0, bytes, index, valueSize);
+                            index += valueSize;
                             WriteLine(file, bytes, index);
                             break;
                         case "FD":
-                            num = 8;
-                            Array.Copy(BitConverter.GetBytes((double)item.Value), 0, bytes, index, num);
-                            index += num;
+                            valueSize = 8;
+                            Array.Copy(BitConverter.GetBytes((double)item.Value), 0, bytes, index, valueSize);
+                            index += valueSize;
                             WriteLine(file, bytes, index);
                             break;
                         case "DT":
-                            num = 8;
+                            valueSize = 8;
                             DateTime date = (DateTime)item.Value;
-                            Array.Copy(BitConverter.GetBytes(date.ToBinary()), 0, bytes, index, num);
-                            index += num;
+                            Array.Copy(BitConverter.GetBytes(date.ToBinary()), 0, bytes, index, valueSize);
+                            index += valueSize;
                             WriteLine(file, bytes, index);
                             break;
                         // Array items write a header record holding only the element count. The
@@ -515,9 +515,9 @@ namespace AnalysisLibrary
                                 int count = arr.Length;
                                 if (count >= int.MaxValue)
                                     break;
-                                num = 4;
-                                Array.Copy(BitConverter.GetBytes(count), 0, bytes, index, num);
-                                index += num;
+                                valueSize = 4;
+                                Array.Copy(BitConverter.GetBytes(count), 0, bytes, index, valueSize);
+                                index += valueSize;
                                 WriteLine(file, bytes, index);
                                 if (count <= 0) break;
                                 int sum = 0;
@@ -537,9 +537,9 @@ namespace AnalysisLibrary
                                 int count = arr.Length;
                                 if (count >= int.MaxValue)
                                     break;
-                                num = 4;
-                                Array.Copy(BitConverter.GetBytes(count), 0, bytes, index, num);
-                                index += num;
+                                valueSize = 4;
+                                Array.Copy(BitConverter.GetBytes(count), 0, bytes, index, valueSize);
+                                index += valueSize;
                                 WriteLine(file, bytes, index);
                                 if (count <= 0) break;
                                 int sum = 0;
@@ -554,24 +554,24 @@ namespace AnalysisLibrary
                                 break;
                             }
                         case "PT":
-                            num = 4;
+                            valueSize = 4;
                             PointF pt = (PointF)item.Value;
-                            Array.Copy(BitConverter.GetBytes(pt.X), 0, bytes, index, num);
-                            index += num;
-                            Array.Copy(BitConverter.GetBytes(pt.Y), 0, bytes, index, num);
-                            index += num;
+                            Array.Copy(BitConverter.GetBytes(pt.X), 0, bytes, index, valueSize);
+                            index += valueSize;
+                            Array.Copy(BitConverter.GetBytes(pt.Y), 0, bytes, index, valueSize);
+                            index += valueSize;
                             WriteLine(file, bytes, index);
                             break;
                         case "PD":
                             // A null PointD is replaced with the origin and stored back into the
                             // item, so saving changes the data.
                             if (item.Value == null) item.Value = new PointD(0, 0);
-                            num = 8;
+                            valueSize = 8;
                             PointD ptd = (PointD)item.Value;
-                            Array.Copy(BitConverter.GetBytes(ptd.X), 0, bytes, index, num);
-                            index += num;
-                            Array.Copy(BitConverter.GetBytes(ptd.Y), 0, bytes, index, num);
-                            index += num;
+                            Array.Copy(BitConverter.GetBytes(ptd.X), 0, bytes, index, valueSize);
+                            index += valueSize;
+                            Array.Copy(BitConverter.GetBytes(ptd.Y), 0, bytes, index, valueSize);
+                            index += valueSize;
                             WriteLine(file, bytes, index);
                             break;
                         case "EN":
@@ -676,46 +676,46 @@ namespace AnalysisLibrary
                             if (typestr == "DT") AddValue(name, DateTime.Parse(valuestr));
                             if (typestr == "SA")
                             {
-                                char[] splct2 = { ' ' };
-                                string[] nms2 = valuestr.Trim().Split(splct2);
-                                int counts2 = nms2.Length;
-                                float[] arr = new float[counts2];
-                                for (int sj = 0; sj < counts2; sj++)
-                                    arr[sj] = float.Parse(nms2[sj].Trim());
+                                char[] separators = { ' ' };
+                                string[] parts = valuestr.Trim().Split(separators);
+                                int count = parts.Length;
+                                float[] arr = new float[count];
+                                for (int sj = 0; sj < count; sj++)
+                                    arr[sj] = float.Parse(parts[sj].Trim());
                                 AddValue(name, arr);
                             }
 
                             if (typestr == "DA")
                             {
-                                char[] splct2 = {' '};
-                                string[] nms2 = valuestr.Trim().Split(splct2);
-                                int counts2 = nms2.Length;
-                                double[] arr = new double[counts2];
-                                for (int sj = 0; sj < counts2; sj++)
-                                    arr[sj] = double.Parse(nms2[sj].Trim());
+                                char[] separators = {' '};
+                                string[] parts = valuestr.Trim().Split(separators);
+                                int count = parts.Length;
+                                double[] arr = new double[count];
+                                for (int sj = 0; sj < count; sj++)
+                                    arr[sj] = double.Parse(parts[sj].Trim());
                                 AddValue(name, arr);
                             }
 
                             if(typestr == "PT")
 							{
-								char[] splct = {' '};
-								string[] nms = valuestr.Trim().Split(splct);
-								if(nms.Length >= 2)
+								char[] separators = {' '};
+								string[] parts = valuestr.Trim().Split(separators);
+								if(parts.Length >= 2)
 								{
-									float x = float.Parse(nms[0].Trim());
-									float y = float.Parse(nms[1].Trim());
+									float x = float.Parse(parts[0].Trim());
+									float y = float.Parse(parts[1].Trim());
 									PointF pt = new PointF(x,y);
 									AddValue(name, pt);
 								}
 							}
 							if(typestr == "PD")
 							{
-								char[] splct = {' '};
-								string[] nms = valuestr.Trim().Split(splct);
-								if(nms.Length >= 2)
+								char[] separators = {' '};
+								string[] parts = valuestr.Trim().Split(separators);
+								if(parts.Length >= 2)
 								{
-									double x = double.Parse(nms[0].Trim());
-									double y = double.Parse(nms[1].Trim());
+									double x = double.Parse(parts[0].Trim());
+									double y = double.Parse(parts[1].Trim());
 									PointD pt = new PointD(x,y);
 									AddValue(name, pt);
 								}
@@ -802,8 +802,8 @@ namespace AnalysisLibrary
 					if(typestr == "CH") AddValue(name, (char)bytes[index]);
 					if(typestr == "TX")
 					{
-                        byte index2 = (byte)bytes[index];
-                        string str = Encoding.ASCII.GetString(bytes, index + 1, index2);
+                        byte length = (byte)bytes[index];
+                        string str = Encoding.ASCII.GetString(bytes, index + 1, length);
                         AddValue(name, str); 
 					}
 					if(typestr == "I2") AddValue(name, BitConverter.ToInt16(bytes, index));
@@ -869,14 +869,14 @@ namespace AnalysisLibrary
                     }
 					if(typestr == "VS")
 					{
-                        byte index2 = (byte)bytes[index];
-                        string str = Encoding.ASCII.GetString(bytes, index + 1, index2);
+                        byte length = (byte)bytes[index];
+                        string str = Encoding.ASCII.GetString(bytes, index + 1, length);
                         AddValue(name, str);
 					}
 					if(typestr == "EN")
                         {
-                            byte index2 = (byte)bytes[index];
-                            string str = Encoding.ASCII.GetString(bytes, index + 1, index2);
+                            byte length = (byte)bytes[index];
+                            string str = Encoding.ASCII.GetString(bytes, index + 1, length);
                             AddEnumValue(name, str);
                         }
 				}
