@@ -465,8 +465,7 @@ namespace AnalysisLibrary
                             WriteLine(file, bytes, index);
                             break;
                         case "TX":
-                            string str1 = (string)item.Value;
-                            AddString(bytes, str1, ref index);
+                            AddString(bytes, (string)item.Value, ref index);
                             WriteLine(file, bytes, index);
                             break;
                         case "I2":
@@ -575,13 +574,11 @@ namespace AnalysisLibrary
                             WriteLine(file, bytes, index);
                             break;
                         case "EN":
-                            string str3 = (string)item.Value;
-                            AddString(bytes, str3, ref index);
+                            AddString(bytes, (string)item.Value, ref index);
                             WriteLine(file, bytes, index);
                             break;
                         case "VS":
-                            string str4 = (string)item.Value;
-                            AddString(bytes, str4, ref index);
+                            AddString(bytes, (string)item.Value, ref index);
                             WriteLine(file, bytes, index);
                             break;
                         case "OB":
