@@ -718,7 +718,7 @@ namespace AnalysisLibrary
 								}
 							}
 							// A "VS" item is loaded back as a string, not as a Version.
-							if(typestr == "VS") AddValue(name, valuestr.ToString());
+							if(typestr == "VS") AddValue(name, valuestr);
 							if(typestr == "EN") AddEnumValue(name, valuestr);
 							line = "";
 						}
@@ -799,7 +799,7 @@ namespace AnalysisLibrary
 					if(typestr == "CH") AddValue(name, (char)bytes[index]);
 					if(typestr == "TX")
 					{
-                        byte length = (byte)bytes[index];
+                        byte length = bytes[index];
                         string str = Encoding.ASCII.GetString(bytes, index + 1, length);
                         AddValue(name, str); 
 					}
@@ -866,13 +866,13 @@ namespace AnalysisLibrary
                     }
 					if(typestr == "VS")
 					{
-                        byte length = (byte)bytes[index];
+                        byte length = bytes[index];
                         string str = Encoding.ASCII.GetString(bytes, index + 1, length);
                         AddValue(name, str);
 					}
 					if(typestr == "EN")
                         {
-                            byte length = (byte)bytes[index];
+                            byte length = bytes[index];
                             string str = Encoding.ASCII.GetString(bytes, index + 1, length);
                             AddEnumValue(name, str);
                         }
