@@ -274,8 +274,8 @@ namespace AnalysisLibrary
             this.Seismic = new Seismic(items.GetObjectItems("Seismic"));
             LoadFactors = new LoadFactorsStiffness(items.GetObjectItems("LoadFactors"));
             WallRows = new List<Row>();
-            int Num = items.GetValue("WallBlocks", 0);
-            for (int idxBlock = 0; idxBlock < Num; idxBlock++)
+            int rowCount = items.GetValue("WallBlocks", 0);
+            for (int idxBlock = 0; idxBlock < rowCount; idxBlock++)
             {
                 string label = "WallBlocks_" + idxBlock.ToString();
                 WallRows.Add(new Row(items.GetObjectItems(label)));
@@ -291,8 +291,8 @@ namespace AnalysisLibrary
             }
 
             this.Reinforcing = new List<Reinforcing>();
-            Num = items.GetValue("Reinforcing", 0);
-            for (int idxBlock = 0; idxBlock < Num; idxBlock++)
+            int reinforcingCount = items.GetValue("Reinforcing", 0);
+            for (int idxBlock = 0; idxBlock < reinforcingCount; idxBlock++)
             {
                 string label = "Reinforcing_" + idxBlock.ToString();
                 Reinforcing cur_Reinforcing = new Reinforcing(items.GetObjectItems(label));
