@@ -576,7 +576,7 @@ namespace AnalysisLibrary
 
         public static float Square(float vx)
         {
-            return (float)(vx * vx);
+            return (vx * vx);
         }
 
         /// <summary>
@@ -768,7 +768,7 @@ namespace AnalysisLibrary
                             IM_X = (float)((height - (Structure.GeoPts.SlopeToe.X - BBX) * tanbeta )/ (tanRho - tanbeta) + BBX);
 
                         if (IM_X <= Structure.GeoPts.SlopeToe.X)
-                            IM_Y = (float)Structure.GeoPts.SlopeToe.Y;
+                            IM_Y = Structure.GeoPts.SlopeToe.Y;
                         else
                             IM_Y = (float)((IM_X - Structure.GeoPts.SlopeToe.X) * tanbeta + Structure.GeoPts.SlopeToe.Y);
                     }
@@ -801,7 +801,7 @@ namespace AnalysisLibrary
                             IM_X = (float)((height - (Structure.GeoPts.SlopeToe.X - BBX) * tanbeta )/ (tanRho - tanbeta) + BBX);
 
                         if (IM_X <= Structure.GeoPts.SlopeToe.X)
-                            IM_Y = (float)Structure.GeoPts.SlopeToe.Y;
+                            IM_Y = Structure.GeoPts.SlopeToe.Y;
                         else
                             IM_Y = (float)((IM_X - Structure.GeoPts.SlopeToe.X) * tanbeta + Structure.GeoPts.SlopeToe.Y);
                     }
@@ -882,7 +882,7 @@ namespace AnalysisLibrary
                 }
                 //normal
                 if (IntMina_X <= wallStructure.GeoPts.SlopeToe.X)
-                    IntMina_Y = (float)wallStructure.GeoPts.SlopeToe.Y;
+                    IntMina_Y = wallStructure.GeoPts.SlopeToe.Y;
                 else if (IntMina_X > wallStructure.GeoPts.SlopeOff.X)
                     IntMina_Y = wallStructure.GeoPts.SlopeOff.Y;
                 else
@@ -910,7 +910,7 @@ namespace AnalysisLibrary
                         IntMina_X = (float)((Slope_XH - (wallStructure.GeoPts.SlopeToe.X - BBX) * tanbeta) / (tanRho - tanbeta) + BBX);
 
                     if (IntMina_X <= wallStructure.GeoPts.SlopeToe.X)
-                        IntMina_Y = (float)wallStructure.GeoPts.SlopeToe.Y;
+                        IntMina_Y = wallStructure.GeoPts.SlopeToe.Y;
                     else
                         IntMina_Y = (float)((IntMina_X - wallStructure.GeoPts.SlopeToe.X) * tanbeta + wallStructure.GeoPts.SlopeToe.Y);
                 }
@@ -980,7 +980,7 @@ namespace AnalysisLibrary
                             IM_X = (float)((height - (Structure.GeoPts.SlopeToe.X - BBX) * tanbeta) / (tanRho - tanbeta) + BBX);
 
                         if (IM_X <= Structure.GeoPts.SlopeToe.X)
-                            IM_Y = (float)Structure.GeoPts.SlopeToe.Y;
+                            IM_Y = Structure.GeoPts.SlopeToe.Y;
                         else
                             IM_Y = (float)((IM_X - Structure.GeoPts.SlopeToe.X) * tanbeta + Structure.GeoPts.SlopeToe.Y);
                     }
@@ -1011,7 +1011,7 @@ namespace AnalysisLibrary
                             IM_X = (float)((height - (Structure.GeoPts.SlopeToe.X - BBX) * tanbeta) / (tanRho - tanbeta) + BBX);
 
                         if (IM_X <= Structure.GeoPts.SlopeToe.X)
-                            IM_Y = (float)Structure.GeoPts.SlopeToe.Y;
+                            IM_Y = Structure.GeoPts.SlopeToe.Y;
                         else
                             IM_Y = (float)((IM_X - Structure.GeoPts.SlopeToe.X) * tanbeta + Structure.GeoPts.SlopeToe.Y);
                     }
@@ -1044,7 +1044,7 @@ namespace AnalysisLibrary
                         // rule as the first run.
                         IM_SlopeXH = (batter < (Math.PI / 2)) ? -Structure.GeoPts.SlopeOff.Y / tanRho : Structure.GeoPts.SlopeOff.Y / tanRho;
                         IM_X = (float)(IM_SlopeXH + BBX);
-                        IM_Y = (float)Structure.GeoPts.SlopeOff.Y;
+                        IM_Y = Structure.GeoPts.SlopeOff.Y;
                     }
                     //wall & back slopes are in the same direction, walls steeper
                     else
@@ -1092,7 +1092,7 @@ namespace AnalysisLibrary
 			{
                 // The value is converted only when architectural drawing units are chosen, or euro
                 // meters in SI. Otherwise it is returned as it is.
-                if ((int)GlobalVar.Preferences.DrawingUnitsUS ==(int)TDrawingUnitsUS.Inches)
+                if (GlobalVar.Preferences.DrawingUnitsUS == TDrawingUnitsUS.Inches)
                 {
                     return ft_in(value);
                 }
@@ -1100,7 +1100,7 @@ namespace AnalysisLibrary
 			}
 			else
 			{
-				if ((int)GlobalVar.Preferences.DrawingUnitsSI ==(int)TDrawingUnitsSI.Millimeter)
+				if (GlobalVar.Preferences.DrawingUnitsSI == TDrawingUnitsSI.Millimeter)
 				{
 					return mt_mm(value);
 				}
@@ -1117,7 +1117,7 @@ namespace AnalysisLibrary
 		{
 			if (EngUnits)
 			{
-                if ((int)GlobalVar.Preferences.DrawingUnitsUS ==(int)TDrawingUnitsUS.Inches)
+                if (GlobalVar.Preferences.DrawingUnitsUS == TDrawingUnitsUS.Inches)
                 {
                     return in_ft(value);
                 }
@@ -1125,7 +1125,7 @@ namespace AnalysisLibrary
 			}
 			else
 			{
-				if ((int)GlobalVar.Preferences.DrawingUnitsSI ==(int)TDrawingUnitsSI.Millimeter)
+				if (GlobalVar.Preferences.DrawingUnitsSI == TDrawingUnitsSI.Millimeter)
 				{
 					return mm_mt(value);
 				}
@@ -1142,7 +1142,7 @@ namespace AnalysisLibrary
 		{
             // In euro-meter drawing units the value is returned unchanged. In every other case it
             // is divided by 1000.
-            if ((int)GlobalVar.Preferences.DrawingUnitsSI ==(int)TDrawingUnitsSI.Millimeter)
+            if (GlobalVar.Preferences.DrawingUnitsSI == TDrawingUnitsSI.Millimeter)
 			{
 				return value;
 			}
@@ -1158,7 +1158,7 @@ namespace AnalysisLibrary
         {
             // The square is rounded to the nearest whole number, with midpoints going to the even
             // number by Math.Round's default. For example, 1.5 squared is 2.25, which gives 2.
-            return Math.Round((double)(a * a));
+            return Math.Round(a * a);
         }
     }
 	
