@@ -705,12 +705,7 @@ namespace AnalysisLibrary
         /// <returns> Point at the determined height. </returns>
         public static PointF FindSlopeIntercept(WallStructure Structure, double height, double rho)
 		{
-			PointF X = new PointF(0f, 0f);
-
-			int wallRowNo = Structure.WallRows.Count;
 			double tanRho = Math.Tan(rho);
-			double slopeToeX = Structure.GeoPts.SlopeToe.X;
-            double IM_BBX = Structure.GeoPts.BottomBack.X;
             double tanbeta = Math.Tan(Structure.Geometry.SlopeAngle);
 			double Hb = Structure.GeoPts.SlopeOff.Y- Structure.GeoPts.SlopeToe.Y;
 
@@ -926,12 +921,7 @@ namespace AnalysisLibrary
 
         public static PointF FindFaceSlopeIntercept(WallStructure Structure, double height, double batter)
         {
-            PointF X = new PointF(0f, 0f);
-
-            int wallRowNo = Structure.WallRows.Count;
             double tanRho = Math.Tan(batter);
-            double slopeToeX = Structure.GeoPts.SlopeToe.X;
-            double IM_BBX = Structure.GeoPts.BottomBack.X;
             double tanbeta = Math.Tan(Structure.Geometry.SlopeAngle);
             double Hb = Structure.GeoPts.SlopeOff.Y - Structure.GeoPts.SlopeToe.Y;
 
