@@ -631,7 +631,7 @@ namespace AnalysisLibrary
         /// <summary>
         /// Returns IniFile object. 
         /// </summary>
-        /// <returns> TIniFile Object.</returns>
+        /// <returns> IniFile object.</returns>
         public static IniFile OpenCADLayers()
 		{
 			return new IniFile(GlobalVar.DefaultPath + "\\CadLayers.ini");
