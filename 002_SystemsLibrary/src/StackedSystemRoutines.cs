@@ -237,7 +237,7 @@ namespace SystemsLibrary
                                     // For this vendor ID every other selection is cleared, making
                                     // the choice exclusive; otherwise only selections with the
                                     // same key are cleared.
-                                    if (((int)GlobalVar.VendorBlockID == 0x800) || (cbc.KeyType == key))
+                                    if ((GlobalVar.VendorBlockID == TBlockID.PRIROLIO_Stacked) || (cbc.KeyType == key))
                                     {
                                         cbc.SelectCheckBox.Checked = false;
                                         UpdateFollowers(cbc.SelectCheckBox);
