@@ -796,22 +796,22 @@ namespace AnalysisLibrary
 		public virtual double CalcKae(WallStructure wallStructure)
 		{
 			double kae = 0;
-			double x1, x2;
-			double fi = wallStructure.ExternalEP.FPhi;
+			double numerator, denominator;
+			double phi = wallStructure.ExternalEP.FPhi;
 			double delta = wallStructure.ExternalEP.FDelta;
 			double beta = FFaceAngle;   // equals Alpha or pi minus the Face Angle
 			double i = FSlopeAngle;
 			double a_h = Math.Atan(wallStructure.Seismic.FKh_d / (1 - wallStructure.Seismic.FKvext));				// tan^-1  kh/(1 - kv)
 
-			double r1 = Util.Square(1.0 + Math.Sqrt(Math.Sin(fi + delta) * Math.Sin(fi - a_h - i)
+			double root = Util.Square(1.0 + Math.Sqrt(Math.Sin(phi + delta) * Math.Sin(phi - a_h - i)
 											   / (Math.Cos(delta + beta + a_h) *
 												   Math.Cos(i - beta))));
-			x1 = Util.Square(Math.Cos(fi - a_h - beta));
+			numerator = Util.Square(Math.Cos(phi - a_h - beta));
 
-			x2 = Math.Cos(a_h) * Util.Square(Math.Cos(beta)) * Math.Cos(delta + beta + a_h);
+			denominator = Math.Cos(a_h) * Util.Square(Math.Cos(beta)) * Math.Cos(delta + beta + a_h);
 			try
 			{
-				kae = x1 / (x2 * r1);
+				kae = numerator / (denominator * root);
 			}
 			catch { }
 
@@ -823,61 +823,61 @@ namespace AnalysisLibrary
 
 		public virtual double CalcSoilArea()
 		{
-			double q, a, b, c, c1, d = 0, v, t;
-			EarthPressure ep1 = GetEarthPressureExternal(WallStructure);
-			double r1;
+			double q, a, b, c, c1, beta1 = 0, area, effectiveHeight;
+			EarthPressure externalEP = GetEarthPressureExternal(WallStructure);
+			double rho;
 			if (FZoneInternal)  // C or C'
 			{
-				r1 = WallStructure.InternalEP.FRho;
-				t = GetEffectiveHeight(WallStructure, Section.VertInterface);
+				rho = WallStructure.InternalEP.FRho;
+				effectiveHeight = GetEffectiveHeight(WallStructure, Section.VertInterface);
 			}
 			else
 			{
-				r1 = ep1.FRho;
-				t = GetEffectiveHeight(WallStructure, Section.VertInterface);
+				rho = externalEP.FRho;
+				effectiveHeight = GetEffectiveHeight(WallStructure, Section.VertInterface);
 			}
 			if (WallStructure.Geometry.SlopeAngle > 0)    // CALCULATE beta1
 			{
 				if (GlobalVar.Gravity)
-					d = Math.Atan((WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.BottomBack.Y) / (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.BottomBack.X));
+					beta1 = Math.Atan((WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.BottomBack.Y) / (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.BottomBack.X));
 				else
-					d = Math.Atan((WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.ReinEndBottom.Y) / (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.ReinEndBottom.X));
+					beta1 = Math.Atan((WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.ReinEndBottom.Y) / (WallStructure.GeoPts.SlopeOff.X - WallStructure.GeoPts.ReinEndBottom.X));
 			}
 			else
-				d = FFaceAngle;
+				beta1 = FFaceAngle;
 
-			if (ep1.FRho > d)
+			if (externalEP.FRho > beta1)
 			{
-				q = Math.PI / 2.0 - r1 - FFaceAngle;
-				c = r1 - WallStructure.Geometry.SlopeAngle;
+				q = Math.PI / 2.0 - rho - FFaceAngle;
+				c = rho - WallStructure.Geometry.SlopeAngle;
 				c1 = Math.PI / 2.0 + FFaceAngle + WallStructure.Geometry.SlopeAngle;
-				double r11 = t / Math.Cos(FFaceAngle);
+				double r11 = effectiveHeight / Math.Cos(FFaceAngle);
 				a = r11 * Math.Sin(c1) / Math.Sin(c);
 				b = r11 * Math.Sin(q);
-				v = .50 * a * b;
-				if (v < 0)
-					v = 0;
+				area = .50 * a * b;
+				if (area < 0)
+					area = 0;
 			}
 			else
 			{
-				q = Math.PI / 2.0 - d - FFaceAngle;
-				c = d - WallStructure.Geometry.SlopeAngle;
+				q = Math.PI / 2.0 - beta1 - FFaceAngle;
+				c = beta1 - WallStructure.Geometry.SlopeAngle;
 				c1 = Math.PI / 2.0 + FFaceAngle + WallStructure.Geometry.SlopeAngle;
-				double r11 = t / Math.Cos(FFaceAngle);
+				double r11 = effectiveHeight / Math.Cos(FFaceAngle);
 				a = r11 * Math.Sin(c1) / Math.Sin(c);
 				b = r11 * Math.Sin(q);
 				double rn1 = 0.5 * a * b;
 				if (rn1 < 0)
 					rn1 = 0;
-				q = d - r1;
-				a = (t + (WallStructure.GeoPts.SlopeOff.X - t * Math.Tan(FFaceAngle)) * Math.Tan(WallStructure.Geometry.SlopeAngle)) / Math.Sin(r1);
-				b = (t + (WallStructure.GeoPts.SlopeOff.X - t * Math.Tan(FFaceAngle)) * Math.Tan(WallStructure.Geometry.SlopeAngle)) / Math.Sin(d) * Math.Sin(q);
-				v = .50 * a * b + rn1;
-				if (v < 0)
-					v = 0;
+				q = beta1 - rho;
+				a = (effectiveHeight + (WallStructure.GeoPts.SlopeOff.X - effectiveHeight * Math.Tan(FFaceAngle)) * Math.Tan(WallStructure.Geometry.SlopeAngle)) / Math.Sin(rho);
+				b = (effectiveHeight + (WallStructure.GeoPts.SlopeOff.X - effectiveHeight * Math.Tan(FFaceAngle)) * Math.Tan(WallStructure.Geometry.SlopeAngle)) / Math.Sin(beta1) * Math.Sin(q);
+				area = .50 * a * b + rn1;
+				if (area < 0)
+					area = 0;
 			}
 
-			return v;
+			return area;
 		}
 
 		/// <summary>
@@ -914,9 +914,9 @@ namespace AnalysisLibrary
 
 			eep.FPhor = 0;
 
-			// r_calcpa stays 1 without water. With water it is the Ru ratio that scales FPa when
+			// ruRatio stays 1 without water. With water it is the Ru ratio that scales FPa when
 			// it is handed to SetPaExternal.
-			double r_calcpa = 1;
+			double ruRatio = 1;
 
 			// Calculate the angle of failure
 			if (GlobalVar.Gravity)
@@ -931,13 +931,13 @@ namespace AnalysisLibrary
 			if (wallStructure.Geometry.Water)
 			{
 				if (eep.FZoneInternal)
-					r_calcpa = CalcRuRatio(wallStructure, CalcSoilArea(), wallStructure.InternalEP.FRho, wallStructure.InternalSoil.Gamma, wallStructure.InternalSoil.GammaSat, Section.VertInterface);
+					ruRatio = CalcRuRatio(wallStructure, CalcSoilArea(), wallStructure.InternalEP.FRho, wallStructure.InternalSoil.Gamma, wallStructure.InternalSoil.GammaSat, Section.VertInterface);
 				else
 				{
 					if (GlobalVar.Gravity)
-						r_calcpa = CalcRuRatio(wallStructure, CalcSoilArea(), FRho, wallStructure.ExternalSoil.Gamma, wallStructure.ExternalSoil.GammaSat, Section.VertInterface);
+						ruRatio = CalcRuRatio(wallStructure, CalcSoilArea(), FRho, wallStructure.ExternalSoil.Gamma, wallStructure.ExternalSoil.GammaSat, Section.VertInterface);
 					else
-						r_calcpa = CalcRuRatio(wallStructure, CalcSoilArea(), FRho, wallStructure.ExternalSoil.Gamma, wallStructure.ExternalSoil.GammaSat, Section.VertInterface);
+						ruRatio = CalcRuRatio(wallStructure, CalcSoilArea(), FRho, wallStructure.ExternalSoil.Gamma, wallStructure.ExternalSoil.GammaSat, Section.VertInterface);
 				}
 			}
 
@@ -946,15 +946,15 @@ namespace AnalysisLibrary
 			// only after limit is fixed.
 			wallStructure.Geometry.DesignHtExt = Routines.Routines.GetBackHeight(wallStructure, false);
 
-			double offset = wallStructure.GeoPts.LLOffset.X;
-			double r_offset = wallStructure.GeoPts.DLOffset.X;
-			double offset2 = wallStructure.GeoPts.LL2Offset.X;
-			double r_offset2 = wallStructure.GeoPts.DL2Offset.X;
+			double liveOffset = wallStructure.GeoPts.LLOffset.X;
+			double deadOffset = wallStructure.GeoPts.DLOffset.X;
+			double live2Offset = wallStructure.GeoPts.LL2Offset.X;
+			double dead2Offset = wallStructure.GeoPts.DL2Offset.X;
 
-			double width = wallStructure.GeoPts.LLWidth.X;
-			double width2 = wallStructure.GeoPts.LL2Width.X;
-			double r_width = wallStructure.GeoPts.DLWidth.X;
-			double r_width2 = wallStructure.GeoPts.DL2Width.X;
+			double liveEndX = wallStructure.GeoPts.LLWidth.X;
+			double live2EndX = wallStructure.GeoPts.LL2Width.X;
+			double deadEndX = wallStructure.GeoPts.DLWidth.X;
+			double dead2EndX = wallStructure.GeoPts.DL2Width.X;
 
 			// limit is the X at which the failure plane meets the ground surface. A surcharge
 			// starting at or beyond it adds nothing.
@@ -1066,7 +1066,7 @@ namespace AnalysisLibrary
 						eep.FPaT = 0;
 					// The Ru-scaled FPa goes to SetPaExternal, which rebuilds the total on the
 					// external object.
-					eep.SetPaExternal(r_calcpa * eep.FPa);
+					eep.SetPaExternal(ruRatio * eep.FPa);
 				}
 				
 				else
@@ -1090,33 +1090,33 @@ namespace AnalysisLibrary
 				{
 					// When a live load uses Boussinesq, the strip formula is skipped for that
 					// load.
-					Boussinesq bou1 = new(eep, Section, FZoneInternal, GlobalVar.Gravity);
+					Boussinesq boussinesq = new(eep, Section, FZoneInternal, GlobalVar.Gravity);
 					if (Section.VertInterface)
 					{
 						if (wallStructure.Geometry.LiveLoadBoussinesq)
-							bou1.CalcBoussinesqLL1();
+							boussinesq.CalcBoussinesqLL1();
 						else if (wallStructure.Geometry.LiveOffset < wallStructure.GeoPts.BottomBack.X && limit > wallStructure.Geometry.LiveOffset)
 							eep.FPqLL = wallStructure.Geometry.LiveLoad * eep.FKa * wallStructure.Geometry.DesignHtExt;
 					}
 					else
 					{
 						if (wallStructure.Geometry.LiveLoadBoussinesq)
-							bou1.CalcBoussinesqLL1();
+							boussinesq.CalcBoussinesqLL1();
 						else if (wallStructure.Geometry.LiveOffset == 0.0 && (limit > wallStructure.Geometry.LiveOffset))
 							eep.FPqLL = wallStructure.Geometry.LiveLoad * eep.FKa * wallStructure.Geometry.DesignHtExt;
-						else if (limit > offset)
+						else if (limit > liveOffset)
 						{
-							// Only the part of the load between offset and limit counts. Example:
-							// q 250, offset 2, limit 8, Ka 0.333 and H 10 give 250 * 6/8 * 0.333 *
+							// Only the part of the load between liveOffset and limit counts. Example:
+							// q 250, liveOffset 2, limit 8, Ka 0.333 and H 10 give 250 * 6/8 * 0.333 *
 							// 10 = 624.
-							eep.FPqLL = wallStructure.Geometry.LiveLoad * (limit - offset) / limit * eep.FKa * wallStructure.Geometry.DesignHtExt;
+							eep.FPqLL = wallStructure.Geometry.LiveLoad * (limit - liveOffset) / limit * eep.FKa * wallStructure.Geometry.DesignHtExt;
 						}
 					}
 
 					if (Section.VertInterface)
 					{
 						if (wallStructure.Geometry.LiveLoad2Boussinesq)
-							bou1.CalcBoussinesqLL2();
+							boussinesq.CalcBoussinesqLL2();
 						else if (wallStructure.Geometry.LiveLoad2Offset < wallStructure.GeoPts.BottomBack.X && limit > wallStructure.Geometry.LiveLoad2Offset)
 							eep.FPqLL2 = wallStructure.Geometry.LiveLoad2 * eep.FKa * wallStructure.Geometry.DesignHtExt;
 					}
@@ -1124,13 +1124,13 @@ namespace AnalysisLibrary
 					else
 					{
 						if (wallStructure.Geometry.LiveLoad2Boussinesq)
-							bou1.CalcBoussinesqLL2();
+							boussinesq.CalcBoussinesqLL2();
 						else if (wallStructure.Geometry.LiveLoad2 > 0 && (limit > wallStructure.Geometry.LiveLoad2Offset))
 							eep.FPqLL2 = wallStructure.Geometry.LiveLoad2 * eep.FKa * wallStructure.Geometry.DesignHtExt;
 
-						else if (wallStructure.Geometry.LiveLoad2 > 0 && (limit > offset2))
+						else if (wallStructure.Geometry.LiveLoad2 > 0 && (limit > live2Offset))
 						{
-							eep.FPqLL2 = wallStructure.Geometry.LiveLoad2 * (limit - offset2) / limit * eep.FKa * wallStructure.Geometry.DesignHtExt;
+							eep.FPqLL2 = wallStructure.Geometry.LiveLoad2 * (limit - live2Offset) / limit * eep.FKa * wallStructure.Geometry.DesignHtExt;
 						}
 					}
 
@@ -1144,9 +1144,9 @@ namespace AnalysisLibrary
 					{
 						if (wallStructure.Geometry.DeadLoad > 0 && wallStructure.Geometry.DeadOffset == 0.0 && limit > wallStructure.Geometry.DeadOffset)
 							eep.FPqDL = wallStructure.Geometry.DeadLoad * eep.FKa * wallStructure.Geometry.DesignHtExt;
-						else if (limit > r_offset)
+						else if (limit > deadOffset)
 						{
-							eep.FPqDL = wallStructure.Geometry.DeadLoad * (limit - r_offset) / limit * eep.FKa * wallStructure.Geometry.DesignHtExt;
+							eep.FPqDL = wallStructure.Geometry.DeadLoad * (limit - deadOffset) / limit * eep.FKa * wallStructure.Geometry.DesignHtExt;
 						}
 					}
 
@@ -1160,9 +1160,9 @@ namespace AnalysisLibrary
 					{
 						if (wallStructure.Geometry.Dead2Offset == 0.0 && limit > wallStructure.Geometry.Dead2Offset)
 							eep.FPqDL2 = wallStructure.Geometry.DeadLoad2 * eep.FKa * wallStructure.Geometry.DesignHtExt;
-						else if (limit > r_offset2)
+						else if (limit > dead2Offset)
 						{
-							eep.FPqDL2 = wallStructure.Geometry.DeadLoad2 * (limit - r_offset2) / limit * eep.FKa * wallStructure.Geometry.DesignHtExt;
+							eep.FPqDL2 = wallStructure.Geometry.DeadLoad2 * (limit - dead2Offset) / limit * eep.FKa * wallStructure.Geometry.DesignHtExt;
 						}
 					}
 					if (Section.VertInterface)
@@ -1174,57 +1174,57 @@ namespace AnalysisLibrary
 					{
 						if (wallStructure.Geometry.UniformLoad == 0 && limit > wallStructure.Geometry.UniformLoad)
 							eep.FPaSUniform = wallStructure.Geometry.UniformLoad * eep.FKa * wallStructure.Geometry.DesignHtExt;
-						else if (limit > r_offset)
+						else if (limit > deadOffset)
 						{
-							eep.FPaSUniform = wallStructure.Geometry.UniformLoad * (limit - r_offset) / limit * eep.FKa * wallStructure.Geometry.DesignHtExt;
+							eep.FPaSUniform = wallStructure.Geometry.UniformLoad * (limit - deadOffset) / limit * eep.FKa * wallStructure.Geometry.DesignHtExt;
 						}
 					}
 				}
 				else
 				{
 					// Outside the gravity case the surcharge is measured from the top end of the
-					// reinforcing (CalcReinEndTop.X), and width is an X coordinate. a_lv is the
+					// reinforcing (CalcReinEndTop.X), and liveEndX is an X coordinate. liveBeyondRein is the
 					// part of the load beyond the reinforcing end. Example: reinforcing end 10,
-					// width 14 and limit 18 give 4/8 = 0.5 of the full thrust.
-					if (limit <= offset)
+					// liveEndX 14 and limit 18 give 4/8 = 0.5 of the full thrust.
+					if (limit <= liveOffset)
 					{
 						eep.FPqLL = 0;       // Extended farther back to accomidate surcharge calcs
 					}
-					else if (offset <= wallStructure.GeoPts.CalcReinEndTop.X && width > limit)
+					else if (liveOffset <= wallStructure.GeoPts.CalcReinEndTop.X && liveEndX > limit)
 					{
 						eep.FPqLL = wallStructure.Geometry.LiveLoad * eep.FKa * wallStructure.Geometry.DesignHtExt;
 					}
 					else
 					{
-						double a_lv = width - wallStructure.GeoPts.CalcReinEndTop.X;
-						if (a_lv <= 0)
+						double liveBeyondRein = liveEndX - wallStructure.GeoPts.CalcReinEndTop.X;
+						if (liveBeyondRein <= 0)
 						{
 							eep.FPqLL = 0;
 						}
-						else if (a_lv > limit - wallStructure.GeoPts.CalcReinEndTop.X)
+						else if (liveBeyondRein > limit - wallStructure.GeoPts.CalcReinEndTop.X)
 						{
 							eep.FPqLL = wallStructure.Geometry.LiveLoad * eep.FKa * wallStructure.Geometry.DesignHtExt;
 						}
 						else
 						{
-							eep.FPqLL = wallStructure.Geometry.LiveLoad * a_lv / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * eep.FKa * wallStructure.Geometry.DesignHtExt;
+							eep.FPqLL = wallStructure.Geometry.LiveLoad * liveBeyondRein / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * eep.FKa * wallStructure.Geometry.DesignHtExt;
 						}
 					}
 
-					if (limit <= offset2)
+					if (limit <= live2Offset)
 						eep.FPqLL2 = 0;
-					else if (offset2 <= wallStructure.GeoPts.CalcReinEndTop.X && width2 > limit)
+					else if (live2Offset <= wallStructure.GeoPts.CalcReinEndTop.X && live2EndX > limit)
 						eep.FPqLL2 = wallStructure.Geometry.LiveLoad2 * eep.FKa * wallStructure.Geometry.DesignHtExt;
 					else
 					{
-						double a_lv = width2 - wallStructure.GeoPts.CalcReinEndTop.X;
+						double liveBeyondRein = live2EndX - wallStructure.GeoPts.CalcReinEndTop.X;
 
-						if (a_lv <= 0)
+						if (liveBeyondRein <= 0)
 							eep.FPqLL2 = 0;
-						else if (a_lv > limit - wallStructure.GeoPts.CalcReinEndTop.X)
+						else if (liveBeyondRein > limit - wallStructure.GeoPts.CalcReinEndTop.X)
 							eep.FPqLL2 = wallStructure.Geometry.LiveLoad2 * eep.FKa * wallStructure.Geometry.DesignHtExt;
 						else
-							eep.FPqLL2 = wallStructure.Geometry.LiveLoad2 * a_lv / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * eep.FKa * wallStructure.Geometry.DesignHtExt;
+							eep.FPqLL2 = wallStructure.Geometry.LiveLoad2 * liveBeyondRein / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * eep.FKa * wallStructure.Geometry.DesignHtExt;
 					}
 				}
 
@@ -1248,34 +1248,34 @@ namespace AnalysisLibrary
 				}
 				else
 				{
-					if (limit <= r_offset)
+					if (limit <= deadOffset)
 						eep.FPqDL = 0;
-					else if (r_offset <= wallStructure.GeoPts.CalcReinEndTop.X
-								&& r_width > limit)
+					else if (deadOffset <= wallStructure.GeoPts.CalcReinEndTop.X
+								&& deadEndX > limit)
 						eep.FPqDL = wallStructure.Geometry.DeadLoad * eep.FKa * wallStructure.Geometry.DesignHtExt;
-					else if (r_width > wallStructure.GeoPts.CalcReinEndTop.X)
+					else if (deadEndX > wallStructure.GeoPts.CalcReinEndTop.X)
 					{
-						double a_dl = r_width - wallStructure.GeoPts.CalcReinEndTop.X;
+						double deadBeyondRein = deadEndX - wallStructure.GeoPts.CalcReinEndTop.X;
 
-						if (a_dl > limit - wallStructure.GeoPts.CalcReinEndTop.X)
+						if (deadBeyondRein > limit - wallStructure.GeoPts.CalcReinEndTop.X)
 							eep.FPqDL = wallStructure.Geometry.DeadLoad * eep.FKa * wallStructure.Geometry.DesignHtExt;
 						else
-							eep.FPqDL = wallStructure.Geometry.DeadLoad * a_dl / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * eep.FKa * wallStructure.Geometry.DesignHtExt;
+							eep.FPqDL = wallStructure.Geometry.DeadLoad * deadBeyondRein / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * eep.FKa * wallStructure.Geometry.DesignHtExt;
 					}
 
-					if (limit <= r_offset2)
+					if (limit <= dead2Offset)
 						eep.FPqDL2 = 0;
-					else if (r_offset2 <= wallStructure.GeoPts.CalcReinEndTop.X
-							 && r_width2 > limit)
+					else if (dead2Offset <= wallStructure.GeoPts.CalcReinEndTop.X
+							 && dead2EndX > limit)
 						eep.FPqDL2 = wallStructure.Geometry.DeadLoad2 * eep.FKa * wallStructure.Geometry.DesignHtExt;
-					else if (r_width2 > wallStructure.GeoPts.CalcReinEndTop.X)
+					else if (dead2EndX > wallStructure.GeoPts.CalcReinEndTop.X)
 					{
-						double a_dl = r_width2 - wallStructure.GeoPts.CalcReinEndTop.X;
+						double deadBeyondRein = dead2EndX - wallStructure.GeoPts.CalcReinEndTop.X;
 
-						if (a_dl > limit - wallStructure.GeoPts.CalcReinEndTop.X)
+						if (deadBeyondRein > limit - wallStructure.GeoPts.CalcReinEndTop.X)
 							eep.FPqDL2 = wallStructure.Geometry.DeadLoad2 * eep.FKa * wallStructure.Geometry.DesignHtExt;
 						else
-							eep.FPqDL2 = wallStructure.Geometry.DeadLoad2 * a_dl / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * eep.FKa * wallStructure.Geometry.DesignHtExt;
+							eep.FPqDL2 = wallStructure.Geometry.DeadLoad2 * deadBeyondRein / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * eep.FKa * wallStructure.Geometry.DesignHtExt;
 					}
 				}
 
@@ -1316,35 +1316,35 @@ namespace AnalysisLibrary
 		/// </summary>
 		public virtual double CalcKae(double kh)
 		{
-			double kae;
-			double r_x1, r_x2;
+			double root;
+			double numerator, denominator;
 			double beta = FFaceAngle;                        // equals Alpha
 			double i = FSlopeAngle;
-			double fi = FPhi;
+			double phi = FPhi;
 			double delta = FDelta;
-			double v = WallStructure.Seismic.FKvext;
+			double kv = WallStructure.Seismic.FKvext;
 			if (FZoneInternal)
-				v = WallStructure.Seismic.FKvint;
+				kv = WallStructure.Seismic.FKvint;
 
-			double a_h = Math.Atan(kh / (1 - v));				// seismic angle
+			double a_h = Math.Atan(kh / (1 - kv));				// seismic angle
 			// The face angle enters with the opposite sign from CalcKae(WallStructure).
 			beta = -beta;
 
-			r_x1 = Util.Square(Math.Cos(fi - a_h - beta));
+			numerator = Util.Square(Math.Cos(phi - a_h - beta));
 
-			r_x2 = Math.Cos(a_h) * Util.Square(Math.Cos(beta)) * Math.Cos(delta + beta + a_h);
+			denominator = Math.Cos(a_h) * Util.Square(Math.Cos(beta)) * Math.Cos(delta + beta + a_h);
 
-			if (Math.Sin(fi + delta) * Math.Sin(fi - a_h - i) / (Math.Cos(delta + beta + a_h) * Math.Cos(i - beta)) >= 0)
-				kae = Util.Square(1.0 + Math.Sqrt(Math.Sin(fi + delta) * Math.Sin(fi - a_h - i) / (Math.Cos(delta + beta + a_h) * Math.Cos(i - beta))));
+			if (Math.Sin(phi + delta) * Math.Sin(phi - a_h - i) / (Math.Cos(delta + beta + a_h) * Math.Cos(i - beta)) >= 0)
+				root = Util.Square(1.0 + Math.Sqrt(Math.Sin(phi + delta) * Math.Sin(phi - a_h - i) / (Math.Cos(delta + beta + a_h) * Math.Cos(i - beta))));
 			else
-				kae = 0;
+				root = 0;
 
 			try
 			{
-				if (kae == 0)
+				if (root == 0)
 					FKae = 0;
 				else
-					FKae = r_x1 / (r_x2 * kae);
+					FKae = numerator / (denominator * root);
 			}
 			catch { }
 
@@ -1361,7 +1361,7 @@ namespace AnalysisLibrary
 		/// </summary>
 		public virtual void CalcPaTrialWedge(WallStructure wallStructure)
 		{
-			double r_calcpa = 1;
+			double ruRatio = 1;
 			double limit = 0;
 
 			wallStructure.InternalEP.InternalDepth = wallStructure.Geometry.DesignHt;
@@ -1370,22 +1370,22 @@ namespace AnalysisLibrary
 			if (wallStructure.Geometry.Water)
 			{
 				if (FZoneInternal)
-					r_calcpa = CalcRuRatio(wallStructure, CalcSoilArea(), wallStructure.InternalEP.FRho, wallStructure.InternalSoil.Gamma, wallStructure.InternalSoil.GammaSat, Section.VertInterface);
+					ruRatio = CalcRuRatio(wallStructure, CalcSoilArea(), wallStructure.InternalEP.FRho, wallStructure.InternalSoil.Gamma, wallStructure.InternalSoil.GammaSat, Section.VertInterface);
 				else if (GlobalVar.Gravity)
-					r_calcpa = CalcRuRatio(wallStructure, CalcSoilArea(), FRho, wallStructure.ExternalSoil.Gamma, wallStructure.ExternalSoil.GammaSat, Section.VertInterface);
+					ruRatio = CalcRuRatio(wallStructure, CalcSoilArea(), FRho, wallStructure.ExternalSoil.Gamma, wallStructure.ExternalSoil.GammaSat, Section.VertInterface);
 				else
-					r_calcpa = CalcRuRatio(wallStructure, CalcSoilArea(), FRho, wallStructure.ExternalSoil.Gamma, wallStructure.ExternalSoil.GammaSat, Section.VertInterface);
+					ruRatio = CalcRuRatio(wallStructure, CalcSoilArea(), FRho, wallStructure.ExternalSoil.Gamma, wallStructure.ExternalSoil.GammaSat, Section.VertInterface);
 			}
 
-			double offset = wallStructure.GeoPts.LLOffset.X;
-			double r_offset = wallStructure.GeoPts.DLOffset.X;
-			double offset2 = wallStructure.GeoPts.LL2Offset.X;
-			double r_offset2 = wallStructure.GeoPts.DL2Offset.X;
+			double liveOffset = wallStructure.GeoPts.LLOffset.X;
+			double deadOffset = wallStructure.GeoPts.DLOffset.X;
+			double live2Offset = wallStructure.GeoPts.LL2Offset.X;
+			double dead2Offset = wallStructure.GeoPts.DL2Offset.X;
 
-			double width = wallStructure.GeoPts.LLWidth.X;
-			double width2 = wallStructure.GeoPts.LL2Width.X;
-			double r_width = wallStructure.GeoPts.DLWidth.X;
-			double r_width2 = wallStructure.GeoPts.DL2Width.X;
+			double liveEndX = wallStructure.GeoPts.LLWidth.X;
+			double live2EndX = wallStructure.GeoPts.LL2Width.X;
+			double deadEndX = wallStructure.GeoPts.DLWidth.X;
+			double dead2EndX = wallStructure.GeoPts.DL2Width.X;
 
 			// Internal Earth pressure
 			if (FZoneInternal)
@@ -1471,7 +1471,7 @@ namespace AnalysisLibrary
 						FPqDL2 = 0;
 					if (FPaT < 0)
 						FPaT = 0;
-					SetPaExternal(r_calcpa * FPa);
+					SetPaExternal(ruRatio * FPa);
 				}
 				else
 				{
@@ -1491,39 +1491,39 @@ namespace AnalysisLibrary
 				// Live Loads
 				if (GlobalVar.Gravity)
 				{
-					Boussinesq bou1 = new(this, Section, FZoneInternal, GlobalVar.Gravity);
+					Boussinesq boussinesq = new(this, Section, FZoneInternal, GlobalVar.Gravity);
 					if (Section.VertInterface)
 					{
 						if (wallStructure.Geometry.LiveLoadBoussinesq)
-							bou1.CalcBoussinesqLL1();
+							boussinesq.CalcBoussinesqLL1();
 						else if (wallStructure.Geometry.LiveOffset < wallStructure.GeoPts.BottomBack.X && limit > wallStructure.Geometry.LiveOffset)
 							FPqLL = wallStructure.Geometry.LiveLoad * FKa * wallStructure.Geometry.DesignHtExt;
 					}
 					else
 					{
 						if (wallStructure.Geometry.LiveLoadBoussinesq)
-							bou1.CalcBoussinesqLL1();
+							boussinesq.CalcBoussinesqLL1();
 						else if (wallStructure.Geometry.LiveOffset == 0.0 && limit > wallStructure.Geometry.LiveOffset)
 							FPqLL = wallStructure.Geometry.LiveLoad * FKa * wallStructure.Geometry.DesignHtExt;
-						else if (limit > offset)
-							FPqLL = wallStructure.Geometry.LiveLoad * (limit - offset) / limit * FKa * wallStructure.Geometry.DesignHtExt;
+						else if (limit > liveOffset)
+							FPqLL = wallStructure.Geometry.LiveLoad * (limit - liveOffset) / limit * FKa * wallStructure.Geometry.DesignHtExt;
 					}
 
 					if (Section.VertInterface)
 					{
 						if (wallStructure.Geometry.LiveLoad2Boussinesq)
-							bou1.CalcBoussinesqLL2();
+							boussinesq.CalcBoussinesqLL2();
 						else if (wallStructure.Geometry.LiveLoad2Offset < wallStructure.GeoPts.BottomBack.X && limit > wallStructure.Geometry.LiveLoad2Offset)
 							FPqLL2 = wallStructure.Geometry.LiveLoad2 * FKa * wallStructure.Geometry.DesignHtExt;
 					}
 					else
 					{
 						if (wallStructure.Geometry.LiveLoad2Boussinesq)
-							bou1.CalcBoussinesqLL2();
+							boussinesq.CalcBoussinesqLL2();
 						else if (wallStructure.Geometry.LiveLoad2 > 0 && wallStructure.Geometry.LiveLoad2Offset == 0.0 && limit > wallStructure.Geometry.LiveLoad2Offset)
 							FPqLL2 = wallStructure.Geometry.LiveLoad2 * FKa * wallStructure.Geometry.DesignHtExt;
-						else if (wallStructure.Geometry.LiveLoad2 > 0 && limit > offset2)
-							FPqLL2 = wallStructure.Geometry.LiveLoad2 * (limit - offset2) / limit * FKa * wallStructure.Geometry.DesignHtExt;
+						else if (wallStructure.Geometry.LiveLoad2 > 0 && limit > live2Offset)
+							FPqLL2 = wallStructure.Geometry.LiveLoad2 * (limit - live2Offset) / limit * FKa * wallStructure.Geometry.DesignHtExt;
 					}
 
 					if (Section.VertInterface)
@@ -1535,8 +1535,8 @@ namespace AnalysisLibrary
 					{
 						if (wallStructure.Geometry.DeadLoad > 0 && wallStructure.Geometry.DeadOffset == 0.0 && limit > wallStructure.Geometry.DeadOffset)
 							FPqDL = wallStructure.Geometry.DeadLoad * FKa * wallStructure.Geometry.DesignHtExt;
-						else if (limit > r_offset)
-							FPqDL = wallStructure.Geometry.DeadLoad * (limit - r_offset) / limit * FKa * wallStructure.Geometry.DesignHtExt;
+						else if (limit > deadOffset)
+							FPqDL = wallStructure.Geometry.DeadLoad * (limit - deadOffset) / limit * FKa * wallStructure.Geometry.DesignHtExt;
 					}
 
 					if (Section.VertInterface)
@@ -1548,8 +1548,8 @@ namespace AnalysisLibrary
 					{
 						if (wallStructure.Geometry.Dead2Offset == 0.0 && limit > wallStructure.Geometry.Dead2Offset)
 							FPqDL2 = wallStructure.Geometry.DeadLoad2 * FKa * wallStructure.Geometry.DesignHtExt;
-						else if (limit > r_offset2)
-							FPqDL2 = wallStructure.Geometry.DeadLoad2 * (limit - r_offset2) / limit * FKa * wallStructure.Geometry.DesignHtExt;
+						else if (limit > dead2Offset)
+							FPqDL2 = wallStructure.Geometry.DeadLoad2 * (limit - dead2Offset) / limit * FKa * wallStructure.Geometry.DesignHtExt;
 					}
 
 					if (Section.VertInterface)
@@ -1561,40 +1561,40 @@ namespace AnalysisLibrary
 					{
 						if (wallStructure.Geometry.UniformLoad == 0 && limit > wallStructure.Geometry.UniformLoad)
 							FPaSUniform = wallStructure.Geometry.UniformLoad * FKa * wallStructure.Geometry.DesignHtExt;
-						else if (limit > r_offset)
-							FPaSUniform = wallStructure.Geometry.UniformLoad * (limit - r_offset) / limit * FKa * wallStructure.Geometry.DesignHtExt;
+						else if (limit > deadOffset)
+							FPaSUniform = wallStructure.Geometry.UniformLoad * (limit - deadOffset) / limit * FKa * wallStructure.Geometry.DesignHtExt;
 					}
 				}
 				else
 				{
-					if (limit <= offset)
+					if (limit <= liveOffset)
 						FPqLL = 0;
-					else if (offset <= wallStructure.GeoPts.CalcReinEndTop.X && width > limit)
+					else if (liveOffset <= wallStructure.GeoPts.CalcReinEndTop.X && liveEndX > limit)
 						FPqLL = wallStructure.Geometry.LiveLoad * FKa * wallStructure.Geometry.DesignHtExt;
 					else
 					{
-						double a_lv = width - wallStructure.GeoPts.CalcReinEndTop.X;
-						if (a_lv <= 0)
+						double liveBeyondRein = liveEndX - wallStructure.GeoPts.CalcReinEndTop.X;
+						if (liveBeyondRein <= 0)
 							FPqLL = 0;
-						else if (a_lv > limit - wallStructure.GeoPts.CalcReinEndTop.X)
-							FPqLL = wallStructure.Geometry.LiveLoad * (limit - offset) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
+						else if (liveBeyondRein > limit - wallStructure.GeoPts.CalcReinEndTop.X)
+							FPqLL = wallStructure.Geometry.LiveLoad * (limit - liveOffset) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
 						else
-							FPqLL = wallStructure.Geometry.LiveLoad * (width - offset) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
+							FPqLL = wallStructure.Geometry.LiveLoad * (liveEndX - liveOffset) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
 					}
 
-					if (limit <= offset2)
+					if (limit <= live2Offset)
 						FPqLL2 = 0;
-					else if (offset2 <= wallStructure.GeoPts.CalcReinEndTop.X && width2 > limit)
+					else if (live2Offset <= wallStructure.GeoPts.CalcReinEndTop.X && live2EndX > limit)
 						FPqLL2 = wallStructure.Geometry.LiveLoad2 * FKa * wallStructure.Geometry.DesignHtExt;
 					else
 					{
-						double a_lv = width2 - wallStructure.GeoPts.CalcReinEndTop.X;
-						if (a_lv <= 0)
+						double liveBeyondRein = live2EndX - wallStructure.GeoPts.CalcReinEndTop.X;
+						if (liveBeyondRein <= 0)
 							FPqLL2 = 0;
-						else if (a_lv > limit - wallStructure.GeoPts.CalcReinEndTop.X)
-							FPqLL2 = wallStructure.Geometry.LiveLoad2 * (limit - offset2) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
+						else if (liveBeyondRein > limit - wallStructure.GeoPts.CalcReinEndTop.X)
+							FPqLL2 = wallStructure.Geometry.LiveLoad2 * (limit - live2Offset) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
 						else
-							FPqLL2 = wallStructure.Geometry.LiveLoad2 * (width2 - offset2) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
+							FPqLL2 = wallStructure.Geometry.LiveLoad2 * (live2EndX - live2Offset) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
 					}
 				}
 
@@ -1618,28 +1618,28 @@ namespace AnalysisLibrary
 				}
 				else
 				{
-					if (limit <= r_offset)
+					if (limit <= deadOffset)
 						FPqDL = 0;
-					else if (r_offset <= wallStructure.GeoPts.CalcReinEndTop.X && r_width > limit)
+					else if (deadOffset <= wallStructure.GeoPts.CalcReinEndTop.X && deadEndX > limit)
 						FPqDL = wallStructure.Geometry.DeadLoad * FKa * wallStructure.Geometry.DesignHtExt;
-					else if (r_width > wallStructure.GeoPts.CalcReinEndTop.X)
+					else if (deadEndX > wallStructure.GeoPts.CalcReinEndTop.X)
 					{
-						if (r_width - wallStructure.GeoPts.CalcReinEndTop.X > limit - wallStructure.GeoPts.CalcReinEndTop.X)
-							FPqDL = wallStructure.Geometry.DeadLoad * (limit - r_offset) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
+						if (deadEndX - wallStructure.GeoPts.CalcReinEndTop.X > limit - wallStructure.GeoPts.CalcReinEndTop.X)
+							FPqDL = wallStructure.Geometry.DeadLoad * (limit - deadOffset) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
 						else
-							FPqDL = wallStructure.Geometry.DeadLoad * (r_width - wallStructure.GeoPts.CalcReinEndTop.X) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
+							FPqDL = wallStructure.Geometry.DeadLoad * (deadEndX - wallStructure.GeoPts.CalcReinEndTop.X) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
 					}
 
-					if (limit <= r_offset2)
+					if (limit <= dead2Offset)
 						FPqDL2 = 0;
-					else if (r_offset2 <= wallStructure.GeoPts.CalcReinEndTop.X && r_width2 > limit)
+					else if (dead2Offset <= wallStructure.GeoPts.CalcReinEndTop.X && dead2EndX > limit)
 						FPqDL2 = wallStructure.Geometry.DeadLoad2 * FKa * wallStructure.Geometry.DesignHtExt;
-					else if (r_width2 > wallStructure.GeoPts.CalcReinEndTop.X)
+					else if (dead2EndX > wallStructure.GeoPts.CalcReinEndTop.X)
 					{
-						if (r_width2 - wallStructure.GeoPts.CalcReinEndTop.X > limit - wallStructure.GeoPts.CalcReinEndTop.X)
-							FPqDL2 = wallStructure.Geometry.DeadLoad2 * (limit - r_offset2) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
+						if (dead2EndX - wallStructure.GeoPts.CalcReinEndTop.X > limit - wallStructure.GeoPts.CalcReinEndTop.X)
+							FPqDL2 = wallStructure.Geometry.DeadLoad2 * (limit - dead2Offset) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
 						else
-							FPqDL2 = wallStructure.Geometry.DeadLoad2 * (r_width2 - wallStructure.GeoPts.CalcReinEndTop.X) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
+							FPqDL2 = wallStructure.Geometry.DeadLoad2 * (dead2EndX - wallStructure.GeoPts.CalcReinEndTop.X) / (limit - wallStructure.GeoPts.CalcReinEndTop.X) * FKa * wallStructure.Geometry.DesignHtExt;
 					}
 				}
 
@@ -1690,7 +1690,7 @@ namespace AnalysisLibrary
 
 			if (!FZoneInternal)
 			{
-				bool tmpTrialAvailable = false;
+				bool trialAdded = false;
 				if (wallStructure.Seismic.SeismicOn && GlobalVar.TrialWedgeExternalSeismic != null)
 				{
 					foreach (GlobalVar.TrialWedgePrintSeismic twpitem in GlobalVar.TrialWedgeExternalSeismic)
@@ -1700,11 +1700,11 @@ namespace AnalysisLibrary
 							// The break right after Add is required. Continuing a foreach over a
 							// List after it has been changed throws InvalidOperationException.
 							GlobalVar.TrialWedgeExternalSeismic.Add(new GlobalVar.TrialWedgePrintSeismic("Seismic: ", "External ", wallStructure.GeoPts.BottomBack.X, wallStructure.Geometry.Ht - wallStructure.GeoPts.BottomBack.Y));
-							tmpTrialAvailable = true;
+							trialAdded = true;
 							break;
 						}
 					}
-					if (!tmpTrialAvailable)
+					if (!trialAdded)
 					{
 						GlobalVar.TrialWedgeExternalSeismic.Add(new GlobalVar.TrialWedgePrintSeismic("Seismic: ", "External ", wallStructure.GeoPts.BottomBack.X, wallStructure.Geometry.Ht - wallStructure.GeoPts.BottomBack.Y));
 					}
@@ -1720,7 +1720,7 @@ namespace AnalysisLibrary
 								if (EQ(twpitem.YDistance, wallStructure.Geometry.Ht - wallStructure.GeoPts.BottomBack.Y))
 								{
 									GlobalVar.TrialWedgeExternal.Add(new GlobalVar.TrialWedgePrint("Static: ", "External ", wallStructure.GeoPts.BottomBack.X, wallStructure.Geometry.DesignHt));
-									tmpTrialAvailable = true;
+									trialAdded = true;
 									break;
 								}
 							}
@@ -1729,7 +1729,7 @@ namespace AnalysisLibrary
 								if (EQ(twpitem.YDistance, wallStructure.Geometry.Ht - wallStructure.GeoPts.BottomBack.Y))
 								{
 									GlobalVar.TrialWedgeExternal.Add(new GlobalVar.TrialWedgePrint("Static: ", "External ", wallStructure.GeoPts.BottomBack.X, wallStructure.Geometry.Ht - wallStructure.GeoPts.BottomBack.Y));
-									tmpTrialAvailable = true;
+									trialAdded = true;
 									break;
 								}
 							}
@@ -1737,11 +1737,11 @@ namespace AnalysisLibrary
 						else
 						{
 							GlobalVar.TrialWedgeExternal.Add(new GlobalVar.TrialWedgePrint("Static: ", "External ", wallStructure.GeoPts.CalcReinEndBottom.X, wallStructure.Geometry.Ht - wallStructure.GeoPts.BottomBack.Y));
-							tmpTrialAvailable = true;
+							trialAdded = true;
 							break;
 						}
 					}
-					if (!tmpTrialAvailable)
+					if (!trialAdded)
 					{
 						if (GlobalVar.Gravity)
 							GlobalVar.TrialWedgeExternal.Add(new GlobalVar.TrialWedgePrint("Static: ", "External ", wallStructure.GeoPts.BottomBack.X, wallStructure.Geometry.Ht - wallStructure.GeoPts.BottomBack.Y));
@@ -1757,7 +1757,7 @@ namespace AnalysisLibrary
 				// left behind.
 				try
 				{
-					bool tmpTrialAvailable = false;
+					bool trialAdded = false;
 		
 					if (wallStructure.Seismic.SeismicOn && GlobalVar.TrialWedgeInternalSeismic != null)
 					{
@@ -1766,11 +1766,11 @@ namespace AnalysisLibrary
 							if (EQ(twpitem.YDistance, wallStructure.Geometry.Ht - wallStructure.GeoPts.BottomBack.Y))
 							{
 								GlobalVar.TrialWedgeInternalSeismic.Add(new GlobalVar.TrialWedgePrintSeismic("Seismic:_", "Internal ", wallStructure.GeoPts.BottomBack.X, wallStructure.Geometry.Ht - wallStructure.GeoPts.BottomBack.Y));
-								tmpTrialAvailable = true;
+								trialAdded = true;
 								break;
 							}
 						}
-						if (!tmpTrialAvailable)
+						if (!trialAdded)
 						{
 							GlobalVar.TrialWedgeInternalSeismic.Add(new GlobalVar.TrialWedgePrintSeismic("Seismic:_", "Internal ", wallStructure.GeoPts.BottomBack.X, wallStructure.Geometry.Ht - wallStructure.GeoPts.BottomBack.Y));
 
@@ -1949,17 +1949,17 @@ namespace AnalysisLibrary
 					Weight = pressures[idx].Weight;
 					DepthExternal = FLocalHeight; // it is the effective height of the backfill
 
-					Boussinesq BouSq = new(this, Section, FZoneInternal, GlobalVar.Gravity);
+					Boussinesq boussinesq = new(this, Section, FZoneInternal, GlobalVar.Gravity);
 					// A live load that uses Boussinesq is recomputed for the chosen wedge instead
 					// of being read from the saved row.
 					if (!wallStructure.Geometry.LiveLoadBoussinesq)
 						FPqLL = pressures[idx].pas;
 					else if (wallStructure.Geometry.LiveLoadBoussinesq)
-						BouSq.CalcBoussinesqLL1();
+						boussinesq.CalcBoussinesqLL1();
 					if (!wallStructure.Geometry.LiveLoad2Boussinesq)
 						FPqLL2 = pressures[idx].pas2;
 					else if (wallStructure.Geometry.LiveLoad2Boussinesq)
-						BouSq.CalcBoussinesqLL2();
+						boussinesq.CalcBoussinesqLL2();
 					FPaSUniform = pressures[idx].pasUniform;
 					FPqDL = pressures[idx].pasd;
 					FPqDL2 = pressures[idx].pasd2;
@@ -2117,29 +2117,29 @@ namespace AnalysisLibrary
 		/// </summary>
 		private Tuple<double, double> FindFootingIntercept(WallStructure wallStructure, int idx, double fp_angle, bool global, string dlIndex)
 		{
-			double offsetTan = 0;
-			double result_idx = 0;
-			double intercept = 0;
+			double xOffset = 0;
+			double run = 0;
+			double loadHeight = 0;
 			double fp_tan = Math.Tan(fp_angle);
 			double crest = wallStructure.Reinforcing[idx].ReinOrigin.Y;
-			double ht = wallStructure.Geometry.Ht - wallStructure.Geometry.DesignHt;
+			double heightAboveSection = wallStructure.Geometry.Ht - wallStructure.Geometry.DesignHt;
 			// Any index other than DL reads the second dead load.
 			double offsetY = dlIndex == "DL" ? wallStructure.GeoPts.DLOffset.Y : wallStructure.GeoPts.DL2Offset.Y;
 			if (!global)
 			{
-				offsetTan = ht * Math.Tan(wallStructure.Geometry.Batter);
-				result_idx = (offsetY - ht) / fp_tan;
-				intercept = offsetY - ht;
+				xOffset = heightAboveSection * Math.Tan(wallStructure.Geometry.Batter);
+				run = (offsetY - heightAboveSection) / fp_tan;
+				loadHeight = offsetY - heightAboveSection;
 			}
 			else
 			{
-				result_idx = offsetY / fp_tan;
-				offsetTan = GetBlockDepth();
-				intercept = offsetY;
+				run = offsetY / fp_tan;
+				xOffset = GetBlockDepth();
+				loadHeight = offsetY;
 			}
 
-			double result = result_idx + offsetTan;
-			return new Tuple<double, double>(result, intercept);
+			double result = run + xOffset;
+			return new Tuple<double, double>(result, loadHeight);
 		}
 		/// <summary>
 		/// Same proration as GetDeadLoads, but measured from GradeTop.X with the intercept X passed
@@ -2485,12 +2485,12 @@ namespace AnalysisLibrary
 		{
 			if (wallStructure.Geometry.Water && (wallStructure.GeoPts.W_ElevFront.Y + wallStructure.GeoPts.W_ElevMSEBack.Y) / 2 > 0)
 			{
-				double a;
+				double dryDepth;
 				if (FZoneInternal)
 				{
-					a = wallStructure.Geometry.Ht - wallStructure.GeoPts.W_ElevBack.Y;
+					dryDepth = wallStructure.Geometry.Ht - wallStructure.GeoPts.W_ElevBack.Y;
 					// A section no deeper than the dry depth is treated as entirely dry.
-					if (FLocalHeight <= a)
+					if (FLocalHeight <= dryDepth)
 					{
 						FPaw1 = 0.5 * FGamma * Math.Pow(FLocalHeight, 2) * ka;
 						FPaw2 = 0;
@@ -2498,17 +2498,17 @@ namespace AnalysisLibrary
 					}
 					else
 					{
-						FPaw1 = 0.5 * FGamma * Math.Pow(a, 2) * ka;
-						FPaw2 = FGamma * a * ka * (wallStructure.Geometry.DesignHt - a);
-						FPaw3 = 0.5 * FGammaSub * Math.Pow(wallStructure.Geometry.DesignHt - a, 2) * ka;
+						FPaw1 = 0.5 * FGamma * Math.Pow(dryDepth, 2) * ka;
+						FPaw2 = FGamma * dryDepth * ka * (wallStructure.Geometry.DesignHt - dryDepth);
+						FPaw3 = 0.5 * FGammaSub * Math.Pow(wallStructure.Geometry.DesignHt - dryDepth, 2) * ka;
 					}
 				}
 				else
 				{
 					// external earth pressure
 					double emb = wallStructure.Geometry.DesignHtExt - wallStructure.Geometry.DesignHt;
-					a = wallStructure.Geometry.Ht + emb - wallStructure.GeoPts.W_ElevBack.Y;
-					if (FLocalHeight <= a)
+					dryDepth = wallStructure.Geometry.Ht + emb - wallStructure.GeoPts.W_ElevBack.Y;
+					if (FLocalHeight <= dryDepth)
 					{
 						FPaw1 = 0.5 * FGamma * Math.Pow(FLocalHeight, 2) * ka;
 						FPaw2 = 0;
@@ -2516,14 +2516,14 @@ namespace AnalysisLibrary
 					}
 					else
 					{
-						FPaw1 = 0.5 * FGamma * Math.Pow(a, 2) * ka;
-						FPaw2 = FGamma * a * ka * (wallStructure.Geometry.DesignHtExt - a);
-						FPaw3 = 0.5 * FGammaSub * Math.Pow(wallStructure.Geometry.DesignHtExt - a, 2) * ka;
+						FPaw1 = 0.5 * FGamma * Math.Pow(dryDepth, 2) * ka;
+						FPaw2 = FGamma * dryDepth * ka * (wallStructure.Geometry.DesignHtExt - dryDepth);
+						FPaw3 = 0.5 * FGammaSub * Math.Pow(wallStructure.Geometry.DesignHtExt - dryDepth, 2) * ka;
 					}
 				}
-				if (a < 0)
+				if (dryDepth < 0)
 				{
-					a = 0;
+					dryDepth = 0;
 				}
 			}
 		}
@@ -2543,7 +2543,7 @@ namespace AnalysisLibrary
 		//back slope angle
 		public virtual PointF FindSlopeIntercept(WallStructure structure, double rho, bool zoneInternal)
 		{
-			double cot_failurePlane = Math.Tan(rho);
+			double tan_failurePlane = Math.Tan(rho);
 			double tan_slopeDn;
 			double effectiveHt = structure.Geometry.Ht;
 			if (zoneInternal)
@@ -2571,24 +2571,24 @@ namespace AnalysisLibrary
 					hzOffset = structure.GeoPts.CalcReinEndBottom.X;
 			}
 
-			double run = effectiveHt / cot_failurePlane;
+			double run = effectiveHt / tan_failurePlane;
 			float X, Y;
 			// The plane reaches grade before the slope toe, passes beyond the crest, or cuts the
 			// slope itself.
 			if (tan_slopeDn >= 0)
 			{
-				if (effectiveHt / cot_failurePlane + hzOffset <= structure.GeoPts.SlopeToe.X)
+				if (effectiveHt / tan_failurePlane + hzOffset <= structure.GeoPts.SlopeToe.X)
 				{
 					// backslope OFF before intercepting the slope
-					run = effectiveHt / cot_failurePlane;
+					run = effectiveHt / tan_failurePlane;
 					X = (float)(run + hzOffset);
 					Y = structure.GeoPts.SlopeToe.Y;
 				}
-				else if ((height + effectiveHt) / cot_failurePlane + hzOffset >= structure.GeoPts.SlopeOff.X)
+				else if ((height + effectiveHt) / tan_failurePlane + hzOffset >= structure.GeoPts.SlopeOff.X)
 				{
 					// failure plane extends beyond the grade;
 					// intercepts outside the Grade offset;
-					run = (height + effectiveHt) / cot_failurePlane;
+					run = (height + effectiveHt) / tan_failurePlane;
 					X = (float)(run + hzOffset);
 					Y = structure.GeoPts.SlopeOff.Y;
 				}
@@ -2599,12 +2599,12 @@ namespace AnalysisLibrary
 					{
 						// Slope starts before the back of the block
 						// starting at toe intersecting with slopeOff
-						X = (float)((effectiveHt + (hzOffset - structure.GeoPts.SlopeToe.X) * tan_slopeDn) / (cot_failurePlane - tan_slopeDn) + hzOffset);
+						X = (float)((effectiveHt + (hzOffset - structure.GeoPts.SlopeToe.X) * tan_slopeDn) / (tan_failurePlane - tan_slopeDn) + hzOffset);
 					}
 					else
 					{
 						//batter
-						X = (float)((effectiveHt * (1 - Math.Tan(structure.Geometry.Batter) * tan_slopeDn) - (structure.GeoPts.SlopeToe.X - structure.GeoPts.GradeTop.X) * tan_slopeDn) / (cot_failurePlane - tan_slopeDn) + hzOffset);
+						X = (float)((effectiveHt * (1 - Math.Tan(structure.Geometry.Batter) * tan_slopeDn) - (structure.GeoPts.SlopeToe.X - structure.GeoPts.GradeTop.X) * tan_slopeDn) / (tan_failurePlane - tan_slopeDn) + hzOffset);
 					}
 					if (X <= structure.GeoPts.SlopeToe.X)
 					{
@@ -2618,18 +2618,18 @@ namespace AnalysisLibrary
 			}
 			else if (tan_slopeDn < 0)
 			{
-				if (effectiveHt / cot_failurePlane + hzOffset <= structure.GeoPts.SlopeToe.X)
+				if (effectiveHt / tan_failurePlane + hzOffset <= structure.GeoPts.SlopeToe.X)
 				{
 					// backslope OFF before intercepting the slope
-					run = effectiveHt / cot_failurePlane;
+					run = effectiveHt / tan_failurePlane;
 					X = (float)(run + hzOffset);
 					Y = structure.GeoPts.SlopeToe.Y;
 				}
-				else if ((height + effectiveHt) / cot_failurePlane + hzOffset >= structure.GeoPts.SlopeOff.X)
+				else if ((height + effectiveHt) / tan_failurePlane + hzOffset >= structure.GeoPts.SlopeOff.X)
 				{
 					// failure plane extends beyond the grade;
 					// intercepts outside the Grade offset;
-					run = (height + effectiveHt) / cot_failurePlane;
+					run = (height + effectiveHt) / tan_failurePlane;
 					X = (float)(run + hzOffset);
 					Y = (float)(structure.GeoPts.SlopeOff.Y - (X - structure.GeoPts.SlopeOff.X) * tan_slopeDn);
 				}
@@ -2640,13 +2640,13 @@ namespace AnalysisLibrary
 					{
 						// Slope starts before the back of the block
 						// starting at toe intersecting with slopeOff
-						X = (float)((effectiveHt - (hzOffset - structure.GeoPts.SlopeToe.X) * tan_slopeDn) / (cot_failurePlane - tan_slopeDn) + hzOffset);
+						X = (float)((effectiveHt - (hzOffset - structure.GeoPts.SlopeToe.X) * tan_slopeDn) / (tan_failurePlane - tan_slopeDn) + hzOffset);
 					}
 					else
 					{
 						//batter
 						double toeOffset = structure.GeoPts.SlopeToe.X - hzOffset;
-						X = (float)((effectiveHt - toeOffset * tan_slopeDn) / (cot_failurePlane - tan_slopeDn) + hzOffset);
+						X = (float)((effectiveHt - toeOffset * tan_slopeDn) / (tan_failurePlane - tan_slopeDn) + hzOffset);
 					}
 					if (X <= structure.GeoPts.SlopeToe.X)
 					{
@@ -2674,7 +2674,7 @@ namespace AnalysisLibrary
 		public virtual PointF FindGravelSlopeIntercept(WallStructure structure, double rho)
 		{
 			PointF FPLines = new PointF(0, 0);
-			double cot_failurePlane = Math.Tan(rho);
+			double tan_failurePlane = Math.Tan(rho);
 
 			double slp_toe = structure.GeoPts.SlopeToe.X;
 			double backX = structure.GeoPts.BottomBack.X;
@@ -2696,19 +2696,19 @@ namespace AnalysisLibrary
 
 			float X, Y;
 
-			double run = structure.Geometry.DesignHt / cot_failurePlane;
+			double run = structure.Geometry.DesignHt / tan_failurePlane;
 
 			if (tan_slopeDn > 0)
 			{
-				if (structure.Geometry.DesignHt / cot_failurePlane + hzOffset <= structure.GeoPts.SlopeToe.X)
+				if (structure.Geometry.DesignHt / tan_failurePlane + hzOffset <= structure.GeoPts.SlopeToe.X)
 				{
-					run = structure.Geometry.DesignHt / cot_failurePlane;
+					run = structure.Geometry.DesignHt / tan_failurePlane;
 					X = (float)(run + hzOffset);
 					Y = structure.GeoPts.SlopeToe.Y;
 				}
-				else if ((height + structure.Geometry.DesignHt) / cot_failurePlane + hzOffset >= structure.GeoPts.SlopeOff.X)
+				else if ((height + structure.Geometry.DesignHt) / tan_failurePlane + hzOffset >= structure.GeoPts.SlopeOff.X)
 				{
-					run = (height + structure.Geometry.DesignHt) / cot_failurePlane;
+					run = (height + structure.Geometry.DesignHt) / tan_failurePlane;
 					X = (float)(run + hzOffset);
 					Y = structure.GeoPts.SlopeOff.Y;
 				}
@@ -2719,13 +2719,13 @@ namespace AnalysisLibrary
 					{
 						// Slope starts before the back of the block
 						// starting at toe intersecting with slopeOff
-						X = (float)((structure.Geometry.DesignHt + (hzOffset - structure.GeoPts.SlopeToe.X) * tan_slopeDn) / (cot_failurePlane - tan_slopeDn) + hzOffset);   //previous calc with top of wall instead of designHeight
+						X = (float)((structure.Geometry.DesignHt + (hzOffset - structure.GeoPts.SlopeToe.X) * tan_slopeDn) / (tan_failurePlane - tan_slopeDn) + hzOffset);   //previous calc with top of wall instead of designHeight
 
 					}
 					else
 					{
 						// batter
-						X = (float)((structure.Geometry.DesignHt * (1 - Math.Tan(structure.Geometry.Batter) * tan_slopeDn) - (structure.GeoPts.SlopeToe.X - structure.GeoPts.GradeTop.X) * tan_slopeDn) / (cot_failurePlane - tan_slopeDn) + hzOffset);
+						X = (float)((structure.Geometry.DesignHt * (1 - Math.Tan(structure.Geometry.Batter) * tan_slopeDn) - (structure.GeoPts.SlopeToe.X - structure.GeoPts.GradeTop.X) * tan_slopeDn) / (tan_failurePlane - tan_slopeDn) + hzOffset);
 					}
 					if (X <= structure.GeoPts.SlopeToe.X)
 					{
@@ -2741,15 +2741,15 @@ namespace AnalysisLibrary
 			}
 			else if (tan_slopeDn < 0)
 			{
-				if (structure.Geometry.DesignHt / cot_failurePlane + hzOffset <= structure.GeoPts.SlopeToe.X)
+				if (structure.Geometry.DesignHt / tan_failurePlane + hzOffset <= structure.GeoPts.SlopeToe.X)
 				{
-					run = structure.Geometry.DesignHt / cot_failurePlane;
+					run = structure.Geometry.DesignHt / tan_failurePlane;
 					X = (float)(run + hzOffset);
 					Y = structure.GeoPts.SlopeToe.Y;
 				}
-				else if ((height + structure.Geometry.DesignHt) / cot_failurePlane + hzOffset >= structure.GeoPts.SlopeOff.X)
+				else if ((height + structure.Geometry.DesignHt) / tan_failurePlane + hzOffset >= structure.GeoPts.SlopeOff.X)
 				{
-					run = (height + structure.Geometry.DesignHt) / cot_failurePlane;
+					run = (height + structure.Geometry.DesignHt) / tan_failurePlane;
 					X = (float)(run + hzOffset);
 					Y = (float)(structure.GeoPts.SlopeOff.Y - (X - structure.GeoPts.SlopeOff.X) * tan_slopeDn);
 				}
@@ -2760,13 +2760,13 @@ namespace AnalysisLibrary
 					{
 						// Slope starts before the back of the block
 						// starting at toe intersecting with slopeOff
-						X = (float)((structure.Geometry.DesignHt + (hzOffset - structure.GeoPts.SlopeToe.X) * tan_slopeDn) / (cot_failurePlane - tan_slopeDn) + hzOffset);   //previous calc with top of wall instead of designHeight
+						X = (float)((structure.Geometry.DesignHt + (hzOffset - structure.GeoPts.SlopeToe.X) * tan_slopeDn) / (tan_failurePlane - tan_slopeDn) + hzOffset);   //previous calc with top of wall instead of designHeight
 
 					}
 					else
 					{
 						//batter
-						X = (float)((structure.Geometry.DesignHt * (Math.Tan(structure.Geometry.Batter) * cot_failurePlane - 1) + structure.Geometry.SlopeToeOffset * cot_failurePlane) / (tan_slopeDn - cot_failurePlane) + hzOffset);
+						X = (float)((structure.Geometry.DesignHt * (Math.Tan(structure.Geometry.Batter) * tan_failurePlane - 1) + structure.Geometry.SlopeToeOffset * tan_failurePlane) / (tan_slopeDn - tan_failurePlane) + hzOffset);
 					}
 					if (X <= structure.GeoPts.SlopeToe.X)
 					{
@@ -2803,15 +2803,15 @@ namespace AnalysisLibrary
 
 			GlobalVar.TrialWedge = false;
 
-			double r_r;
-			bool overrideTW = false;  // determines if the user wants to override the auto trial wedge check
+			double a_h;
+			bool extensionRowAlreadyListed = false;  // set once a row height is found already listed in TWRow
 			if (WallStructure.Seismic.SeismicOn) // Force trial wedge when Seismic is checked
 			{
 				// When FPhi - a_h - slope is zero or negative, the seismic closed form has no real
 				// root, so the search is forced.
-				r_r = Math.Atan(WallStructure.Seismic.FKhext / (1 - WallStructure.Seismic.FKvext));
+				a_h = Math.Atan(WallStructure.Seismic.FKhext / (1 - WallStructure.Seismic.FKvext));
 
-				if (WallStructure.ExternalEP.FPhi - r_r - WallStructure.ExternalEP.FSlopeAngle <= 0)
+				if (WallStructure.ExternalEP.FPhi - a_h - WallStructure.ExternalEP.FSlopeAngle <= 0)
 					GlobalVar.TrialWedge = true;
 			}
 			// A negative backslope returns false here, before the water check.
@@ -2823,7 +2823,7 @@ namespace AnalysisLibrary
 			// Trial Wedge Extension
 			if (Section.TrialWedge)
 			{
-				overrideTW = false;
+				extensionRowAlreadyListed = false;
 				if (WallStructure.Reinforcing.Count <= 0)
 					return true;
 				if (GlobalVar.trialWedgeExt.TWRow.Count == 0)
@@ -2842,10 +2842,10 @@ namespace AnalysisLibrary
 							{
 								if ((WallStructure.Geometry.Ht - WallStructure.Reinforcing[k].ReinOrigin.Y).ToString("F2") == item)
 								{
-									overrideTW = true;
+									extensionRowAlreadyListed = true;
 								}
 							}
-							if (!overrideTW)
+							if (!extensionRowAlreadyListed)
 							{
 								GlobalVar.trialWedgeExt.trialWedge.Add(true);
 								GlobalVar.trialWedgeExt.TWRow.Add((WallStructure.Geometry.Ht - WallStructure.Reinforcing[k].ReinOrigin.Y).ToString("F2"));
@@ -2880,9 +2880,9 @@ namespace AnalysisLibrary
 					// Seismic internal check
 					if (WallStructure.Seismic.SeismicOn)
 					{
-						double fthr = Math.Atan(WallStructure.Seismic.FKhint / (1 - WallStructure.Seismic.FKvint));
+						double a_hInt = Math.Atan(WallStructure.Seismic.FKhint / (1 - WallStructure.Seismic.FKvint));
 
-						if (WallStructure.ExternalSoil.Phi - WallStructure.Geometry.SlopeAngle - fthr < 0 && !GlobalVar.TrialWedge)
+						if (WallStructure.ExternalSoil.Phi - WallStructure.Geometry.SlopeAngle - a_hInt < 0 && !GlobalVar.TrialWedge)
 							GlobalVar.TrialWedge = true;
 					}
 				}
@@ -3023,7 +3023,7 @@ namespace AnalysisLibrary
 
 			// Heights are recorded as two-decimal strings, so heights that round alike count as
 			// one. Example: 10.004 and 10.001 both become 10.00.
-			bool tmpTrialDone = false;
+			bool rowAlreadyListed = false;
 			int idx = 0;
 			if (fZoneInternal && !GlobalVar.Gravity)
 			{
@@ -3035,10 +3035,10 @@ namespace AnalysisLibrary
 					{
 						if (WallStructure.Geometry.DesignHt.ToString("F2") == item)
 						{
-							tmpTrialDone = true;
+							rowAlreadyListed = true;
 						}
 					}
-					if (!tmpTrialDone)
+					if (!rowAlreadyListed)
 					{
 						GlobalVar.trialWedge.trialWedge.Add(true);
 						GlobalVar.trialWedge.TWRow.Add(WallStructure.Geometry.DesignHt.ToString("F2"));
@@ -3058,7 +3058,7 @@ namespace AnalysisLibrary
 								{
 									if ((WallStructure.Geometry.Ht - WallStructure.Reinforcing[k].ReinOrigin.Y).ToString("F2") == item)
 									{
-										tmpTrialDone = true;
+										rowAlreadyListed = true;
 										break;
 									}
 								}
@@ -3076,7 +3076,7 @@ namespace AnalysisLibrary
 							}
 						}
 					}
-					if (!tmpTrialDone)
+					if (!rowAlreadyListed)
 					{
 						GlobalVar.trialWedge.trialWedge.Add(true);
 						GlobalVar.trialWedge.TWRow.Add((WallStructure.Geometry.Ht - WallStructure.Reinforcing[idx].ReinOrigin.Y).ToString("F2"));
@@ -3090,10 +3090,10 @@ namespace AnalysisLibrary
 				{
 					if (WallStructure.Geometry.DesignHt.ToString("F2") == item)
 					{
-						tmpTrialDone = true;
+						rowAlreadyListed = true;
 					}
 				}
-				if (!tmpTrialDone)
+				if (!rowAlreadyListed)
 				{
 					GlobalVar.trialWedgeExt.trialWedge.Add(true);
 					GlobalVar.trialWedgeExt.TWRow.Add(WallStructure.Geometry.DesignHt.ToString("F2"));
@@ -3112,10 +3112,10 @@ namespace AnalysisLibrary
 							{
 								if ((WallStructure.Geometry.Ht - WallStructure.Reinforcing[k].ReinOrigin.Y).ToString("F2") == item)
 								{
-									tmpTrialDone = true;
+									rowAlreadyListed = true;
 								}
 							}
-							if (!tmpTrialDone)
+							if (!rowAlreadyListed)
 							{
 								GlobalVar.trialWedgeExt.trialWedge.Add(true);
 								GlobalVar.trialWedgeExt.TWRow.Add((WallStructure.Geometry.Ht - WallStructure.Reinforcing[idx].ReinOrigin.Y).ToString("F2"));
@@ -3128,7 +3128,7 @@ namespace AnalysisLibrary
 				//external potential
 				for (int r = 0; r < WallStructure.WallRows.Count; r++)
 				{
-					tmpTrialDone = false;
+					rowAlreadyListed = false;
 					if (!EQ(WallStructure.Geometry.DesignHt, WallStructure.Geometry.Ht - WallStructure.WallRows[r].BlockOrigin.Y))
 					{
 						idx = r;
@@ -3136,10 +3136,10 @@ namespace AnalysisLibrary
 						{
 							if ((WallStructure.Geometry.Ht - WallStructure.WallRows[r].BlockOrigin.Y).ToString("F2") == item)
 							{
-								tmpTrialDone = true;
+								rowAlreadyListed = true;
 							}
 						}
-						if (!tmpTrialDone)
+						if (!rowAlreadyListed)
 						{
 							GlobalVar.trialWedgeExt.trialWedge.Add(true);
 							GlobalVar.trialWedgeExt.TWRow.Add((WallStructure.Geometry.Ht - WallStructure.WallRows[r].BlockOrigin.Y).ToString("F2"));
@@ -3162,7 +3162,7 @@ namespace AnalysisLibrary
 
 			// Rise of the slope crest above the top of the grade. Example: crest at 14 and grade
 			// top at 10 give 4.
-			double r_e = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;    //Had to redefine since are using more than one earthpressure
+			double slopeRise = WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y;    //Had to redefine since are using more than one earthpressure
 
 			if (FZoneInternal)
 			{
@@ -3201,7 +3201,7 @@ namespace AnalysisLibrary
 				}
 				// alpha set to the case 2 condition
 
-				double alpha = Math.Atan((FLocalHeight * Math.Tan(FFaceAngle) + WallStructure.Geometry.SlopeLength) / (FLocalHeight + r_e));
+				double alpha = Math.Atan((FLocalHeight * Math.Tan(FFaceAngle) + WallStructure.Geometry.SlopeLength) / (FLocalHeight + slopeRise));
 				alpha = (Math.PI / 2.0) - alpha;
 
 				// Determine which type of earth pressure distribution is present
@@ -3367,7 +3367,7 @@ namespace AnalysisLibrary
 					baseWt += row.Density_M * row.Height_M * row.Length;
 				}
 
-				double aveSlope = WallStructure.ExternalEP.FFaceAngle;
+				double faceAngle = WallStructure.ExternalEP.FFaceAngle;
 
 				// add each reinforced backfill block weight
 				foreach (SoilBlock soilBlock in WallStructure.SoilBlocks)
@@ -3382,7 +3382,7 @@ namespace AnalysisLibrary
 						// sin(|face angle| + tilt), becoming a triangle when nothing is left.
 						// Example: bottom 4, height 6 and 10 degrees give 4 - 1.04 = 2.96 and area
 						// 0.5 * (2.96 + 4) * 6 = 20.9.
-						if ((soilBlock.BottomWidth - soilBlock.Height * Math.Sin(Math.Abs(aveSlope) + WallStructure.Geometry.Tilt)) <= 0)
+						if ((soilBlock.BottomWidth - soilBlock.Height * Math.Sin(Math.Abs(faceAngle) + WallStructure.Geometry.Tilt)) <= 0)
 						{
 							sbbtm = 0;
 							sbtop = soilBlock.BottomWidth;
@@ -3391,7 +3391,7 @@ namespace AnalysisLibrary
 						}
 						else
 						{
-							sbbtm = (soilBlock.BottomWidth - soilBlock.Height * Math.Sin(Math.Abs(aveSlope) + WallStructure.Geometry.Tilt));
+							sbbtm = (soilBlock.BottomWidth - soilBlock.Height * Math.Sin(Math.Abs(faceAngle) + WallStructure.Geometry.Tilt));
 							sbtop = soilBlock.BottomWidth;
 							a = 0.5 * (sbbtm + sbtop) * soilBlock.Height;  //calc trapezoid area
 							baseWt += a * soilBlock.Density;
@@ -3406,12 +3406,12 @@ namespace AnalysisLibrary
 			{
 				baseWt = WallStructure.ResultData.Vert[0] + WallStructure.ResultData.Vert[1]; // the second value should probably not be included either
 			}
-			double idxArr = 0.0;
+			double mass = 0.0;
 			// dm exists when deadloads 1 & or 2 have widths or weights larger than left offset boundries
 			switch (idx)
 			{
 				case 1:
-					idxArr = baseWt;
+					mass = baseWt;
 					break;
 				case 2:
 					if (!GlobalVar.Gravity)
@@ -3419,58 +3419,58 @@ namespace AnalysisLibrary
 						// This is the mass of the soil back of the wall that moves with the wall, not the stuff back of the backfill block
 						// The equation omits "L*W2*y" because W2 = 0 for a flat top wall block and the
 						// assumption is that there will be no backfill above the wall top
-						idxArr = (0.5 * WallStructure.GetMechanicalHt() * Math.Tan(WallStructure.Geometry.Batter) * WallStructure.GetMechanicalHt()
+						mass = (0.5 * WallStructure.GetMechanicalHt() * Math.Tan(WallStructure.Geometry.Batter) * WallStructure.GetMechanicalHt()
 							   + (0.5 * WallStructure.GetMechanicalHt() - WallStructure.GetMechanicalHt() * Math.Tan(WallStructure.Geometry.Batter)) * WallStructure.GetMechanicalHt()) * WallStructure.InternalSoil.Gamma;
 					}
 					break;
 				case 3:
 					if (WallStructure.Geometry.SlopeAngle == 0.0)    // retaining structure no current slope (zero slopeoffset)
 					{
-						idxArr = 0.0;
-						return idxArr;
+						mass = 0.0;
+						return mass;
 					}
 					if (WallStructure.Geometry.SlopeLength > WallStructure.GetMechanicalHt() / 2)  // if slopelength is beyond half wall height
 					{
 						//mass of the soil in the block and frictional wedge from face of block to slope breakpoint
 						//backfill block mass is applied at centerline of backfill block so needs cut half out
-						idxArr = 0.5 * WallStructure.InternalSoil.Gamma * Util.Square((WallStructure.GetMechanicalHt() / 2 - WallStructure.WallRows[1].Length)) * Math.Tan(WallStructure.Geometry.SlopeAngle);
+						mass = 0.5 * WallStructure.InternalSoil.Gamma * Util.Square((WallStructure.GetMechanicalHt() / 2 - WallStructure.WallRows[1].Length)) * Math.Tan(WallStructure.Geometry.SlopeAngle);
 					}
 					else
 					{
 						//1/2*gamma.L^2.tan@ + L.tan@(H/2-L).gamma_e  //mass of side of block plus wedge by back slope
-						idxArr = 0.5 * WallStructure.ExternalSoil.Gamma * Util.Square(WallStructure.Geometry.SlopeLength) * Math.Tan(WallStructure.Geometry.SlopeAngle) + WallStructure.Geometry.SlopeLength * Math.Tan(WallStructure.Geometry.SlopeAngle) * (WallStructure.GetMechanicalHt() / 2 - WallStructure.Geometry.SlopeLength) * WallStructure.ExternalSoil.Gamma;
+						mass = 0.5 * WallStructure.ExternalSoil.Gamma * Util.Square(WallStructure.Geometry.SlopeLength) * Math.Tan(WallStructure.Geometry.SlopeAngle) + WallStructure.Geometry.SlopeLength * Math.Tan(WallStructure.Geometry.SlopeAngle) * (WallStructure.GetMechanicalHt() / 2 - WallStructure.Geometry.SlopeLength) * WallStructure.ExternalSoil.Gamma;
 					}
 					break;
 				case 4:
 					if (WallStructure.Geometry.DeadOffset > WallStructure.GetMechanicalHt() / 2 || WallStructure.Geometry.DeadLoad == 0.0)
-						idxArr = 0.0;
+						mass = 0.0;
 					else if (WallStructure.Geometry.DeadOffset < WallStructure.GetMechanicalHt() / 2 && WallStructure.Geometry.DeadWidth > WallStructure.GetMechanicalHt() / 2)
-						idxArr = WallStructure.Geometry.DeadLoad * (WallStructure.GetMechanicalHt() / 2 - WallStructure.Geometry.DeadOffset);
+						mass = WallStructure.Geometry.DeadLoad * (WallStructure.GetMechanicalHt() / 2 - WallStructure.Geometry.DeadOffset);
 					else if (WallStructure.Geometry.DeadOffset < WallStructure.GetMechanicalHt() / 2 && WallStructure.Geometry.DeadWidth < WallStructure.GetMechanicalHt() / 2)
 					{
 						// the first bracket is true and the second bracket is false
 						if (WallStructure.Geometry.DeadLoad * (WallStructure.Geometry.DeadWidth - WallStructure.Geometry.DeadOffset) < 0)
-							idxArr = 0.0;
+							mass = 0.0;
 						else
-							idxArr = WallStructure.Geometry.DeadLoad * (WallStructure.Geometry.DeadWidth - WallStructure.Geometry.DeadOffset);
+							mass = WallStructure.Geometry.DeadLoad * (WallStructure.Geometry.DeadWidth - WallStructure.Geometry.DeadOffset);
 					}
 					break;
 				case 5:
 					if (WallStructure.Geometry.Dead2Offset > WallStructure.GetMechanicalHt() / 2 || WallStructure.Geometry.DeadLoad2 == 0.0)
-						idxArr = 0.0;
+						mass = 0.0;
 					else if (WallStructure.Geometry.Dead2Offset < WallStructure.GetMechanicalHt() / 2 && WallStructure.Geometry.Dead2Width > WallStructure.GetMechanicalHt() / 2)
-						idxArr = WallStructure.Geometry.DeadLoad2 * (WallStructure.GetMechanicalHt() / 2 - WallStructure.Geometry.Dead2Offset);
+						mass = WallStructure.Geometry.DeadLoad2 * (WallStructure.GetMechanicalHt() / 2 - WallStructure.Geometry.Dead2Offset);
 					else if (WallStructure.Geometry.Dead2Offset < WallStructure.GetMechanicalHt() / 2 && WallStructure.Geometry.Dead2Width < WallStructure.GetMechanicalHt() / 2)
 					{
 						// the first bracket is true and the second bracket is false
 						if (WallStructure.Geometry.DeadLoad2 * (WallStructure.Geometry.Dead2Width - WallStructure.Geometry.Dead2Offset) < 0)
-							idxArr = 0.0;
+							mass = 0.0;
 						else
-							idxArr = WallStructure.Geometry.DeadLoad2 * (WallStructure.Geometry.Dead2Width - WallStructure.Geometry.Dead2Offset);
+							mass = WallStructure.Geometry.DeadLoad2 * (WallStructure.Geometry.Dead2Width - WallStructure.Geometry.Dead2Offset);
 					}
 					break;
 			}
-			return idxArr;
+			return mass;
 
 		}
 
