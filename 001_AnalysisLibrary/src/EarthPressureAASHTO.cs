@@ -81,7 +81,7 @@ namespace AnalysisLibrary
         public override double CalcKa()
         {
             double ka = 0.0;
-            double delt = Math.PI / 2 + FFaceAngle;
+            double backFaceAngle = Math.PI / 2 + FFaceAngle;
             if (GlobalVar.Gravity == false)
             {
                 if (GlobalVar.Preferences.UseEquivalentSlope == true)
@@ -90,16 +90,16 @@ namespace AnalysisLibrary
                     // vertical back.
                     if (WallStructure.Geometry.Batter < Util.Radians(10.00))
                     {
-                        delt = Math.PI / 2;
+                        backFaceAngle = Math.PI / 2;
                     }
                     else
                     {
-                        delt = Math.PI / 2 + FFaceAngle;
+                        backFaceAngle = Math.PI / 2 + FFaceAngle;
                     }
                 }
                 else
                 {
-                    delt = Math.PI / 2 + FFaceAngle;
+                    backFaceAngle = Math.PI / 2 + FFaceAngle;
                 }
             }
             // Non-gravity cases not caught by the branches below leave bet at 0.
@@ -130,8 +130,8 @@ namespace AnalysisLibrary
                     // The actual slope is used only when the slope ends farther out than twice the
                     // wall height plus the block depth; otherwise the equivalent slope applies.
                     // Example: Ht 10 and block depth 1 put the limit at 21.
-                    double xt = 2 * this.WallStructure.Geometry.Ht + Routines.Routines.GetBlockDepth();
-                    if (this.WallStructure.GeoPts.SlopeOff.X > xt)
+                    double slopeLimitX = 2 * this.WallStructure.Geometry.Ht + Routines.Routines.GetBlockDepth();
+                    if (this.WallStructure.GeoPts.SlopeOff.X > slopeLimitX)
                     {
                         bet = WallStructure.Geometry.SlopeAngle;
                     }
@@ -141,13 +141,13 @@ namespace AnalysisLibrary
                     }
                 }
             }
-            // Coulomb active coefficient in the AASHTO form, with delt the back-face angle from
-            // horizontal, bet the backslope and FDelta the wall friction. Example: delt 90°,
+            // Coulomb active coefficient in the AASHTO form, with backFaceAngle the back-face angle from
+            // horizontal, bet the backslope and FDelta the wall friction. Example: backFaceAngle 90°,
             // FDelta 0, bet 0 and FPhi 30° give fu 0.75, pu 1 and qu (1 + 0.5)² = 2.25, so ka =
             // 0.333.
-            double fuAASHTO = Util.Square(Math.Sin(delt + FPhi));
-            double puAASHTO = Util.Square(Math.Sin(delt)) * Math.Sin(delt - FDelta);
-            double quAASHTO = Util.Square(1 + Math.Sqrt((Math.Sin(FPhi + FDelta) * Math.Sin(FPhi - bet)) / (Math.Sin(delt - FDelta) * Math.Sin(delt + bet))));
+            double fuAASHTO = Util.Square(Math.Sin(backFaceAngle + FPhi));
+            double puAASHTO = Util.Square(Math.Sin(backFaceAngle)) * Math.Sin(backFaceAngle - FDelta);
+            double quAASHTO = Util.Square(1 + Math.Sqrt((Math.Sin(FPhi + FDelta) * Math.Sin(FPhi - bet)) / (Math.Sin(backFaceAngle - FDelta) * Math.Sin(backFaceAngle + bet))));
             try
             {
                 ka = fuAASHTO / (puAASHTO * quAASHTO);
@@ -410,7 +410,7 @@ namespace AnalysisLibrary
         /// </summary>
         public override void CalcPaTrialWedge(WallStructure wallStructure)
         {
-            double intr = 0;
+            double intercept = 0;
             wallStructure.InternalEP.InternalDepth = wallStructure.Geometry.DesignHt;
             if (wallStructure.Geometry.Water == true)
             {
@@ -443,7 +443,7 @@ namespace AnalysisLibrary
                 {
                     if (GlobalVar.Preferences.FullDepthTMax == false)
                     {
-                        intr = FindSlopeIntercept(wallStructure, wallStructure.InternalEP.FRho, true).X;
+                        intercept = FindSlopeIntercept(wallStructure, wallStructure.InternalEP.FRho, true).X;
                         rein_Ka = wallStructure.InternalEP.FKa;
                     }
                 }
@@ -476,7 +476,7 @@ namespace AnalysisLibrary
                 }
                 else
                 {
-                    FPqLL_rein = GetLiveLoad(wallStructure, intr, wallStructure.InternalEP.FKa);
+                    FPqLL_rein = GetLiveLoad(wallStructure, intercept, wallStructure.InternalEP.FKa);
                 }
 
                 FPqLL2 = GetLiveLoad2(wallStructure, GlobalVar.global_lf_p, rein_Ka);
@@ -486,7 +486,7 @@ namespace AnalysisLibrary
                 }
                 else
                 {
-                    FPqLL2_rein = GetLiveLoad2(wallStructure, intr, wallStructure.InternalEP.FKa);
+                    FPqLL2_rein = GetLiveLoad2(wallStructure, intercept, wallStructure.InternalEP.FKa);
                 }
 
                 FPqDL = GetDeadLoad(wallStructure, rein_Ka, GlobalVar.global_rho, true);
@@ -535,15 +535,15 @@ namespace AnalysisLibrary
         {
             this.Section = section;
             this.WallStructure = wallStructure;
-            Pressure[] pr;
-            double beta;
+            Pressure[] pressures;
+            double trialAngle;
             int i;
-            int max;
-            double max_pr;
-            double y2;
-            double delt;
+            int lastIdx;
+            double maxPressure;
+            double backHeight;
+            double backFaceAngle;
             double slope;
-            TrialWedge obj = null;
+            TrialWedge trialWedge = null;
             if (FZoneInternal == false)
             {
                 bool found = false;
@@ -698,46 +698,46 @@ namespace AnalysisLibrary
                 // vertical; otherwise the geometry's Alpha is used.
                 if ((((int)section.DesignMethod) & 510) > 0)
                 {
-                    delt = Math.PI / 2;
+                    backFaceAngle = Math.PI / 2;
                 }
                 else
                 {
-                    delt = wallStructure.Geometry.Alpha;
+                    backFaceAngle = wallStructure.Geometry.Alpha;
                 }
             }
             else
             {
-                delt = Math.PI / 2 + FFaceAngle;
+                backFaceAngle = Math.PI / 2 + FFaceAngle;
                 // This check runs before any trials, so an invalid face angle stops the search.
-                if (checkConditions(delt, FDelta) == true)
+                if (checkConditions(backFaceAngle, FDelta) == true)
                 {
                     throw new Exception("Wall face angle cannot exceed the delta angle" + Environment.NewLine + "Increase than angle or Reduce the friction angle of the soil.");
                 }
             }
-            double lbound = Util.Radians(1.00);
-            // The first trial angle sits one degree inside the limit set by delt.
-            beta = Math.PI - delt - Util.Radians(1.0);
+            double step = Util.Radians(1.00);
+            // The first trial angle sits one degree inside the limit set by backFaceAngle.
+            trialAngle = Math.PI - backFaceAngle - Util.Radians(1.0);
             if (GlobalVar.Gravity == true)
             {
                 if (section.VertInterface == true)
                 {
-                    y2 = this.GetBackHeight(wallStructure);
+                    backHeight = this.GetBackHeight(wallStructure);
                 }
                 else
                 {
-                    y2 = wallStructure.Geometry.DesignHt;
+                    backHeight = wallStructure.Geometry.DesignHt;
                 }
             }
             else
             {
-                y2 = this.GetBackHeight(wallStructure);
+                backHeight = this.GetBackHeight(wallStructure);
             }
             // The back height is stored as DesignHtExt before the trials run.
-            wallStructure.Geometry.DesignHtExt = y2;
-            // Example: y2 10, SlopeOff.Y − GradeTop.Y of 2, a vertical face and SlopeLength 12
+            wallStructure.Geometry.DesignHtExt = backHeight;
+            // Example: backHeight 10, SlopeOff.Y − GradeTop.Y of 2, a vertical face and SlopeLength 12
             // give atan(12/12) = 45°.
-            slope = Math.Atan((y2 + wallStructure.GeoPts.SlopeOff.Y - wallStructure.GeoPts.GradeTop.Y) /
-                ((y2 * Math.Tan(FFaceAngle)) + wallStructure.Geometry.SlopeLength));
+            slope = Math.Atan((backHeight + wallStructure.GeoPts.SlopeOff.Y - wallStructure.GeoPts.GradeTop.Y) /
+                ((backHeight * Math.Tan(FFaceAngle)) + wallStructure.Geometry.SlopeLength));
             // A vertical interface, or any angle past 90°, is held at 89°.
             if (this.Section.VertInterface == true)
             {
@@ -751,129 +751,129 @@ namespace AnalysisLibrary
             // Trial angles start below 180° and drop one degree per pass, so 200 slots cover every
             // trial. Elements are written without construction, which requires Pressure to be a
             // value type.
-            pr = new Pressure[200];
-            obj = null;
-            // Trials fall on whole degrees. Example: delt 90° gives a first trial at 89°; with
+            pressures = new Pressure[200];
+            trialWedge = null;
+            // Trials fall on whole degrees. Example: backFaceAngle 90° gives a first trial at 89°; with
             // FPhi 30° the loop tries 89° down to 31°, which is 59 wedges.
-            beta = Util.Radians(Math.Round(Util.Degrees(beta), 0));
+            trialAngle = Util.Radians(Math.Round(Util.Degrees(trialAngle), 0));
             // Each pass makes the failure plane one degree flatter, and the search stops once the
             // plane is no steeper than the friction angle.
-            while (beta > FPhi)
+            while (trialAngle > FPhi)
             {
-                FindSlopeIntercept(wallStructure, beta, FZoneInternal);
+                FindSlopeIntercept(wallStructure, trialAngle, FZoneInternal);
                 if (this.FZoneInternal == true)
                 {
-                    obj = new TrialWedge(this, Section, wallStructure.GeoPts.BottomBack, beta, i, false, GlobalVar.Gravity);
+                    trialWedge = new TrialWedge(this, Section, wallStructure.GeoPts.BottomBack, trialAngle, i, false, GlobalVar.Gravity);
                 }
                 else if (GlobalVar.Gravity == true)
                 {
-                    obj = new TrialWedge(this, Section, wallStructure.GeoPts.BottomBack, beta, i, true, GlobalVar.Gravity);
+                    trialWedge = new TrialWedge(this, Section, wallStructure.GeoPts.BottomBack, trialAngle, i, true, GlobalVar.Gravity);
                 }
                 else
                 {
-                    obj = new TrialWedge(this, Section, wallStructure.GeoPts.CalcReinEndBottom, beta, i, true, GlobalVar.Gravity);
+                    trialWedge = new TrialWedge(this, Section, wallStructure.GeoPts.CalcReinEndBottom, trialAngle, i, true, GlobalVar.Gravity);
                 }
-                if (obj == null)
+                if (trialWedge == null)
                 {
-                    beta = beta - lbound;
+                    trialAngle = trialAngle - step;
                 }
                 else
                 {
-                    Wedge.Add(obj);
-                    pr[i].lngth = 0.0;
-                    pr[i].upper = beta;
+                    Wedge.Add(trialWedge);
+                    pressures[i].lngth = 0.0;
+                    pressures[i].upper = trialAngle;
                     // These fields are read straight after the wedge is built from this instance,
                     // so they hold that trial's results.
-                    pr[i].ka = FKa;
-                    pr[i].kae = FKae;
-                    pr[i].pa = FPa;
-                    pr[i].pae = FPae;
-                    pr[i].pas = FPqLL;
-                    pr[i].pas2 = FPqLL2;
-                    pr[i].pasUniform = FPaSUniform;
-                    pr[i].pasd = FPqDL;
-                    pr[i].pasd2 = FPqDL2;
-                    pr[i].pac = FPaC;
+                    pressures[i].ka = FKa;
+                    pressures[i].kae = FKae;
+                    pressures[i].pa = FPa;
+                    pressures[i].pae = FPae;
+                    pressures[i].pas = FPqLL;
+                    pressures[i].pas2 = FPqLL2;
+                    pressures[i].pasUniform = FPaSUniform;
+                    pressures[i].pasd = FPqDL;
+                    pressures[i].pasd2 = FPqDL2;
+                    pressures[i].pac = FPaC;
                     if (FPaC < 0)
                     {
-                        pr[i].pac = 0;
+                        pressures[i].pac = 0;
                     }
                     // The total leaves out cohesion and is floored at zero, so a trial never ranks
                     // below the 0 that the search starts from.
-                    pr[i].total = FPa + FPqLL + FPqLL2 + FPaSUniform + FPqDL + FPqDL2;
-                    if (pr[i].total < 0)
+                    pressures[i].total = FPa + FPqLL + FPqLL2 + FPaSUniform + FPqDL + FPqDL2;
+                    if (pressures[i].total < 0)
                     {
-                        pr[i].total = 0;
+                        pressures[i].total = 0;
                     }
                     if (wallStructure.Seismic.SeismicOn == true)
                     {
-                        pr[i].totalSeismic = FPae + FPqLL + FPqLL2 + FPaSUniform + FPqDL + FPqDL2;
-                        if (pr[i].totalSeismic < 0)
+                        pressures[i].totalSeismic = FPae + FPqLL + FPqLL2 + FPaSUniform + FPqDL + FPqDL2;
+                        if (pressures[i].totalSeismic < 0)
                         {
-                            pr[i].totalSeismic = 0;
+                            pressures[i].totalSeismic = 0;
                         }
                     }
-                    if (beta > 0.001)
+                    if (trialAngle > 0.001)
                     {
-                        pr[i].angle = beta;
+                        pressures[i].angle = trialAngle;
                     }
                     else
                     {
-                        pr[i].angle = 0;
+                        pressures[i].angle = 0;
                     }
-                    beta = beta - lbound;
+                    trialAngle = trialAngle - step;
                     i = i + 1;
                 }
             }
-            max = i - 1;
-            max_pr = 0.0;
-            // If no trial is selected, FRho keeps the last beta, which is the first angle at or
+            lastIdx = i - 1;
+            maxPressure = 0.0;
+            // If no trial is selected, FRho keeps the last trialAngle, which is the first angle at or
             // below FPhi.
-            FRho = beta;
-            for (i = 1; i <= max; i++)
+            FRho = trialAngle;
+            for (i = 1; i <= lastIdx; i++)
             {
                 //get max load
-                if (pr[i].total >= max_pr)
+                if (pressures[i].total >= maxPressure)
                 {
-                    max_pr = pr[i].total;
-                    FPa = pr[i].pa;
+                    maxPressure = pressures[i].total;
+                    FPa = pressures[i].pa;
                     DepthExternal = this.FLocalHeight;
 
-                    Boussinesq bs = new Boussinesq(this, this.Section, FZoneInternal, GlobalVar.Gravity);
+                    Boussinesq boussinesq = new Boussinesq(this, this.Section, FZoneInternal, GlobalVar.Gravity);
                     // When a live load is flagged for Boussinesq, its thrust comes from the
                     // Boussinesq routine instead of from the wedge.
                     if (wallStructure.Geometry.LiveLoadBoussinesq == false)
                     {
-                        FPqLL = pr[i].pas;
+                        FPqLL = pressures[i].pas;
                     }
                     else if (wallStructure.Geometry.LiveLoadBoussinesq == true)
                     {
-                        bs.CalcBoussinesqLL1();
+                        boussinesq.CalcBoussinesqLL1();
                     }
                     if (wallStructure.Geometry.LiveLoad2Boussinesq == false)
                     {
-                        FPqLL2 = pr[i].pas2;
+                        FPqLL2 = pressures[i].pas2;
                     }
                     else if (wallStructure.Geometry.LiveLoad2Boussinesq == true)
                     {
-                        bs.CalcBoussinesqLL2();
+                        boussinesq.CalcBoussinesqLL2();
                     }
-                    FPaSUniform = pr[i].pasUniform;
-                    FPqDL = pr[i].pasd;
-                    FPqDL2 = pr[i].pasd2;
-                    FPaC = pr[i].pac;
-                    FRho = pr[i].angle;
+                    FPaSUniform = pressures[i].pasUniform;
+                    FPqDL = pressures[i].pasd;
+                    FPqDL2 = pressures[i].pasd2;
+                    FPaC = pressures[i].pac;
+                    FRho = pressures[i].angle;
                     if (wallStructure.Seismic.SeismicOn == true)
                     {
                         FRho_S = FRho;
                     }
-                    FKa = pr[i].ka;
-                    FPaT = pr[i].total;
+                    FKa = pressures[i].ka;
+                    FPaT = pressures[i].total;
                     if (wallStructure.Seismic.SeismicOn == true)
                     {
-                        FKae = pr[i].kae;
-                        FPae = pr[i].pae;
-                        FPaTSeismic = pr[i].totalSeismic;
+                        FKae = pressures[i].kae;
+                        FPae = pressures[i].pae;
+                        FPaTSeismic = pressures[i].totalSeismic;
                     }
                 }
             }
