@@ -65,7 +65,7 @@ namespace AnalysisLibrary
 
 			// Print header
 			PrintHeader(writer, wallStructureRef.WallRows.Count);
-			double ly = 0;
+			double momentY = 0;
 
 			for (int i =0; i <= count; i++)
 			{
@@ -107,7 +107,7 @@ namespace AnalysisLibrary
 				yArm = wallStructureRef.Geometry.Ht - wallStructureRef.WallRows[iBaseRow].BlockOrigin.Y - currentDepth;
 				// Trapezoid slice: average of two pressures times the step, times its lever arm,
 				// adds to the moment about the base.
-				ly += yArm * (lastPs + currentPs) / 2 * increment;
+				momentY += yArm * (lastPs + currentPs) / 2 * increment;
 
 				PsItems.Add(new PsList($"Row {wallStructureRef.WallRows.Count.ToString()}", currentDepth, currentPs, xArm, yArm));
 				Ep.FPqLL += (lastPs + currentPs) / 2 * increment; 
@@ -116,10 +116,10 @@ namespace AnalysisLibrary
 			}
 			// Slot 10 of the result arrays holds the first live load's moment and arm; slot 25
 			// holds the second's.
-			wallStructureRef.ResultData.MomY[10] = ly;
+			wallStructureRef.ResultData.MomY[10] = momentY;
 			// The arm is moment over force; zero force gives a zero arm instead of a division by
 			// zero.
-			wallStructureRef.ResultData.LenY[10] = Ep.FPqLL > 0 ? ly / Ep.FPqLL : 0;
+			wallStructureRef.ResultData.LenY[10] = Ep.FPqLL > 0 ? momentY / Ep.FPqLL : 0;
 
 			PrintMoments(writer, wallStructureRef.ResultData.MomY[10], wallStructureRef.ResultData.LenY[10]);
 
@@ -145,7 +145,7 @@ namespace AnalysisLibrary
 			{
 				// Print header
 				PrintHeader(writer, wallStructureRef.WallRows.Count);
-				double mmy = 0;
+				double momentY = 0;
 
 				for (int i = 0; i <= count; i++)
 				{
@@ -184,7 +184,7 @@ namespace AnalysisLibrary
 
 					int iBaseRow = Routines.Routines.GetBaseIndex(wallStructureRef);
 					yArm = wallStructureRef.Geometry.Ht - wallStructureRef.WallRows[iBaseRow].BlockOrigin.Y - currentDepth;
-					mmy += yArm * (lastPs + currentPs) / 2 * increment;
+					momentY += yArm * (lastPs + currentPs) / 2 * increment;
 
 					PsItems2.Add(new PsList($"Row {wallStructureRef.WallRows.Count.ToString()}", currentDepth, currentPs, xArm, yArm));
 					Ep.FPqLL2 += (lastPs + currentPs) / 2 * increment;
@@ -192,8 +192,8 @@ namespace AnalysisLibrary
 					PrintBody(writer, i, currentDepth, X1, X2, theta1, theta2, beta, alpha, currentPs, Ep.FPqLL2);
 				}
 
-				wallStructureRef.ResultData.MomY[25] = mmy;
-				wallStructureRef.ResultData.LenY[25] = Ep.FPqLL2 > 0 ? mmy / Ep.FPqLL2 : 0;
+				wallStructureRef.ResultData.MomY[25] = momentY;
+				wallStructureRef.ResultData.LenY[25] = Ep.FPqLL2 > 0 ? momentY / Ep.FPqLL2 : 0;
 
 				PrintMoments(writer, wallStructureRef.ResultData.MomY[25], wallStructureRef.ResultData.LenY[25]);
 			} catch (Exception)

@@ -75,40 +75,40 @@ namespace AnalysisLibrary
 
         public override double CalcKa()
         {
-            double Ka = 0;
+            double ka = 0;
             // Angles go to Math.Cos and Math.Sin unconverted, so FPhi and Batter must be in
             // radians. For example, FPhi 0.524 with batter 0 gives cos² = 0.75 over (1 + 0.5)² =
-            // 2.25, so Ka is about 0.333.
-            double num1 = Math.Pow(Math.Cos(FPhi + WallStructure.Geometry.Batter), 2);
-            double denom1 = Math.Pow(Math.Cos(WallStructure.Geometry.Batter), 3) * Math.Pow(1 + Math.Sin(FPhi) / Math.Cos(WallStructure.Geometry.Batter), 2);
+            // 2.25, so ka is about 0.333.
+            double numerator = Math.Pow(Math.Cos(FPhi + WallStructure.Geometry.Batter), 2);
+            double denominator = Math.Pow(Math.Cos(WallStructure.Geometry.Batter), 3) * Math.Pow(1 + Math.Sin(FPhi) / Math.Cos(WallStructure.Geometry.Batter), 2);
             try
             {
-                Ka = num1 / denom1;
+                ka = numerator / denominator;
             }
             catch
             {
             }
-            // Ka is never negative here, since both parts of the formula are squares and the cube
+            // ka is never negative here, since both parts of the formula are squares and the cube
             // of a cosine stays positive for batters under 90 degrees, so this only catches zero.
             // Zero arises when FPhi plus batter makes the numerator vanish, and because double
-            // division does not throw, the try block never leaves Ka at its starting zero.
-            if (Ka <= 0) //This fixes infinity case when there is no backslope and no soil, ie, SIP wall case
-                Ka = 1e-03f;
-            return Ka;
+            // division does not throw, the try block never leaves ka at its starting zero.
+            if (ka <= 0) //This fixes infinity case when there is no backslope and no soil, ie, SIP wall case
+                ka = 1e-03f;
+            return ka;
         }
         internal double CalcKavh()
         {
             // This is the Rankine form with no batter term, so 0.524 rad gives 0.5 / 1.5, about
             // 0.333.
-            double Kavh = (1 - Math.Sin(FPhi)) / (1 + Math.Sin(FPhi));
-            return Kavh;
+            double kavh = (1 - Math.Sin(FPhi)) / (1 + Math.Sin(FPhi));
+            return kavh;
         }
         internal double CalcKabh()
         {
             // This differs from CalcKa only in dividing sin(FPhi) by cos³ of the batter instead of
             // cos, so the two agree when batter is zero.
-            double Kabh = Math.Pow(Math.Cos(FPhi + WallStructure.Geometry.Batter), 2) / (Math.Pow(Math.Cos(WallStructure.Geometry.Batter), 3) * Math.Pow(1 + Math.Sin(FPhi) / Math.Pow(Math.Cos(WallStructure.Geometry.Batter), 3), 2));
-            return Kabh;
+            double kabh = Math.Pow(Math.Cos(FPhi + WallStructure.Geometry.Batter), 2) / (Math.Pow(Math.Cos(WallStructure.Geometry.Batter), 3) * Math.Pow(1 + Math.Sin(FPhi) / Math.Pow(Math.Cos(WallStructure.Geometry.Batter), 3), 2));
+            return kabh;
         }
     }
 }
