@@ -257,8 +257,8 @@ namespace AnalysisLibrary
                 CutWidth = items.GetValue("Width", 0.0);
                 // The label type is saved as its enum name and parsed back here. A name that does
                 // not match a BlockLabelType member makes Enum.Parse throw.
-                string scode = items.GetEnumValue("LabelType", BlockLabelType.Normal.ToString());
-                LabelType = (BlockLabelType)Enum.Parse(typeof(BlockLabelType), scode);
+                string labelTypeName = items.GetEnumValue("LabelType", BlockLabelType.Normal.ToString());
+                LabelType = (BlockLabelType)Enum.Parse(typeof(BlockLabelType), labelTypeName);
                 ColumnIndex = items.GetValue("ColumnIndex", -1);
                 BlockIndex = items.GetValue("BlockIndex", -1);
                 StackCode = items.GetValue("StackCode", "") ?? "";

@@ -145,10 +145,10 @@ namespace AnalysisLibrary
         {
             if (items != null)
             {
-                string tstr = items.GetEnumValue("LabelType", "Normal");
+                string labelTypeName = items.GetEnumValue("LabelType", "Normal");
                 // Enum.Parse throws on a stored name that is not a BlockLabelType member. A
                 // missing key yields "Normal".
-                LabelType = (BlockLabelType)Enum.Parse(typeof(BlockLabelType), tstr);
+                LabelType = (BlockLabelType)Enum.Parse(typeof(BlockLabelType), labelTypeName);
                 LabelText = items.GetValue("LabelText", "") ?? "";
                 DrawingName = items.GetValue("DrawingName", "") ?? "";
                 LayerName = items.GetValue("LayerName", "") ?? "";

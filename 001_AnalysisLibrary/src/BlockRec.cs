@@ -550,11 +550,11 @@ namespace AnalysisLibrary
                 Color = items.GetValue("Color", "black");
                 // Labels are stored as "label_0" up to "label_{n-1}", with the count under
                 // "labelCount" as Int16. The loop appends to the list and does not clear it first.
-                Int16 lcount = items.GetValue("labelCount", (short)0);
-                for (int i = 0; i < lcount; i++)
+                Int16 labelCount = items.GetValue("labelCount", (short)0);
+                for (int i = 0; i < labelCount; i++)
                 {
-                    string lb = "label_" + i.ToString();
-                    LabelOption lo = new LabelOption(items.GetObjectItems(lb));
+                    string labelKey = "label_" + i.ToString();
+                    LabelOption lo = new LabelOption(items.GetObjectItems(labelKey));
                     LabelOptions.Add(lo);
                 }
                 // A file without a revision date gets the date on which it is loaded.
@@ -702,9 +702,8 @@ namespace AnalysisLibrary
             int i = 0;
             foreach (LabelOption lo in LabelOptions)
             {
-                string lb = "";
-                lb = "label_" + i.ToString() ;
-                lo.SaveObjectData(items.AddObject(lb));
+                string labelKey = "label_" + i.ToString() ;
+                lo.SaveObjectData(items.AddObject(labelKey));
                 ++i;
             }
             items.AddValue("RevisionDate", RevisionDate);

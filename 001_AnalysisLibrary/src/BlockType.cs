@@ -95,10 +95,10 @@ namespace AnalysisLibrary
 				this.Vendor = items.GetValue("_vendor", "");
 				this.BlockVendorKey = items.GetValue("_BlockVendorKey", "");
 
-				string getStackMethod = items.GetEnumValue("StackMethod", "None");
+				string stackMethodName = items.GetEnumValue("StackMethod", "None");
 				// Enum.Parse throws when the stored text names no TStackMethod member, so a record
 				// saved with an unknown method cannot be loaded.
-				this.StackMethod = (TStackMethod)Enum.Parse(typeof(TStackMethod), getStackMethod);
+				this.StackMethod = (TStackMethod)Enum.Parse(typeof(TStackMethod), stackMethodName);
 
 				// Only a None stack method reads the saved StackCode flag; any other method forces
 				// it true, as the constructors do.
