@@ -30,7 +30,7 @@ namespace AnalysisLibrary
                     // The eccentricity is divided by the base row length plus the front and rear
                     // leveling pad widths. For example, a 5.0 row with 0.5 front and 0.5 rear
                     // gives 6.0, so an eccentricity of 0.9 becomes a ratio of 0.15.
-                    double lpArea = WallStructure.WallRows[basei].Length + WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear;
+                    double padLength = WallStructure.WallRows[basei].Length + WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear;
 
                     // Factored Eccentricities
                     WallStructure.OFoS.EccLRFD_S1aF = CalcEcc(data.SumMomReCLRFD_S1a, data.SumMomDrCLRFD_S1a, data.SumVFndnLRFD_S1AEcc);
@@ -38,9 +38,9 @@ namespace AnalysisLibrary
                     WallStructure.OFoS.EccLRFD_ServiceF = CalcEcc(data.SumMomReCLRFD_Service, data.SumMomDrCLRFD_Service, data.SumVFndnLRFD_Service);
 
                     // Calc Eccentricities
-                    WallStructure.OFoS.Eccentricity_S1aF = WallStructure.OFoS.EccLRFD_S1aF / lpArea;
-                    WallStructure.OFoS.Eccentricity_S1bF = WallStructure.OFoS.EccLRFD_S1bF / lpArea;
-                    WallStructure.OFoS.Eccentricity_ServiceF = WallStructure.OFoS.EccLRFD_ServiceF / lpArea;
+                    WallStructure.OFoS.Eccentricity_S1aF = WallStructure.OFoS.EccLRFD_S1aF / padLength;
+                    WallStructure.OFoS.Eccentricity_S1bF = WallStructure.OFoS.EccLRFD_S1bF / padLength;
+                    WallStructure.OFoS.Eccentricity_ServiceF = WallStructure.OFoS.EccLRFD_ServiceF / padLength;
 
                     // Seismic Eccentricities
                     if (WallStructure.Seismic.SeismicOn)
@@ -53,9 +53,9 @@ namespace AnalysisLibrary
                             WallStructure.seisOFoS.EccLRFD_S1aF = CalcEcc(data.SumMomReCSLRFD_S1a, data.SumMomDrCSLRFD_S1a, data.SumVsFndnLRFD_S1aSldg);
                             WallStructure.seisOFoS.EccLRFD_S1bF = CalcEcc(data.SumMomReCSLRFD_S1b, data.SumMomDrCSLRFD_S1b, data.SumVsFndnLRFD_S1b);
                             WallStructure.seisOFoS.EccLRFD_Service = CalcEcc(data.SumMomReCSLRFD_Service, data.SumMomDrCSLRFD_Service, data.SumVsFndnLRFD_Service);
-                            WallStructure.seisOFoS.Eccentricity_S1aF = WallStructure.seisOFoS.EccLRFD_S1aF / lpArea;
-                            WallStructure.seisOFoS.Eccentricity_S1bF = WallStructure.seisOFoS.EccLRFD_S1bF / lpArea;
-                            WallStructure.seisOFoS.Eccentricity_ServiceF = WallStructure.seisOFoS.EccLRFD_Service / lpArea;
+                            WallStructure.seisOFoS.Eccentricity_S1aF = WallStructure.seisOFoS.EccLRFD_S1aF / padLength;
+                            WallStructure.seisOFoS.Eccentricity_S1bF = WallStructure.seisOFoS.EccLRFD_S1bF / padLength;
+                            WallStructure.seisOFoS.Eccentricity_ServiceF = WallStructure.seisOFoS.EccLRFD_Service / padLength;
                             // The active and inertial seismic cases add the resisting and driving
                             // moments and take the absolute value of the quotient. This means the
                             // sign of the result is never negative here. These cases also divide
@@ -538,22 +538,22 @@ namespace AnalysisLibrary
 
                 // Eccentricity for Seismic Bearing
                 double effectiveWidth = 0.0;
-                double effectiveBackEmbedment = 0.0;
-                double effectiveBackEmbedmentP = 0.0;
-                double effectiveBackEmbedmentPa = 0.0;
+                double effectiveLength = 0.0;
+                double effectiveLengthPae = 0.0;
+                double effectiveLengthPir = 0.0;
 
                 // The effective length is the last row length minus twice the eccentricity, and
                 // only when the eccentricity is positive. For example, a 5.0 row with 0.4 gives
                 // 4.2. A zero or negative eccentricity leaves the full length.
-                effectiveBackEmbedmentP = WallStructure.seisOFoS.EccLRFD_Pae_S1b > 0 ? (WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length - 2.0 * WallStructure.seisOFoS.EccLRFD_Pae_S1b) : WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length;
-                effectiveBackEmbedmentPa = WallStructure.seisOFoS.EccLRFD_Pir_S1b > 0 ? (WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length - 2.0 * WallStructure.seisOFoS.EccLRFD_Pir_S1b) : WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length;
+                effectiveLengthPae = WallStructure.seisOFoS.EccLRFD_Pae_S1b > 0 ? (WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length - 2.0 * WallStructure.seisOFoS.EccLRFD_Pae_S1b) : WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length;
+                effectiveLengthPir = WallStructure.seisOFoS.EccLRFD_Pir_S1b > 0 ? (WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length - 2.0 * WallStructure.seisOFoS.EccLRFD_Pir_S1b) : WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length;
 
                 // The smaller of the active and inertial effective lengths governs. The water
                 // correction is then computed again for that length, which replaces the earlier
                 // values in the results data.
-                effectiveBackEmbedment = Math.Min(effectiveBackEmbedmentP, effectiveBackEmbedmentPa);
+                effectiveLength = Math.Min(effectiveLengthPae, effectiveLengthPir);
 
-                WaterCorrectionFactor(depthEmbedment, effectiveBackEmbedment);
+                WaterCorrectionFactor(depthEmbedment, effectiveLength);
 
                 // Seismic Internal Sliding
                 effectiveWidth = WallStructure.seisOFoS.EccLRFD_S1b > 0 ? (WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length + WallStructure.Geometry.LpThickness - 2.0 * WallStructure.seisOFoS.EccLRFD_S1b) : WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length;
@@ -564,13 +564,13 @@ namespace AnalysisLibrary
                 {
                     WallStructure.QrsS1b = (WallStructure.FoundationSoil.Coh * WallStructure.ResultData.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * WallStructure.ResultData.Cwq + 0.5 * WallStructure.FoundationSoil.Gamma * bearingS1b * WallStructure.ResultData.Ngm * WallStructure.ResultData.Cwg) * WallStructure.LoadFactors.RfBr[1];
                 }
-                else if (effectiveWidth < effectiveBackEmbedmentPa)
+                else if (effectiveWidth < effectiveLengthPir)
                 {
-                    WallStructure.Qrs_Pae_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveBackEmbedment * WallStructure.ResultData.Ngm) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.Qrs_Pae_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * WallStructure.ResultData.Ngm) * WallStructure.LoadFactors.RfBr[1];
                 }
                 else
                 {
-                    WallStructure.Qrs_Pir_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveBackEmbedment * WallStructure.ResultData.Ngm) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.Qrs_Pir_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * WallStructure.ResultData.Ngm) * WallStructure.LoadFactors.RfBr[1];
                 }
 
                 // Seismic Service
@@ -599,7 +599,7 @@ namespace AnalysisLibrary
                 }
 
                 // Factor Of Safety
-                if (effectiveWidth < effectiveBackEmbedmentPa)
+                if (effectiveWidth < effectiveLengthPir)
                 {
                     WallStructure.seisOFoS.BearingLRFD_S1b = WallStructure.Qrs_Pae_S1b / WallStructure.sBearingLRFD_S1b;
                 }

@@ -62,16 +62,16 @@ namespace AnalysisLibrary
                     eccOK = eccentricityAtLevelingPadOK = CalEccentricityAtLevelingPad();
                     bearingOK = CalcBearing(baseLength);
                     slidingOK = CalcSlidingAtBaseBlock();
-                    bool slidingOK_ = true;
+                    bool foundationSlidingOK = true;
                     if (GlobalVar.Preferences.SlidingOnFoundation)
                     {
-                        slidingOK_ = slidingOnFoundationOK = CalcSlidingAtBaseOfLevelingPad();
+                        foundationSlidingOK = slidingOnFoundationOK = CalcSlidingAtBaseOfLevelingPad();
                     }
                     // With seismic on, the seismic sliding result replaces the static
-                    // foundation-sliding result held in slidingOK_. It can only clear
+                    // foundation-sliding result held in foundationSlidingOK. It can only clear
                     // slidingOnFoundationOK, never set it back to true.
-                    if (this.WallStructure.Seismic.SeismicOn) slidingOK_ = CalcSlidingForSeismic();
-                    if (!slidingOK_) slidingOnFoundationOK = false;
+                    if (this.WallStructure.Seismic.SeismicOn) foundationSlidingOK = CalcSlidingForSeismic();
+                    if (!foundationSlidingOK) slidingOnFoundationOK = false;
                 }
                 else if (this.WallStructure.LevelingPad == LevelingPdTypes.lpConcrete)
                 {

@@ -173,25 +173,25 @@ namespace AnalysisLibrary
                                                             + WallStructure.ResultData.MomX[18] * WallStructure.LoadFactors.GdDc[3]
                                                             + WallStructure.ResultData.MomY[19] * WallStructure.LoadFactors.GdEv[3]
                                                             + WallStructure.ResultData.MomY[21] * WallStructure.LoadFactors.GdDc[3];
-                // Here controllingforse holds the larger of two factored moments for the
+                // Here controllingEhMoment holds the larger of two factored moments for the
                 // MomY[9]/MomY[16] pair. It is reassigned below for the driving side, so the
                 // resisting value must be used before that point.
-                double controllingforse;//8.6.5
+                double controllingEhMoment;//8.6.5
                 // The comparison is between MomY[9] × GdEh[0] and MomY[9] × GdEh[2] plus half of
                 // MomY[16] × GdEh[2]. When the two are equal, the else branch is taken.
                 if (WallStructure.ResultData.MomY[9] * WallStructure.LoadFactors.GdEh[0] > WallStructure.ResultData.MomY[9] * WallStructure.LoadFactors.GdEh[2] + .5 * WallStructure.ResultData.MomY[16] * WallStructure.LoadFactors.GdEh[2])
                 {
                     // Worked case: MomY[9] = 50 and GdEh[0] = 1.5 give 75. With GdEh[2] = 1.0 and
                     // MomY[16] = 40, the other side is 50 + 20 = 70, so 75 is kept.
-                    controllingforse = WallStructure.ResultData.MomY[9] * WallStructure.LoadFactors.GdEh[0];
+                    controllingEhMoment = WallStructure.ResultData.MomY[9] * WallStructure.LoadFactors.GdEh[0];
                 }
                 else {
                     // The half-weighted MomY[16] term appears only on this branch. When the static
                     // term is larger, MomY[16] contributes nothing to the Pir resisting sum.
-                    controllingforse = WallStructure.ResultData.MomY[9] * WallStructure.LoadFactors.GdEh[2] + .5 * WallStructure.ResultData.MomY[16] * WallStructure.LoadFactors.GdEh[2];
+                    controllingEhMoment = WallStructure.ResultData.MomY[9] * WallStructure.LoadFactors.GdEh[2] + .5 * WallStructure.ResultData.MomY[16] * WallStructure.LoadFactors.GdEh[2];
                 }
                 // The MomY[9] and MomY[16] terms are left out of this list because
-                // controllingforse already carries them. Adding them here as well would count them
+                // controllingEhMoment already carries them. Adding them here as well would count them
                 // twice.
                 WallStructure.ResultData.SumMomReSLRFD_Pir_S1a = hollowstemadjustment * WallStructure.ResultData.MomY[0] * kvextmod * WallStructure.LoadFactors.GdEv[3]
                                                             + WallStructure.ResultData.MomY[1] * kvextmod * WallStructure.LoadFactors.GdDc[3]
@@ -205,7 +205,7 @@ namespace AnalysisLibrary
                                                             + WallStructure.ResultData.MomY[25] * WallStructure.LoadFactors.GdLl[2] //Wall fh
                                                             + WallStructure.ResultData.MomY[11] * WallStructure.LoadFactors.GdEs[2]
                                                             + WallStructure.ResultData.MomY[13] * WallStructure.LoadFactors.GdDc[3]
-                                                            + controllingforse
+                                                            + controllingEhMoment
                                                             + WallStructure.ResultData.MomX[18] * WallStructure.LoadFactors.GdDc[3]
                                                             + WallStructure.ResultData.MomY[19] * WallStructure.LoadFactors.GdEv[3]
                                                             + WallStructure.ResultData.MomY[21] * WallStructure.LoadFactors.GdDc[3];
@@ -239,26 +239,26 @@ namespace AnalysisLibrary
                                             + WallStructure.ResultData.MomX[22]
                                             + WallStructure.ResultData.MomX[23];
                 // This repeats the resisting-side choice using MomX values and overwrites
-                // controllingforse. From here on, the resisting-side value is no longer available.
+                // controllingEhMoment. From here on, the resisting-side value is no longer available.
                 if (WallStructure.ResultData.MomX[9] * WallStructure.LoadFactors.GdEh[0] > WallStructure.ResultData.MomX[9] * WallStructure.LoadFactors.GdEh[2] + .5 * WallStructure.ResultData.MomX[16] * WallStructure.LoadFactors.GdEh[2])
                 {
                     // With static earth pressure controlling, the seismic MomX[16] term drops out
                     // of the Pir driving sum.
-                    controllingforse = WallStructure.ResultData.MomX[9] * WallStructure.LoadFactors.GdEh[0];
+                    controllingEhMoment = WallStructure.ResultData.MomX[9] * WallStructure.LoadFactors.GdEh[0];
                 }
                 else
                 {
                     // The MomX[16] seismic term counts at half its GdEh[2]-factored value here,
                     // matching the resisting-side rule.
-                    controllingforse = WallStructure.ResultData.MomX[9] * WallStructure.LoadFactors.GdEh[2] + .5 * WallStructure.ResultData.MomX[16] * WallStructure.LoadFactors.GdEh[2];
+                    controllingEhMoment = WallStructure.ResultData.MomX[9] * WallStructure.LoadFactors.GdEh[2] + .5 * WallStructure.ResultData.MomX[16] * WallStructure.LoadFactors.GdEh[2];
                 }
-                // MomX[9] and MomX[16] enter only through controllingforse. Unlike the other
+                // MomX[9] and MomX[16] enter only through controllingEhMoment. Unlike the other
                 // driving sums, this one adds neither MomX[22] nor MomX[23].
                 WallStructure.ResultData.SumMomDrSLRFD_Pir_S1a = WallStructure.ResultData.MomX[10] * WallStructure.LoadFactors.GdLl[2] //Surcahrge
                                             + WallStructure.ResultData.MomX[25] * WallStructure.LoadFactors.GdLl[2] //Wall fh
                                             + WallStructure.ResultData.MomX[11] * WallStructure.LoadFactors.GdEs[2]
                                             + WallStructure.ResultData.MomX[13] * WallStructure.LoadFactors.GdDc[3]
-                                            + controllingforse
+                                            + controllingEhMoment
                                             + WallStructure.ResultData.MomX[18] * WallStructure.LoadFactors.GdDc[3]
                                             + WallStructure.ResultData.MomX[19] * WallStructure.LoadFactors.GdEv[3]
                                             + WallStructure.ResultData.MomX[21] * WallStructure.LoadFactors.GdDc[3];

@@ -23,7 +23,7 @@ namespace AnalysisLibrary
         private void SumMomentsAtCenterOfBase()
         {
             Results r;
-            double unit;
+            double hollowUnitFactor;
             // All sums are stored on r, so GetResultsData has to return the Results object the
             // later checks read.
             r = GetResultsData(WallStructure);
@@ -35,11 +35,11 @@ namespace AnalysisLibrary
                 // This factor scales only the two MomXC[0] and MomYC[0] terms of the S1a resisting
                 // sum. For example, a term of 100 with a GdEv[1] of 1.0 contributes 80 for a
                 // hollow unit instead of 100. No other case uses it.
-                unit = 0.8;
+                hollowUnitFactor = 0.8;
             }
             else
             {
-                unit = 1.0;
+                hollowUnitFactor = 1.0;
             }
 
 
@@ -47,8 +47,8 @@ namespace AnalysisLibrary
 
             //S1a    resist // going forward in time results start to be applied to the sections
             r.SumMomReCLRFD_S1a =
-                ResistingMoment(r.MomXC[0]) * unit * WallStructure.LoadFactors.GdEv[1] +
-                ResistingMoment(r.MomYC[0]) * unit * WallStructure.LoadFactors.GdEv[1] +
+                ResistingMoment(r.MomXC[0]) * hollowUnitFactor * WallStructure.LoadFactors.GdEv[1] +
+                ResistingMoment(r.MomYC[0]) * hollowUnitFactor * WallStructure.LoadFactors.GdEv[1] +
                 ResistingMoment(r.MomXC[1]) * WallStructure.LoadFactors.GdDc[1] +
                 ResistingMoment(r.MomYC[1]) * WallStructure.LoadFactors.GdDc[1] +
                 ResistingMoment(r.MomXC[2]) * WallStructure.LoadFactors.GdEv[1] +
@@ -275,11 +275,11 @@ namespace AnalysisLibrary
                 // FKvext above 1 makes it negative and turns those terms against resistance.
                 kvr = 1.0 - WallStructure.Seismic.FKvext;
 
-                double tempR1, tempR2;
+                double paeSeismicDrivingTerm, pirSeismicDrivingTerm;
                 // This combines the full component 16 term with half of the component 13 term,
                 // both with the seismic factors at index 2. It is added only to the Pae S1a
                 // resisting sum.
-                double tempR3 = ResistingMoment(r.MomYC[16]) * WallStructure.LoadFactors.GdEh[2] +
+                double paeSeismicResistingTerm = ResistingMoment(r.MomYC[16]) * WallStructure.LoadFactors.GdEh[2] +
                 0.5 * ResistingMoment(r.MomYC[13]) * WallStructure.LoadFactors.GdDc[2];
 
                 // For the Pae S1a case, the weight and dead-load terms take the factors at index
@@ -294,32 +294,32 @@ namespace AnalysisLibrary
                 ResistingMoment(r.MomYC[10]) * WallStructure.LoadFactors.GdLl[2] +
                 ResistingMoment(r.MomYC[25]) * WallStructure.LoadFactors.GdLl[2] +
                 ResistingMoment(r.MomYC[11]) * WallStructure.LoadFactors.GdEs[2] +
-                tempR3 + //for Pae & Ecs
+                paeSeismicResistingTerm + //for Pae & Ecs
                 ResistingMoment(r.MomYC[18]) * WallStructure.LoadFactors.GdDc[3] +
                 ResistingMoment(r.MomYC[19]) * WallStructure.LoadFactors.GdEv[3] +
                 ResistingMoment(r.MomYC[21]) * WallStructure.LoadFactors.GdDc[3];
 
 
 
-                double tempR4;
+                double pirControllingTerm;
 
-                // tempR4 takes whichever is larger: the static component 9 term, or half of the
+                // pirControllingTerm takes whichever is larger: the static component 9 term, or half of the
                 // component 16 seismic term. Component 12 is added in full in both branches. The
                 // two sides of the comparison use the same factors as the chosen value, so
                 // swapping a factor on only one side would change which branch is taken.
                 if (ResistingMoment(r.MomYC[9]) * WallStructure.LoadFactors.GdEh[0] >
                 ((0.5 * ResistingMoment(r.MomYC[16]) * WallStructure.LoadFactors.GdEh[2])))
                 {
-                    tempR4 = ResistingMoment(r.MomYC[9]) * WallStructure.LoadFactors.GdEh[0] +
+                    pirControllingTerm = ResistingMoment(r.MomYC[9]) * WallStructure.LoadFactors.GdEh[0] +
                     ResistingMoment(r.MomYC[12]) * WallStructure.LoadFactors.GdDc[2];
                 }
                 else
                 {
-                    tempR4 = 0.5 * ResistingMoment(r.MomYC[16])
+                    pirControllingTerm = 0.5 * ResistingMoment(r.MomYC[16])
                         * WallStructure.LoadFactors.GdEh[2] + ResistingMoment(r.MomYC[12]) * WallStructure.LoadFactors.GdDc[2];
                 }
 
-                // For the Pir case, component 9 is left out of the list because tempR4 already
+                // For the Pir case, component 9 is left out of the list because pirControllingTerm already
                 // carries it, and adding it here would count it twice.
                 r.SumMomReCSLRFD_Pir_S1a = ResistingMoment(r.MomYC[0]) * kvr * WallStructure.LoadFactors.GdEv[3] +
                 ResistingMoment(r.MomYC[1]) * kvr * WallStructure.LoadFactors.GdDc[3] +
@@ -331,30 +331,30 @@ namespace AnalysisLibrary
                 ResistingMoment(r.MomYC[10]) * WallStructure.LoadFactors.GdLl[2] +
                 ResistingMoment(r.MomYC[25]) * WallStructure.LoadFactors.GdLl[2] +
                 ResistingMoment(r.MomYC[11]) * WallStructure.LoadFactors.GdEs[2] +
-                tempR4 +  //for pir
+                pirControllingTerm +  //for pir
                 ResistingMoment(r.MomYC[18]) * WallStructure.LoadFactors.GdDc[3] +
                 ResistingMoment(r.MomYC[19]) * WallStructure.LoadFactors.GdEv[3] +
                 ResistingMoment(r.MomYC[21]) * WallStructure.LoadFactors.GdDc[3];
 
                 // The Pae combination is the full component 16 term plus half of the component 12
                 // term.
-                tempR1 = DrivingMoment(r.MomXC[16]) * WallStructure.LoadFactors.GdEh[2] +
+                paeSeismicDrivingTerm = DrivingMoment(r.MomXC[16]) * WallStructure.LoadFactors.GdEh[2] +
                 0.5 * DrivingMoment(r.MomXC[12]) * WallStructure.LoadFactors.GdDc[2];
 
                 // The Pir combination is the reverse: half of the component 16 term plus the full
                 // component 12 term.
-                tempR2 = 0.5 * DrivingMoment(r.MomXC[16]) * WallStructure.LoadFactors.GdEh[2] +
+                pirSeismicDrivingTerm = 0.5 * DrivingMoment(r.MomXC[16]) * WallStructure.LoadFactors.GdEh[2] +
                 DrivingMoment(r.MomXC[12]) * WallStructure.LoadFactors.GdDc[2];
 
                 // This driving sum leaves out the weight components 0, 1 and 2 and the static
-                // component 9, so the seismic driving is carried by tempR1. Components 22 and 23
+                // component 9, so the seismic driving is carried by paeSeismicDrivingTerm. Components 22 and 23
                 // are added before the single DrivingMoment call and take no load factor, which
                 // matches every static driving sum.
                 r.SumMomDrCSLRFD_Pae_S1a =
                DrivingMoment(r.MomXC[10]) * WallStructure.LoadFactors.GdLl[2] +
                DrivingMoment(r.MomXC[25]) * WallStructure.LoadFactors.GdLl[2] +
                DrivingMoment(r.MomXC[11]) * WallStructure.LoadFactors.GdEs[2] +
-               tempR1 +
+               paeSeismicDrivingTerm +
                DrivingMoment(r.MomXC[18]) * WallStructure.LoadFactors.GdDc[3] +
                DrivingMoment(r.MomXC[19]) * WallStructure.LoadFactors.GdEv[3] +
                DrivingMoment(r.MomXC[21]) * WallStructure.LoadFactors.GdDc[3] +
@@ -364,7 +364,7 @@ namespace AnalysisLibrary
                DrivingMoment(r.MomXC[10]) * WallStructure.LoadFactors.GdLl[2] +
                DrivingMoment(r.MomXC[25]) * WallStructure.LoadFactors.GdLl[2] +
                DrivingMoment(r.MomXC[11]) * WallStructure.LoadFactors.GdEs[2] +
-               tempR2 +
+               pirSeismicDrivingTerm +
                DrivingMoment(r.MomXC[18]) * WallStructure.LoadFactors.GdDc[3] +
                DrivingMoment(r.MomXC[19]) * WallStructure.LoadFactors.GdEv[3] +
                DrivingMoment(r.MomXC[21]) * WallStructure.LoadFactors.GdDc[3] +
@@ -387,7 +387,7 @@ namespace AnalysisLibrary
                 ResistingMoment(r.MomYC[10]) * WallStructure.LoadFactors.GdLl[2] +
                 ResistingMoment(r.MomYC[25]) * WallStructure.LoadFactors.GdLl[2] +
                 ResistingMoment(r.MomYC[11]) * WallStructure.LoadFactors.GdEs[2] +
-                tempR1 +  //for Pae & Ecs
+                paeSeismicDrivingTerm +  //for Pae & Ecs
                 ResistingMoment(r.MomYC[18]) * WallStructure.LoadFactors.GdDc[2] +
                 ResistingMoment(r.MomYC[19]) * WallStructure.LoadFactors.GdEv[2] +
                 ResistingMoment(r.MomYC[21]) * WallStructure.LoadFactors.GdDc[2];
@@ -410,7 +410,7 @@ namespace AnalysisLibrary
                 ResistingMoment(r.MomYC[10]) * WallStructure.LoadFactors.GdLl[2] +
                 ResistingMoment(r.MomYC[25]) * WallStructure.LoadFactors.GdLl[2] +
                 ResistingMoment(r.MomYC[11]) * WallStructure.LoadFactors.GdEs[2] +
-                tempR2 +  //for pir
+                pirSeismicDrivingTerm +  //for pir
                 ResistingMoment(r.MomYC[18]) * WallStructure.LoadFactors.GdDc[2] +
                 ResistingMoment(r.MomYC[19]) * WallStructure.LoadFactors.GdEv[2] +
                 ResistingMoment(r.MomYC[21]) * WallStructure.LoadFactors.GdDc[2];
@@ -422,7 +422,7 @@ namespace AnalysisLibrary
                DrivingMoment(r.MomXC[10]) * WallStructure.LoadFactors.GdLl[2] +
                DrivingMoment(r.MomXC[25]) * WallStructure.LoadFactors.GdLl[2] +
                DrivingMoment(r.MomXC[11]) * WallStructure.LoadFactors.GdEs[2] +
-               tempR1 +
+               paeSeismicDrivingTerm +
                DrivingMoment(r.MomXC[18]) * WallStructure.LoadFactors.GdDc[2] +
                DrivingMoment(r.MomXC[19]) * WallStructure.LoadFactors.GdEv[2] +
                DrivingMoment(r.MomXC[21]) * WallStructure.LoadFactors.GdDc[2] +
@@ -432,7 +432,7 @@ namespace AnalysisLibrary
                DrivingMoment(r.MomXC[10]) * WallStructure.LoadFactors.GdLl[2] +
                DrivingMoment(r.MomXC[25]) * WallStructure.LoadFactors.GdLl[2] +
                DrivingMoment(r.MomXC[11]) * WallStructure.LoadFactors.GdEs[2] +
-               tempR2 +
+               pirSeismicDrivingTerm +
                DrivingMoment(r.MomXC[18]) * WallStructure.LoadFactors.GdDc[2] +
                DrivingMoment(r.MomXC[19]) * WallStructure.LoadFactors.GdEv[2] +
                DrivingMoment(r.MomXC[21]) * WallStructure.LoadFactors.GdDc[2] +

@@ -21,23 +21,23 @@ namespace AnalysisLibrary
             // back 0.6 as the interface friction factor.
             double phiBI = Math.Atan(0.6);
 
-            double intFct;
+            double interUnitShear;
             // For this vendor the top row's intercept is per block, so it is scaled by the block
             // count in that row. For other vendors it is taken as the row total.
             if (Routines.Routines.CheckName(GlobalVar.BlockVendor.CompanyName, 0, 10, "ULTRABLOCK"))
             {
                 // The last entry in WallRows is used, so WallRows must not be empty.
-                intFct = this.WallStructure.WallRows[this.WallStructure.WallRows.Count - 1].Intercept_M * this.WallStructure.WallRows[this.WallStructure.WallRows.Count - 1].Blocks.Count;
+                interUnitShear = this.WallStructure.WallRows[this.WallStructure.WallRows.Count - 1].Intercept_M * this.WallStructure.WallRows[this.WallStructure.WallRows.Count - 1].Blocks.Count;
             }
             else
             {
-                intFct = this.WallStructure.WallRows[this.WallStructure.WallRows.Count - 1].Intercept_M;
+                interUnitShear = this.WallStructure.WallRows[this.WallStructure.WallRows.Count - 1].Intercept_M;
             }
 
-            // The trailing "* 1" leaves the value unchanged. Example: SumVs = 50 and intFct = 2
+            // The trailing "* 1" leaves the value unchanged. Example: SumVs = 50 and interUnitShear = 2
             // give 50 * 0.6 + 2 = 32.
-            this.WallStructure.ResultData.SumForcesReS_Pae_LRFD_S1a = (this.WallStructure.ResultData.SumVsLRFD_Pae_S1aSldg * Math.Tan(phiBI) + intFct) * 1;
-            this.WallStructure.ResultData.SumForcesReS_Pir_LRFD_S1a = (this.WallStructure.ResultData.SumVsLRFD_Pir_S1aSldg * Math.Tan(phiBI) + intFct) * 1;
+            this.WallStructure.ResultData.SumForcesReS_Pae_LRFD_S1a = (this.WallStructure.ResultData.SumVsLRFD_Pae_S1aSldg * Math.Tan(phiBI) + interUnitShear) * 1;
+            this.WallStructure.ResultData.SumForcesReS_Pir_LRFD_S1a = (this.WallStructure.ResultData.SumVsLRFD_Pir_S1aSldg * Math.Tan(phiBI) + interUnitShear) * 1;
 
             // The same factored passive term from CalcPp is added to both the Pae and the Pir
             // resistance.
@@ -67,10 +67,10 @@ namespace AnalysisLibrary
             if (this.WallStructure.LevelingPad == LevelingPdTypes.lpConcrete)
             {
                 // Phi is passed to Math.Tan, so it is in radians here.
-                double Fv = Math.Tan(this.WallStructure.FoundationSoil.Phi);
+                double frictionCoefficient = Math.Tan(this.WallStructure.FoundationSoil.Phi);
                 if (Routines.Routines.GetCalcLevelingPad(this.WallStructure))
                 {
-                    this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = ((this.WallStructure.ResultData_LvlPd.SumVsFndnLRFD_S1aSldg * Fv) + (this.WallStructure.FoundationSoil.Coh * this.WallStructure.GeoPts.BottomBack.X) + this.WallStructure.ExternalEP.FPp) * this.WallStructure.LoadFactors.RfGssSl[(int)TRFTypes.rfStatic];
+                    this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = ((this.WallStructure.ResultData_LvlPd.SumVsFndnLRFD_S1aSldg * frictionCoefficient) + (this.WallStructure.FoundationSoil.Coh * this.WallStructure.GeoPts.BottomBack.X) + this.WallStructure.ExternalEP.FPp) * this.WallStructure.LoadFactors.RfGssSl[(int)TRFTypes.rfStatic];
                     this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a - this.WallStructure.ResultData_LvlPd.Horiz[(int)TLoads.HydroResistingW23];
                     this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a + (this.WallStructure.ExternalEP.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfStatic]);
                     // This assignment overwrites everything computed in the three lines above with
@@ -85,10 +85,10 @@ namespace AnalysisLibrary
                 else
                 {
                     // In this branch foundation soil phi is not used. A fixed friction factor of
-                    // 0.6 applies and cohesion (Fc) is zero.
-                    Fv = 0.6;
-                    double Fc = 0;
-                    this.WallStructure.ResultData.SumForcesReSLRFD_S1a = (this.WallStructure.ResultData.SumVsLRFD_S1aSldng * Fv + Fc * this.WallStructure.GeoPts.BottomBack.X) * this.WallStructure.LoadFactors.RfGsl[(int)TRFTypes.rfStatic];
+                    // 0.6 applies and cohesion is zero.
+                    frictionCoefficient = 0.6;
+                    double cohesion = 0;
+                    this.WallStructure.ResultData.SumForcesReSLRFD_S1a = (this.WallStructure.ResultData.SumVsLRFD_S1aSldng * frictionCoefficient + cohesion * this.WallStructure.GeoPts.BottomBack.X) * this.WallStructure.LoadFactors.RfGsl[(int)TRFTypes.rfStatic];
                     this.WallStructure.ResultData.SumForcesReSLRFD_S1a = this.WallStructure.ResultData.SumForcesReSLRFD_S1a - this.WallStructure.ResultData.Horiz[(int)TLoads.HydroResistingW23];
                     this.WallStructure.ResultData.SumForcesReSLRFD_S1a = this.WallStructure.ResultData.SumForcesReSLRFD_S1a + (this.WallStructure.ExternalEP.CalcPpWall(this.WallStructure, false) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfStatic]);
                     this.WallStructure.seisOFoS.SlidingBase = (this.WallStructure.ResultData.SumForcesReSLRFD_S1a / this.WallStructure.ResultData.SumForcesDrSLRFD_S1a);
@@ -118,16 +118,16 @@ namespace AnalysisLibrary
             Results rs = Routines.Routines.GetResultsData(this.WallStructure);
             EarthPressure ep = Routines.Routines.GetEarthPressureExternal(this.WallStructure);
 
-            double Fv;
+            double frictionAngle;
             if (this.WallStructure.FoundationSoil.UseFrictionFactors)
             {
-                // In this branch Fv is Atan of a factor, an angle, so Tan(Fv) later gives back the
+                // In this branch frictionAngle is Atan of a factor, an angle, so Tan(frictionAngle) later gives back the
                 // factor. The other branches assign phi directly, also as an angle.
-                Fv = Math.Atan(this.WallStructure.FoundationSoil.FrictionFactors);
+                frictionAngle = Math.Atan(this.WallStructure.FoundationSoil.FrictionFactors);
             }
             else if (this.WallStructure.LevelingPad == LevelingPdTypes.lpConcrete)
             {
-                Fv = this.WallStructure.FoundationSoil.Phi;
+                frictionAngle = this.WallStructure.FoundationSoil.Phi;
             }
             else
             {
@@ -136,11 +136,11 @@ namespace AnalysisLibrary
                 double resFoundation = rs.SumVFndnLRFD_S1aSLDG * Math.Tan(this.WallStructure.FoundationSoil.Phi) + ((this.WallStructure.Geometry.LpWidth + this.WallStructure.Geometry.LpThickness) * this.WallStructure.FoundationSoil.Coh);
                 if (resPad > resFoundation)
                 {
-                    Fv = this.WallStructure.LevelingPadSoil.Phi;
+                    frictionAngle = this.WallStructure.LevelingPadSoil.Phi;
                 }
                 else
                 {
-                    Fv = this.WallStructure.FoundationSoil.Phi;
+                    frictionAngle = this.WallStructure.FoundationSoil.Phi;
                 }
             }
 
@@ -153,7 +153,7 @@ namespace AnalysisLibrary
                     double TotalLength = this.WallStructure.GeoPts.BottomBackLvlPd.X + this.WallStructure.Geometry.LpWidthFront + this.WallStructure.Geometry.LpWidthRear;
                     // Uses Extreme1 resistance factors, unlike the Strength1 factors in the
                     // methods above.
-                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(Fv) + this.WallStructure.FoundationSoil.Coh * TotalLength) * this.WallStructure.LoadFactors.RfGCipSl[(int)TRFTypes.rfSeismic];
+                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(frictionAngle) + this.WallStructure.FoundationSoil.Coh * TotalLength) * this.WallStructure.LoadFactors.RfGCipSl[(int)TRFTypes.rfSeismic];
                     rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a - rs.Horiz[(int)TLoads.HydroResistingW23];
                     if (GlobalVar.Preferences.PassiveResistance)
                     {
@@ -173,10 +173,10 @@ namespace AnalysisLibrary
                 else
                 {
                     double TotalLength = this.WallStructure.WallRows[this.WallStructure.WallRows.Count - 1].Width_M + this.WallStructure.Geometry.LpThickness;
-                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(Fv) + this.WallStructure.FoundationSoil.Coh * TotalLength) * this.WallStructure.LoadFactors.RfGCipSl[(int)TRFTypes.rfSeismic];
+                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(frictionAngle) + this.WallStructure.FoundationSoil.Coh * TotalLength) * this.WallStructure.LoadFactors.RfGCipSl[(int)TRFTypes.rfSeismic];
                     // This overwrites the line above. In the final value the resistance factor
                     // scales only the cohesion term, not the friction term.
-                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(Fv)) + (this.WallStructure.FoundationSoil.Coh * TotalLength * this.WallStructure.LoadFactors.RfGCipSl[(int)TRFTypes.rfSeismic]);
+                    rs.SumForcesReFndnLRFD_S1a = (rs.SumVFndnLRFD_S1aSLDG * Math.Tan(frictionAngle)) + (this.WallStructure.FoundationSoil.Coh * TotalLength * this.WallStructure.LoadFactors.RfGCipSl[(int)TRFTypes.rfSeismic]);
                     rs.SumForcesReFndnLRFD_S1a = rs.SumForcesReFndnLRFD_S1a - rs.Horiz[(int)TLoads.HydroResistingW23];
                     if (GlobalVar.Preferences.PassiveResistance)
                     {

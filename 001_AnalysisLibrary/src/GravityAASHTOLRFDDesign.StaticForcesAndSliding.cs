@@ -279,18 +279,18 @@ namespace AnalysisLibrary
         /// </summary>
         private double CalcLevelingPadLoadMaxS1B()
         {
-            double CalcLevelingPadLoadMaxS1B;
+            double result;
 
             if (this.Section.WallStructure.LevelingPad == LevelingPdTypes.lpConcrete)
             {
-                CalcLevelingPadLoadMaxS1B = WallStructure.ResultData.Vert[18] * WallStructure.LoadFactors.GdDc[0];
+                result = WallStructure.ResultData.Vert[18] * WallStructure.LoadFactors.GdDc[0];
             }
             else
             {
-                CalcLevelingPadLoadMaxS1B = WallStructure.ResultData.Vert[18] * WallStructure.LoadFactors.GdEv[0];
+                result = WallStructure.ResultData.Vert[18] * WallStructure.LoadFactors.GdEv[0];
             }
 
-            return CalcLevelingPadLoadMaxS1B;
+            return result;
         }
 
         /// <summary>
@@ -299,17 +299,17 @@ namespace AnalysisLibrary
         /// </summary>
         public override bool CalcSliding()
         {
-            bool flag = true;
+            bool passed = true;
             if (Routines.Routines.GT(WallStructure.Geometry.Ht, WallStructure.Geometry.DesignHt))
             {
                 if (!this.CalcSlidingInWall())
                 {
-                    flag = false;
+                    passed = false;
                 }
             }
             else if (!this.CalcSlidingAtBaseBlock())
             {
-                flag = false;
+                passed = false;
             }
 
             if (GlobalVar.Calc_Levelpd)
@@ -319,23 +319,23 @@ namespace AnalysisLibrary
                 if (this.WallStructure.LevelingPad == LevelingPdTypes.lpConcrete || GlobalVar.Preferences.SlidingOnFoundation)
                 {
                     //in 12.3.5.11 of AASHTO 2004
-                    if (flag && !this.CalcSlidingAtBaseOfLevelingPad())
+                    if (passed && !this.CalcSlidingAtBaseOfLevelingPad())
                     {
-                        flag = false;
+                        passed = false;
                     }
                 }
             }
             if (WallStructure.Seismic.SeismicOn && !CalcSlidingForSeismic())
             {
-                flag = false;
+                passed = false;
             }
-            return flag;
+            return passed;
         }
 
         public override bool CalcSlidingInWall()
         {
             Results rData = Routines.Routines.GetResultsData(WallStructure);
-            bool flag = true;
+            bool passed = true;
 
             // Inter-unit shear capacity is taken from the bottom row's intercept.
             double rInterunitShear = this.WallStructure.WallRows[this.WallStructure.WallRows.Count - 1].Intercept_M;
@@ -347,15 +347,15 @@ namespace AnalysisLibrary
             }            
 
             // Friction coefficient between units.
-            double rPhi = 0.6;
+            double frictionCoefficient = 0.6;
             if (GlobalVar.Preferences.IgnoreInterUnitShear)
             {
                 rInterunitShear = 0.0;
             }
             // Worked number: SumV 100, phi 0.6, shear 5 and RfGsl 1.0 give a resisting force of
             // 65.
-            rData.SumForcesReLRFD_S1a = ((rData.SumVLRFD_S1aSldng * rPhi) + rInterunitShear) * WallStructure.LoadFactors.RfGsl[0];
-            rData.SumForcesReLRFD_Service = ((rData.SumVLRFD_Service * rPhi) + rInterunitShear) * WallStructure.LoadFactors.RfGsl[2];
+            rData.SumForcesReLRFD_S1a = ((rData.SumVLRFD_S1aSldng * frictionCoefficient) + rInterunitShear) * WallStructure.LoadFactors.RfGsl[0];
+            rData.SumForcesReLRFD_Service = ((rData.SumVLRFD_Service * frictionCoefficient) + rInterunitShear) * WallStructure.LoadFactors.RfGsl[2];
 
             rData.SumForcesReLRFD_S1a -= rData.Horiz[23];
 
@@ -371,20 +371,20 @@ namespace AnalysisLibrary
             {
                 // The static case passes only when the ratio is strictly greater than 1.0, with no
                 // rounding.
-                flag = (rData.SumForcesReLRFD_S1a / rData.SumForcesDrLRFD_S1a > 1.0);
+                passed = (rData.SumForcesReLRFD_S1a / rData.SumForcesDrLRFD_S1a > 1.0);
             }
             else
             {
                 // Seismic resistance uses a resistance factor of 1.0 instead of RfGsl.
-                rData.SumForcesReSLRFD_S1a = ((rData.SumVsLRFD_S1a * rPhi) + rInterunitShear) * 1.0;
-                rData.SumForcesReSLRFD_Service = ((rData.SumVsLRFD_Service * rPhi) + rInterunitShear) * 1.0;
+                rData.SumForcesReSLRFD_S1a = ((rData.SumVsLRFD_S1a * frictionCoefficient) + rInterunitShear) * 1.0;
+                rData.SumForcesReSLRFD_Service = ((rData.SumVsLRFD_Service * frictionCoefficient) + rInterunitShear) * 1.0;
 
                 rData.SumForcesReSLRFD_S1a -= rData.Horiz[23];
                 rData.SumForcesReSLRFD_Service -= rData.Horiz[23];
 
                 bool flagSLDGSeismicCheck;
                 // Reads the seismic Pae and Pir sums filled by
-                // CalcSlidingForSeismicBlockLevelingPad. The flag is replaced only when the Pae
+                // CalcSlidingForSeismicBlockLevelingPad. passed is replaced only when the Pae
                 // resisting sum is positive; otherwise it stays true.
                 if (rData.SumForcesReS_Pae_LRFD_S1a > 0.0)
                 {
@@ -399,12 +399,12 @@ namespace AnalysisLibrary
                     {
                         flagSLDGSeismicCheck = false;
                     }
-                    flag = flagSLDGSeismicCheck;
+                    passed = flagSLDGSeismicCheck;
                 }
                 WallStructure.OFoS.Sliding = rData.SumForcesReLRFD_S1a / rData.SumForcesDrLRFD_S1a;
             }
 
-            return flag;
+            return passed;
         }
 
         public override bool CalcSlidingAtBaseBlock()
@@ -412,24 +412,24 @@ namespace AnalysisLibrary
             Results rData = Routines.Routines.GetResultsData(WallStructure);
             EarthPressure ep = Routines.Routines.GetEarthPressureExternal(WallStructure);
 
-            double rPhi = 0.6;
-            double CWAL = 0.0;
-            double CWALatBase = 0.0;
-            double rBorder = 1.0;
+            double frictionCoefficient = 0.6;
+            double frictionAngle = 0.0;
+            double adhesion = 0.0;
+            double frictionReduction = 1.0;
 
-            // For crushed stone the friction is expressed through an angle. rPhi of 1.0 stops it
-            // being used as a coefficient, and rBorder 0.8 scales the friction to 0.8 tan(phi) of
+            // For crushed stone the friction is expressed through an angle. frictionCoefficient of 1.0 stops it
+            // being used as a coefficient, and frictionReduction 0.8 scales the friction to 0.8 tan(phi) of
             // the pad soil.
             if (WallStructure.LevelingPad == LevelingPdTypes.lpCrushedStone)
             {
-                rPhi = 1.0;
-                CWAL = WallStructure.LevelingPadSoil.Phi;
-                CWALatBase = 0.0;
-                rBorder = 0.8;
+                frictionCoefficient = 1.0;
+                frictionAngle = WallStructure.LevelingPadSoil.Phi;
+                adhesion = 0.0;
+                frictionReduction = 0.8;
                 //PartA Section 3, 10.6.3.4
                 if (WallStructure.Geometry.LpThickness <= Util.ft_mt(0.25))
                 {
-                    CWAL = WallStructure.FoundationSoil.Phi;
+                    frictionAngle = WallStructure.FoundationSoil.Phi;
                 }
             }
 
@@ -437,11 +437,11 @@ namespace AnalysisLibrary
             {
                 if (WallStructure.LevelingPad == LevelingPdTypes.lpConcrete)
                 {
-                    // Atan(0.6) makes tan(CWAL) equal 0.6. The concrete pad then has the same
+                    // Atan(0.6) makes tan(frictionAngle) equal 0.6. The concrete pad then has the same
                     // friction coefficient as the solid-unit case below, expressed as an angle.
-                    CWAL = Math.Atan(rPhi);
-                    CWALatBase = 0.0;
-                    rBorder = 1.0;
+                    frictionAngle = Math.Atan(frictionCoefficient);
+                    adhesion = 0.0;
+                    frictionReduction = 1.0;
                 }
 
                 // For hollow units the infill weight Vert[0] is separated from the rest. The
@@ -451,22 +451,22 @@ namespace AnalysisLibrary
                 double rWt = rData.SumVLRFD_S1aSldng - (rData.Vert[0] * WallStructure.LoadFactors.GdEv[1]);
                 double rFillWt = (rData.Vert[0] * WallStructure.LoadFactors.GdEv[1]) *
                              Math.Tan(Math.Min(WallStructure.LevelingPadSoil.Phi, WallStructure.InFillSoil.Phi));
-                double rForce = (rBorder * rWt * Math.Tan(CWAL)) + CWALatBase;
+                double rForce = (frictionReduction * rWt * Math.Tan(frictionAngle)) + adhesion;
                 rData.SumForcesReLRFD_S1a = (rFillWt + rForce) * WallStructure.LoadFactors.RfGsl[0];
                 rData.SumForcesReLRFD_Service = (rFillWt + rForce) * WallStructure.LoadFactors.RfGsl[2];
             }
             else if ((WallStructure.LevelingPad == LevelingPdTypes.lpCrushedStone) || (WallStructure.Geometry.LpThickness <= Util.ft_mt(0.25)))
             {
-                double rForce = (rBorder * rData.SumVLRFD_S1aSldng * Math.Tan(CWAL)) + CWALatBase;
+                double rForce = (frictionReduction * rData.SumVLRFD_S1aSldng * Math.Tan(frictionAngle)) + adhesion;
                 rData.SumForcesReLRFD_S1a = rForce * WallStructure.LoadFactors.RfGsl[0];
-                rForce = (rBorder * rData.SumVLRFD_Service * Math.Tan(CWAL)) + CWALatBase;
+                rForce = (frictionReduction * rData.SumVLRFD_Service * Math.Tan(frictionAngle)) + adhesion;
                 rData.SumForcesReLRFD_Service = rForce * WallStructure.LoadFactors.RfGsl[2];
             }
             else
             {
-                double rForce = rBorder * rData.SumVLRFD_S1aSldng * rPhi;
+                double rForce = frictionReduction * rData.SumVLRFD_S1aSldng * frictionCoefficient;
                 rData.SumForcesReLRFD_S1a = rForce * WallStructure.LoadFactors.RfGsl[0];
-                rForce = rBorder * rData.SumVLRFD_Service * rPhi;
+                rForce = frictionReduction * rData.SumVLRFD_Service * frictionCoefficient;
                 rData.SumForcesReLRFD_Service = rForce * WallStructure.LoadFactors.RfGsl[2];
             }
 
@@ -497,14 +497,14 @@ namespace AnalysisLibrary
         /// </summary>
         public virtual bool CalcSlidingAtFoundation()
         {
-            double rFneedGsl;
-            double rFalowGsl;
+            double drivingForce;
+            double resistingForce;
 
             if (WallStructure.LevelingPad == LevelingPdTypes.lpConcrete)
             {
                 // The concrete pad's width includes its front and rear projections beyond the
                 // bottom row.
-                rFalowGsl = (WallStructure.ResultData.SumV1 + 
+                resistingForce = (WallStructure.ResultData.SumV1 + 
                     ((WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length +
                       WallStructure.Geometry.LpWidthFront + WallStructure.Geometry.LpWidthRear
                     ) * 
@@ -513,7 +513,7 @@ namespace AnalysisLibrary
                     Math.Tan(WallStructure.FoundationSoil.Phi) + 
                     WallStructure.ExternalEP.FPp;
 
-                rFneedGsl = WallStructure.ExternalEP_lvlpad.FPa + WallStructure.ExternalEP_lvlpad.FPqLL +
+                drivingForce = WallStructure.ExternalEP_lvlpad.FPa + WallStructure.ExternalEP_lvlpad.FPqLL +
                             WallStructure.ExternalEP_lvlpad.FPqLL2 + WallStructure.ExternalEP_lvlpad.FPaSUniform +
                             WallStructure.ExternalEP_lvlpad.FPqDL;
             }
@@ -521,17 +521,17 @@ namespace AnalysisLibrary
             {
                 // Other pads take a width equal to the row length plus half the pad thickness.
                 // Example: length 2.0 and thickness 0.5 give 2.25 * 0.5 * gamma.
-                rFalowGsl = (WallStructure.ResultData.SumV1 + 
+                resistingForce = (WallStructure.ResultData.SumV1 + 
                     ((WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length + WallStructure.Geometry.LpThickness / 2.0) * 
                     WallStructure.Geometry.LpThickness * WallStructure.LevelingPadSoil.Gamma)) * Math.Tan(WallStructure.FoundationSoil.Phi) + 
                     WallStructure.ExternalEP.FPp;
 
-                rFneedGsl = WallStructure.ExternalEP_lvlpad.FPa + WallStructure.ExternalEP_lvlpad.FPqLL +
+                drivingForce = WallStructure.ExternalEP_lvlpad.FPa + WallStructure.ExternalEP_lvlpad.FPqLL +
                             WallStructure.ExternalEP_lvlpad.FPqLL2 + WallStructure.ExternalEP_lvlpad.FPaSUniform +
                             WallStructure.ExternalEP_lvlpad.FPqDL;
             }
 
-            WallStructure.OFoS.SlidingFndn = rFalowGsl / rFneedGsl;
+            WallStructure.OFoS.SlidingFndn = resistingForce / drivingForce;
 
             // Under LRFD the target ratio is 1.0; otherwise it is the required sliding factor
             // IFoS.Sliding.
@@ -549,23 +549,23 @@ namespace AnalysisLibrary
         /// </summary>
         public override bool CalcSlidingForSeismic()
         {
-            bool flag = true;
+            bool passed = true;
             if (!this.CalcSlidingForSeismicBlockBlock())
             {
-                flag = false;
+                passed = false;
             }
             if (Routines.Routines.EQ(WallStructure.Geometry.Ht, WallStructure.Geometry.DesignHt))
             {
                 if (!this.CalcSlidingForSeismicBlockLevelingPad())
                 {
-                    flag = false;
+                    passed = false;
                 }
                 if (!this.CalcSlidingForSeismicFoundation())
                 {
-                    flag = false;
+                    passed = false;
                 }
             }
-            return flag;
+            return passed;
         }
 
         public override bool CalcSlidingForSeismicBlockLevelingPad()
