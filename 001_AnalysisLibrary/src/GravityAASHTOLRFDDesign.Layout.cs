@@ -111,8 +111,7 @@ namespace AnalysisLibrary
                     }
                     else
                     {
-                        double localHeight = Routines.Routines.GetBackHeight(this.WallStructure, this.Section.VertInterface);
-                        this.WallStructure.ExternalEP.FLocalHeight = localHeight;
+                        this.WallStructure.ExternalEP.FLocalHeight = Routines.Routines.GetBackHeight(this.WallStructure, this.Section.VertInterface);
                         this.WallStructure.ExternalEP.FFaceAngle = this.SetFaceAngle("External", true);
                         SetEarthPressures();
                         eccentricityAtLevelingPadOK = CalEccentricityAtLevelingPad();

@@ -365,9 +365,7 @@ namespace AnalysisLibrary
 
             rData.SumForcesReLRFD_Service -= rData.Horiz[23];
 
-            bool flagNotSeismic = !WallStructure.Seismic.SeismicOn;
-
-            if (flagNotSeismic)
+            if (!WallStructure.Seismic.SeismicOn)
             {
                 // The static case passes only when the ratio is strictly greater than 1.0, with no
                 // rounding.
@@ -382,7 +380,6 @@ namespace AnalysisLibrary
                 rData.SumForcesReSLRFD_S1a -= rData.Horiz[23];
                 rData.SumForcesReSLRFD_Service -= rData.Horiz[23];
 
-                bool flagSLDGSeismicCheck;
                 // Reads the seismic Pae and Pir sums filled by
                 // CalcSlidingForSeismicBlockLevelingPad. passed is replaced only when the Pae
                 // resisting sum is positive; otherwise it stays true.
@@ -393,13 +390,12 @@ namespace AnalysisLibrary
                     // Both the Pae ratio and the Pir ratio must reach 1.0.
                     if (Math.Min(seisSLDGRatio_Pae, seisSLDGRatio_Pir) >= 1.0)
                     {
-                        flagSLDGSeismicCheck = true;
+                        passed = true;
                     }
                     else
                     {
-                        flagSLDGSeismicCheck = false;
+                        passed = false;
                     }
-                    passed = flagSLDGSeismicCheck;
                 }
                 WallStructure.OFoS.Sliding = rData.SumForcesReLRFD_S1a / rData.SumForcesDrLRFD_S1a;
             }
