@@ -50,15 +50,15 @@ namespace AnalysisLibrary
         {
             // A wall whose bottom front is below 0.1 uses the overall overturning factor;
             // otherwise the internal one applies.
-            double mInternalOFoS;
+            double requiredOverturning;
             if (WallStructure.GeoPts.BottomFront.Y < 0.1)
             {
-                mInternalOFoS = WallStructure.IFoS.Gr_Overturning;
+                requiredOverturning = WallStructure.IFoS.Gr_Overturning;
                 
             }
             else
             {
-                mInternalOFoS = WallStructure.IFoS.Gr_Overturning_Internal;
+                requiredOverturning = WallStructure.IFoS.Gr_Overturning_Internal;
                
             }
 
@@ -68,18 +68,18 @@ namespace AnalysisLibrary
             {
                 WallStructure.ResultData.SumMomRe = WallStructure.ResultData.MomY[1] + WallStructure.ResultData.MomY[0] * 0.8 + WallStructure.ResultData.MomY[2] + WallStructure.ResultData.MomY[3] + WallStructure.ResultData.MomY[4] + WallStructure.ResultData.MomY[5] + WallStructure.ResultData.MomY[6] + WallStructure.ResultData.MomY[7] + WallStructure.ResultData.MomY[8] + WallStructure.ResultData.MomY[9] + WallStructure.ResultData.MomY[10] + WallStructure.ResultData.MomY[11] + WallStructure.ResultData.MomY[24] - WallStructure.ResultData.MomX[23];
                 WallStructure.ResultData.SumMomDr = WallStructure.ResultData.MomX[9] + WallStructure.ResultData.MomX[10] + WallStructure.ResultData.MomX[11] + WallStructure.ResultData.MomX[22];  //sum dr mmt must not include ground or groule mmt goto 8-11-05
-                var mAOfoS = Math.Abs((WallStructure.ResultData.SumMomRe - WallStructure.ResultData.MomY[7]) / WallStructure.ResultData.SumMomDr);
-                WallStructure.OFoS.Gr_Overturning = mAOfoS;
+                var staticOverturning = Math.Abs((WallStructure.ResultData.SumMomRe - WallStructure.ResultData.MomY[7]) / WallStructure.ResultData.SumMomDr);
+                WallStructure.OFoS.Gr_Overturning = staticOverturning;
 
                 if (WallStructure.Seismic.SeismicOn)
                 {
                     WallStructure.ResultData.SumMomReS = WallStructure.ResultData.Weight[1] * WallStructure.ResultData.LenX[1] + WallStructure.ResultData.Weight[0] * 0.8 * WallStructure.ResultData.LenX[0] + WallStructure.ResultData.MomY[2] + WallStructure.ResultData.MomY[3] + WallStructure.ResultData.MomY[4] + WallStructure.ResultData.MomY[5] + WallStructure.ResultData.MomY[6] + WallStructure.ResultData.MomY[7] + WallStructure.ResultData.MomY[8] + WallStructure.ResultData.MomY[9] + WallStructure.ResultData.MomY[11] + WallStructure.ResultData.MomY[13] + WallStructure.ResultData.MomY[16];
                     WallStructure.ResultData.SumMomDrS = WallStructure.ResultData.MomX[9] + WallStructure.ResultData.MomX[11] + WallStructure.ResultData.MomX[12] + WallStructure.ResultData.MomX[13] + WallStructure.ResultData.MomX[16] + WallStructure.ResultData.MomX[17]; //sum dr mmt must not include ground or groule mmt goto 8-11-05
-                    var mDOfoS = Math.Abs(WallStructure.ResultData.SumMomReS / WallStructure.ResultData.SumMomDrS);
-                    WallStructure.seisOFoS.Gr_Overturning = mDOfoS;
+                    var seismicOverturning = Math.Abs(WallStructure.ResultData.SumMomReS / WallStructure.ResultData.SumMomDrS);
+                    WallStructure.seisOFoS.Gr_Overturning = seismicOverturning;
                     // With seismic loads on, the seismic factor must reach 75% of the required
                     // factor and the static factor must exceed it.
-                    if (!(mDOfoS >= 0.75 * mInternalOFoS) || !(mAOfoS > mInternalOFoS))
+                    if (!(seismicOverturning >= 0.75 * requiredOverturning) || !(staticOverturning > requiredOverturning))
                     {
                         return false;
                     }
@@ -88,7 +88,7 @@ namespace AnalysisLibrary
                 {
                     // Without seismic loads, walls of two rows or fewer pass the check whatever
                     // the factor.
-                    if (WallStructure.WallRows.Count > 2 && mAOfoS < mInternalOFoS)
+                    if (WallStructure.WallRows.Count > 2 && staticOverturning < requiredOverturning)
                     {
                         return false;
                     }
