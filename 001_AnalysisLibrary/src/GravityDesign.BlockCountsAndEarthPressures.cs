@@ -15,25 +15,25 @@ namespace AnalysisLibrary
         /// </summary>
         private Tuple<int, int, double> GetBlockCount(double wallHeight, double blkHt, double capHeight, double capOffset)
         {
-            Tuple<int, int, double> btnBlkAdj = null;
+            Tuple<int, int, double> result = null;
             // The count is truncated, so it may fall one block short. For example, wallHeight 3.0,
             // cap 0.2, offset 0.1 and blkHt 0.2 give (2.7 / 0.2) = 13.5, which truncates to 13. A
             // zero blkHt makes the division infinite or NaN before the cast.
-            int btnBlockCnt = (int)Math.Truncate((wallHeight - capHeight - capOffset) / blkHt);
+            int blockCount = (int)Math.Truncate((wallHeight - capHeight - capOffset) / blkHt);
 
             // The offset counts toward reaching wallHeight but is left out of the returned height.
             // In the example, 13 * 0.2 + 0.3 = 2.9 < 3.0, so a 14th block is added and the built
             // height is 14 * 0.2 + 0.2 = 3.0.
-            if (GTE(btnBlockCnt * blkHt + capHeight + capOffset, wallHeight))
+            if (GTE(blockCount * blkHt + capHeight + capOffset, wallHeight))
             {
-                btnBlkAdj = new Tuple<int, int, double>(0, btnBlockCnt, btnBlockCnt * blkHt + capHeight);
+                result = new Tuple<int, int, double>(0, blockCount, blockCount * blkHt + capHeight);
             }
             else
             {
-                btnBlkAdj = new Tuple<int, int, double>(0, btnBlockCnt + 1, (btnBlockCnt + 1) * blkHt + capHeight);
+                result = new Tuple<int, int, double>(0, blockCount + 1, (blockCount + 1) * blkHt + capHeight);
             }
 
-            return btnBlkAdj;
+            return result;
         }
 
         /// <summary>
@@ -43,41 +43,41 @@ namespace AnalysisLibrary
         /// </summary>
         private Tuple<int, int, double> GetBlockCount(double wallHeight, double blkHt, int capShort, int capTall, double capOffset)
         {
-            Tuple<int, int, double> btnBlkAdj = null;
+            Tuple<int, int, double> result = null;
             // Only the short cap height is subtracted here, unlike the other overload, which also
             // subtracts capOffset. The tall-cap test below therefore uses this same count.
-            int btnBlockCnt = (int)Math.Truncate((wallHeight - GlobalVar.CapBlocks[capShort].Height_M) / blkHt);
+            int blockCount = (int)Math.Truncate((wallHeight - GlobalVar.CapBlocks[capShort].Height_M) / blkHt);
 
             // When both caps have the same height, the tall cap would never change the result, so
             // only the short cap is tested.
             if (EQ(GlobalVar.CapBlocks[capShort].Height_M, GlobalVar.CapBlocks[capTall].Height_M))
             {
-                if (GTE(btnBlockCnt * blkHt + GlobalVar.CapBlocks[capShort].Height_M + capOffset, wallHeight))
+                if (GTE(blockCount * blkHt + GlobalVar.CapBlocks[capShort].Height_M + capOffset, wallHeight))
                 {
-                    btnBlkAdj = new Tuple<int, int, double>(capShort, btnBlockCnt, (btnBlockCnt * blkHt) + GlobalVar.CapBlocks[capShort].Height_M);
+                    result = new Tuple<int, int, double>(capShort, blockCount, (blockCount * blkHt) + GlobalVar.CapBlocks[capShort].Height_M);
                 }
                 else
                 {
-                    btnBlkAdj = new Tuple<int, int, double>(capShort, btnBlockCnt + 1, ((btnBlockCnt + 1) * blkHt) + GlobalVar.CapBlocks[capShort].Height_M);
+                    result = new Tuple<int, int, double>(capShort, blockCount + 1, ((blockCount + 1) * blkHt) + GlobalVar.CapBlocks[capShort].Height_M);
                 }
             }
             else
             {
-                if (GTE(btnBlockCnt * blkHt + GlobalVar.CapBlocks[capShort].Height_M + capOffset, wallHeight))
+                if (GTE(blockCount * blkHt + GlobalVar.CapBlocks[capShort].Height_M + capOffset, wallHeight))
                 {
-                    btnBlkAdj = new Tuple<int, int, double>(capShort, btnBlockCnt, btnBlockCnt * blkHt + GlobalVar.CapBlocks[capShort].Height_M);
+                    result = new Tuple<int, int, double>(capShort, blockCount, blockCount * blkHt + GlobalVar.CapBlocks[capShort].Height_M);
                 }
-                else if (GTE(btnBlockCnt * blkHt + GlobalVar.CapBlocks[capTall].Height_M + capOffset, wallHeight))
+                else if (GTE(blockCount * blkHt + GlobalVar.CapBlocks[capTall].Height_M + capOffset, wallHeight))
                 {
-                    btnBlkAdj = new Tuple<int, int, double>(capTall, btnBlockCnt, btnBlockCnt * blkHt + GlobalVar.CapBlocks[capTall].Height_M);
+                    result = new Tuple<int, int, double>(capTall, blockCount, blockCount * blkHt + GlobalVar.CapBlocks[capTall].Height_M);
                 }
                 else
                 {
-                    btnBlkAdj = new Tuple<int, int, double>(capShort, btnBlockCnt + 1, ((btnBlockCnt + 1) * blkHt) + GlobalVar.CapBlocks[capShort].Height_M);
+                    result = new Tuple<int, int, double>(capShort, blockCount + 1, ((blockCount + 1) * blkHt) + GlobalVar.CapBlocks[capShort].Height_M);
                 }
             }
 
-            return btnBlkAdj;
+            return result;
         }
 
         /// <summary>
@@ -117,36 +117,36 @@ namespace AnalysisLibrary
             double slopeAngle;
 
             PointF pointAtBackOfMass;
-            PointF pointIntZone = new PointF(0f,0f);
-            float interceptOneDown;
-            float new_slopeToe_y;
+            PointF farPoint = new PointF(0f,0f);
+            float farPointX;
+            float farPointY;
 
             if (intZone)
             {
                 pointAtBackOfMass = new PointF(GeoPts.GradeTop.X, GeoPts.GradeTop.Y);
                 // The far point lies 2 x the Y of the start point beyond GradeTop.X. For example,
                 // a GradeTop of (1.0, 1.5) puts it at X = 4.0.
-                interceptOneDown = 2.0f * pointAtBackOfMass.Y + GeoPts.GradeTop.X;
+                farPointX = 2.0f * pointAtBackOfMass.Y + GeoPts.GradeTop.X;
 
                 // If the slope crest ends before the far point, the ground there is at crest
                 // height. Otherwise the point lies on the slope line through SlopeToe at
                 // Geometry.SlopeAngle.
-                if (GeoPts.SlopeOff.X < interceptOneDown)
+                if (GeoPts.SlopeOff.X < farPointX)
                 {
-                    new_slopeToe_y = GeoPts.SlopeOff.Y;
+                    farPointY = GeoPts.SlopeOff.Y;
                 } else
                 {
-                    new_slopeToe_y = (float)((interceptOneDown - GeoPts.SlopeToe.X) * Math.Tan(wallStructureRef.Geometry.SlopeAngle) + GeoPts.SlopeToe.Y);
+                    farPointY = (float)((farPointX - GeoPts.SlopeToe.X) * Math.Tan(wallStructureRef.Geometry.SlopeAngle) + GeoPts.SlopeToe.Y);
                 }
 
-                pointIntZone = new PointF(interceptOneDown, new_slopeToe_y);
+                farPoint = new PointF(farPointX, farPointY);
 
                 if (wallStructureRef.Geometry.SlopeAngle == 0.0)
                 {
                     // A zero angle is compared exactly, so a tiny non-zero angle takes the
                     // geometric path instead.
                     return 0.0;
-                } else if (EQ(GeoPts.SlopeToe.X, GeoPts.GradeTop.X) && GeoPts.SlopeOff.X >= interceptOneDown)
+                } else if (EQ(GeoPts.SlopeToe.X, GeoPts.GradeTop.X) && GeoPts.SlopeOff.X >= farPointX)
                 {
                     // When the slope starts at the wall and runs past the far point, the slope
                     // angle itself is the answer.
@@ -154,15 +154,15 @@ namespace AnalysisLibrary
                 }
                 else
                 {
-                    if (GeoPts.SlopeOff.X >= pointIntZone.X)
+                    if (GeoPts.SlopeOff.X >= farPoint.X)
                     {
                         // This arctangent divides by the horizontal run, which is the far point X
                         // minus the start X. With a zero run, the result is ±π/2 or NaN.
-                        slopeAngle = Math.Atan((pointIntZone.Y - pointAtBackOfMass.Y) / (pointIntZone.X - pointAtBackOfMass.X));
+                        slopeAngle = Math.Atan((farPoint.Y - pointAtBackOfMass.Y) / (farPoint.X - pointAtBackOfMass.X));
                     }
                     else
                     {
-                        slopeAngle = Math.Atan((GeoPts.SlopeOff.Y - pointAtBackOfMass.Y) / (pointIntZone.X - pointAtBackOfMass.X));
+                        slopeAngle = Math.Atan((GeoPts.SlopeOff.Y - pointAtBackOfMass.Y) / (farPoint.X - pointAtBackOfMass.X));
                     }
 
                     return slopeAngle;
@@ -173,21 +173,21 @@ namespace AnalysisLibrary
                 pointAtBackOfMass = GetPointAtBackOfMass(wallStructureRef);
                 // Here the far point is measured from the bottom end of the reinforcement, not
                 // from the point where the line starts.
-                interceptOneDown = 2.0f * pointAtBackOfMass.Y + GeoPts.CalcReinEndBottom.X;
+                farPointX = 2.0f * pointAtBackOfMass.Y + GeoPts.CalcReinEndBottom.X;
 
                 if (GeoPts.SlopeOff.X <= GeoPts.CalcReinEndBottom.X)
                 {
-                    new_slopeToe_y = GeoPts.SlopeOff.Y;
-                } else if (GeoPts.SlopeOff.X < interceptOneDown)
+                    farPointY = GeoPts.SlopeOff.Y;
+                } else if (GeoPts.SlopeOff.X < farPointX)
                 {
-                    new_slopeToe_y = GeoPts.SlopeOff.Y;
+                    farPointY = GeoPts.SlopeOff.Y;
                 }
                 else
                 {
-                    new_slopeToe_y = (float)((interceptOneDown - GeoPts.SlopeToe.X) * Math.Tan(wallStructureRef.Geometry.SlopeAngle) + GeoPts.SlopeToe.Y);
+                    farPointY = (float)((farPointX - GeoPts.SlopeToe.X) * Math.Tan(wallStructureRef.Geometry.SlopeAngle) + GeoPts.SlopeToe.Y);
                 }
                     
-                pointIntZone = new PointF(interceptOneDown, new_slopeToe_y);
+                farPoint = new PointF(farPointX, farPointY);
 
                 // If the crest ends at or before the end of the reinforcement, no slope acts
                 // behind the mass and the angle is 0.
@@ -195,19 +195,19 @@ namespace AnalysisLibrary
                 {
                     return 0.0;
                 }
-                else if (GeoPts.SlopeToe.X <= GeoPts.CalcReinEndBottom.X && GeoPts.SlopeOff.X >= interceptOneDown)
+                else if (GeoPts.SlopeToe.X <= GeoPts.CalcReinEndBottom.X && GeoPts.SlopeOff.X >= farPointX)
                 {
                     return wallStructureRef.Geometry.SlopeAngle;
                 }
                 else if (GeoPts.SlopeToe.X <= GeoPts.CalcReinEndBottom.X)
                 {
-                    if (GeoPts.SlopeOff.X >= pointIntZone.X)
+                    if (GeoPts.SlopeOff.X >= farPoint.X)
                     {
-                        slopeAngle = Math.Atan((pointIntZone.Y - pointAtBackOfMass.Y) / (pointIntZone.X - pointAtBackOfMass.X));
+                        slopeAngle = Math.Atan((farPoint.Y - pointAtBackOfMass.Y) / (farPoint.X - pointAtBackOfMass.X));
                     }
                     else
                     {
-                        slopeAngle = Math.Atan((GeoPts.SlopeOff.Y - pointAtBackOfMass.Y) / (pointIntZone.X - pointAtBackOfMass.X));
+                        slopeAngle = Math.Atan((GeoPts.SlopeOff.Y - pointAtBackOfMass.Y) / (farPoint.X - pointAtBackOfMass.X));
                     }
 
                     return slopeAngle;
@@ -216,7 +216,7 @@ namespace AnalysisLibrary
                 {
                     // The slope starts behind the reinforcement, so the angle is measured from the
                     // point at the back of the mass up to the far point on the slope.
-                    slopeAngle = Math.Atan((pointIntZone.Y - pointAtBackOfMass.Y) / (pointIntZone.X - pointAtBackOfMass.X));
+                    slopeAngle = Math.Atan((farPoint.Y - pointAtBackOfMass.Y) / (farPoint.X - pointAtBackOfMass.X));
                     return slopeAngle;
                 }
             }
@@ -228,20 +228,20 @@ namespace AnalysisLibrary
         /// </summary>
         PointF GetPointAtBackOfMass(WallStructure wallStructureRef)
         {
-            PointF tmpPoint = new PointF(0.0f, 0.0f);
+            PointF result = new PointF(0.0f, 0.0f);
             GeometryPoints GeoPts = wallStructureRef.GeoPts;
 
             if (GeoPts.SlopeToe.X <= GeoPts.BottomBack.X && GeoPts.SlopeOff.X > GeoPts.BottomBack.X)
             {
                 // Height on the slope at BottomBack.X, measured from GradeTop.Y.
-                tmpPoint = new PointF(GeoPts.BottomBack.X, (float)((GeoPts.BottomBack.X - GeoPts.SlopeToe.X) * Math.Tan(wallStructureRef.Geometry.SlopeAngle) + GeoPts.GradeTop.Y));
+                result = new PointF(GeoPts.BottomBack.X, (float)((GeoPts.BottomBack.X - GeoPts.SlopeToe.X) * Math.Tan(wallStructureRef.Geometry.SlopeAngle) + GeoPts.GradeTop.Y));
             }
             else if (GeoPts.SlopeToe.X > GeoPts.BottomBack.X)
             {
-                tmpPoint = new PointF(GeoPts.BottomBack.X, GeoPts.SlopeToe.Y);
+                result = new PointF(GeoPts.BottomBack.X, GeoPts.SlopeToe.Y);
             }
 
-            return tmpPoint;
+            return result;
         }
     }
 }

@@ -96,10 +96,10 @@ namespace AnalysisLibrary
             // Calculates the area weighted horizontal CG of all the soil blocks
             // This is the X co-ordinate of the Composite Area Weighted Horizontal CG of the Soil Blocks
 
-            double NrArea = 0;
+            double sumSoilWeight = 0;
             double SumHorMoment = 0;
             double SumVerMoment = 0;
-            double SoilHorzCG, SoilVertCG, SoilVerArea;
+            double SoilHorzCG, SoilVertCG, soilWeight;
 
             int ZeroPointIdx = Routines.Routines.GetBaseIndex(this.WallStructure);
             int LastBlockIdx;
@@ -126,12 +126,12 @@ namespace AnalysisLibrary
                         SoilVertCG = wallSumMoments.Item2;                        
 
                         // With Forward Soil Wedge dA already includes the A1 + A2
-                        SoilVerArea = this.WallStructure.SoilBlocksLvlpad[Idx].Area *
+                        soilWeight = this.WallStructure.SoilBlocksLvlpad[Idx].Area *
                             Routines.Routines.GetSoilBouyantWeight(this.WallStructure,
                             this.WallStructure.SoilBlocksLvlpad[Idx]);
-                        SumHorMoment += SoilHorzCG * SoilVerArea;
-                        SumVerMoment += SoilVertCG * SoilVerArea;
-                        NrArea += SoilVerArea;
+                        SumHorMoment += SoilHorzCG * soilWeight;
+                        SumVerMoment += SoilVertCG * soilWeight;
+                        sumSoilWeight += soilWeight;
                     }
                 }
             }
@@ -145,19 +145,19 @@ namespace AnalysisLibrary
 
                     // With Forward Soil Wedge dA already includes the A1 + A2
 
-                    SoilVerArea = this.WallStructure.SoilBlocks[Idx].Area
+                    soilWeight = this.WallStructure.SoilBlocks[Idx].Area
                         * Routines.Routines.GetSoilBouyantWeight(this.WallStructure,
                         this.WallStructure.SoilBlocks[Idx]);
 
-                    SumHorMoment += SoilHorzCG * SoilVerArea;
-                    SumVerMoment += SoilVertCG * SoilVerArea;
-                    NrArea += SoilVerArea;
+                    SumHorMoment += SoilHorzCG * soilWeight;
+                    SumVerMoment += SoilVertCG * soilWeight;
+                    sumSoilWeight += soilWeight;
                 }
             }
 
-            if (NrArea > 0)
+            if (sumSoilWeight > 0)
             {
-                this.WallStructure.CenterOfMassSoilWedge.X = Convert.ToSingle(SumHorMoment / NrArea);
+                this.WallStructure.CenterOfMassSoilWedge.X = Convert.ToSingle(SumHorMoment / sumSoilWeight);
                 this.WallStructure.CenterOfMassSoilWedge.Y = Convert.ToSingle(this.WallStructure.Geometry.DesignHt / 2);
             }
             else
@@ -945,9 +945,9 @@ namespace AnalysisLibrary
             // Calcs H4 + H5 + H6 equivalent height;
             EarthPressure groundForces = Routines.Routines.GetEarthPressureExternal(this.WallStructure); // From USER INPUT
 
-            double Eq3 = groundForces.FPaw1;
-            double Eq4 = groundForces.FPaw2;
-            double Eq5 = groundForces.FPaw3;
+            double pw1 = groundForces.FPaw1;
+            double pw2 = groundForces.FPaw2;
+            double pw3 = groundForces.FPaw3;
 
             // H3 is the depth from the wall top down to the rear water level. H4 is that depth
             // clamped to the range 0 to DesignHt, and H5 is the height that remains below it.
@@ -970,7 +970,7 @@ namespace AnalysisLibrary
             // height.
             if ((H4 + H5 + H6) > 0)
             {
-                if ((Eq3 + Eq4 + Eq5) <= 0)
+                if ((pw1 + pw2 + pw3) <= 0)
                 {
                     // With no water forces, the arm falls back to the triangular-pressure centroid
                     // at one third of H4.
@@ -979,10 +979,10 @@ namespace AnalysisLibrary
                 else
                 {
                     // This is the lever arm of the combined water forces, taken as a
-                    // force-weighted average of each component's centroid height. Example: Eq3 =
-                    // 6, Eq4 = 3, Eq5 = 1, H4 = 3, H5 = H6 = 2 gives (6·3 + 3·1 + 1·0.667)/10 ≈
+                    // force-weighted average of each component's centroid height. Example: pw1 =
+                    // 6, pw2 = 3, pw3 = 1, H4 = 3, H5 = H6 = 2 gives (6·3 + 3·1 + 1·0.667)/10 ≈
                     // 2.17.
-                    result = (Eq3 * (H5 + H4 / 3) + Eq4 * H5 / 2 + Eq5 * H6 / 3) / (Eq3 + Eq4 + Eq5);
+                    result = (pw1 * (H5 + H4 / 3) + pw2 * H5 / 2 + pw3 * H6 / 3) / (pw1 + pw2 + pw3);
                 }
             }
 

@@ -311,23 +311,23 @@ namespace AnalysisLibrary
                 }
                 else if (WallStructure.GeoPts.DL2Offset.X < WallStructure.GeoPts.SlopeOff.X)
                 {
-                    var x1x = WallStructure.GeoPts.DL2Offset.X - WallStructure.GeoPts.SlopeToe.X;
-                    var x2x = WallStructure.GeoPts.DL2Offset.X + WallStructure.Geometry.Dead2Width / 2.0 - WallStructure.GeoPts.SlopeToe.X;
-                    var yT1x = x1x * Math.Tan(WallStructure.Geometry.SlopeAngle) + WallStructure.GeoPts.SlopeToe.Y;
-                    var yT2x = x2x * Math.Tan(WallStructure.Geometry.SlopeAngle) + WallStructure.GeoPts.SlopeToe.Y;
-                    if (yT2x > WallStructure.GeoPts.SlopeOff.Y)
+                    var x1 = WallStructure.GeoPts.DL2Offset.X - WallStructure.GeoPts.SlopeToe.X;
+                    var x2 = WallStructure.GeoPts.DL2Offset.X + WallStructure.Geometry.Dead2Width / 2.0 - WallStructure.GeoPts.SlopeToe.X;
+                    var yT1 = x1 * Math.Tan(WallStructure.Geometry.SlopeAngle) + WallStructure.GeoPts.SlopeToe.Y;
+                    var yT2 = x2 * Math.Tan(WallStructure.Geometry.SlopeAngle) + WallStructure.GeoPts.SlopeToe.Y;
+                    if (yT2 > WallStructure.GeoPts.SlopeOff.Y)
                     {
                         WallStructure.GeoPts.DL2Offset.Y = (float)(WallStructure.GeoPts.SlopeOff.Y - WallStructure.Geometry.DeadLoad2Embedment);
                     }
                     else
                     {
-                        WallStructure.GeoPts.DL2Offset.Y = (float)(x2x * Math.Tan(WallStructure.Geometry.SlopeAngle) + WallStructure.GeoPts.SlopeToe.Y - WallStructure.Geometry.DeadLoad2Embedment);
+                        WallStructure.GeoPts.DL2Offset.Y = (float)(x2 * Math.Tan(WallStructure.Geometry.SlopeAngle) + WallStructure.GeoPts.SlopeToe.Y - WallStructure.Geometry.DeadLoad2Embedment);
                     }
                     // This block matches the first dead load block: the near-edge height replaces
                     // the midpoint height whenever this test passes.
-                    if (yT1x > x1x * Math.Tan(WallStructure.Geometry.SlopeAngle))
+                    if (yT1 > x1 * Math.Tan(WallStructure.Geometry.SlopeAngle))
                     {
-                        WallStructure.GeoPts.DL2Offset.Y = (float)(x1x * Math.Tan(WallStructure.Geometry.SlopeAngle) + WallStructure.GeoPts.SlopeToe.Y - WallStructure.Geometry.DeadLoad2Embedment);
+                        WallStructure.GeoPts.DL2Offset.Y = (float)(x1 * Math.Tan(WallStructure.Geometry.SlopeAngle) + WallStructure.GeoPts.SlopeToe.Y - WallStructure.Geometry.DeadLoad2Embedment);
                     }
                 }
                 else
@@ -479,22 +479,22 @@ namespace AnalysisLibrary
                         var batter = WallStructure.Geometry.Batter + WallStructure.Geometry.Tilt;
                         // Otherwise the back water point is interpolated on the line from the
                         // front level to the drain point, then capped at the drain elevation.
-                        var checkHere = Util.Interpolate("Y", (widthBack + batter * WallStructure.GeoPts.W_ElevDrain.Y), WallStructure.GeoPts.W_ElevFront.X,
+                        var backWaterY = Util.Interpolate("Y", (widthBack + batter * WallStructure.GeoPts.W_ElevDrain.Y), WallStructure.GeoPts.W_ElevFront.X,
                             WallStructure.GeoPts.W_ElevDrain.X, WallStructure.GeoPts.W_ElevFront.Y, WallStructure.GeoPts.W_ElevDrain.Y);
-                        if (checkHere > WallStructure.GeoPts.W_ElevDrain.Y)
+                        if (backWaterY > WallStructure.GeoPts.W_ElevDrain.Y)
                         {
-                            checkHere = WallStructure.GeoPts.W_ElevDrain.Y;
+                            backWaterY = WallStructure.GeoPts.W_ElevDrain.Y;
                         }
-                        var checkX = Util.Interpolate("X", checkHere, WallStructure.GeoPts.W_ElevFront.X,
+                        var backWaterX = Util.Interpolate("X", backWaterY, WallStructure.GeoPts.W_ElevFront.X,
                             WallStructure.GeoPts.W_ElevDrain.X, WallStructure.GeoPts.W_ElevFront.Y, WallStructure.GeoPts.W_ElevDrain.Y);
                         // A vertical interface puts the back water point at the base row length.
                         if (Section.VertInterface)
                         {
-                            checkX = widthBack = (float)WallStructure.WallRows[baseIndex].Length;
-                            checkHere = Util.Interpolate("Y", checkX, WallStructure.GeoPts.W_ElevFront.X,
+                            backWaterX = widthBack = (float)WallStructure.WallRows[baseIndex].Length;
+                            backWaterY = Util.Interpolate("Y", backWaterX, WallStructure.GeoPts.W_ElevFront.X,
                             WallStructure.GeoPts.W_ElevDrain.X, WallStructure.GeoPts.W_ElevFront.Y, WallStructure.GeoPts.W_ElevDrain.Y);
                         }
-                        WallStructure.GeoPts.W_ElevBack = new PointF((float)checkX, (float)checkHere);
+                        WallStructure.GeoPts.W_ElevBack = new PointF((float)backWaterX, (float)backWaterY);
 
                     }
                     

@@ -71,7 +71,7 @@ namespace AnalysisLibrary
                     {
                         wallRow.Blocks.Add(new WallBlocks(GlobalVar.FaceBlocks[0] as WallBlocks));
                     }
-                    double blkDensity = 0;
+                    double densityAreaSum = 0;
                     for (int j = 0; j < wallRow.Blocks.Count; j++)
                     {
                         if (j == 0)
@@ -84,7 +84,7 @@ namespace AnalysisLibrary
                             wallRow.Length = wallRow.Blocks[0].Depth_M;
                             // Mass per unit is density × depth × height. Dividing the sum by the
                             // total length × height gives an area-weighted density for the row.
-                            blkDensity = wallRow.Blocks[0].Density_M * wallRow.Blocks[j].Depth_M * wallRow.Blocks[j].Height_M;
+                            densityAreaSum = wallRow.Blocks[0].Density_M * wallRow.Blocks[j].Depth_M * wallRow.Blocks[j].Height_M;
                         }
                         else
                         {
@@ -98,7 +98,7 @@ namespace AnalysisLibrary
                             wallRow.Height_M = wallRow.Blocks[j].Height_M;
                             wallRow.Length += wallRow.Blocks[j].Depth_M;
 
-                            blkDensity = blkDensity + wallRow.Blocks[j].Density_M * wallRow.Blocks[j].Depth_M * wallRow.Blocks[j].Height_M;
+                            densityAreaSum = densityAreaSum + wallRow.Blocks[j].Density_M * wallRow.Blocks[j].Depth_M * wallRow.Blocks[j].Height_M;
                         }
                         // Assigns slope information
                         if (GlobalVar.TrunkBlocks.Count > 0)
@@ -118,7 +118,7 @@ namespace AnalysisLibrary
 
                         wallRow.Granular_V = wallRow.Blocks[j].Granular_V;
 
-                        wallRow.Density_M = blkDensity / (wallRow.Length * wallRow.Height_M);
+                        wallRow.Density_M = densityAreaSum / (wallRow.Length * wallRow.Height_M);
                         wallRow.Concrete_CG = wallRow.Blocks[j].Concrete_CG;
 
                         wallRow.CenterOfGravity_M = wallRow.Blocks[j].CenterOfGravity_M;
@@ -143,7 +143,7 @@ namespace AnalysisLibrary
                     // each copy is repositioned at the new height pty.
                     wallRow.Blocks = Routines.Routines.CopyBlocks(Section.WallStructures[i - 1].WallRows[i - 1].Blocks);
                     wallRow.Length = 0;
-                    double density = 0;
+                    double densityAreaSum = 0;
                     double depth = 0;
                     for (int k = 0; k < wallRow.Blocks.Count; k++)
                     {
@@ -162,7 +162,7 @@ namespace AnalysisLibrary
 
                         depth += wallRow.Blocks[k].Depth_M;
                         wallRow.Granular_V = wallRow.Blocks[k].Granular_V;
-                        density += (wallRow.Blocks[k].Density_M * wallRow.Blocks[k].Depth_M * wallRow.Blocks[k].Height_M);
+                        densityAreaSum += (wallRow.Blocks[k].Density_M * wallRow.Blocks[k].Depth_M * wallRow.Blocks[k].Height_M);
                         wallRow.Concrete_CG = wallRow.Blocks[k].Concrete_CG;
 
                         wallRow.CenterOfGravity_M = wallRow.Blocks[k].CenterOfGravity_M;
@@ -195,7 +195,7 @@ namespace AnalysisLibrary
                     }
                     // The weighted density again: the sum of density × depth × height over the
                     // total depth × row height. A row height of zero would divide by zero.
-                    wallRow.Density_M = density / (depth * wallRow.Height_M);
+                    wallRow.Density_M = densityAreaSum / (depth * wallRow.Height_M);
                     wallRow.Length = depth;
                 }
 
@@ -461,43 +461,43 @@ namespace AnalysisLibrary
         {
             int lastWS = Section.WallStructures.Count - 1;
             // 1000 is the start value, so a factor stays at 1000 when no stage gives a lower one.
-            double tempOT = 1000;
-            double tempSlideCap = 1000;
-            double tempSSlide = 1000;
-            double tempPull = 1000;
+            double lowestOverturning = 1000;
+            double lowestSliding = 1000;
+            double lowestSeismicSliding = 1000;
+            double lowestPullout = 1000;
 
             for (int i = 0; i < Section.WallStructures.Count; i++)
             {
                 // Overturning and base sliding values of zero or less are skipped, so stages with
                 // no computed value do not set the minimum.
-                if (Section.WallStructures[i].OFoS.Gr_Overturning > 0 && Section.WallStructures[i].OFoS.Gr_Overturning < tempOT)
+                if (Section.WallStructures[i].OFoS.Gr_Overturning > 0 && Section.WallStructures[i].OFoS.Gr_Overturning < lowestOverturning)
                 {
-                    tempOT = Section.WallStructures[i].OFoS.Gr_Overturning;
+                    lowestOverturning = Section.WallStructures[i].OFoS.Gr_Overturning;
                 }
                 // Sliding and base sliding share one minimum, and it is written back into Sliding.
-                if (Section.WallStructures[i].OFoS.Sliding < tempSlideCap)
+                if (Section.WallStructures[i].OFoS.Sliding < lowestSliding)
                 {
-                    tempSlideCap = Section.WallStructures[i].OFoS.Sliding;
+                    lowestSliding = Section.WallStructures[i].OFoS.Sliding;
                 }
-                if (Section.WallStructures[i].OFoS.SlidingBase < tempSlideCap && Section.WallStructures[i].OFoS.SlidingBase > 0)
+                if (Section.WallStructures[i].OFoS.SlidingBase < lowestSliding && Section.WallStructures[i].OFoS.SlidingBase > 0)
                 {
-                    tempSlideCap = Section.WallStructures[i].OFoS.SlidingBase;
+                    lowestSliding = Section.WallStructures[i].OFoS.SlidingBase;
                 }
-                if (Section.WallStructures[i].OFoS.Pullout < tempPull)
+                if (Section.WallStructures[i].OFoS.Pullout < lowestPullout)
                 {
-                    tempPull = Section.WallStructures[i].OFoS.Pullout;
+                    lowestPullout = Section.WallStructures[i].OFoS.Pullout;
                 }
-                if (Section.WallStructure.Seismic.SeismicOn && Section.WallStructures[i].seisOFoS.Sliding < tempSSlide)
+                if (Section.WallStructure.Seismic.SeismicOn && Section.WallStructures[i].seisOFoS.Sliding < lowestSeismicSliding)
                 {
-                    tempSSlide = Section.WallStructures[i].seisOFoS.Sliding;
+                    lowestSeismicSliding = Section.WallStructures[i].seisOFoS.Sliding;
                 }
             }
-            Section.WallStructure.OFoS.OverturningMin = tempOT;
-            Section.WallStructure.OFoS.Sliding = tempSlideCap;
-            Section.WallStructure.OFoS.Pullout = tempPull;
+            Section.WallStructure.OFoS.OverturningMin = lowestOverturning;
+            Section.WallStructure.OFoS.Sliding = lowestSliding;
+            Section.WallStructure.OFoS.Pullout = lowestPullout;
             // The seismic sliding minimum also takes into account the base sliding of the last
             // stage.
-            Section.WallStructure.seisOFoS.Sliding = Math.Min(tempSSlide, Section.WallStructures[lastWS].seisOFoS.SlidingBase);
+            Section.WallStructure.seisOFoS.Sliding = Math.Min(lowestSeismicSliding, Section.WallStructures[lastWS].seisOFoS.SlidingBase);
 
             Section.WallStructure.OFoS.EccMaxInternal = 0;
             for (int i = 0; i < Section.WallStructures.Count; i++)
@@ -689,17 +689,17 @@ namespace AnalysisLibrary
                 Tuple<int, int, double> ct = GetBlockCount(ht, blkHt, GlobalVar.CapBlocks[0].Height_M, Section.WallStructure.Geometry.CapOffset);
                 trueTotalCount = ct.Item2;
                 wallHeight = ct.Item3;
-                double talpht = CalcTiltHeight(tilt, wallHeight, offset).Item2;
+                tiltHeight = CalcTiltHeight(tilt, wallHeight, offset).Item2;
                 // The cap offset is added to the tilted height here, so the stop rule differs from
                 // the no-cap case; each added row is measured together with the cap that the
                 // overload chose.
-                while (Routines.Routines.LT(talpht + Section.WallStructure.Geometry.CapOffset, ht))
+                while (Routines.Routines.LT(tiltHeight + Section.WallStructure.Geometry.CapOffset, ht))
                 {
                     trueTotalCount += 1;
-                    talpht = CalcTiltHeight(tilt, (trueTotalCount * blkHt) + GlobalVar.CapBlocks[ct.Item1].Height_M, offset).Item2;
+                    tiltHeight = CalcTiltHeight(tilt, (trueTotalCount * blkHt) + GlobalVar.CapBlocks[ct.Item1].Height_M, offset).Item2;
                 }
 
-                return new Tuple<int, int, double>(ct.Item1, trueTotalCount, talpht);
+                return new Tuple<int, int, double>(ct.Item1, trueTotalCount, tiltHeight);
             }
             else
             {
@@ -720,29 +720,29 @@ namespace AnalysisLibrary
                 Tuple<int, int, double> ct = GetBlockCount(ht, blkHt, smallerCap, largerCap, Section.WallStructure.Geometry.CapOffset);
                 trueTotalCount = ct.Item2;
                 wallHeight = ct.Item3;
-                double tilthlpht = CalcTiltHeight(tilt, wallHeight, offset).Item2;
-                int capVar = ct.Item1;
+                tiltHeight = CalcTiltHeight(tilt, wallHeight, offset).Item2;
+                int capIndex = ct.Item1;
 
                 // Unlike the one-cap branch, the cap offset here goes through Util.in_ft before
                 // the comparison.
-                while (Routines.Routines.LT(tilthlpht + Util.in_ft(Section.WallStructure.Geometry.CapOffset), ht))
+                while (Routines.Routines.LT(tiltHeight + Util.in_ft(Section.WallStructure.Geometry.CapOffset), ht))
                 {
                     // The first shortfall swaps the smaller cap for the larger one at the same row
                     // count. Later shortfalls add rows and keep the larger cap.
-                    if (capVar == smallerCap)
+                    if (capIndex == smallerCap)
                     {
                         var ct0 = CalcTiltHeight(tilt, (trueTotalCount * blkHt + GlobalVar.CapBlocks[largerCap].Height_M), offset);
-                        capVar = largerCap;
-                        tilthlpht = ct0.Item2;
+                        capIndex = largerCap;
+                        tiltHeight = ct0.Item2;
                     }
                     else
                     {
                         trueTotalCount += 1;
-                        tilthlpht = CalcTiltHeight(tilt, (trueTotalCount * blkHt + GlobalVar.CapBlocks[capVar].Height_M), offset).Item2;
+                        tiltHeight = CalcTiltHeight(tilt, (trueTotalCount * blkHt + GlobalVar.CapBlocks[capIndex].Height_M), offset).Item2;
                     }
                 }
 
-                return new Tuple<int, int, double>(capVar, trueTotalCount, tilthlpht);
+                return new Tuple<int, int, double>(capIndex, trueTotalCount, tiltHeight);
             }
         }
 

@@ -116,15 +116,15 @@ namespace AnalysisLibrary
             double dblWeightBlocks_Concrete = 0;
             double dblWeightBlocks_Granular = 0;
             double dblGranularVol = 0;
-            double TempWeightSoil = 0;
-            double dblItemA = 0, dblItemB = 0, dblTemp = 0;
-            double dblTemp2 = 0, dblTemp3 = 0, dblTemp4 = 0;
+            double soilWeight = 0;
+            double gravelMoment = 0, concreteMoment = 0, granularMomentSum = 0;
+            double concreteMomentSum = 0, rowLength = 0, soilMomentSum = 0;
             double dblBlockWt_Granular = 0, dblBlockWt_Concrete = 0;
             int intIndex = Routines.Routines.GetBaseIndex(WallStructure);
             
-            Results tmpResultData = Routines.Routines.GetResultsData(WallStructure);
+            Results resultData = Routines.Routines.GetResultsData(WallStructure);
             Routines.Routines.GetEarthPressureExternal(WallStructure);
-            ResetWeights(tmpResultData);
+            ResetWeights(resultData);
 
 
             int TopBlockRow = -1;
@@ -156,7 +156,7 @@ namespace AnalysisLibrary
             }
             // Captured after the batter check, so it is 0 whenever the centre of mass pass did not
             // run.
-            int intReturn = intAdjHold;
+            int soilStartRow = intAdjHold;
 
             for (int i = intIndex; i >= 0; i--)
             {
@@ -201,9 +201,9 @@ namespace AnalysisLibrary
                     dblBlockWt_Granular = 0;
                     dblBlockWt_Concrete = 0;
                     // The row length and the weight subtotals restart for each row, but
-                    // dblGranularVol, dblTemp and dblTemp2 keep growing across rows. The per-row
+                    // dblGranularVol, granularMomentSum and concreteMomentSum keep growing across rows. The per-row
                     // centre of gravity below is therefore built from running sums.
-                    dblTemp3 = 0;
+                    rowLength = 0;
                     foreach (BlockRec CurBlock in WallStructure.WallRows[i].Blocks)
                     {
                         //Rows of Gravity Stone can have single blocks or 2 blocks in a row		
@@ -239,19 +239,19 @@ namespace AnalysisLibrary
                             }
                         }
                         double concreteWtHold = CurBlock.Concrete_Vol * Routines.Routines.GetBlockBouyantWeight(WallStructure, WallStructure.WallRows[i]);
-                        dblTemp3 += CurBlock.Depth_M;			   
+                        rowLength += CurBlock.Depth_M;			   
                         // Gravel and concrete are both taken to act at mid-depth of their own
                         // block.
                         double gravelCGHold = CurBlock.Depth_M / 2;
                         double concreteCGHold = CurBlock.Depth_M / 2;
 
-                        dblItemA = gravelCGHold * gravelWtHold;
-                        dblItemB = concreteCGHold * concreteWtHold;
+                        gravelMoment = gravelCGHold * gravelWtHold;
+                        concreteMoment = concreteCGHold * concreteWtHold;
 
                         dblWeightBlocks_Concrete += concreteWtHold;
                         dblWeightBlocks_Granular += gravelWtHold;
-                        dblTemp2 += dblItemB;
-                        dblTemp += dblItemA;
+                        concreteMomentSum += concreteMoment;
+                        granularMomentSum += gravelMoment;
                         dblBlockWt_Granular += gravelWtHold;
                         dblBlockWt_Concrete += concreteWtHold;
 
@@ -268,19 +268,19 @@ namespace AnalysisLibrary
                     }
                     else
                     {
-                        WallStructure.WallRows[i].Granular_CG = new PointF(Convert.ToSingle(dblTemp3 / 2), (float)(WallStructure.WallRows[i].BlockOrigin.Y + WallStructure.WallRows[i].Height_M / 2));
+                        WallStructure.WallRows[i].Granular_CG = new PointF(Convert.ToSingle(rowLength / 2), (float)(WallStructure.WallRows[i].BlockOrigin.Y + WallStructure.WallRows[i].Height_M / 2));
                         // The volume is recomputed from weight and density, so Granular_M must not
                         // be zero here.
                         WallStructure.WallRows[i].Granular_V = dblBlockWt_Granular / WallStructure.WallRows[i].Granular_M; //Air_Density = 0 - so const wt unaffected									
                     }
-                    WallStructure.WallRows[i].Length = Convert.ToSingle(dblTemp3);
-                    WallStructure.WallRows[i].Concrete_CG = new PointF(Convert.ToSingle(dblTemp3 / 2), (float)(WallStructure.WallRows[i].BlockOrigin.Y + WallStructure.WallRows[i].Height_M / 2));
+                    WallStructure.WallRows[i].Length = Convert.ToSingle(rowLength);
+                    WallStructure.WallRows[i].Concrete_CG = new PointF(Convert.ToSingle(rowLength / 2), (float)(WallStructure.WallRows[i].BlockOrigin.Y + WallStructure.WallRows[i].Height_M / 2));
                     // Concrete volume is recomputed from its weight, so Density_M must be non-zero
                     // for this row.
                     WallStructure.WallRows[i].Concrete_Vol = dblBlockWt_Concrete / WallStructure.WallRows[i].Density_M;
                     // If both weight sums are zero this is 0/0, which gives NaN in double
                     // arithmetic.
-                    WallStructure.WallRows[i].CenterOfGravity_M = (dblTemp2 + dblTemp) / (dblWeightBlocks_Granular + dblWeightBlocks_Concrete);
+                    WallStructure.WallRows[i].CenterOfGravity_M = (concreteMomentSum + granularMomentSum) / (dblWeightBlocks_Granular + dblWeightBlocks_Concrete);
                     WallStructure.WallRows[i].Slope = WallStructure.WallRows[i].Blocks[0].Slope;
                     WallStructure.WallRows[i].Intercept_M = WallStructure.WallRows[i].Blocks[0].Intercept_M;
    
@@ -354,19 +354,19 @@ namespace AnalysisLibrary
                 }
             }//end For each wall row
             // For a top design check the soil weight is forced to zero. For Gravity Stone and
-            // Magnum Stone, slot 2 is later set again to TempWeightSoil, which is still zero here.
+            // Magnum Stone, slot 2 is later set again to soilWeight, which is still zero here.
             if (WallStructure.TopDesignCheck)
             {
-                tmpResultData.Weight[2] = 0; //There is no soil over top row of blocks.  Forces soil weight to be zero. 
+                resultData.Weight[2] = 0; //There is no soil over top row of blocks.  Forces soil weight to be zero. 
             }
             else
             {
                 if (GlobalVar.Gravity == true && WallStructure.SoilBlocks.Count > 0)
                 {
                     // Soil blocks are summed from the hinge row index up to intIndex, and the loop
-                    // stops at the end of the list. dblTemp4 builds up a soil moment that is not
+                    // stops at the end of the list. soilMomentSum builds up a soil moment that is not
                     // used after this loop.
-                    for (int i = intReturn; i <= intIndex; i++)									
+                    for (int i = soilStartRow; i <= intIndex; i++)									
                     {
                         //Counter limited so not to access soilblocks index out of bounds.
                         if (i > WallStructure.SoilBlocks.Count - 1)
@@ -374,10 +374,10 @@ namespace AnalysisLibrary
                             break;
                         }
                         WallStructure.SoilBlocks[i].Weight = WallStructure.SoilBlocks[i].Area * Routines.Routines.GetSoilBouyantWeight(WallStructure, WallStructure.SoilBlocks[i]);
-                        TempWeightSoil += WallStructure.SoilBlocks[i].Weight;
-                        dblTemp4 += WallStructure.SoilBlocks[i].Weight * WallStructure.SoilBlocks[i].Centroid.X;
+                        soilWeight += WallStructure.SoilBlocks[i].Weight;
+                        soilMomentSum += WallStructure.SoilBlocks[i].Weight * WallStructure.SoilBlocks[i].Centroid.X;
                     }
-                    tmpResultData.Weight[2] = TempWeightSoil;
+                    resultData.Weight[2] = soilWeight;
                 }
             }
             // Slot [0] is gravel, [1] is block weight and [2] is soil. Only the systems that split
@@ -385,33 +385,33 @@ namespace AnalysisLibrary
             // come only from the unit-mass branch of the row loop.
             if (Routines.Routines.CheckName(GlobalVar.BlockVendor.CompanyName.ToUpper(), 0, 12,"GRAVITYSTONE") == true)
             {
-                tmpResultData.Weight[1] = dblWeightBlocks_Concrete; //[1]=Block Weights
-                tmpResultData.Weight[0] = dblWeightBlocks_Granular; //[0]=gravel weights
-                tmpResultData.Weight[2] = TempWeightSoil;
+                resultData.Weight[1] = dblWeightBlocks_Concrete; //[1]=Block Weights
+                resultData.Weight[0] = dblWeightBlocks_Granular; //[0]=gravel weights
+                resultData.Weight[2] = soilWeight;
 
             }
             else if (Routines.Routines.CheckName(GlobalVar.BlockVendor.CompanyName.ToUpper(),0,11,"MAGNUMSTONE") == true)
             {
-                tmpResultData.Weight[1] = dblWeightBlocks_Concrete; //[1]=Block Weights
-                tmpResultData.Weight[0] = dblWeightBlocks_Granular; //[0]=gravel weights
-                tmpResultData.Weight[2] = TempWeightSoil;
+                resultData.Weight[1] = dblWeightBlocks_Concrete; //[1]=Block Weights
+                resultData.Weight[0] = dblWeightBlocks_Granular; //[0]=gravel weights
+                resultData.Weight[2] = soilWeight;
 
             }
 
             else if (WallStructure.WallRows[0].DesignedByUnitMass)
             {
-                tmpResultData.Weight[1] = dblWeightBlocks_Concrete; //[1]=Block Weights
-                tmpResultData.Weight[0] = dblWeightBlocks_Granular; //[0]=gravel weights
-                tmpResultData.Weight[2] = TempWeightSoil;
+                resultData.Weight[1] = dblWeightBlocks_Concrete; //[1]=Block Weights
+                resultData.Weight[0] = dblWeightBlocks_Granular; //[0]=gravel weights
+                resultData.Weight[2] = soilWeight;
 
             }
             else if (Routines.Routines.CheckName(GlobalVar.BlockVendor.CompanyName, "NoFines") == true)
             {
-                tmpResultData.Weight[1] = dblWeightBlocks_Concrete; //[1]=Block Weights
+                resultData.Weight[1] = dblWeightBlocks_Concrete; //[1]=Block Weights
             }
             else
             {
-                tmpResultData.Weight[1] = dblWeightBlocks; //[1]=Block Weights
+                resultData.Weight[1] = dblWeightBlocks; //[1]=Block Weights
             }
 
             if (GlobalVar.Gravity == true)
@@ -446,7 +446,7 @@ namespace AnalysisLibrary
                 }
                 // Slot 6 holds the flat-topped block of soil between the slope crest and the back
                 // of the mass. Slots 5 and 6 are written to WallStructure.ResultData rather than
-                // tmpResultData.
+                // resultData.
                 if (Section.VertInterface == true && WallStructure.GeoPts.SlopeOff.X < designedBottomBackX)
                 {
                     WallStructure.ResultData.Weight[6] = (designedBottomBackX - WallStructure.GeoPts.SlopeOff.X) * (WallStructure.GeoPts.SlopeOff.Y - WallStructure.GeoPts.GradeTop.Y) * WallStructure.ExternalSoil.Gamma;
@@ -460,22 +460,22 @@ namespace AnalysisLibrary
                     {
                         if (designedBottomBackX < WallStructure.GeoPts.LLWidth.X)
                         {
-                            tmpResultData.Weight[7] = (designedBottomBackX - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
+                            resultData.Weight[7] = (designedBottomBackX - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
                         }
                         else
                         {
-                            tmpResultData.Weight[7] = (WallStructure.GeoPts.LLWidth.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
+                            resultData.Weight[7] = (WallStructure.GeoPts.LLWidth.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
                         }
                     }
                     else
                     {
                         if (designedBottomBackX < WallStructure.GeoPts.LLWidth.X)
                         {
-                            tmpResultData.Weight[7] = (designedBottomBackX - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
+                            resultData.Weight[7] = (designedBottomBackX - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
                         }
                         else
                         {
-                            tmpResultData.Weight[7] = (WallStructure.GeoPts.LLWidth.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
+                            resultData.Weight[7] = (WallStructure.GeoPts.LLWidth.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
                         }
                     }
                 }
@@ -485,51 +485,51 @@ namespace AnalysisLibrary
                     {
                         if (designedBottomBackX < WallStructure.GeoPts.LL2Width.X)
                         {
-                            tmpResultData.Weight[11] = (designedBottomBackX - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
+                            resultData.Weight[11] = (designedBottomBackX - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
                         }
                         else
                         {
-                            tmpResultData.Weight[11] = (WallStructure.GeoPts.LL2Width.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
+                            resultData.Weight[11] = (WallStructure.GeoPts.LL2Width.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
                         }
                     }
                     else
                     {
                         if (designedBottomBackX < WallStructure.GeoPts.LL2Width.X)
                         {
-                            tmpResultData.Weight[11] = (designedBottomBackX - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
+                            resultData.Weight[11] = (designedBottomBackX - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
                         }
                         else
                         {
-                            tmpResultData.Weight[11] = (WallStructure.GeoPts.LL2Width.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
+                            resultData.Weight[11] = (WallStructure.GeoPts.LL2Width.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
                         }
                     }
                 }
 
                 // Slot 8 is cleared before its test because ResetWeights clears it, but a stale
                 // value must not remain if the test fails.
-                tmpResultData.Weight[8] = 0;
+                resultData.Weight[8] = 0;
                 if (WallStructure.Geometry.DeadLoad > 0 && WallStructure.GeoPts.DLOffset.X < designedBottomBackX)
                 {
                     if (WallStructure.Geometry.SlopeAngle != 0)
                     {
                         if (designedBottomBackX < WallStructure.GeoPts.DLWidth.X)
                         {
-                            tmpResultData.Weight[8] = (designedBottomBackX - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
+                            resultData.Weight[8] = (designedBottomBackX - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
                         }
                         else
                         {
-                            tmpResultData.Weight[8] = (WallStructure.GeoPts.DLWidth.X - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
+                            resultData.Weight[8] = (WallStructure.GeoPts.DLWidth.X - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
                         }
                     }
                     else
                     {
                         if (designedBottomBackX < WallStructure.GeoPts.DLWidth.X)
                         {
-                            tmpResultData.Weight[8] = (designedBottomBackX - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
+                            resultData.Weight[8] = (designedBottomBackX - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
                         }
                         else
                         {
-                            tmpResultData.Weight[8] = (WallStructure.GeoPts.DLWidth.X - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
+                            resultData.Weight[8] = (WallStructure.GeoPts.DLWidth.X - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
                         }
                     }
                 }
@@ -538,8 +538,8 @@ namespace AnalysisLibrary
                 {
                     // The top-wall weight is gravel plus block weight. Soil is excluded because
                     // slot 2 was zeroed above.
-                    tmpResultData.TW_Weight = tmpResultData.Weight[0] + tmpResultData.Weight[1];
-                    tmpResultData.TW_CG = Routines.Routines.GetBlockCenterOfGravity();
+                    resultData.TW_Weight = resultData.Weight[0] + resultData.Weight[1];
+                    resultData.TW_CG = Routines.Routines.GetBlockCenterOfGravity();
                 }
             }
             else
@@ -548,75 +548,75 @@ namespace AnalysisLibrary
                 // end instead of the back of the mass. These else branches apply the width formula
                 // even when the load is zero or starts past that end, so the result can be zero or
                 // negative.
-                tmpResultData.Weight[7] = 0;
-                tmpResultData.Weight[11] = 0;
+                resultData.Weight[7] = 0;
+                resultData.Weight[11] = 0;
 
                 if (WallStructure.Geometry.LiveLoad > 0 && WallStructure.GeoPts.LLOffset.X < WallStructure.GeoPts.CalcReinEndBottom.X)
                 {
                     if (WallStructure.GeoPts.BottomBack.X < WallStructure.GeoPts.LLWidth.X)
                     {
-                        tmpResultData.Weight[7] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
+                        resultData.Weight[7] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
                     }
                     else
                     {
-                        tmpResultData.Weight[7] = (WallStructure.GeoPts.LLWidth.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
+                        resultData.Weight[7] = (WallStructure.GeoPts.LLWidth.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
                     }
                 }
                 else
                 {
                     if (WallStructure.GeoPts.CalcReinEndBottom.X < WallStructure.GeoPts.LLWidth.X)
                     {
-                        tmpResultData.Weight[7] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
+                        resultData.Weight[7] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
                     }
                     else
                     {
-                        tmpResultData.Weight[7] = (WallStructure.GeoPts.LLWidth.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
+                        resultData.Weight[7] = (WallStructure.GeoPts.LLWidth.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
                     }
                 }
                 if (WallStructure.Geometry.LiveLoad2 > 0 && WallStructure.GeoPts.LL2Offset.X < WallStructure.GeoPts.CalcReinEndBottom.X)
                 {
                     if (WallStructure.GeoPts.BottomBack.X < WallStructure.GeoPts.LL2Width.X)
                     {
-                        tmpResultData.Weight[11] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
+                        resultData.Weight[11] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
                     }
                     else
                     {
-                        tmpResultData.Weight[11] = (WallStructure.GeoPts.LL2Width.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
+                        resultData.Weight[11] = (WallStructure.GeoPts.LL2Width.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
                     }
                 }
                 else
                 {
                     if (WallStructure.GeoPts.CalcReinEndBottom.X < WallStructure.GeoPts.LL2Width.X)
                     {
-                        tmpResultData.Weight[11] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
+                        resultData.Weight[11] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
                     }
                     else
                     {
-                        tmpResultData.Weight[11] = (WallStructure.GeoPts.LL2Width.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
+                        resultData.Weight[11] = (WallStructure.GeoPts.LL2Width.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
                     }
                 }
 
-                tmpResultData.Weight[8] = 0;
+                resultData.Weight[8] = 0;
                 if (WallStructure.Geometry.DeadLoad > 0 && WallStructure.GeoPts.DLOffset.X < WallStructure.GeoPts.CalcReinEndBottom.X)
                 {
                     if (WallStructure.GeoPts.CalcReinEndBottom.X < WallStructure.GeoPts.DLWidth.X)
                     {
-                        tmpResultData.Weight[8] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
+                        resultData.Weight[8] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
                     }
                     else
                     {
-                        tmpResultData.Weight[8] = (WallStructure.GeoPts.DLWidth.X - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
+                        resultData.Weight[8] = (WallStructure.GeoPts.DLWidth.X - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
                     }
                 }
                 else
                 {
                     if (WallStructure.GeoPts.CalcReinEndBottom.X < WallStructure.GeoPts.DLWidth.X)
                     {
-                        tmpResultData.Weight[8] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
+                        resultData.Weight[8] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
                     }
                     else
                     {
-                        tmpResultData.Weight[8] = (WallStructure.GeoPts.DLWidth.X - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
+                        resultData.Weight[8] = (WallStructure.GeoPts.DLWidth.X - WallStructure.GeoPts.DLOffset.X) * WallStructure.Geometry.DeadLoad;
                     }
                 }
                 // Slot 19 is added to rather than set, and ResetWeights clears only slots 0 to 11.
@@ -625,58 +625,58 @@ namespace AnalysisLibrary
                 {
                     if (WallStructure.GeoPts.CalcReinEndBottom.X < WallStructure.GeoPts.UniformOffset2.X)
                     {
-                        tmpResultData.Weight[19] += (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.UniformOffset.X) * WallStructure.Geometry.UniformLoad;
+                        resultData.Weight[19] += (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.UniformOffset.X) * WallStructure.Geometry.UniformLoad;
                     }
                     else
                     {
-                        tmpResultData.Weight[19] += (WallStructure.GeoPts.UniformWidth.X - WallStructure.GeoPts.UniformOffset.X) * WallStructure.Geometry.UniformLoad;
+                        resultData.Weight[19] += (WallStructure.GeoPts.UniformWidth.X - WallStructure.GeoPts.UniformOffset.X) * WallStructure.Geometry.UniformLoad;
                     }
                 }
                 else
                 {
                     if (WallStructure.GeoPts.CalcReinEndBottom.X < WallStructure.GeoPts.UniformOffset2.X)
                     {
-                        tmpResultData.Weight[19] += (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.UniformOffset.X) * WallStructure.Geometry.UniformLoad;
+                        resultData.Weight[19] += (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.UniformOffset.X) * WallStructure.Geometry.UniformLoad;
                     }
                     else
                     {
-                        tmpResultData.Weight[19] += (WallStructure.GeoPts.UniformWidth.X - WallStructure.GeoPts.UniformOffset.X) * WallStructure.Geometry.UniformLoad;
+                        resultData.Weight[19] += (WallStructure.GeoPts.UniformWidth.X - WallStructure.GeoPts.UniformOffset.X) * WallStructure.Geometry.UniformLoad;
                     }
                 }
                 // Slot 10 holds the parapet weight, its height times width times density.
-                tmpResultData.Weight[10] = WallStructure.Geometry.ParapetWallHeight * WallStructure.Geometry.ParapetWallWidth * WallStructure.Geometry.ParapetWallDensity;
+                resultData.Weight[10] = WallStructure.Geometry.ParapetWallHeight * WallStructure.Geometry.ParapetWallWidth * WallStructure.Geometry.ParapetWallDensity;
             }
         }
-        private double GetAreaAboveWall(WallStructure wallStructureRef, double dpth)
+        private double GetAreaAboveWall(WallStructure wallStructureRef, double depth)
         {
             double area = 0;
-            double dblTempBackHt = 0;
+            double backHeight = 0;
 
             // Back height is used only for a vertical interface or a zero front-face angle.
             // Otherwise no area above the wall is counted.
             if(Section.VertInterface || wallStructureRef.ExternalEP.FFaceAngle == 0)
             {
-                dblTempBackHt = wallStructureRef.ExternalEP.GetBackHeight(wallStructureRef); ;
+                backHeight = wallStructureRef.ExternalEP.GetBackHeight(wallStructureRef); ;
             }
             
-            if (dblTempBackHt <= 0)
+            if (backHeight <= 0)
                 return 0;
 
             // Triangle area from the back height above the design height times the depth past the
             // slope toe, halved, and clamped at zero. For example, (4.0 - 3.0) * (2.0 - 0.5) / 2 =
             // 0.75.
-            area = (dblTempBackHt - wallStructureRef.Geometry.DesignHt) * (dpth - wallStructureRef.GeoPts.SlopeToe.X) / 2;
+            area = (backHeight - wallStructureRef.Geometry.DesignHt) * (depth - wallStructureRef.GeoPts.SlopeToe.X) / 2;
             if (area < 0)
                 area = 0;
             return area;
         }
 
-        private void ResetWeights(Results tmpResultData)
+        private void ResetWeights(Results resultData)
         {
             // Only weight slots 0 to 11 are cleared. Slot 19 keeps its value between calls.
             for (int i = 0; i < 12; i++)
             {
-                tmpResultData.Weight[i] = 0;
+                resultData.Weight[i] = 0;
             }
         }
         /// <summary>
@@ -686,8 +686,8 @@ namespace AnalysisLibrary
         /// </summary>
         public virtual void CalcCenterOfMass(ref int hingeHt, ref double CG)
         {
-            double dblTemp3 = 0;
-            double dblTemp4 = 0;
+            double momentSum = 0;
+            double weightSum = 0;
             int intLastRow = WallStructure.WallRows.Count - 1;
             double dblDistX;
 
@@ -721,12 +721,12 @@ namespace AnalysisLibrary
                 // Granular weight always enters the moment, but it enters the total weight only on
                 // the unit-mass path. On other rows the centre of mass can therefore be pushed
                 // outward.
-                dblTemp3 += (WallStructure.WallRows[i].Blocks[0].BlockOrigin.X - WallStructure.WallRows[intLastRow].Blocks[0].BlockOrigin.X + dblDist) * dblWeightBlocks +
+                momentSum += (WallStructure.WallRows[i].Blocks[0].BlockOrigin.X - WallStructure.WallRows[intLastRow].Blocks[0].BlockOrigin.X + dblDist) * dblWeightBlocks +
                     WallStructure.WallRows[i].Granular_V * WallStructure.WallRows[i].Granular_M * dblDistX;
-                dblTemp4 += dblWeightBlocks + dblWeightBlocks_Granular;
-                if (dblTemp4 > 0)
+                weightSum += dblWeightBlocks + dblWeightBlocks_Granular;
+                if (weightSum > 0)
                 {
-                    WallStructure.CenterOfMass.X = dblTemp3 / dblTemp4;
+                    WallStructure.CenterOfMass.X = momentSum / weightSum;
                     WallStructure.CenterOfMass.Y = WallStructure.Geometry.DesignHt / 2;
                 }
                 else
