@@ -530,7 +530,6 @@ namespace AnalysisLibrary
                     // The computed pad length is written back to the geometry, so later length and
                     // weight calculations see this design section's pad width.
                     this.WallStructure.Geometry.LpWidth = LPLength;
-                    wallResults.Vert[18] = wallResults.Vert[18];
                 }
                 else
                 {
@@ -868,7 +867,6 @@ namespace AnalysisLibrary
                         wallResults.Horiz[25] = ExternalEPFPqLL2;
                     }
                     // Boussinesq Check - End
-                    wallResults.Horiz[31] = wallResults.Horiz[31];
                 }
                 else
                 {
