@@ -716,7 +716,7 @@ namespace AnalysisLibrary
         /// </summary>
         public PointF Get_point(float x, float y)
         {
-            return new PointF((float)(BasePt.X + (x + OffSet.X)), (float)(BasePt.Y - (y + OffSet.Y)));
+            return new PointF(BasePt.X + (x + OffSet.X), BasePt.Y - (y + OffSet.Y));
         }
     }
 

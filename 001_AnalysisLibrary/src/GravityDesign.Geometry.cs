@@ -51,9 +51,9 @@ namespace AnalysisLibrary
             }
             if (WallStructure.WallRows.Count > 0)
             {
-                WallStructure.GeoPts.BottomFront.X = (float)(WallStructure.WallRows[baseIndex].Blocks[0].BlockOrigin.X - baseBlockOriginX);
+                WallStructure.GeoPts.BottomFront.X = WallStructure.WallRows[baseIndex].Blocks[0].BlockOrigin.X - baseBlockOriginX;
                 WallStructure.GeoPts.BottomFront.Y = WallStructure.WallRows[baseIndex].Blocks[0].BlockOrigin.Y;
-                WallStructure.GeoPts.BottomBack.X = (float)(Routines.Routines.GetBottomBackX(WallStructure, baseIndex) - baseBlockOriginX);
+                WallStructure.GeoPts.BottomBack.X = Routines.Routines.GetBottomBackX(WallStructure, baseIndex) - baseBlockOriginX;
                 // A tilted base slopes down toward the back by sin(Tilt) * row length. For
                 // example, a length of 1.2 at 0.05 rad gives a drop of about 0.06.
                 WallStructure.GeoPts.BottomBack.Y = (float)(WallStructure.GeoPts.BottomFront.Y - Math.Sin(WallStructure.Geometry.Tilt) * WallStructure.WallRows[baseIndex].Length);

@@ -21,20 +21,20 @@ namespace AnalysisLibrary
                         // start, so the face of the wall is used.
                         WallStructure.GeoPts.UniformOffset.X = GetFaceOfWall(); //GeoPts.SlopeToe.X gave incorrect result for vertical interface with no slope
                         WallStructure.GeoPts.UniformOffset.Y = WallStructure.GeoPts.GradeTop.Y;
-                        WallStructure.GeoPts.UniformWidth.X = (float)WallStructure.GeoPts.MaxXTop.X;
-                        WallStructure.GeoPts.UniformWidth.Y = (float)WallStructure.GeoPts.MaxXTop.Y;
+                        WallStructure.GeoPts.UniformWidth.X = WallStructure.GeoPts.MaxXTop.X;
+                        WallStructure.GeoPts.UniformWidth.Y = WallStructure.GeoPts.MaxXTop.Y;
                         break;
                     }
                 case "B1":
                     {
                         WallStructure.GeoPts.UniformOffset.X = GetFaceOfWall();
                         WallStructure.GeoPts.UniformOffset.Y = WallStructure.GeoPts.GradeTop.Y;
-                        WallStructure.GeoPts.UniformWidth.X = (float)WallStructure.GeoPts.LLOffset.X;
-                        WallStructure.GeoPts.UniformWidth.Y = (float)WallStructure.GeoPts.LLOffset.Y;
-                        WallStructure.GeoPts.UniformOffset2.X = (float)WallStructure.GeoPts.LLWidth.X;
-                        WallStructure.GeoPts.UniformOffset2.Y = (float)WallStructure.GeoPts.LLWidth.Y;
-                        WallStructure.GeoPts.UniformWidth2.X = (float)WallStructure.GeoPts.MaxXTop.X;
-                        WallStructure.GeoPts.UniformWidth2.Y = (float)WallStructure.GeoPts.MaxXTop.Y;
+                        WallStructure.GeoPts.UniformWidth.X = WallStructure.GeoPts.LLOffset.X;
+                        WallStructure.GeoPts.UniformWidth.Y = WallStructure.GeoPts.LLOffset.Y;
+                        WallStructure.GeoPts.UniformOffset2.X = WallStructure.GeoPts.LLWidth.X;
+                        WallStructure.GeoPts.UniformOffset2.Y = WallStructure.GeoPts.LLWidth.Y;
+                        WallStructure.GeoPts.UniformWidth2.X = WallStructure.GeoPts.MaxXTop.X;
+                        WallStructure.GeoPts.UniformWidth2.Y = WallStructure.GeoPts.MaxXTop.Y;
 
                         break;
                     }
@@ -42,44 +42,44 @@ namespace AnalysisLibrary
                     {
                         WallStructure.GeoPts.UniformOffset.X = GetFaceOfWall();
                         WallStructure.GeoPts.UniformOffset.Y = WallStructure.GeoPts.GradeTop.Y;
-                        WallStructure.GeoPts.UniformWidth.X = (float)WallStructure.GeoPts.LL2Offset.X;
-                        WallStructure.GeoPts.UniformWidth.Y = (float)WallStructure.GeoPts.LL2Offset.Y;
-                        WallStructure.GeoPts.UniformOffset2.X = (float)WallStructure.GeoPts.LL2Width.X;
-                        WallStructure.GeoPts.UniformOffset2.Y = (float)WallStructure.GeoPts.LL2Width.Y;
-                        WallStructure.GeoPts.UniformWidth2.X = (float)WallStructure.GeoPts.MaxXTop.X;
-                        WallStructure.GeoPts.UniformWidth2.Y = (float)WallStructure.GeoPts.MaxXTop.Y;
+                        WallStructure.GeoPts.UniformWidth.X = WallStructure.GeoPts.LL2Offset.X;
+                        WallStructure.GeoPts.UniformWidth.Y = WallStructure.GeoPts.LL2Offset.Y;
+                        WallStructure.GeoPts.UniformOffset2.X = WallStructure.GeoPts.LL2Width.X;
+                        WallStructure.GeoPts.UniformOffset2.Y = WallStructure.GeoPts.LL2Width.Y;
+                        WallStructure.GeoPts.UniformWidth2.X = WallStructure.GeoPts.MaxXTop.X;
+                        WallStructure.GeoPts.UniformWidth2.Y = WallStructure.GeoPts.MaxXTop.Y;
                         break;
                     }
                 case "B3":
                     {
                         WallStructure.GeoPts.UniformOffset.X = GetFaceOfWall();
                         WallStructure.GeoPts.UniformOffset.Y = WallStructure.GeoPts.GradeTop.Y;
-                        WallStructure.GeoPts.UniformWidth.X = (float)WallStructure.GeoPts.MaxXTop.X;
-                        WallStructure.GeoPts.UniformWidth.Y = (float)WallStructure.GeoPts.MaxXTop.Y;
+                        WallStructure.GeoPts.UniformWidth.X = WallStructure.GeoPts.MaxXTop.X;
+                        WallStructure.GeoPts.UniformWidth.Y = WallStructure.GeoPts.MaxXTop.Y;
                         break;
                     }
                 case "C12":
                     {
                         WallStructure.GeoPts.UniformOffset.X = GetFaceOfWall();
                         WallStructure.GeoPts.UniformOffset.Y = WallStructure.GeoPts.GradeTop.Y;
-                        WallStructure.GeoPts.UniformWidth.X = (float)WallStructure.GeoPts.LLOffset.X;
-                        WallStructure.GeoPts.UniformWidth.Y = (float)WallStructure.GeoPts.LLOffset.Y;
-                        WallStructure.GeoPts.UniformOffset2.X = (float)WallStructure.GeoPts.LLWidth.X;
-                        WallStructure.GeoPts.UniformOffset2.Y = (float)WallStructure.GeoPts.LLWidth.Y;
-                        WallStructure.GeoPts.UniformWidth2.X = (float)WallStructure.GeoPts.LL2Offset.X;
-                        WallStructure.GeoPts.UniformWidth2.Y = (float)WallStructure.GeoPts.LL2Offset.Y;
-                        WallStructure.GeoPts.UniformOffset3.X = (float)WallStructure.GeoPts.LL2Width.X;
-                        WallStructure.GeoPts.UniformOffset3.Y = (float)WallStructure.GeoPts.LL2Width.Y;
-                        WallStructure.GeoPts.UniformWidth3.X = (float)WallStructure.GeoPts.MaxXTop.X;
-                        WallStructure.GeoPts.UniformWidth3.Y = (float)WallStructure.GeoPts.MaxXTop.Y;
+                        WallStructure.GeoPts.UniformWidth.X = WallStructure.GeoPts.LLOffset.X;
+                        WallStructure.GeoPts.UniformWidth.Y = WallStructure.GeoPts.LLOffset.Y;
+                        WallStructure.GeoPts.UniformOffset2.X = WallStructure.GeoPts.LLWidth.X;
+                        WallStructure.GeoPts.UniformOffset2.Y = WallStructure.GeoPts.LLWidth.Y;
+                        WallStructure.GeoPts.UniformWidth2.X = WallStructure.GeoPts.LL2Offset.X;
+                        WallStructure.GeoPts.UniformWidth2.Y = WallStructure.GeoPts.LL2Offset.Y;
+                        WallStructure.GeoPts.UniformOffset3.X = WallStructure.GeoPts.LL2Width.X;
+                        WallStructure.GeoPts.UniformOffset3.Y = WallStructure.GeoPts.LL2Width.Y;
+                        WallStructure.GeoPts.UniformWidth3.X = WallStructure.GeoPts.MaxXTop.X;
+                        WallStructure.GeoPts.UniformWidth3.Y = WallStructure.GeoPts.MaxXTop.Y;
                         break;
                     }
                 default:
                     {
                         WallStructure.GeoPts.UniformOffset.X = GetFaceOfWall();
                         WallStructure.GeoPts.UniformOffset.Y = WallStructure.GeoPts.GradeTop.Y;
-                        WallStructure.GeoPts.UniformWidth.X = (float)WallStructure.GeoPts.MaxXTop.X;
-                        WallStructure.GeoPts.UniformWidth.Y = (float)WallStructure.GeoPts.MaxXTop.Y;
+                        WallStructure.GeoPts.UniformWidth.X = WallStructure.GeoPts.MaxXTop.X;
+                        WallStructure.GeoPts.UniformWidth.Y = WallStructure.GeoPts.MaxXTop.Y;
                         break;
                     }
             }
