@@ -2250,7 +2250,7 @@ namespace AnalysisLibrary
 			{
 				//batter
 				double rise;
-				if (((int)Section.DesignMethod & 508) > 0) // if AASHTO or NCMA design methods
+				if ((Section.DesignMethod & TDesignMethod.AASHTO_LRFD) != 0) // if an AASHTO LRFD design method
 				{
 					rise = (wallStructure.GeoPts.CalcReinEndBottom.X - wallStructure.GeoPts.SlopeToe.X) * Math.Tan(wallStructure.Geometry.SlopeAngle);
 				}
@@ -2836,7 +2836,7 @@ namespace AnalysisLibrary
 				{
 					for (int k = WallStructure.Reinforcing.Count - 1; k >= 0; k--)
 					{
-						if (Math.Abs(Math.Abs(WallStructure.Geometry.Ht - WallStructure.Reinforcing[k].ReinOrigin.Y) - WallStructure.Geometry.DesignHt) < 0.001)
+						if (Math.Abs(Math.Abs(WallStructure.Geometry.Ht - WallStructure.Reinforcing[k].ReinOrigin.Y) - WallStructure.Geometry.DesignHt) < GlobalVar.Tolerance)
 						{
 							foreach (string item in GlobalVar.trialWedgeExt.TWRow)
 							{

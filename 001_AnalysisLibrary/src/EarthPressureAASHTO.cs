@@ -694,9 +694,9 @@ namespace AnalysisLibrary
             FPqDL = 0.0;
             if (GlobalVar.Gravity == false)
             {
-                // DesignMethod is read as a bit set. Any flag within mask 510 makes the back
+                // DesignMethod is read as a bit set. Any flag within AASHTO_AASHTO makes the back
                 // vertical; otherwise the geometry's Alpha is used.
-                if ((((int)section.DesignMethod) & 510) > 0)
+                if ((section.DesignMethod & TDesignMethod.AASHTO_AASHTO) != 0)
                 {
                     backFaceAngle = Math.PI / 2;
                 }
