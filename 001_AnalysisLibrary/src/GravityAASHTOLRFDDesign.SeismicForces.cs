@@ -130,8 +130,9 @@ namespace AnalysisLibrary
             // This is the factored Horiz[9] load, which the later horizontal Pir term builds on.
             double _Pir_Horiz_Load_ = (WallStructure.ResultData.Horiz[9] * WallStructure.LoadFactors.GdEh[2]);
 
-            // As for the foundation sum below, this takes the larger of the factored Vert[9] and
-            // half the factored sum of Vert[9] and Vert[16].
+            // This takes the larger of the factored Vert[9] and half the factored sum of Vert[9]
+            // and Vert[16]. For example, with Vert[9] = 10, Vert[16] = 4 and GdEh[2] = 1.5, the
+            // factored values are 15 and 6. Half their sum is 10.5, so _Pir_ becomes 15.
             if ((WallStructure.ResultData.Vert[9] * WallStructure.LoadFactors.GdEh[2]) > 0.5 * (WallStructure.ResultData.Vert[9] * WallStructure.LoadFactors.GdEh[2] + WallStructure.ResultData.Vert[16] * WallStructure.LoadFactors.GdEh[2]))
             {
                 _Pir_ = (WallStructure.ResultData.Vert[9] * WallStructure.LoadFactors.GdEh[2]);
@@ -230,21 +231,8 @@ namespace AnalysisLibrary
                 WallStructure.ResultData.Vert[21] * WallStructure.LoadFactors.GdDc[3]
             ;
 
-            // This takes the larger of the factored Vert[9] and half the factored sum of Vert[9]
-            // and Vert[16]. For example, with Vert[9] = 10, Vert[16] = 4 and GdEh[2] = 1.5, the
-            // factored values are 15 and 6. Half their sum is 10.5, so _Pir_ becomes 15. The
-            // branch replaces the horizontal value that _Pir_ held before.
-            if ((WallStructure.ResultData.Vert[9] * WallStructure.LoadFactors.GdEh[2]) > 0.5 * (WallStructure.ResultData.Vert[9] * WallStructure.LoadFactors.GdEh[2] + WallStructure.ResultData.Vert[16] * WallStructure.LoadFactors.GdEh[2]))
-            {
-                _Pir_ = (WallStructure.ResultData.Vert[9] * WallStructure.LoadFactors.GdEh[2]);
-            }
-            else
-            {
-                _Pir_ = 0.5 * (WallStructure.ResultData.Vert[9] * WallStructure.LoadFactors.GdEh[2] + WallStructure.ResultData.Vert[16] * WallStructure.LoadFactors.GdEh[2]);
-            }
-
-            // _Pir_ here is the vertical Pir value set just above. It stands in for the separate
-            // Vert[9] and Vert[16] terms, while Vert[13] stays in at its full factor.
+            // _Pir_ here is still the vertical Pir value of the sliding sum above. It stands in for
+            // the separate Vert[9] and Vert[16] terms, while Vert[13] stays in at its full factor.
             WallStructure.ResultData.SumVsFndnLRFD_Pir_S1aSldg = 
                 WallStructure.ResultData.Vert[0] * (1 + FkvExt) * WallStructure.LoadFactors.GdEv[3] +
                 WallStructure.ResultData.Vert[1] * (1 + FkvExt) * WallStructure.LoadFactors.GdDc[3] +
