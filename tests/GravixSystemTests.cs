@@ -58,7 +58,7 @@ namespace Tests
         [Theory]
         [InlineData("Top", "T42,F24,X36", 0.0)]
         [InlineData("TB46", "TB46,L42,F24,X36", 3.0)]
-        [InlineData("E90", "E90,L42,F24,X36", 3.0)]
+        [InlineData("E90", "E90,L42,F24,X36", 2.5)]  // the first of its exposures, 30 in.
         public void PanelSelectionGivesTheUnitsAndTags(string top, string units, double exposed)
         {
             SetUp(9);

@@ -285,6 +285,28 @@ namespace Tests
         }
 
         [Fact]
+        public void VersionValueSavesAsItsText()
+        {
+            string dir = Wall.TempDir();
+            try
+            {
+                var items = new cSaveItems();
+                items.AddValue("Version", new Version(2, 1, 0, 7));
+                items.SaveTextFile(Path.Combine(dir, "v.txt"));
+                Assert.True(items.SaveBinaryFile(Path.Combine(dir, "v.dat")));
+                var text = new cSaveItems();
+                var binary = new cSaveItems();
+                Assert.True(text.LoadTextFile(Path.Combine(dir, "v.txt")));
+                Assert.True(binary.LoadBinaryFile(Path.Combine(dir, "v.dat")));
+                Assert.Equal(new[] { "2.1.0.7", "2.1.0.7" }, new[] { text.GetValue("Version", ""), binary.GetValue("Version", "") });
+            }
+            finally
+            {
+                Wall.Done(dir);
+            }
+        }
+
+        [Fact]
         public void MissingOrEmptyProjectFiles()
         {
             string dir = Wall.TempDir();

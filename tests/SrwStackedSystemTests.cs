@@ -192,5 +192,16 @@ namespace Tests
             Assert.Equal(capTop, record.CapTop);
             Assert.Equal(placed, string.Join(" ", record.BlockLayouts.Where(b => b.Location != null).Select(b => $"{b.BlkType}@{b.Location.Y}")));
         }
+
+        [Fact]
+        public void HalfEndTopRaisesAStraightTopOneCourse()
+        {
+            var record = new StackCodeRecord { BlkHeight = 8, CapHeight = 4 };
+            var top = new StackBlock();
+            // The top line meets the block top at both edges and rises above it further in.
+            top.Set(2, TagEnum.BaseBlock, 16, 24, 24, 26, 26, 24);
+            StackSystem.ConvertHalfEndTop(ref record, ref top, false);
+            Assert.Equal(3, top.ElevationIndex);
+        }
     }
 }

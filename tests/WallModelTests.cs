@@ -139,5 +139,29 @@ namespace Tests
             updated.Update(updated, source);
             Assert.Equal(new[] { Util.Radians(20), Util.Radians(20) }, new[] { copied.ConcreteSlope, updated.ConcreteSlope });
         }
+
+        [Fact]
+        public void CopyToANewVendorLeavesTheSourceBlockWithItsVendor()
+        {
+            Wall.Make("A", TDesignMethod.NCMA_09_3rd_Ed);
+            var other = new Vendor("Other", 'S');
+            ConnectionRec connection = GlobalVar.AllConnections[0];
+            ShearRec shear = GlobalVar.AllShear[0];
+            new ConnectionRec().CopyToNewVendor(connection, other);
+            new ShearRec().CopyToNewVendor(shear, other);
+            Assert.Equal(new[] { "Example", "Example" }, new[] { connection.BlkRec.Vendor.CompanyName, shear.BlkRec.Vendor.CompanyName });
+        }
+
+        [Fact]
+        public void OldFileRowWithoutHeightsTakesItsValuesFromTheCatalogue()
+        {
+            Wall.Make("A", TDesignMethod.NCMA_09_3rd_Ed);
+            WallBlocks unit = GlobalVar.AllBlocksAvailable[2];
+            var old = new Row { Blocks = new List<BlockRec> { new BlockRec { LongName = unit.LongName } } };
+            var row = new Row();
+            row.CopyOldFiles(old);
+            Assert.Equal(unit.Height_M, row.Height_M);
+            Assert.Equal(unit.Density_M, row.Density_M);
+        }
     }
 }

@@ -177,9 +177,7 @@ namespace AnalysisLibrary
 			this.RuptureConn = source.RuptureConn;
 			this.ConnCreep = source.ConnCreep;
 			this.GridRec = source.GridRec;
-			this.BlkRec = source.BlkRec;
-			// BlkRec is the same object as the source's, so the new vendor also changes the
-			// source's block record.
+			this.BlkRec = new BlockRec(source.BlkRec);
 			this.BlkRec.Vendor = vvendor;
 			this.TLot = source.TLot;
 		}

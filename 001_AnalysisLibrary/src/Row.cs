@@ -268,7 +268,7 @@ namespace AnalysisLibrary
             }
             else
             {
-                int jobBlockIndex = -1;
+                int jobBlockIndex = Routines.Routines.FindBlock(GlobalVar.BlockVendor.CompanyName, source.Blocks[0].LongName, GlobalVar.AllBlocksAvailable);
                 Height_M = GlobalVar.AllBlocksAvailable[jobBlockIndex].Height_M;
                 Density_M = GlobalVar.AllBlocksAvailable[jobBlockIndex].Density_M;
                 Concrete_CG = GlobalVar.AllBlocksAvailable[jobBlockIndex].Concrete_CG;

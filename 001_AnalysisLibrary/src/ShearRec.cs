@@ -87,10 +87,6 @@ namespace AnalysisLibrary
 
         }
 
-        /// <summary>
-        /// BlkRec is shared with the source, so setting Vendor here also changes the source's block
-        /// record.
-        /// </summary>
         public void CopyToNewVendor(ShearRec source, Vendor vvendor)
         {
             RevisionDate = source.RevisionDate;
@@ -100,7 +96,7 @@ namespace AnalysisLibrary
             MaxNormal_M = source.MaxNormal_M;
             PeakShearCapacity_M = source.PeakShearCapacity_M;
             GridRec = source.GridRec;
-            BlkRec = source.BlkRec;
+            BlkRec = new BlockRec(source.BlkRec);
             BlkRec.Vendor = vvendor;
         }
 

@@ -353,9 +353,7 @@ namespace AnalysisLibrary
                     }
                 case "PT": PointF pt = (PointF)item.Value; file.WriteLine(pt.X.ToString("R") + " " + pt.Y.ToString("R")); break;
                 case "PD": PointD ptd = (PointD)item.Value; file.WriteLine(ptd.X.ToString("R") + " " + ptd.Y.ToString("R")); break;
-				// Casts the value to string. AddValue(string, Version) stores a Version object, so
-				// a "VS" item added that way throws here.
-				case "VS": file.WriteLine((string) item.Value); break;
+				case "VS": file.WriteLine(item.Value.ToString()); break;
 				case "EN": file.WriteLine((string) item.Value); break;
 				// The "OB" line ends right after the name, with an empty value, so on reading its
 				// children follow on the next lines.
@@ -578,7 +576,7 @@ namespace AnalysisLibrary
                             WriteLine(file, bytes, index);
                             break;
                         case "VS":
-                            AddString(bytes, (string)item.Value, ref index);
+                            AddString(bytes, item.Value.ToString(), ref index);
                             WriteLine(file, bytes, index);
                             break;
                         case "OB":

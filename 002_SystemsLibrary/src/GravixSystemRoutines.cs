@@ -383,7 +383,7 @@ namespace SystemsLibrary
             }
 
             if (selected == "" && options.Length > 0)
-                cb.SelectedIndex = 1;
+                cb.SelectedIndex = 0;
 
             cb.Location = new Point(offset, locationy);
             cb.Width = 130;

@@ -403,8 +403,7 @@ namespace SystemsLibrary
                     ++topcode.ElevationIndex;
                     topcode.TagIndex = (scr.LeftEnd) ? TagEnum.TopBlockOutRight : TagEnum.TopBlockOutLeft;
                 }
-                // Not an else, so when both tests hold this one wins and the tag is out-right.
-                if (!top_left_above_top2 && top_left_above_top1 && top_right_above_top1)
+                else if (!top_left_above_top2 && top_left_above_top1 && top_right_above_top1)
                 {
                     ++topcode.ElevationIndex;
                     topcode.TagIndex = TagEnum.TopBlockOutRight;
