@@ -93,6 +93,53 @@ namespace Tests
         }
 
         [Fact]
+        public void PadLeverOfTheInfillIsItsCentreOfMassHeight()
+        {
+            BlockSystem system = Layout(6, TDesignMethod.LRFD_9th_Ed, s =>
+            {
+                GlobalVar.Preferences.ForcesToBaseOfConcretePad = true;
+                return new SRWStackedSystem(s, true);
+            });
+            WallStructure wall = system.Design.Section.WallStructure;
+            Assert.Equal(wall.CenterOfMassSoil.Y, wall.ResultData_LvlPd.LenYC[0], 6);
+        }
+
+        [Fact]
+        public void SeismicFoundationSlidingUnderAConcretePadReadsTheSeismicSums()
+        {
+            BlockSystem system = Layout(4, TDesignMethod.LRFD_9th_Ed, s =>
+            {
+                s.WallStructure.Seismic.SeismicOn = true;
+                s.WallStructure.Seismic.FKhext = 0.1;
+                return new SRWStackedSystem(s, true);
+            });
+            var design = (GravityAASHTOLRFDDesign)system.Design;
+            design.SetParametersForBaseOfLevelingPad();
+            design.CalcSlidingForSeismicFoundation();
+            // A real resisting over driving ratio, not 0 / 0 (NaN) or a capped x / 0.
+            Assert.InRange(design.WallStructure.seisOFoS.SlidingFndn, 1.0, 5.0);
+        }
+
+        [Theory]
+        [InlineData(0.0)]
+        [InlineData(4000.0)]
+        public void SeismicServiceBearingUsesTheSeismicResistance(double allowable)
+        {
+            BlockSystem system = Layout(4, TDesignMethod.LRFD_9th_Ed, s =>
+            {
+                s.WallStructure.Seismic.SeismicOn = true;
+                s.WallStructure.Seismic.FKhext = 0.1;
+                s.WallStructure.FoundationSoil.AllowableBearing = allowable;
+                return new SRWStackedSystem(s, true);
+            });
+            WallStructure wall = system.Design.Section.WallStructure;
+            // With an allowable bearing, the seismic resistance is the seismic allowable; without,
+            // it is computed over the seismic effective width and stays below the static one.
+            Assert.Equal(wall.QrsService / wall.sBearingLRFD_Service, wall.seisOFoS.BearingLRFD_Service, 6);
+            Assert.InRange(wall.QrsService, 1000, wall.QrService);
+        }
+
+        [Fact]
         public void MagnumStoneEngineDesignsWhenConstructed()
         {
             Program.SetUp(Path.GetTempPath());

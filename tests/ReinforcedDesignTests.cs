@@ -109,6 +109,36 @@ namespace Tests
             Assert.Equal(designed, Factors(section.WallStructure));
         }
 
+        // A failing weak third grid with no second grid to step up to stops the layout at that
+        // layer (LRFD keeps the layers placed so far, NCMA refuses) instead of swapping in an
+        // empty grid.
+        [Fact]
+        public void NoStrongerGridLeftStopsTheLayoutWithoutAnEmptyGrid()
+        {
+            Program.SetUp(Path.GetTempPath());
+            GlobalVar.GridsAvailable.Add(new Reinforcing(GlobalVar.GridsAvailable[0]) { Reintype = TReinTypes.rfthird, Ltds = 50 });
+            Section lrfd = Program.MakeSection(14, TDesignMethod.LRFD_6th_Ed);
+            new SRWStackedSystem(lrfd, false).Design.Layout(TCalcMode.cmNewCalc);
+            Assert.Equal(new[] { 50.0 }, lrfd.WallStructure.Reinforcing.Select(l => l.Ltds));
+
+            Section ncma = Program.MakeSection(14, TDesignMethod.NCMA_09_3rd_Ed);
+            Exception refused = Assert.Throws<Exception>(() => new SRWStackedSystem(ncma, false).Design.Layout(TCalcMode.cmNewCalc));
+            Assert.Equal("no stronger grid available", refused.Message);
+        }
+
+        // A grid with no connection record for the facing is refused, not accepted unchecked.
+        [Fact]
+        public void GridWithoutAConnectionRecordIsRefused()
+        {
+            Program.SetUp(Path.GetTempPath());
+            GlobalVar.GridsAvailable[0].ConnRec = null;
+            Section section = Program.MakeSection(14, TDesignMethod.NCMA_09_3rd_Ed);
+
+            Exception refused = Assert.Throws<Exception>(() => new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmNewCalc));
+
+            Assert.Equal("Grid record not found, terminating layout", refused.Message);
+        }
+
         // A re-check with no layers has no top stack to check and leaves no top-of-wall state
         // behind: a gravity wall designed after it gets the factors it had before it.
         [Fact]
@@ -166,6 +196,43 @@ namespace Tests
 
             Assert.Equal(3.33, wall.ResultData.TW_Height, 2);
             Assert.InRange(wall.seisOFoS.Gr_Overturning, 0.1, wall.OFoS.Gr_Overturning);
+        }
+
+        // With block shear in the total pullout, the base block shear is added to each total once
+        // per wall, not once per layer.
+        [Theory]
+        [InlineData(TDesignMethod.AASHTO_17th_Ed)]
+        [InlineData(TDesignMethod.LRFD_6th_Ed)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed)]
+        public void BlockShearIsAddedOnceToTheTotalPullout(TDesignMethod method)
+        {
+            Program.SetUp(Path.GetTempPath());
+            GlobalVar.Preferences.BlockShearInTotalPullout = true;
+            Section section = Program.MakeSection(14, method);
+            new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmNewCalc);
+            WallStructure wall = section.WallStructure;
+            double baseShear = wall.GetBaseShear(wall.ResultData.Vert[1]);
+
+            Assert.Equal(wall.Reinforcing.Sum(l => l.Pullout) + baseShear, wall.TotalPullout, 6);
+            Assert.Equal(wall.Reinforcing.Sum(l => l.SPullout) + baseShear, wall.TotalPulloutS, 6);
+        }
+
+        // With seismic on, the wall's seismic sliding factor is judged against the seismic
+        // required factor, not the static one: 3.17 passes the seismic 1.125 under a static 4.
+        [Fact]
+        public void SeismicSlidingIsJudgedAgainstTheSeismicRequiredFactor()
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, TDesignMethod.NCMA_09_3rd_Ed);
+            section.WallStructure.Seismic.SeismicOn = true;
+            section.WallStructure.Seismic.kmax = 0.2;
+            var system = new SRWStackedSystem(section, false);
+            system.Design.Layout(TCalcMode.cmNewCalc);
+            WallStructure wall = section.WallStructure;
+            wall.IFoS.Sliding = 4.0;
+
+            Assert.True(((ReinforcedDesign)system.Design).CalcSliding());
+            Assert.InRange(wall.seisOFoS.Sliding, wall.seisIFoS.Sliding, wall.IFoS.Sliding);
         }
     }
 }

@@ -470,8 +470,8 @@ namespace AnalysisLibrary
             if (WallStructure.Seismic.SeismicOn)
             {
                 // The seismic check receives the strength ratio and the service pressure in the
-                // bearing parameter slots. Inside, those parameters are used in place of a width
-                // in the resistance terms.
+                // bearing parameter slots. Inside, the ratio is used in place of a width in the
+                // resistance term with water.
                 CalcBearingSeismic(pad_width, WallStructure.Geometry.LpThickness, depthEmbedment, WallStructure.OFoS.BearingLRFD_S1b, WallStructure.BearingLRFD_Service);
 
                 if (WallStructure.FoundationSoil.AllowableBearing > 0)
@@ -574,7 +574,7 @@ namespace AnalysisLibrary
                 }
 
                 // Seismic Service
-                WallStructure.QrsService = (WallStructure.FoundationSoil.Coh * WallStructure.ResultData.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * WallStructure.ResultData.Cwq + 0.5 * WallStructure.FoundationSoil.Gamma * bearingService * WallStructure.ResultData.Ngm * WallStructure.ResultData.Cwg) * WallStructure.LoadFactors.RfBr[2];
+                WallStructure.QrsService = (WallStructure.FoundationSoil.Coh * WallStructure.ResultData.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * WallStructure.ResultData.Cwq + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * WallStructure.ResultData.Ngm * WallStructure.ResultData.Cwg) * WallStructure.LoadFactors.RfBr[2];
 
                 // A positive seismic allowable bearing replaces every computed seismic resistance.
                 // It has this effect only because it comes after the formulas above.
@@ -608,7 +608,7 @@ namespace AnalysisLibrary
                     WallStructure.seisOFoS.BearingLRFD_S1b = WallStructure.Qrs_Pir_S1b / WallStructure.sBearingLRFD_S1b;
                 }
 
-                WallStructure.seisOFoS.BearingLRFD_Service = WallStructure.QrService / WallStructure.sBearingLRFD_Service;
+                WallStructure.seisOFoS.BearingLRFD_Service = WallStructure.QrsService / WallStructure.sBearingLRFD_Service;
 
                 #endregion Seismic Bearing
             }

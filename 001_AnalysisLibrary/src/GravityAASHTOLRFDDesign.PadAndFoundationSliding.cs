@@ -70,13 +70,10 @@ namespace AnalysisLibrary
                 double frictionCoefficient = Math.Tan(this.WallStructure.FoundationSoil.Phi);
                 if (Routines.Routines.GetCalcLevelingPad(this.WallStructure))
                 {
-                    this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = ((this.WallStructure.ResultData_LvlPd.SumVsFndnLRFD_S1aSldg * frictionCoefficient) + (this.WallStructure.FoundationSoil.Coh * this.WallStructure.GeoPts.BottomBack.X) + this.WallStructure.ExternalEP.FPp) * this.WallStructure.LoadFactors.RfGssSl[(int)TRFTypes.rfStatic];
+                    this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = ((this.WallStructure.ResultData.SumVsFndnLRFD_S1aSldg * frictionCoefficient) + (this.WallStructure.FoundationSoil.Coh * this.WallStructure.GeoPts.BottomBack.X) + this.WallStructure.ExternalEP.FPp) * this.WallStructure.LoadFactors.RfGssSl[(int)TRFTypes.rfStatic];
                     this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a - this.WallStructure.ResultData_LvlPd.Horiz[(int)TLoads.HydroResistingW23];
                     this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a + (this.WallStructure.ExternalEP.CalcPp(this.WallStructure) * this.WallStructure.LoadFactors.RfPs[(int)TRFTypes.rfStatic]);
-                    // This assignment overwrites everything computed in the three lines above with
-                    // the value held in ResultData. Only that value reaches SlidingFndn.
-                    this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a = this.WallStructure.ResultData.SumForcesReFndnSLRFD_S1a;
-                    this.WallStructure.seisOFoS.SlidingFndn = (this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a / this.WallStructure.ResultData_LvlPd.SumForcesDrSLRFD_S1a);
+                    this.WallStructure.seisOFoS.SlidingFndn = (this.WallStructure.ResultData_LvlPd.SumForcesReFndnSLRFD_S1a / this.WallStructure.ResultData.SumForcesDrSLRFD_S1a);
                     if (this.WallStructure.seisOFoS.SlidingFndn < 1)
                     {
                         OK = false;

@@ -58,7 +58,7 @@ namespace AnalysisLibrary
                 // pad front instead.
                 loadXFromFront = WallStructure.CenterOfMassSoil.X + WallStructure.Geometry.LpWidthFront;
                 resultsData.LenXC[0] = halfWidth - loadXFromFront;
-                resultsData.LenYC[0] = WallStructure.CenterOfMassSoilWedge.Y;
+                resultsData.LenYC[0] = WallStructure.CenterOfMassSoil.Y;
                 loadXFromFront = WallStructure.CenterOfMassBlocks.X + WallStructure.Geometry.LpWidthFront;
                 resultsData.LenXC[1] = halfWidth - loadXFromFront;
                 resultsData.LenYC[1] = WallStructure.CenterOfMassBlocks.Y;

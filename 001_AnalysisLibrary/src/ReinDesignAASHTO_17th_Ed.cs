@@ -617,17 +617,15 @@ namespace AnalysisLibrary {
                     this.Section.WallStructure.OFoS.Pullout = this.Section.WallStructure.Reinforcing[j].Pullout / this.Section.WallStructure.Reinforcing[j].Tmax_po;
                 }
                 this.Section.WallStructure.TotalPullout += this.Section.WallStructure.Reinforcing[j].Pullout;
-                if (GlobalVar.Preferences.BlockShearInTotalPullout) {
-                    this.Section.WallStructure.TotalPullout += this.Section.WallStructure.GetBaseShear(this.WallStructure.ResultData.Vert[1]);
-                }
                 this.Section.WallStructure.TotalPulloutS += this.Section.WallStructure.Reinforcing[j].SPullout;
-                if (GlobalVar.Preferences.BlockShearInTotalPullout) {
-                    this.Section.WallStructure.TotalPulloutS += this.Section.WallStructure.GetBaseShear(this.WallStructure.ResultData.Vert[1]);
-                }
                 double connRatio = ((this.Section.DesignMethod == TDesignMethod.AASHTO_17th_Ed) ? (this.WallStructure.Reinforcing[j].Conn * this.WallStructure.IFoS.ConnPeak / this.WallStructure.Reinforcing[j].Tmax) : (this.WallStructure.Reinforcing[j].Conn / this.WallStructure.Reinforcing[j].Tmax));
                 if (connRatio < this.Section.WallStructure.OFoS.ConnPeak) {
                     this.Section.WallStructure.OFoS.ConnPeak = connRatio;
                 }
+            }
+            if (GlobalVar.Preferences.BlockShearInTotalPullout) {
+                this.Section.WallStructure.TotalPullout += this.Section.WallStructure.GetBaseShear(this.WallStructure.ResultData.Vert[1]);
+                this.Section.WallStructure.TotalPulloutS += this.Section.WallStructure.GetBaseShear(this.WallStructure.ResultData.Vert[1]);
             }
         }
     }

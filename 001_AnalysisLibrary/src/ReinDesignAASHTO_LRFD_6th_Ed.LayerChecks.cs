@@ -140,8 +140,8 @@ namespace AnalysisLibrary
         }
         /// <summary>
         /// Sizes the layer at Idx. Each failed pass swaps in the next grid and recomputes the
-        /// tensions. Returns true once the layer is accepted, and false when Abort is set or no
-        /// connection record exists.
+        /// tensions. Returns true once the layer is accepted, and false when Abort is set, no
+        /// connection record exists or no stronger grid remains.
         /// </summary>
         public override bool TestLayer()
         {
@@ -407,7 +407,7 @@ namespace AnalysisLibrary
                 {
                     if (TensionOk(WallStructure.Reinforcing[Idx].Tmax))
                         return true;
-                    var nextGrid = new Reinforcing(GetNextGrid(WallStructure.Reinforcing[Idx]));
+                    var nextGrid = GetNextGrid(WallStructure.Reinforcing[Idx]) is Reinforcing stronger ? new Reinforcing(stronger) : null;
                     // For strips, a failing layer keeps its product and tightens the spacing by
                     // one block height, but not below one block height. With fixed spacing it is
                     // accepted as is.
@@ -431,8 +431,7 @@ namespace AnalysisLibrary
                         continue;
                     }
 
-                    if (WallStructure.Reinforcing[Idx].Reintype == TReinTypes.rfprimary)
-                        return false;
+                    return false;
                 }
                 else
                 {

@@ -503,14 +503,8 @@ namespace AnalysisLibrary
 					if ((WallStructure.Reinforcing[i].SeisOFoS != null) && (WallStructure.Reinforcing[i].SeisOFoS.SlidingReinPir < WallStructure.seisOFoS.SlidingReinPir))
 						WallStructure.seisOFoS.SlidingReinPir = WallStructure.Reinforcing[i].SeisOFoS.SlidingReinPir;
 				}
-				// When the preference is set, base shear is added once per layer, not once per
-				// wall.
 				WallStructure.TotalPullout += WallStructure.Reinforcing[i].Pullout;
-				if (GlobalVar.Preferences.BlockShearInTotalPullout)
-					WallStructure.TotalPullout += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]);
 				WallStructure.TotalPulloutS += WallStructure.Reinforcing[i].SPullout;
-				if (GlobalVar.Preferences.BlockShearInTotalPullout)
-					WallStructure.TotalPulloutS += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]);
 				double connPeak;
 
 				// Only the 17th edition scales connection capacity by the connection factor of
@@ -526,6 +520,12 @@ namespace AnalysisLibrary
 
 				if (connPeak < WallStructure.OFoS.ConnPeak)
 					WallStructure.OFoS.ConnPeak = connPeak;
+			}
+			// When the preference is set, base shear is added once per wall, not once per layer.
+			if (GlobalVar.Preferences.BlockShearInTotalPullout)
+			{
+				WallStructure.TotalPullout += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]);
+				WallStructure.TotalPulloutS += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]);
 			}
 		}
 	}

@@ -1293,14 +1293,7 @@ namespace AnalysisLibrary
         }
 
         WallStructure.TotalPullout += WallStructure.Reinforcing[i].Pullout;
-
-        if (GlobalVar.Preferences.BlockShearInTotalPullout)
-          WallStructure.TotalPullout += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]);
-
         WallStructure.TotalPulloutS += WallStructure.Reinforcing[i].SPullout;
-
-        if (GlobalVar.Preferences.BlockShearInTotalPullout)
-          WallStructure.TotalPulloutS += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]);
 
         double connRatio;
 
@@ -1312,6 +1305,12 @@ namespace AnalysisLibrary
 
         if (connRatio < WallStructure.OFoS.ConnPeak)
           WallStructure.OFoS.ConnPeak = connRatio;
+      }
+
+      if (GlobalVar.Preferences.BlockShearInTotalPullout)
+      {
+        WallStructure.TotalPullout += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]);
+        WallStructure.TotalPulloutS += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]);
       }
     }
 
@@ -1633,7 +1632,7 @@ namespace AnalysisLibrary
           if (TensionOk(WallStructure.Reinforcing[Idx].Tmax))
             return true;
 
-          Reinforcing nextGrid = new Reinforcing(GetNextGrid(WallStructure.Reinforcing[Idx]));
+          Reinforcing nextGrid = GetNextGrid(WallStructure.Reinforcing[Idx]) is Reinforcing stronger ? new Reinforcing(stronger) : null;
 
           // A failing primary layer is not upgraded. Instead the spacing drops by one course, but
           // never below one course, and the caller re-places the layers.
@@ -1657,8 +1656,7 @@ namespace AnalysisLibrary
           }
           else
           {
-            if (WallStructure.Reinforcing[Idx].Reintype == TReinTypes.rfprimary)
-              return false;
+            return false;
           }
         }
         else

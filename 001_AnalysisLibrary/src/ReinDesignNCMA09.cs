@@ -119,7 +119,7 @@ namespace AnalysisLibrary
 
                     // Only half the seismic thrust is added to the driving force; cohesion reduces
                     // it.
-                    drivingForce = Pa + Paseis / 2f + PaLL + PaDL - Pac;
+                    drivingForce = Pa + Paseis / 2f + PaLL + PaDL + PaDL2 - Pac;
                     // Layers are lengthened only on a new calculation and only when a driving
                     // force exists. A zero or negative driving force skips the loop.
                     if (WallStructure.CalcMode == TCalcMode.cmNewCalc && drivingForce > 0f)

@@ -59,7 +59,7 @@ namespace AnalysisLibrary
 
 				// With seismic on, only the internal seismic factor decides the result, and the
 				// comparison is strict. The static factors are still stored.
-				return this.WallStructure.seisOFoS.Sliding > this.WallStructure.IFoS.Sliding;
+				return this.WallStructure.seisOFoS.Sliding > this.WallStructure.seisIFoS.Sliding;
 			}
 
 			// Static sliding needs both the internal and the foundation factors to reach the

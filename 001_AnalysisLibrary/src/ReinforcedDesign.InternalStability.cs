@@ -541,17 +541,7 @@ namespace AnalysisLibrary
                         WallStructure.seisOFoS.SPullout = WallStructure.Reinforcing[i].SPullout / (WallStructure.Reinforcing[i].Srs_po + WallStructure.Reinforcing[i].Srt_po);
                     }
                     WallStructure.TotalPullout = WallStructure.TotalPullout + WallStructure.Reinforcing[i].Pullout;
-                    // When the preference is on, base shear is added once per non-intermediate
-                    // layer, so the totals grow with the number of layers.
-                    if (GlobalVar.Preferences.BlockShearInTotalPullout)
-                    {
-                        WallStructure.TotalPullout += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]);
-                    }
                     WallStructure.TotalPulloutS = WallStructure.TotalPulloutS + WallStructure.Reinforcing[i].SPullout;
-                    if (GlobalVar.Preferences.BlockShearInTotalPullout)
-                    {
-                        WallStructure.TotalPulloutS += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]); ;
-                    }
 
                     // The connection factor is connection capacity over the maximum tension at the
                     // connection, and the lowest over all layers is kept.
@@ -561,6 +551,12 @@ namespace AnalysisLibrary
                         WallStructure.OFoS.ConnPeak = connFs;
                     }
                 }
+            }
+            // When the preference is on, base shear is added once to each total, not once per layer.
+            if (GlobalVar.Preferences.BlockShearInTotalPullout)
+            {
+                WallStructure.TotalPullout += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]);
+                WallStructure.TotalPulloutS += WallStructure.GetBaseShear(WallStructure.ResultData.Vert[1]);
             }
         }
     }

@@ -143,8 +143,8 @@ public partial class ReinforcedDesign : GravityDesign
                     normal = hingeHeight * Section.WallStructure.InternalSoil.Gamma * Routines.Routines.GetBlockDepth();
                 else
                     normal = (Mass + Mass_adj) + (Gravel_Mass + Gravel_Mass_adj);
-                // A layer without a connection record is accepted without any capacity check.
-                if (Section.WallStructure.Reinforcing[Idx].ConnRec == null)
+                // A basket layer without a connection record is accepted without any capacity check.
+                if (Routines.Routines.ReturnValueBaskets() && Section.WallStructure.Reinforcing[Idx].ConnRec == null)
                     return true;
 
                 if (!Routines.Routines.ReturnValueBaskets() && Section.WallStructure.Reinforcing[Idx].ConnRec == null)
@@ -243,7 +243,7 @@ public partial class ReinforcedDesign : GravityDesign
                                 // Escalates the grid one step: fifth to fourth, fourth to third,
                                 // third to second, and second or any other type to primary. A
                                 // primary layer that fails therefore comes back as primary again.
-                                Reinforcing strongerGrid = new Reinforcing(GetNextGrid(Section.WallStructure.Reinforcing[Idx]));
+                                Reinforcing strongerGrid = GetNextGrid(Section.WallStructure.Reinforcing[Idx]) is Reinforcing stronger ? new Reinforcing(stronger) : null;
                                 if (strongerGrid != null)
                                 {
                                     // The new grid record keeps the old layer's origin and length,
@@ -258,8 +258,7 @@ public partial class ReinforcedDesign : GravityDesign
                                 }
                                 else
                                 {
-                                    if (Section.WallStructure.Reinforcing[Idx].Reintype == TReinTypes.rfprimary)
-                                        throw new System.Exception("no stronger grid available");
+                                    throw new System.Exception("no stronger grid available");
                                 }
                             }
                         }
