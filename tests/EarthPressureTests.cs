@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using AnalysisLibrary;
@@ -219,6 +220,22 @@ namespace Tests
                 Assert.InRange(ep.FKae, 0.95 * kae, kae);
                 Assert.Equal(0.5 * Gamma * 36 * ep.FKae, ep.FPae, 1);
             }
+        }
+
+        // A backslope falling from a toe in front of the back of the base block: the failure
+        // plane from the back of the block meets the slope surface itself.
+        [Fact]
+        public void FailurePlaneMeetsADownwardBackslopeThatStartsInFrontOfTheBlockOnItsSurface()
+        {
+            Section section = DesignedWall.Make(6, s => { s.WallStructure.Geometry.SlopeAngle = -Math.Atan(1.0 / 3); s.WallStructure.Geometry.SlopeLength = 20; }).Section;
+            WallStructure wall = section.WallStructure;
+            GeometryPoints pts = wall.GeoPts;
+            Assert.True(pts.SlopeToe.X < pts.BottomBack.X);
+
+            PointF hit = new EarthPressure(section, true).FindSlopeIntercept(wall, Util.Radians(60), true);
+
+            Assert.Equal(pts.SlopeToe.Y - (hit.X - pts.SlopeToe.X) / 3, hit.Y, 3);
+            Assert.Equal(wall.Geometry.DesignHt + hit.Y - pts.SlopeToe.Y, (hit.X - pts.BottomBack.X) * Math.Tan(Util.Radians(60)), 3);
         }
 
         [Fact]

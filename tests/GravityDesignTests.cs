@@ -140,6 +140,72 @@ namespace Tests
         }
 
         [Fact]
+        public void SecondDeadLoadAtTheLevelingPadOfAVerticalFaceActsAtTheBaseDepth()
+        {
+            BlockSystem system = Layout(4, TDesignMethod.NCMA_09_3rd_Ed, s =>
+            {
+                GlobalVar.FaceBlocks.RemoveAll(b => b.Blktype == "F24");
+                s.WallStructure.LevelingPad = LevelingPdTypes.lpGravel;
+                return new SRWStackedSystem(s, true);
+            });
+            var design = (GravityDesign)system.Design;
+            // The battered wall is made vertical and checked again at the top of its gravel pad.
+            design.WallStructure.Geometry.Batter = 0;
+            design.SetParametersForBaseOfLevelingPad();
+            Results r = design.WallStructure.ResultData;
+            Assert.Equal(r.LenX[11], r.LenX[30], 6);
+        }
+
+        [Fact]
+        public void NarrowSurchargeAtTheFaceIsLeveredFromTheBaseCentre()
+        {
+            BlockSystem system = Layout(6, TDesignMethod.NCMA_09_3rd_Ed, s =>
+            {
+                GlobalVar.Preferences.HeightAtFace = true;
+                s.WallStructure.Geometry.LiveLoad = 250;
+                s.WallStructure.Geometry.LiveWidth = 0.5;
+                return new SRWStackedSystem(s, true);
+            });
+            WallStructure wall = system.Design.Section.WallStructure;
+            Results r = wall.ResultData;
+            // The strip ends before the grade top: its centre arm is half the base less its toe arm.
+            Assert.Equal((wall.GeoPts.BottomBack.X - wall.GeoPts.BottomFront.X) / 2 - r.LenX[7], r.LenXC[7], 6);
+        }
+
+        [Fact]
+        public void SecondDeadLoadOverturnsAboutTheToe()
+        {
+            BlockSystem system = Layout(6, TDesignMethod.NCMA_09_3rd_Ed, s =>
+            {
+                s.WallStructure.Geometry.DeadLoad2 = 200;
+                s.WallStructure.Geometry.Dead2Width = 3;
+                return new SRWStackedSystem(s, true);
+            });
+            Results r = system.Design.Section.WallStructure.ResultData;
+            Assert.InRange(r.Horiz[30], 1.0, 1000.0);
+            Assert.Equal(r.Horiz[30] * r.LenY[30], r.MomX[30], 6);
+        }
+
+        // Deep units under a shallower cap on a 1V:3H backslope: the back of the units lies
+        // behind the slope toe, so the slope interception there stands on the slope.
+        [Fact]
+        public void SlopeInterceptionBehindTheToeStandsOnTheBackslope()
+        {
+            BlockSystem system = Layout(6, TDesignMethod.NCMA_09_3rd_Ed, s =>
+            {
+                GlobalVar.BlocksAvailable.RemoveAll(b => b.Blktype == "F12");
+                GlobalVar.FaceBlocks.RemoveAll(b => b.Blktype == "F12");
+                s.WallStructure.Geometry.SlopeAngle = Math.Atan(1.0 / 3);
+                s.WallStructure.Geometry.SlopeLength = 20;
+                s.WallStructure.Geometry.SlopeToeOffset = 0.5;
+                return new SRWStackedSystem(s, true);
+            });
+            GeometryPoints pts = system.Design.Section.WallStructure.GeoPts;
+            Assert.True(pts.SlopeInt.X > pts.SlopeToe.X);
+            Assert.Equal(pts.SlopeToe.Y + (pts.SlopeInt.X - pts.SlopeToe.X) / 3, pts.SlopeInt.Y, 4);
+        }
+
+        [Fact]
         public void MagnumStoneEngineDesignsWhenConstructed()
         {
             Program.SetUp(Path.GetTempPath());

@@ -307,6 +307,23 @@ namespace Tests
         }
 
         [Fact]
+        public void TextSaveReportsWhetherTheFileWasWritten()
+        {
+            string dir = Wall.TempDir();
+            try
+            {
+                var items = new cSaveItems();
+                items.AddValue("Version", new Version(2, 1, 0, 7));
+                Assert.True(items.SaveTextFile(Path.Combine(dir, "v.txt")));
+                Assert.False(items.SaveTextFile(Path.Combine(dir, "missing", "v.txt")));
+            }
+            finally
+            {
+                Wall.Done(dir);
+            }
+        }
+
+        [Fact]
         public void MissingOrEmptyProjectFiles()
         {
             string dir = Wall.TempDir();

@@ -198,6 +198,22 @@ namespace Tests
             Assert.InRange(wall.seisOFoS.Gr_Overturning, 0.1, wall.OFoS.Gr_Overturning);
         }
 
+        // A first row under 0.2 high refreshes each available block from its own entry in the
+        // available list, so a full catalogue listed in another order leaves the blocks unchanged.
+        [Fact]
+        public void ShortFirstRowLeavesEachAvailableBlockItsOwnData()
+        {
+            Program.SetUp(Path.GetTempPath());
+            GlobalVar.CapBlocks[0].Height_M = Util.in_ft(2);
+            GlobalVar.AllBlocksAvailable.Reverse();
+            string[] blocks = GlobalVar.BlocksAvailable.Select(b => b.Blktype + " " + b.LongName + " " + b.Height_M).ToArray();
+            Section section = Program.MakeSection(14, TDesignMethod.AASHTO_17th_Ed);
+
+            new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmNewCalc);
+
+            Assert.Equal(blocks, GlobalVar.BlocksAvailable.Select(b => b.Blktype + " " + b.LongName + " " + b.Height_M));
+        }
+
         // With block shear in the total pullout, the base block shear is added to each total once
         // per wall, not once per layer.
         [Theory]
@@ -233,6 +249,118 @@ namespace Tests
 
             Assert.True(((ReinforcedDesign)system.Design).CalcSliding());
             Assert.InRange(wall.seisOFoS.Sliding, wall.seisIFoS.Sliding, wall.IFoS.Sliding);
+        }
+
+        // A live load over the mass gives different eccentricities with and without it; each
+        // bearing pressure is spread over the effective width L - 2|e| of its own case, the width
+        // its capacity uses.
+        [Fact]
+        public void EachBearingPressureIsSpreadOverTheWidthOfItsOwnCase()
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, TDesignMethod.NCMA_09_3rd_Ed);
+            section.WallStructure.Geometry.LiveLoad = 250;
+            section.WallStructure.Geometry.LiveWidth = 20;
+            var system = new SRWStackedSystem(section, false);
+            system.Design.Layout(TCalcMode.cmNewCalc);
+            WallStructure wall = section.WallStructure;
+            double length = wall.Reinforcing.Last().Lngth;
+
+            ((ReinforcedDesign)system.Design).CalcBearing(length);
+
+            double liveLoad = wall.ResultData.Vert[(int)TLoads.LiveLoadOverMassW7] + wall.ResultData.Vert[(int)TLoads.LiveLoad2OverMassW26];
+            Assert.NotEqual(wall.OFoS.Eccentricity, wall.OFoS.EccentricityNoSurcharge, 3);
+            Assert.Equal(wall.ResultData.SumVBrg - liveLoad, wall.Bearing * (length - 2 * Math.Abs(wall.OFoS.EccentricityNoSurcharge)), 6);
+            Assert.Equal(wall.ResultData.SumVBrg, wall.BearingWSurcharge * (length - 2 * Math.Abs(wall.OFoS.Eccentricity)), 6);
+        }
+
+        // With the front water below a layer and the back water above it, the water head on the
+        // layer is measured from the layer up to the back water level.
+        [Fact]
+        public void WaterHeadOnALayerAboveTheFrontWaterIsMeasuredFromTheLayer()
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, TDesignMethod.NCMA_09_3rd_Ed);
+            Geometry g = section.WallStructure.Geometry;
+            g.Water = true; g.ElevFront = 1; g.ElevBack = 8; g.ElevDrain = 8; g.ElevMSEBack = 8; g.DepthDrain = 1;
+            new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmNewCalc);
+            WallStructure wall = section.WallStructure;
+            float front = wall.GeoPts.W_ElevFront.Y, back = wall.GeoPts.W_ElevBack.Y;
+
+            Reinforcing[] between = wall.Reinforcing.Where(l => l.ReinOrigin.Y > front && l.ReinOrigin.Y < back).ToArray();
+            Assert.NotEmpty(between);
+            Assert.All(between, layer => Assert.Equal((back - layer.ReinOrigin.Y) * GlobalVar.GammaWater * layer.VertSection / layer.Rc, layer.Tmax_Water, 6));
+        }
+
+        // With the front water above the bottom layer, lengthening for sliding counts the front
+        // water force as the stored ratio does, so it stops at the first length that passes.
+        [Fact]
+        public void LengtheningForSlidingStopsAtTheFirstLengthThatPasses()
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, TDesignMethod.NCMA_09_3rd_Ed);
+            Geometry g = section.WallStructure.Geometry;
+            g.Water = true; g.ElevFront = 3; g.ElevBack = 8; g.ElevDrain = 8; g.ElevMSEBack = 8; g.DepthDrain = 1;
+            var system = new SRWStackedSystem(section, false);
+            system.Design.Layout(TCalcMode.cmNewCalc);
+            WallStructure wall = section.WallStructure;
+            var design = (ReinforcedDesign)system.Design;
+            Reinforcing bottom = wall.Reinforcing.Last();
+            wall.IFoS.Sliding = bottom.OFoS.SlidingRein + 0.2;
+            wall.CalcMode = TCalcMode.cmNewCalc;
+
+            design.CalcSlidingRein();
+            Assert.InRange(bottom.OFoS.SlidingRein, wall.IFoS.Sliding, 100.0);
+
+            wall.CalcMode = TCalcMode.cmReCalc;
+            foreach (Reinforcing layer in wall.Reinforcing)
+                layer.Lngth -= g.Increment;
+            design.CalcSlidingRein();
+            Assert.True(bottom.OFoS.SlidingRein < wall.IFoS.Sliding);
+        }
+
+        // A dead load strip that ends inside the failure wedge loads it only up to its own far
+        // edge, so a 1 ft strip gives a lower grid pressure than a 20 ft one.
+        [Theory]
+        [InlineData(TDesignMethod.LRFD_6th_Ed)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed)]
+        public void DeadLoadEndingInsideTheWedgeGivesLessGridPressure(TDesignMethod method)
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, method);
+            var design = (ReinforcedDesign)new SRWStackedSystem(section, false).Design;
+            design.Layout(TCalcMode.cmNewCalc);
+            Geometry geometry = section.WallStructure.Geometry;
+            geometry.DeadLoad = 500;
+            geometry.DeadOffset = 0.5;
+            geometry.DeadWidth = 20;
+            double wide = design.CalcGridPressure(10, false);
+            geometry.DeadWidth = 1;
+
+            Assert.InRange(design.CalcGridPressure(10, false), 0.0, wide - 1.0);
+        }
+
+        // Over a backslope each dead load is measured from its own start, so swapping the offsets
+        // of two equal dead loads leaves the grid pressure as it was.
+        [Fact]
+        public void SwappingTwoEqualDeadLoadsOnASlopeLeavesTheGridPressure()
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, TDesignMethod.LRFD_6th_Ed);
+            var design = (ReinforcedDesign)new SRWStackedSystem(section, false).Design;
+            design.Layout(TCalcMode.cmNewCalc);
+            Geometry geometry = section.WallStructure.Geometry;
+            geometry.SlopeAngle = Util.Radians(10);
+            geometry.SlopeLength = 3;
+            geometry.DeadLoad = geometry.DeadLoad2 = 500;
+            geometry.DeadWidth = geometry.Dead2Width = 20;
+            geometry.DeadOffset = 0.5;
+            geometry.Dead2Offset = 1.5;
+            double pressure = design.CalcGridPressure(10, false);
+            geometry.DeadOffset = 1.5;
+            geometry.Dead2Offset = 0.5;
+
+            Assert.Equal(pressure, design.CalcGridPressure(10, false), 6);
         }
     }
 }

@@ -170,6 +170,7 @@ namespace Tests
         [InlineData(StackedTopOptionType.NoneCap, false, 36, 30, 33, "0.00,B,-,F,-,F", 0, "F12@0 F12@16 F12@32")]
         [InlineData(StackedTopOptionType.FullCap, false, 36, 30, 33, "0.00,B,-,F,-,C", 4, "F12@0 F12@16 C00@32")]
         [InlineData(StackedTopOptionType.FullTop, true, 36, 30, 33, "0.00,BH,-,FH,-,TH", 8, "FH0@0 FH0@16")]
+        [InlineData(StackedTopOptionType.FullCap, true, 36, 30, 33, "0.00,BH,-,FH,-,CH", 4, "FH0@0 FH0@16 CH0@32")]
         [InlineData(StackedTopOptionType.DoubleCap, false, 44, 44, 44, "0.00,B,-,F,-,F,-,C", 4, "F12@0 F12@16 F12@32 C00@48")]
         [InlineData(StackedTopOptionType.DualSteppedCap, false, 38, 38, 38, "0.00,B,-,F,-,T2", 8, "F12@0 F12@16")]
         [InlineData(StackedTopOptionType.HalfEndTop, true, 40, 40, 40, "0.00,BH,-,FH,-,CHr", 4, "FH0@0 FH0@16 CH0@32")]
@@ -191,6 +192,17 @@ namespace Tests
             Assert.Equal(code, record.StackCode);
             Assert.Equal(capTop, record.CapTop);
             Assert.Equal(placed, string.Join(" ", record.BlockLayouts.Where(b => b.Location != null).Select(b => $"{b.BlkType}@{b.Location.Y}")));
+        }
+
+        [Fact]
+        public void TopBaseStackCodesWithoutALayoutListStillBuildTheCode()
+        {
+            Select();
+            StackSystem.TopOption = StackedTopOptionType.NoneCap;
+            var record = new StackCodeRecord { BlkHeight = 8, BlkWidth = 18, TopYL = 36, TopYR = 36, TopYC = 36, TopYL2 = 36, TopYR2 = 36, StackCode = "0.00" };
+            StackBlock top = new StackBlock(), bottom = new StackBlock();
+            StackSystem.TopBaseStackCodes(ref record, ref top, ref bottom);
+            Assert.Equal("0.00,B,-,F,-,F", record.StackCode);
         }
 
         [Fact]

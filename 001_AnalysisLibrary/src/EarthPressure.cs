@@ -2640,7 +2640,7 @@ namespace AnalysisLibrary
 					{
 						// Slope starts before the back of the block
 						// starting at toe intersecting with slopeOff
-						X = (float)((effectiveHt - (hzOffset - structure.GeoPts.SlopeToe.X) * tan_slopeDn) / (tan_failurePlane - tan_slopeDn) + hzOffset);
+						X = (float)((effectiveHt + (hzOffset - structure.GeoPts.SlopeToe.X) * tan_slopeDn) / (tan_failurePlane - tan_slopeDn) + hzOffset);
 					}
 					else
 					{

@@ -146,11 +146,11 @@ namespace AnalysisLibrary
             {
                 WallStructure.GeoPts.SlopeInt.X = WallStructure.GeoPts.GradeTop.X;
             }
-            // When the grade top sits behind the slope toe, the interception rises along the slope
-            // by (GradeTop.X - SlopeToe.X) * tan(SlopeAngle). Otherwise it stays at grade level.
-            if (WallStructure.GeoPts.GradeTop.X > WallStructure.GeoPts.SlopeToe.X)
+            // When the interception sits behind the slope toe, it rises along the slope by
+            // (SlopeInt.X - SlopeToe.X) * tan(SlopeAngle). Otherwise it stays at grade level.
+            if (WallStructure.GeoPts.SlopeInt.X > WallStructure.GeoPts.SlopeToe.X)
             {
-                WallStructure.GeoPts.SlopeInt.Y = WallStructure.GeoPts.GradeTop.Y + (WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.SlopeToe.X) * (float)Math.Tan(WallStructure.Geometry.SlopeAngle);
+                WallStructure.GeoPts.SlopeInt.Y = WallStructure.GeoPts.GradeTop.Y + (WallStructure.GeoPts.SlopeInt.X - WallStructure.GeoPts.SlopeToe.X) * (float)Math.Tan(WallStructure.Geometry.SlopeAngle);
             }
             else
             {

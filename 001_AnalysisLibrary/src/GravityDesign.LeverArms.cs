@@ -284,6 +284,7 @@ namespace AnalysisLibrary
                 tmpResults.LenX[9] = wallStructure.WallRows[baseIdx].Length;
                 tmpResults.LenX[10] = wallStructure.GeoPts.BottomBack.X - wallStructure.GeoPts.BottomFront.X;
                 tmpResults.LenX[11] = wallStructure.GeoPts.BottomBack.X - wallStructure.GeoPts.BottomFront.X;
+                tmpResults.LenX[30] = wallStructure.GeoPts.BottomBack.X - wallStructure.GeoPts.BottomFront.X;
                 tmpResults.LenX[25] = wallStructure.GeoPts.BottomBack.X - wallStructure.GeoPts.BottomFront.X;
             }
             else

@@ -256,9 +256,9 @@ namespace AnalysisLibrary
                     }
                     else
                     {
-                        // Here LLOffset.X cancels out, so loadXFromFront is half of (GradeTop.X -
-                        // LLOffset.X).
-                        loadXFromFront = (WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.LLOffset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.GradeTop.X;
+                        // The strip ends before the grade top. Its position is measured from the
+                        // base front, as in the toe arm.
+                        loadXFromFront = (WallStructure.GeoPts.GradeTop.X - WallStructure.GeoPts.LLOffset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X;
                         resultsData.LenXC[7] = halfWidth - loadXFromFront;
                     }
                 }

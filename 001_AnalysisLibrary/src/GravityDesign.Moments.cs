@@ -40,6 +40,8 @@ namespace AnalysisLibrary
                 results.MomY[10] = results.Vert[10] * results.LenX[10];   // Hqlt and Surcharge
                 results.MomX[11] = results.Horiz[11] * results.LenY[11];    // Vehicle Collision Load
                 results.MomY[11] = results.Vert[11] * results.LenX[11];
+                results.MomX[30] = results.Horiz[30] * results.LenY[30];    // Permanent Load
+                results.MomY[30] = results.Vert[30] * results.LenX[30];
                 results.MomX[25] = results.Horiz[25] * results.LenY[25];    // Permanent Load
                 results.MomY[25] = results.Vert[25] * results.LenX[25];
                 results.MomX[12] = results.Horiz[12] * results.LenY[12];
@@ -123,8 +125,7 @@ namespace AnalysisLibrary
                 }
             }
 
-            // Top-of-wall values reuse the toe moments. Slot 30 is never assigned in CalcMoments,
-            // so here it holds the 0 set by ResetValues.
+            // Top-of-wall values reuse the toe moments.
             if (WallStructure.TopDesignCheck)
             {
                 // Moments for Top Wall Design
@@ -471,8 +472,8 @@ namespace AnalysisLibrary
                    results.MomY[20] + results.MomY[21] + results.MomY[24] + results.MomY[25];
             }
 
-            // Slot 30 was never filled in CalcMoments, so MomX[30] is 0 here. MomX[23] is also 0,
-            // so the Abs subtraction has no effect.
+            // MomX[23] is never set in CalcMoments, so it is 0 and the Abs subtraction has no
+            // effect.
             results.SumMomDr = results.MomX[9] + results.MomX[10] + results.MomX[11] + results.MomX[30] + results.MomX[19] + results.MomX[20] + results.MomX[25] + results.MomX[22] - Math.Abs(results.MomX[23]);
 
             // Overturning moment with seismic  Added for seismic

@@ -553,7 +553,7 @@ namespace AnalysisLibrary
 
                 if (WallStructure.Geometry.LiveLoad > 0 && WallStructure.GeoPts.LLOffset.X < WallStructure.GeoPts.CalcReinEndBottom.X)
                 {
-                    if (WallStructure.GeoPts.BottomBack.X < WallStructure.GeoPts.LLWidth.X)
+                    if (WallStructure.GeoPts.CalcReinEndBottom.X < WallStructure.GeoPts.LLWidth.X)
                     {
                         resultData.Weight[7] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.LLOffset.X) * WallStructure.Geometry.LiveLoad;
                     }
@@ -575,7 +575,7 @@ namespace AnalysisLibrary
                 }
                 if (WallStructure.Geometry.LiveLoad2 > 0 && WallStructure.GeoPts.LL2Offset.X < WallStructure.GeoPts.CalcReinEndBottom.X)
                 {
-                    if (WallStructure.GeoPts.BottomBack.X < WallStructure.GeoPts.LL2Width.X)
+                    if (WallStructure.GeoPts.CalcReinEndBottom.X < WallStructure.GeoPts.LL2Width.X)
                     {
                         resultData.Weight[11] = (WallStructure.GeoPts.CalcReinEndBottom.X - WallStructure.GeoPts.LL2Offset.X) * WallStructure.Geometry.LiveLoad2;
                     }

@@ -206,7 +206,7 @@ namespace AnalysisLibrary {
                     foreach (WallBlocks block in GlobalVar.BlocksAvailable) {
                         int blockIndex = ((block.Blktype != null) ? Routines.Routines.FindBlock(GlobalVar.BlockVendor.CompanyName, block.Blktype, GlobalVar.BlocksAvailable, true) : Routines.Routines.FindBlock(GlobalVar.BlockVendor.CompanyName, block.LongName, GlobalVar.BlocksAvailable, false));
                         if (blockIndex >= 0) {
-                            block.Copy(GlobalVar.AllBlocksAvailable[blockIndex]);
+                            block.Copy(GlobalVar.BlocksAvailable[blockIndex]);
                         }
                     }
                 }

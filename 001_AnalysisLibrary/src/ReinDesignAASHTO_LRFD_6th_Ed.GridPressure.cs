@@ -111,7 +111,7 @@ namespace AnalysisLibrary
                     }
                     else
                     {
-                        deadLoadPressure = deadLoad * (failureWidth - offset) / failureWidth * WallStructure.InternalEP.FKa;
+                        deadLoadPressure = deadLoad * (WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth - offset) / failureWidth * WallStructure.InternalEP.FKa;
                     }
                 }
                 offset = WallStructure.GeoPts.UniformOffset.X - WallStructure.GeoPts.GradeTop.X;
@@ -158,6 +158,7 @@ namespace AnalysisLibrary
                         deadLoadPressure = deadLoad * (WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth - offset) / failureWidth * WallStructure.InternalEP.FKa;
                     }
                 }
+                offset = ((WallStructure.GeoPts.DL2Offset.X - WallStructure.GeoPts.GradeTop.X <= 0f) ? 0f : (WallStructure.GeoPts.DL2Offset.X - WallStructure.GeoPts.GradeTop.X));
                 if (WallStructure.GeoPts.DL2Offset.X < failureWidth)
                 {
                     if (WallStructure.GeoPts.DL2Offset.X + WallStructure.Geometry.Dead2Width > failureWidth)

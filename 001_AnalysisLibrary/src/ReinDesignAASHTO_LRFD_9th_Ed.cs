@@ -492,7 +492,7 @@ namespace AnalysisLibrary
           if ((WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth) > failureWidth)
             deadLoadPressure = deadLoad * (failureWidth - dlOffset) / failureWidth * WallStructure.InternalEP.FKa;
           else
-            deadLoadPressure = (deadLoad * (failureWidth - dlOffset) / failureWidth * WallStructure.InternalEP.FKa);
+            deadLoadPressure = (deadLoad * (WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth - dlOffset) / failureWidth * WallStructure.InternalEP.FKa);
         }
 
         double uniformOffset = WallStructure.GeoPts.UniformOffset.X - WallStructure.GeoPts.GradeTop.X;
@@ -531,7 +531,7 @@ namespace AnalysisLibrary
           if ((WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth) > failureWidth)
             deadLoadPressure = deadLoad * (failureWidth - dlOffset) / failureWidth * WallStructure.InternalEP.FKa;
           else
-            deadLoadPressure = deadLoad * (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth - dlOffset) / failureWidth * WallStructure.InternalEP.FKa;
+            deadLoadPressure = deadLoad * (WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth - dlOffset) / failureWidth * WallStructure.InternalEP.FKa;
         }
 
         double uniformOffset = WallStructure.GeoPts.UniformOffset.X;

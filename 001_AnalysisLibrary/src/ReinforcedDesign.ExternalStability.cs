@@ -248,9 +248,9 @@ namespace AnalysisLibrary
 
 			double bearing = (this.WallStructure.ResultData.SumVBrg -
 			                  this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoadOverMassW7] -
-			                  this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoad2OverMassW26]) / footingWidth;
+			                  this.WallStructure.ResultData.Vert[(int)TLoads.LiveLoad2OverMassW26]) / widthNoSurcharge;
 
-			double bearingWSurcharge = this.WallStructure.ResultData.SumVBrg / widthNoSurcharge;
+			double bearingWSurcharge = this.WallStructure.ResultData.SumVBrg / footingWidth;
 			this.WallStructure.Bearing = bearing;
 			this.WallStructure.BearingWSurcharge = bearingWSurcharge;
 			this.WallStructure.OFoS.Bearing = this.WallStructure.Qult / this.WallStructure.Bearing;

@@ -117,7 +117,7 @@ namespace AnalysisLibrary
                                     if (Section.WallStructure.Geometry.Water && Section.WallStructure.GeoPts.W_ElevBack.Y >= 0)
                                     {
                                         pa = (Section.WallStructure.ExternalEP.FPaw1 + Section.WallStructure.ExternalEP.FPaw2 + Section.WallStructure.ExternalEP.FPaw3) * Math.Cos(Section.WallStructure.ExternalEP.ResultAngle);
-                                        waterThrust = Section.WallStructure.ExternalEP.FPwd - Section.WallStructure.ExternalEP.FPwr;
+                                        waterThrust = Section.WallStructure.ExternalEP.FPwd + Section.WallStructure.ExternalEP.FPwr;
                                     }
                                     else
                                     {

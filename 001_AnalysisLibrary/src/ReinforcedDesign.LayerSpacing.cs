@@ -23,9 +23,9 @@ public partial class ReinforcedDesign : GravityDesign
                         {
                             if (Section.WallStructure.GeoPts.W_ElevFront.Y < Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y)
                             {
-                                // The head is reduced by the reinforcement elevation only when the
+                                // The head is measured from the reinforcement elevation when the
                                 // front water level lies below the layer.
-                                W_Force = (Section.WallStructure.GeoPts.W_ElevBack.Y - Section.WallStructure.GeoPts.W_ElevFront.Y - Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y) * GlobalVar.GammaWater;
+                                W_Force = (Section.WallStructure.GeoPts.W_ElevBack.Y - Section.WallStructure.Reinforcing[Idx].ReinOrigin.Y) * GlobalVar.GammaWater;
                             }
                             else
 

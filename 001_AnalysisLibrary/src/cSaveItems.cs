@@ -369,7 +369,10 @@ namespace AnalysisLibrary
 			}
 		}
 
-        public void SaveTextFile(string filename)
+        /// <summary>
+        /// Returns false only when opening or writing the file throws.
+        /// </summary>
+        public bool SaveTextFile(string filename)
         {
             try
             {
@@ -383,9 +386,11 @@ namespace AnalysisLibrary
                 tw.Flush();
                 tw.Close();
                 tw = null;
+                return true;
             }
             catch (Exception)
             { }
+            return false;
         }
 
         /// <summary>

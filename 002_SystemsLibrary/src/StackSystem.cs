@@ -341,7 +341,7 @@ namespace SystemsLibrary
                 bool top_right_above_base = topcode.RightY < ty;
                 if (top_left_above_base && top_right_above_base)
                 {
-                    topcode.TagIndex = (wallend) ? ((TopOption == StackedTopOptionType.FullTop) ? TagEnum.BaseFullTopEnd : topcode.TagIndex)
+                    topcode.TagIndex = (wallend) ? ((TopOption == StackedTopOptionType.FullTop) ? TagEnum.BaseFullTopEnd : TagEnum.TopBlockEnd)
                                                 : ((TopOption == StackedTopOptionType.FullCap) ? TagEnum.TopBlock : TagEnum.BaseFullTop);
                 }
             }
@@ -569,7 +569,7 @@ namespace SystemsLibrary
                 {
                     // A dash places no drawing and has a null position and block index -1.
                     BlockLayout layout = new BlockLayout("-", "", "", null, BlockLabelType.Normal, "-", -1);
-                    scr.BlockLayouts.Add(layout);
+                    scr.BlockLayouts?.Add(layout);
                 }
                 else
                 {
