@@ -139,6 +139,31 @@ namespace Tests
             Assert.InRange(wall.QrsService, 1000, wall.QrService);
         }
 
+        [Theory]
+        [InlineData(TDesignMethod.LRFD_6th_Ed, false, true)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed, true, false)]
+        public void SeismicStrengthBearingIsWorkedOverTheSeismicWidthWithTheFactorsInUse(TDesignMethod method, bool forcesToPadBase, bool water)
+        {
+            BlockSystem system = Layout(4, method, s =>
+            {
+                GlobalVar.Preferences.ForcesToBaseOfConcretePad = forcesToPadBase;
+                s.WallStructure.Seismic.SeismicOn = true;
+                s.WallStructure.Seismic.FKhext = 0.1;
+                s.WallStructure.Geometry.Water = water;
+                s.WallStructure.Geometry.ElevFront = -0.2;
+                return new SRWStackedSystem(s, true);
+            });
+            WallStructure wall = system.Design.Section.WallStructure;
+            Assert.InRange(wall.QrsService, 1000, wall.QrService);
+            Assert.InRange(wall.seisOFoS.BearingLRFD_S1b, 1.0, 100.0);
+            // With water the strength resistance has the service one's terms over the same width,
+            // only its resistance factor differs.
+            if (water)
+                Assert.Equal(wall.QrsService / wall.LoadFactors.RfBr[2] * wall.LoadFactors.RfBr[1], wall.QrsS1b, 6);
+            else
+                Assert.InRange(Math.Min(wall.seisOFoS.BearingLRFD_Pae_S1b, wall.seisOFoS.BearingLRFD_Pir_S1b), 1.0, 100.0);
+        }
+
         [Fact]
         public void SecondDeadLoadAtTheLevelingPadOfAVerticalFaceActsAtTheBaseDepth()
         {

@@ -470,8 +470,7 @@ namespace AnalysisLibrary
             if (WallStructure.Seismic.SeismicOn)
             {
                 // The seismic check receives the strength ratio and the service pressure in the
-                // bearing parameter slots. Inside, the ratio is used in place of a width in the
-                // resistance term with water.
+                // bearing parameter slots. Inside, neither is read.
                 CalcBearingSeismic(pad_width, WallStructure.Geometry.LpThickness, depthEmbedment, WallStructure.OFoS.BearingLRFD_S1b, WallStructure.BearingLRFD_Service);
 
                 if (WallStructure.FoundationSoil.AllowableBearing > 0)
@@ -523,7 +522,7 @@ namespace AnalysisLibrary
         private double CalcBearingSeismic(double pad_width, double pad_depth, double depthEmbedment, double bearingS1b, double bearingService)
         {
             double modWidth = 0.0;
-            Routines.Routines.GetResultsData(WallStructure);
+            Results data = Routines.Routines.GetResultsData(WallStructure);
             if (WallStructure.Seismic.SeismicOn)
             {
                 #region Seismic Bearing
@@ -559,22 +558,23 @@ namespace AnalysisLibrary
                 effectiveWidth = WallStructure.seisOFoS.EccLRFD_S1b > 0 ? (WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length + WallStructure.Geometry.LpThickness - 2.0 * WallStructure.seisOFoS.EccLRFD_S1b) : WallStructure.WallRows[WallStructure.WallRows.Count - 1].Length;
 
                 // Water takes priority over the width comparison. When water is present, neither
-                // the active nor the inertial seismic resistance is set in this call.
+                // the active nor the inertial seismic resistance is set in this call; the factor
+                // below reads QrsS1b instead.
                 if (WallStructure.Geometry.Water)
                 {
-                    WallStructure.QrsS1b = (WallStructure.FoundationSoil.Coh * WallStructure.ResultData.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * WallStructure.ResultData.Cwq + 0.5 * WallStructure.FoundationSoil.Gamma * bearingS1b * WallStructure.ResultData.Ngm * WallStructure.ResultData.Cwg) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.QrsS1b = (WallStructure.FoundationSoil.Coh * data.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * data.Nqm * data.Cwq + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * data.Ngm * data.Cwg) * WallStructure.LoadFactors.RfBr[1];
                 }
                 else if (effectiveWidth < effectiveLengthPir)
                 {
-                    WallStructure.Qrs_Pae_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * WallStructure.ResultData.Ngm) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.Qrs_Pae_S1b = (WallStructure.ExternalSoil.Coh * data.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * data.Nqm + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * data.Ngm) * WallStructure.LoadFactors.RfBr[1];
                 }
                 else
                 {
-                    WallStructure.Qrs_Pir_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * WallStructure.ResultData.Ngm) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.Qrs_Pir_S1b = (WallStructure.ExternalSoil.Coh * data.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * data.Nqm + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * data.Ngm) * WallStructure.LoadFactors.RfBr[1];
                 }
 
                 // Seismic Service
-                WallStructure.QrsService = (WallStructure.FoundationSoil.Coh * WallStructure.ResultData.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * WallStructure.ResultData.Cwq + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * WallStructure.ResultData.Ngm * WallStructure.ResultData.Cwg) * WallStructure.LoadFactors.RfBr[2];
+                WallStructure.QrsService = (WallStructure.FoundationSoil.Coh * data.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * data.Nqm * data.Cwq + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * data.Ngm * data.Cwg) * WallStructure.LoadFactors.RfBr[2];
 
                 // A positive seismic allowable bearing replaces every computed seismic resistance.
                 // It has this effect only because it comes after the formulas above.
@@ -599,7 +599,11 @@ namespace AnalysisLibrary
                 }
 
                 // Factor Of Safety
-                if (effectiveWidth < effectiveLengthPir)
+                if (WallStructure.Geometry.Water)
+                {
+                    WallStructure.seisOFoS.BearingLRFD_S1b = WallStructure.QrsS1b / WallStructure.sBearingLRFD_S1b;
+                }
+                else if (effectiveWidth < effectiveLengthPir)
                 {
                     WallStructure.seisOFoS.BearingLRFD_S1b = WallStructure.Qrs_Pae_S1b / WallStructure.sBearingLRFD_S1b;
                 }

@@ -29,6 +29,7 @@ namespace AnalysisLibrary
             // Seismic: Ver 8.2.1.4:
             if (WallStructure.Seismic.SeismicOn)
             {
+                Results data = Routines.Routines.GetResultsData(WallStructure);
                 int lastRowIndex = WallStructure.WallRows.Count - 1;
                 double maxEffWidth, effWidthPae, effWidthPir;
                 double lpThickness = WallStructure.Geometry.LpThickness;
@@ -112,9 +113,9 @@ namespace AnalysisLibrary
                 {
                     // Bearing resistance is c*Nc + q*Nq*nqwi + 0.5*gamma*B'*Ng*nc, multiplied by
                     // the seismic factor RfBr[1], with surcharge depth lpThickness + embed.
-                    WallStructure.Qrs_Pae_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * effWidthPae * WallStructure.ResultData.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.Qrs_Pae_S1b = (WallStructure.ExternalSoil.Coh * data.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * data.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * effWidthPae * data.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
 
-                    WallStructure.Qrs_Pir_S1b = (WallStructure.ExternalSoil.Coh * WallStructure.ResultData.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * WallStructure.ResultData.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * effWidthPir * WallStructure.ResultData.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.Qrs_Pir_S1b = (WallStructure.ExternalSoil.Coh * data.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * data.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * effWidthPir * data.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
                 }
 
                 if (WallStructure.LevelingPad == LevelingPdTypes.lpConcrete && WallStructure.Geometry.LpThickness >= GlobalVar.Preferences.LvlPadLimit)
