@@ -93,6 +93,29 @@ namespace Tests
         }
 
         [Fact]
+        public void SeismicPirDrivingMomentCountsTheWater()
+        {
+            BlockSystem system = Layout(4, TDesignMethod.LRFD_9th_Ed, s =>
+            {
+                s.WallStructure.Seismic.SeismicOn = true;
+                s.WallStructure.Seismic.FKhext = 0.1;
+                s.WallStructure.Geometry.Water = true;
+                s.WallStructure.Geometry.ElevFront = 1;
+                s.WallStructure.Geometry.ElevDrain = 3;
+                s.WallStructure.Geometry.DepthDrain = 2;
+                return new SRWStackedSystem(s, true);
+            });
+            WallStructure wall = system.Design.Section.WallStructure;
+            Results r = wall.ResultData;
+            LoadFactors f = wall.LoadFactors;
+            Assert.NotEqual(0, r.MomX[22]);
+            // Pae and Pir share every term but their earth pressure and inertia ones, water included.
+            double pir = Math.Max(r.MomX[9] * f.GdEh[0], (r.MomX[9] + .5 * r.MomX[16]) * f.GdEh[2]) + r.MomX[13] * f.GdDc[3];
+            double pae = (r.MomX[9] + r.MomX[16]) * f.GdEh[2] + .5 * r.MomX[13] * f.GdDc[2];
+            Assert.Equal(r.SumMomDrSLRFD_Pae_S1a - pae + pir, r.SumMomDrSLRFD_Pir_S1a, 6);
+        }
+
+        [Fact]
         public void PadLeverOfTheInfillIsItsCentreOfMassHeight()
         {
             BlockSystem system = Layout(6, TDesignMethod.LRFD_9th_Ed, s =>

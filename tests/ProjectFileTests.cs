@@ -307,6 +307,34 @@ namespace Tests
         }
 
         [Fact]
+        public void TwoDimensionalArrayLoadsBack()
+        {
+            string dir = Wall.TempDir();
+            try
+            {
+                var items = new cSaveItems();
+                var grid = new double[,] { { 1.5, Math.PI, 0 }, { -2, 0.1, 7 } };
+                items.AddValue("Grid", grid);
+                items.AddValue("After", 5);
+                items.SaveTextFile(Path.Combine(dir, "a.txt"));
+                Assert.True(items.SaveBinaryFile(Path.Combine(dir, "a.dat")));
+                var text = new cSaveItems();
+                var binary = new cSaveItems();
+                Assert.True(text.LoadTextFile(Path.Combine(dir, "a.txt")));
+                Assert.True(binary.LoadBinaryFile(Path.Combine(dir, "a.dat")));
+                foreach (cSaveItems back in new[] { text, binary })
+                {
+                    Assert.Equal(grid, back.GetValue("Grid", new double[0, 0]));
+                    Assert.Equal(5, back.GetValue("After", 0));
+                }
+            }
+            finally
+            {
+                Wall.Done(dir);
+            }
+        }
+
+        [Fact]
         public void TextSaveReportsWhetherTheFileWasWritten()
         {
             string dir = Wall.TempDir();

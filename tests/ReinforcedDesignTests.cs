@@ -340,6 +340,52 @@ namespace Tests
             Assert.InRange(design.CalcGridPressure(10, false), 0.0, wide - 1.0);
         }
 
+        // A uniform load reaching past the wedge is measured from the grade top on a slope as on
+        // level ground, so it adds its whole pressure.
+        [Theory]
+        [InlineData(TDesignMethod.LRFD_6th_Ed)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed)]
+        public void UniformLoadOverTheWholeWedgeOnASlopeAddsItsFullPressure(TDesignMethod method)
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, method);
+            var design = (ReinforcedDesign)new SRWStackedSystem(section, false).Design;
+            design.Layout(TCalcMode.cmNewCalc);
+            WallStructure wall = section.WallStructure;
+            wall.Geometry.SlopeAngle = Util.Radians(10);
+            wall.Geometry.SlopeLength = 3;
+            double bare = design.CalcGridPressure(10, false);
+            wall.Geometry.UniformLoad = 500;
+
+            Assert.Equal(500 * wall.InternalEP.FKa * wall.LoadFactors.GdEv[0], design.CalcGridPressure(10, false) - bare, 6);
+        }
+
+        // A uniform load ends where a live load starts; ending inside the wedge it loads the
+        // wedge only up to there, so a near live load gives less grid pressure than a far one.
+        [Theory]
+        [InlineData(TDesignMethod.LRFD_6th_Ed, 0)]
+        [InlineData(TDesignMethod.LRFD_6th_Ed, 10)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed, 0)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed, 10)]
+        public void UniformLoadEndingInsideTheWedgeGivesLessGridPressure(TDesignMethod method, double slopeDegrees)
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, method);
+            var design = (ReinforcedDesign)new SRWStackedSystem(section, false).Design;
+            design.Layout(TCalcMode.cmNewCalc);
+            Geometry geometry = section.WallStructure.Geometry;
+            geometry.SlopeAngle = Util.Radians(slopeDegrees);
+            geometry.SlopeLength = 3;
+            geometry.UniformLoad = 500;
+            geometry.LiveLoad = 10;
+            geometry.LiveWidth = 1;
+            geometry.LiveOffset = 30;
+            double far = design.CalcGridPressure(10, false);
+            geometry.LiveOffset = 0.5;
+
+            Assert.InRange(design.CalcGridPressure(10, false), 0.0, far - 1.0);
+        }
+
         // Over a backslope each dead load is measured from its own start, so swapping the offsets
         // of two equal dead loads leaves the grid pressure as it was.
         [Fact]
@@ -361,6 +407,60 @@ namespace Tests
             geometry.Dead2Offset = 0.5;
 
             Assert.Equal(pressure, design.CalcGridPressure(10, false), 6);
+        }
+
+        // Dead loads running past the reinforcement top end are clipped there, so each acts at
+        // the midpoint from its own offset to that end.
+        [Fact]
+        public void DeadLoadsPastTheReinforcementEndActAtTheClippedMidpoint()
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, TDesignMethod.NCMA_09_3rd_Ed);
+            Geometry g = section.WallStructure.Geometry;
+            g.DeadLoad = g.DeadLoad2 = 500; g.DeadOffset = 1; g.Dead2Offset = 3; g.DeadWidth = g.Dead2Width = 30;
+            new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmNewCalc);
+            GeometryPoints pts = section.WallStructure.GeoPts;
+            double half = (pts.CalcReinEndBottom.X - pts.BottomFront.X) / 2, end = pts.CalcReinEndTop.X;
+
+            Assert.Equal(-Math.Abs((end + pts.DLOffset.X) / 2 - half), section.WallStructure.ResultData.LenXC[8], 5);
+            Assert.Equal(-Math.Abs((end + pts.DL2Offset.X) / 2 - half), section.WallStructure.ResultData.LenXC[29], 5);
+        }
+
+        // Overturning that still fails after the last length increment is reported as failing,
+        // and the length reached is kept.
+        [Theory]
+        [InlineData(TDesignMethod.NCMA_09_3rd_Ed)]
+        [InlineData(TDesignMethod.LRFD_6th_Ed)]
+        public void OverturningThatNeverPassesFailsAndKeepsTheLongestLength(TDesignMethod method)
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, method);
+            var design = (ReinforcedDesign)new SRWStackedSystem(section, false).Design;
+            design.Layout(TCalcMode.cmNewCalc);
+            WallStructure wall = section.WallStructure;
+            double start = wall.ResultData.FreinLength;
+            wall.IFoS.Overturning = 1000;
+
+            Assert.False(design.SetOverturningLength());
+            Assert.Equal(start + 11 * wall.Geometry.Increment, wall.ResultData.FreinLength, 6);
+        }
+
+        // With seismic on, external seismic sliding takes the weaker of the internal and
+        // foundation friction angles.
+        [Fact]
+        public void SeismicExternalSlidingTakesTheWeakerInternalAngle()
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, TDesignMethod.NCMA_09_3rd_Ed);
+            section.WallStructure.InternalSoil.Phi = Util.Radians(26);
+            section.WallStructure.Seismic.SeismicOn = true;
+            var design = (ReinforcedDesign)new SRWStackedSystem(section, false).Design;
+            design.Layout(TCalcMode.cmNewCalc);
+            Results r = section.WallStructure.ResultData;
+
+            design.CalcSeismicExt();
+
+            Assert.Equal(r.SumForcesReS * Math.Tan(Util.Radians(26)) / r.SumForcesDrS, section.WallStructure.seisOFoS.Sliding, 6);
         }
     }
 }

@@ -14,13 +14,15 @@ namespace Tests
     // settings a caller sets on the SlopeDesign it makes.
     public class SlopeStabilityTests
     {
-        private static SlopeDesign Search(Design design, double maxRadius = -1)
+        private static SlopeDesign Search(Design design, double maxRadius = -1, int entry = 0, int exit = 0)
         {
             var slope = new SlopeDesign(design)
             {
                 SearchIncrements = 0.5,
-                SelectedInput = 0,          // entry and exit numbers are 1-based; 0 takes them all
-                SelectedOutput = 0,
+                SelectedInput = entry,      // entry and exit numbers are 1-based; 0 takes them all
+                SelectedInputTo = entry,
+                SelectedOutput = exit,
+                SelectedOutputTo = exit,
                 SelectedRadiusMin = -1,
                 SelectedRadiusMax = maxRadius,
             };
@@ -76,6 +78,22 @@ namespace Tests
         }
 
         [Fact]
+        public void EachGlobalPairGivesTheArcsItGivesWhenSearchedAlone()
+        {
+            // Exits on a toe slope below the base make some pairs move their third point along the base.
+            Design design = DesignedWall.Make(6, s =>
+            {
+                Geometry g = s.WallStructure.Geometry;
+                g.ToeSlopeAngle = Util.Radians(45); g.ToeSlopeBench = 1; g.ToeSlopeLength = 20;
+            });
+            SlopeDesign all = Search(design);
+            IEnumerable<double> alone = Search(design, entry: 11, exit: 8).SlopeStructure.GlobalData.Select(a => a.Radius);
+
+            Assert.Equal(alone.OrderBy(r => r), all.SlopeStructure.GlobalData
+                .Where(a => a.Point1 == all.EnterPts[10] && a.Point3 == all.ExitPts[7]).Select(a => a.Radius).OrderBy(r => r));
+        }
+
+        [Fact]
         public void WaterAndSeismicLowerTheFactors()
         {
             double dry = Search(DesignedWall.Make(6)).SlopeStructure.GlobalData[0].MinBishopFs;
@@ -99,6 +117,19 @@ namespace Tests
             AssertFiniteLowestFirst(quake.SlopeStructure.GlobalData);
             AssertFiniteLowestFirst(quake.SlopeStructure.CompoundData);
             Assert.InRange(quake.SlopeStructure.GlobalData[0].MinBishopFs, 0.5 * dry, 0.95 * dry);
+        }
+
+        // A backslope starting 3 ft behind the wall adds its toe and crest to the outline.
+        [Fact]
+        public void OutlinePointsLeadEachToTheNext()
+        {
+            var design = (WallDesign)DesignedWall.Make(6, s =>
+            {
+                Geometry g = s.WallStructure.Geometry;
+                g.SlopeAngle = Math.Atan(0.5); g.SlopeLength = 5; g.SlopeToeOffset = 3;
+            });
+            List<FacePts> outline = design.DevelopTopLine().FacePt;
+            Assert.Equal(Enumerable.Range(1, 8).Append(0), outline.Select(p => p.PointTo));
         }
 
         [Fact]

@@ -129,15 +129,18 @@ namespace Tests
         }
 
         [Fact]
-        public void BlockCopyAndUpdateKeepTheConcreteLine()
+        public void BlockCopiesAndUpdateKeepTheSourceValues()
         {
-            WallBlocks source = Wall.Unit(0);
-            source.ConcreteSlope = Util.Radians(20);
+            var source = new WallBlocks { Height_M = 1, ConcreteSlope = Util.Radians(20), BlockFlags = true, MultiDepth = true, Modulus = 5,
+                Concrete_Density = 140, BlockOrigin = new PointF(1, 2), VendorKey = "V" };
             var copied = new BlockRec();
             copied.Copy(source);
             var updated = new BlockRec();
             updated.Update(updated, source);
+            var constructed = new BlockRec(source);
             Assert.Equal(new[] { Util.Radians(20), Util.Radians(20) }, new[] { copied.ConcreteSlope, updated.ConcreteSlope });
+            Assert.Equal(new object[] { true, true, source.Modulus, source.Concrete_Density, source.BlockOrigin, "V" },
+                new object[] { constructed.BlockFlags, copied.MultiDepth, copied.Modulus, updated.Concrete_Density, updated.BlockOrigin, updated.VendorKey });
         }
 
         [Fact]

@@ -303,6 +303,7 @@ namespace AnalysisLibrary
             stoneintercept_m = blocks.stoneintercept_m;
             ConcreteSlope = blocks.ConcreteSlope;
             concreteintercept_m = blocks.concreteintercept_m;
+            BlockFlags = blocks.BlockFlags;
             granular_v = blocks.granular_v;
             granular_m = blocks.granular_m;
             _granularCg = blocks._granularCg;
@@ -395,7 +396,9 @@ namespace AnalysisLibrary
                 HollowUnit = source.HollowUnit;
                 HasBaseBlock = source.HasBaseBlock;
                 DesignedByUnitMass = source.DesignedByUnitMass;
+                MultiDepth = source.MultiDepth;
                 BlockModel = source.BlockModel;
+                _modulus = source._modulus;
                 Description = source.Description;
                 StackCodeSystem = source.StackCodeSystem;
                 LabelOptions.Clear();
@@ -435,6 +438,7 @@ namespace AnalysisLibrary
             original.density_m = source.density_m;
             original.concrete_cg = source.concrete_cg;
             original.concrete_vol = source.concrete_vol;
+            original.concrete_density = source.concrete_density;
             original.granular_v = source.granular_v;
             original.granular_m = source.granular_m;
             original._granularCg = source._granularCg;
@@ -448,8 +452,10 @@ namespace AnalysisLibrary
             original.concreteintercept_m = source.concreteintercept_m;
             original.BlockFlags = source.BlockFlags;
             original.voidarea_m = source.voidarea_m;
+            original.BlockOrigin = source.BlockOrigin;
             original.Blktype = source.Blktype;
             original.Vendor = source.Vendor;
+            original.VendorKey = source.VendorKey;
             original.BlkTypeFollow = source.BlkTypeFollow;
             original.SortOrder = source.SortOrder;
             original.Batter = source.Batter;

@@ -252,8 +252,7 @@ namespace AnalysisLibrary
                     // matching the resisting-side rule.
                     controllingEhMoment = WallStructure.ResultData.MomX[9] * WallStructure.LoadFactors.GdEh[2] + .5 * WallStructure.ResultData.MomX[16] * WallStructure.LoadFactors.GdEh[2];
                 }
-                // MomX[9] and MomX[16] enter only through controllingEhMoment. Unlike the other
-                // driving sums, this one adds neither MomX[22] nor MomX[23].
+                // MomX[9] and MomX[16] enter only through controllingEhMoment.
                 WallStructure.ResultData.SumMomDrSLRFD_Pir_S1a = WallStructure.ResultData.MomX[10] * WallStructure.LoadFactors.GdLl[2] //Surcahrge
                                             + WallStructure.ResultData.MomX[25] * WallStructure.LoadFactors.GdLl[2] //Wall fh
                                             + WallStructure.ResultData.MomX[11] * WallStructure.LoadFactors.GdEs[2]
@@ -261,7 +260,9 @@ namespace AnalysisLibrary
                                             + controllingEhMoment
                                             + WallStructure.ResultData.MomX[18] * WallStructure.LoadFactors.GdDc[3]
                                             + WallStructure.ResultData.MomX[19] * WallStructure.LoadFactors.GdEv[3]
-                                            + WallStructure.ResultData.MomX[21] * WallStructure.LoadFactors.GdDc[3];
+                                            + WallStructure.ResultData.MomX[21] * WallStructure.LoadFactors.GdDc[3]
+                                            + WallStructure.ResultData.MomX[22]
+                                            + WallStructure.ResultData.MomX[23];
                 // Seismic S1b applies kvextmod to MomY[0], 1, 2, 5 and 6 with index-2 factors. It
                 // uses MomY[18] where the other resisting sums use MomX[18].
                 WallStructure.ResultData.SumMomReSLRFD_S1b = WallStructure.ResultData.MomY[0] * kvextmod  * WallStructure.LoadFactors.GdEv[2]

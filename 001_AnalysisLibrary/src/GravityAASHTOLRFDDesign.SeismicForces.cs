@@ -466,8 +466,7 @@ namespace AnalysisLibrary
                 WallStructure.ResultData.Vert[19] * WallStructure.LoadFactors.GdEv[2]
             );
 
-            // Vert[13] takes GdDc column 3 while the other terms use column 2. This Pir sum
-            // includes the leveling pad weight.
+            // This Pir sum includes the leveling pad weight.
             WallStructure.ResultData.SumVsFndnLRFD_Pir_S1bEcc = (
                 WallStructure.ResultData.Vert[0] * (1 + FkvExt) * WallStructure.LoadFactors.GdEv[2] +
                 WallStructure.ResultData.Vert[1] * (1 + FkvExt) * WallStructure.LoadFactors.GdDc[2] +
@@ -479,7 +478,7 @@ namespace AnalysisLibrary
                 WallStructure.ResultData.Vert[10] * WallStructure.LoadFactors.GdLl[2] +
                 WallStructure.ResultData.Vert[25] * WallStructure.LoadFactors.GdLl[2] +
                 WallStructure.ResultData.Vert[11] * WallStructure.LoadFactors.GdEs[2] +
-                WallStructure.ResultData.Vert[13] * WallStructure.LoadFactors.GdDc[3] +
+                WallStructure.ResultData.Vert[13] * WallStructure.LoadFactors.GdDc[2] +
                  _Pir_ +
                 WallStructure.ResultData.Vert[19] * WallStructure.LoadFactors.GdEv[2] +
                 WallStructure.ResultData.Vert[21] * WallStructure.LoadFactors.GdDc[2]

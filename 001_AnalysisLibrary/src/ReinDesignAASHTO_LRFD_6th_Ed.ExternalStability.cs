@@ -404,10 +404,13 @@ namespace AnalysisLibrary
                 else
                     this.WallStructure.ResultData.FreinLength = len;
                 passCount++;
-                // After more than ten passes it returns true even if overturning is still below
-                // the required value, so a true result does not by itself mean the check passed.
+                // After more than ten passes the last trial length is kept and the last factor
+                // decides the result.
                 if (passCount > 10)
-                    return true;
+                {
+                    this.WallStructure.ResultData.FreinLength = len;
+                    break;
+                }
             }
             if (this.WallStructure.OFoS.Overturning < this.WallStructure.IFoS.Overturning)
                 return false;

@@ -127,7 +127,7 @@ namespace AnalysisLibrary
                     }
                     else
                     {
-                        uniformPressure = uniformLoad * (failureWidth - offset) / failureWidth * WallStructure.InternalEP.FKa;
+                        uniformPressure = uniformLoad * (WallStructure.GeoPts.UniformWidth.X - offset) / failureWidth * WallStructure.InternalEP.FKa;
                     }
                 }
             }
@@ -170,7 +170,7 @@ namespace AnalysisLibrary
                         deadLoad2Pressure = deadLoad2 * (WallStructure.GeoPts.DL2Offset.X + WallStructure.Geometry.Dead2Width - offset) / failureWidth * WallStructure.InternalEP.FKa;
                     }
                 }
-                offset = WallStructure.GeoPts.UniformOffset.X;
+                offset = WallStructure.GeoPts.UniformOffset.X - WallStructure.GeoPts.GradeTop.X;
                 if (offset <= 0.0)
                 {
                     offset = 0.0;
@@ -183,7 +183,7 @@ namespace AnalysisLibrary
                     }
                     else
                     {
-                        uniformPressure = uniformLoad * (failureWidth - offset) / failureWidth * WallStructure.InternalEP.FKa;
+                        uniformPressure = uniformLoad * (WallStructure.GeoPts.UniformWidth.X - offset) / failureWidth * WallStructure.InternalEP.FKa;
                     }
                 }
                 // Horizontal reach of the slope influence: 0.7 × wall height plus the block depth.

@@ -504,7 +504,7 @@ namespace AnalysisLibrary
           if (WallStructure.GeoPts.UniformWidth.X > failureWidth)
             uniformPressure = uniformLoad * (failureWidth - uniformOffset) / failureWidth * WallStructure.InternalEP.FKa;
           else
-            uniformPressure = uniformLoad * (failureWidth - uniformOffset) / failureWidth * WallStructure.InternalEP.FKa;
+            uniformPressure = uniformLoad * (WallStructure.GeoPts.UniformWidth.X - uniformOffset) / failureWidth * WallStructure.InternalEP.FKa;
         }
       }
       else
@@ -534,7 +534,7 @@ namespace AnalysisLibrary
             deadLoadPressure = deadLoad * (WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth - dlOffset) / failureWidth * WallStructure.InternalEP.FKa;
         }
 
-        double uniformOffset = WallStructure.GeoPts.UniformOffset.X;
+        double uniformOffset = WallStructure.GeoPts.UniformOffset.X - WallStructure.GeoPts.GradeTop.X;
         if (uniformOffset <= 0.0)
           uniformOffset = 0.0;
 
@@ -543,7 +543,7 @@ namespace AnalysisLibrary
           if (WallStructure.GeoPts.UniformWidth.X > failureWidth)
             uniformPressure = uniformLoad * (failureWidth - uniformOffset) / failureWidth * WallStructure.InternalEP.FKa;
           else
-            uniformPressure = uniformLoad * (failureWidth - uniformOffset) / failureWidth * WallStructure.InternalEP.FKa;
+            uniformPressure = uniformLoad * (WallStructure.GeoPts.UniformWidth.X - uniformOffset) / failureWidth * WallStructure.InternalEP.FKa;
         }
 
         Double slopeReach;

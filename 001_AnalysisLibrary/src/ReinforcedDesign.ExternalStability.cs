@@ -447,8 +447,8 @@ namespace AnalysisLibrary
 			this.Section.WallStructure.OFoS.Overturning = 0;
 
 			int i = 0;
-			// The loop body runs at most 11 times and then reports success without rechecking the
-			// factor.
+			// The loop body runs at most 11 times; then the last trial length is kept, as the
+			// sliding search keeps its, and the last factor decides the result.
 			while (this.Section.WallStructure.OFoS.Overturning < this.Section.WallStructure.IFoS.Overturning)
 			{
 				CalcOverturningForces(trialLength);
@@ -468,7 +468,8 @@ namespace AnalysisLibrary
 				i++;
 				if (i > 10)
 				{
-					return true;
+					this.WallStructure.ResultData.FreinLength = trialLength;
+					break;
 				}
 			}
 

@@ -392,7 +392,7 @@ namespace AnalysisLibrary
             }
             else
             {
-                Section.WallStructure.seisOFoS.Sliding = WallStructure.ResultData.SumForcesReS * Math.Tan(Section.WallStructure.FoundationSoil.Phi) / WallStructure.ResultData.SumForcesDrS;
+                Section.WallStructure.seisOFoS.Sliding = WallStructure.ResultData.SumForcesReS * Math.Tan(Section.WallStructure.InternalSoil.Phi) / WallStructure.ResultData.SumForcesDrS;
             }
             Section.WallStructure.seisOFoS.Overturning = Math.Abs(WallStructure.ResultData.SumMomReS / WallStructure.ResultData.SumMomDrS);
         }

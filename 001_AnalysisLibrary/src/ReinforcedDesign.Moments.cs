@@ -123,11 +123,10 @@ namespace AnalysisLibrary
             }
 
 
-            // The dead load uses the same clipping at CalcReinEndTop. The brackets make the
-            // clipped value half of CalcReinEndTop.X, because DLOffset.X cancels out.
+            // The dead load uses the same clipping at CalcReinEndTop as slot 7.
             if (WallStructure.GeoPts.DLWidth.X >= WallStructure.GeoPts.CalcReinEndTop.X)
             {
-                results.LenXC[8] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DLOffset.X) + WallStructure.GeoPts.DLOffset.X) > baseWidth / 2 ? (baseWidth / 2) - .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DLOffset.X) + WallStructure.GeoPts.DLOffset.X) : .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DLOffset.X) + WallStructure.GeoPts.DLOffset.X) - (baseWidth / 2);
+                results.LenXC[8] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.DLOffset.X) + WallStructure.GeoPts.DLOffset.X > baseWidth / 2 ? (baseWidth / 2) - (.5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.DLOffset.X) + WallStructure.GeoPts.DLOffset.X) : .5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.DLOffset.X) + WallStructure.GeoPts.DLOffset.X - (baseWidth / 2);
 
                 results.LenYC[8] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }
@@ -141,7 +140,7 @@ namespace AnalysisLibrary
             // The second dead load goes into slot 29 with the same bracketing as slot 8.
             if (WallStructure.GeoPts.DL2Width.X >= WallStructure.GeoPts.CalcReinEndTop.X)
             {
-                results.LenXC[29] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DL2Offset.X) + WallStructure.GeoPts.DL2Offset.X) > baseWidth / 2 ? (baseWidth / 2) - .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DL2Offset.X) + WallStructure.GeoPts.DL2Offset.X) : .5f * (WallStructure.GeoPts.CalcReinEndTop.X - (WallStructure.GeoPts.DL2Offset.X) + WallStructure.GeoPts.DL2Offset.X) - (baseWidth / 2);
+                results.LenXC[29] = .5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.DL2Offset.X) + WallStructure.GeoPts.DL2Offset.X > baseWidth / 2 ? (baseWidth / 2) - (.5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.DL2Offset.X) + WallStructure.GeoPts.DL2Offset.X) : .5f * (WallStructure.GeoPts.CalcReinEndTop.X - WallStructure.GeoPts.DL2Offset.X) + WallStructure.GeoPts.DL2Offset.X - (baseWidth / 2);
 
                 results.LenYC[29] = (0.5f * (WallStructure.GeoPts.CalcSlopeInt.Y - WallStructure.GeoPts.CalcReinEndTop.Y) + WallStructure.GeoPts.CalcReinEndTop.Y);
             }

@@ -1404,13 +1404,13 @@ namespace AnalysisLibrary
 
             if (SlopeStructure.GeoPts.SlopeToe.X > SlopeStructure.GeoPts.GradeTop.X)
             {
-                vLayer.FacePt.Add(new FacePts(vLayer.FacePt.Count, vLayer.FacePt.Count - 1, vLayer.FacePt.Count,
+                vLayer.FacePt.Add(new FacePts(vLayer.FacePt.Count, vLayer.FacePt.Count - 1, vLayer.FacePt.Count + 1,
                     SlopeStructure.GeoPts.SlopeToe));
             }
 
             if (SlopeStructure.GeoPts.SlopeOff.X > SlopeStructure.GeoPts.SlopeToe.X)
             {
-                vLayer.FacePt.Add(new FacePts(vLayer.FacePt.Count, vLayer.FacePt.Count - 1, vLayer.FacePt.Count,
+                vLayer.FacePt.Add(new FacePts(vLayer.FacePt.Count, vLayer.FacePt.Count - 1, vLayer.FacePt.Count + 1,
                     SlopeStructure.GeoPts.SlopeOff));
             }
 
@@ -3299,6 +3299,7 @@ namespace AnalysisLibrary
                     //  Neue Berechnung des Schnittpunktes der Kreismittelpunktlinie zur Geraden Kreis/Geländeoberfläche
                     //  Anfang
 
+                    backPoint = SlopeStructure.GeoPts.BottomBack;
                     double backPointSlope = (EnterPts[entryIdx].Y - backPoint.Y) /
                                   (EnterPts[entryIdx].X - backPoint.X);
 

@@ -654,7 +654,7 @@ namespace AnalysisLibrary
             double AC = C.X - A.X;  
             BC = B.Y - C.Y;
             // Only the point coordinates are used, and the three angle arguments are ignored. The
-            // Y formula assumes B.Y equals A.Y.
+            // Y formula assumes C.Y equals A.Y, as its callers give it.
             return new PointF((float)(A.X + (AB + AC) / 3), (float)(C.Y + BC / 3));
         }
         
@@ -1314,13 +1314,13 @@ namespace AnalysisLibrary
                 // The point's index is taken from the current count, so the indices stay
                 // consecutive however many optional points were added before it. Its previous
                 // index is the point just before it.
-                retData.FacePt.Add(new FacePts(retData.FacePt.Count, retData.FacePt.Count - 1, retData.FacePt.Count, WallStructure.GeoPts.SlopeToe));
+                retData.FacePt.Add(new FacePts(retData.FacePt.Count, retData.FacePt.Count - 1, retData.FacePt.Count + 1, WallStructure.GeoPts.SlopeToe));
             }
             // SlopeOff is added only when it lies to the right of SlopeToe, so a zero-length slope
             // adds no duplicate point.
             if (WallStructure.GeoPts.SlopeOff.X > WallStructure.GeoPts.SlopeToe.X)
             {
-                retData.FacePt.Add(new FacePts(retData.FacePt.Count, retData.FacePt.Count - 1, retData.FacePt.Count, WallStructure.GeoPts.SlopeOff));
+                retData.FacePt.Add(new FacePts(retData.FacePt.Count, retData.FacePt.Count - 1, retData.FacePt.Count + 1, WallStructure.GeoPts.SlopeOff));
             }
             //						outer offset																							
             retData.FacePt.Add(new FacePts(retData.FacePt.Count, retData.FacePt.Count - 1, 0, WallStructure.GeoPts.MaxXBottom));                     //7

@@ -292,7 +292,7 @@ namespace AnalysisLibrary
         /// <summary>
         /// Text format is one line per item: a four-digit level, the type code, the name, then the
         /// value, for example "0001 I4 ShearID 5". A name containing a space breaks the layout,
-        /// because Load takes the name to end at the first space after column 8.
+        /// because Load takes the name to end at the first space after the type code.
         /// </summary>
         public void Save(TextWriter file, int level)
 		{
@@ -336,17 +336,16 @@ namespace AnalysisLibrary
                         file.WriteLine(line);
                         break;
                     }
-                // Only the flattened values are written, not the dimensions. Load has no "DA2"
-                // branch, so these items do not survive a text round trip.
+                // The two dimensions are written first, then the values row by row.
                 case "DA2":
                     {
                         double[,] arr = (double[,])item.Value;
-                        string line = "";
+                        string line = arr.GetLength(0) + " " + arr.GetLength(1) + " ";
                         for (int sj = arr.GetLowerBound(0); sj <= arr.GetUpperBound(0); sj++)
                             for (int sj2 = arr.GetLowerBound(1); sj2 <= arr.GetUpperBound(1); sj2++)
                             {
                                 double d = arr[sj, sj2];
-                                line = line + d.ToString() + " ";
+                                line = line + d.ToString("R") + " ";
                             }
                         file.WriteLine(line);
                         break;
@@ -447,8 +446,8 @@ namespace AnalysisLibrary
                 byte[] bytes2 = new byte[32];
                 // Level is cast to byte. Nesting deeper than 255 would wrap around.
                 bytes[0] = (byte)level;
-                // Only the first two characters of the type are written. "DA2" is written as "DA",
-                // and it has no case below, so it gets no value record.
+                // Only the first two characters of the type are written. "DA2" is written as "D2"
+                // by its case below.
                 bytes[1] = (byte)item.Type[0];
                 bytes[2] = (byte)item.Type[1];
                 index = 3;
@@ -555,6 +554,29 @@ namespace AnalysisLibrary
                                 file.Write((byte)((256 - sum) & 0xFF));
                                 break;
                             }
+                        // Written as "DA" is, with both dimensions in the header record.
+                        case "DA2":
+                            {
+                                double[,] arr = (double[,])item.Value;
+                                bytes[2] = (byte)'2';
+                                valueSize = 4;
+                                Array.Copy(BitConverter.GetBytes(arr.GetLength(0)), 0, bytes, index, valueSize);
+                                index += valueSize;
+                                Array.Copy(BitConverter.GetBytes(arr.GetLength(1)), 0, bytes, index, valueSize);
+                                index += valueSize;
+                                WriteLine(file, bytes, index);
+                                if (arr.Length <= 0) break;
+                                int sum = 0;
+                                foreach (double d in arr)
+                                {
+                                    file.Write(d);
+                                    bytes2 = BitConverter.GetBytes(d);
+                                    for (int sj2 = 0; sj2 < bytes2.Length; sj2++)
+                                        sum += bytes2[sj2];
+                                }
+                                file.Write((byte)((256 - sum) & 0xFF));
+                                break;
+                            }
                         case "PT":
                             valueSize = 4;
                             PointF pt = (PointF)item.Value;
@@ -644,12 +666,13 @@ namespace AnalysisLibrary
 						if(lvl != thislvl)
 							return line;
 
-						string typestr = line.Substring(5, 2);
-						// Assumes the type code has exactly two characters, sitting at columns 5
-						// and 6.
-						int spcIndex = line.IndexOf(' ', 8);
+						// The type code runs from column 5 to the next space ("DA2" has three
+						// characters).
+						string typestr = line.Substring(5, line.IndexOf(' ', 5) - 5);
+						int nameIndex = 6 + typestr.Length;
+						int spcIndex = line.IndexOf(' ', nameIndex);
 
-						string name = line.Substring(8, spcIndex - 8);
+						string name = line.Substring(nameIndex, spcIndex - nameIndex);
 						string valuestr = line.Length > spcIndex + 1 ? line.Substring(spcIndex + 1) : "";
 
 						if(typestr == "OB")
@@ -693,6 +716,16 @@ namespace AnalysisLibrary
                                 double[] arr = new double[count];
                                 for (int sj = 0; sj < count; sj++)
                                     arr[sj] = double.Parse(parts[sj].Trim());
+                                AddValue(name, arr);
+                            }
+
+                            if (typestr == "DA2")
+                            {
+                                char[] separators = {' '};
+                                string[] parts = valuestr.Trim().Split(separators);
+                                double[,] arr = new double[int.Parse(parts[0]), int.Parse(parts[1])];
+                                for (int sj = 0; sj < arr.Length; sj++)
+                                    arr[sj / arr.GetLength(1), sj % arr.GetLength(1)] = double.Parse(parts[sj + 2].Trim());
                                 AddValue(name, arr);
                             }
 
@@ -849,6 +882,23 @@ namespace AnalysisLibrary
                                 sum += bytes2[sj2];
                         }
                         if (count > 0) sum += br.ReadByte();
+                        if ((sum & 0xFF) != 0) return false;
+                        AddValue(name, arr);
+                    }
+
+                    if (typestr == "D2")
+                    {
+                        sum = 0;
+                        double[,] arr = new double[BitConverter.ToInt32(bytes, index), BitConverter.ToInt32(bytes, index + 4)];
+                        for (int sj = 0; sj < arr.Length; sj++)
+                        {
+                            double d = br.ReadDouble();
+                            arr[sj / arr.GetLength(1), sj % arr.GetLength(1)] = d;
+                            byte[] bytes2 = BitConverter.GetBytes(d);
+                            for (int sj2 = 0; sj2 < bytes2.Length; sj2++)
+                                sum += bytes2[sj2];
+                        }
+                        if (arr.Length > 0) sum += br.ReadByte();
                         if ((sum & 0xFF) != 0) return false;
                         AddValue(name, arr);
                     }
