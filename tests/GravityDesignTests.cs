@@ -254,6 +254,44 @@ namespace Tests
         }
 
         [Fact]
+        public void SecondLiveLoadStripAtTheLevelingPadIsLeveredFromItsOwnOffset()
+        {
+            BlockSystem system = Layout(4, TDesignMethod.LRFD_9th_Ed, s =>
+            {
+                GlobalVar.Preferences.ForcesToBaseOfConcretePad = true;
+                s.WallStructure.Geometry.LiveLoad2 = 250;
+                s.WallStructure.Geometry.LiveLoad2Offset = 0.2;
+                s.WallStructure.Geometry.LiveLoad2Width = 0.2;
+                return new SRWStackedSystem(s, true);
+            });
+            WallStructure wall = system.Design.Section.WallStructure;
+            GeometryPoints p = wall.GeoPts;
+            // The strip ends before the back of the base: as for the first live load, its centre
+            // lies halfway from its own offset to the back, measured from the pad front.
+            double fromFront = (p.BottomBack.X - p.LL2Offset.X) / 2 + p.LL2Offset.X - p.BottomFront.X + wall.Geometry.LpWidthFront;
+            Assert.Equal((p.BottomBackLvlPd.X - p.BottomFrontLvlPd.X) / 2 - fromFront, wall.ResultData_LvlPd.LenXC[26], 4);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SeismicSlidingKeepsTheFoundationFactorItChecked(bool magnumStone)
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(4, TDesignMethod.NCMA_09_3rd_Ed);
+            section.WallStructure.Seismic.SeismicOn = true;
+            section.WallStructure.Seismic.FKhext = 0.1;
+            section.WallStructure.seisIFoS.SlidingFndn = 2;
+            GravityDesign design = magnumStone ? new GravityNCMA97MagnumStone(section) : new GravityNCMA97(section);
+            design.Layout(TCalcMode.cmNewCalc);
+            design.CalcSlidingForSeismicFoundation();
+            double foundation = section.WallStructure.seisOFoS.SlidingFndn;
+            // The foundation (1.47 here) falls short of the required 2 and fails the check.
+            Assert.False(design.CalcSlidingForSeismic());
+            Assert.Equal(foundation, section.WallStructure.seisOFoS.SlidingFndn, 6);
+        }
+
+        [Fact]
         public void MagnumStoneEngineDesignsWhenConstructed()
         {
             Program.SetUp(Path.GetTempPath());

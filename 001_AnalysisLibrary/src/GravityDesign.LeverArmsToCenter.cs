@@ -187,8 +187,7 @@ namespace AnalysisLibrary
                     }
                     else
                     {
-                        // This case mixes the LL2 width term with the LL offset.
-                        loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X + WallStructure.Geometry.LpWidthFront;
+                        loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LL2Offset.X - WallStructure.GeoPts.BottomFront.X + WallStructure.Geometry.LpWidthFront;
                         resultsData.LenXC[26] = halfWidth - loadXFromFront;
                     }
                 }
@@ -315,7 +314,7 @@ namespace AnalysisLibrary
                     }
                     else
                     {
-                        loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LLOffset.X - WallStructure.GeoPts.BottomFront.X;
+                        loadXFromFront = (WallStructure.GeoPts.BottomBack.X - WallStructure.GeoPts.LL2Offset.X) / 2f + WallStructure.GeoPts.LL2Offset.X - WallStructure.GeoPts.BottomFront.X;
                         resultsData.LenXC[26] = halfWidth - loadXFromFront;
                     }
                 }

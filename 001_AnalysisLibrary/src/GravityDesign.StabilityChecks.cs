@@ -422,20 +422,18 @@ namespace AnalysisLibrary
         /// <returns>True is the wall structure passes the sliding factor of safety. Otherwise false.</returns>
         public virtual bool CalcSlidingForSeismic()
         {
-            Results results = Routines.Routines.GetResultsData(WallStructure);
             bool retv;
 
             retv = CalcSlidingForSeismicBlockBlock();
 
-            CalcSlidingForSeismicFoundation();
+            bool foundationOk = CalcSlidingForSeismicFoundation();
 
             // Foundation sliding governs only for pads thinner than 0.5 ft or concrete pads;
             // otherwise it is set to 100.
             if ((WallStructure.Geometry.LpThickness < Util.ft_mt(.5)) ||
                 (WallStructure.LevelingPad == LevelingPdTypes.lpConcrete))
             {
-                WallStructure.seisOFoS.SlidingFndn = results.SumForcesReSFndn /
-                                                     results.SumForcesDrS;
+                retv = retv && foundationOk;
             }
             else
                 WallStructure.seisOFoS.SlidingFndn = 100;

@@ -256,20 +256,19 @@ namespace AnalysisLibrary
         public override bool CalcSlidingForSeismic()
         {
             bool status = true;
-            Results resultsData = GetResultsData(WallStructure);
 
             if (!CalcSlidingForSeismicBlockBlock())
             {
                 status = false;
             }
 
-            CalcSlidingForSeismicFoundation();
+            bool foundationOk = CalcSlidingForSeismicFoundation();
 
             // Only a thin pad (under 0.5 ft) or a concrete pad lets foundation sliding govern.
             // Otherwise it is set to the non-governing value of 100.
             if (WallStructure.Geometry.LpThickness < Util.ft_mt(0.5) || WallStructure.LevelingPad == LevelingPdTypes.lpConcrete)
             {
-                WallStructure.seisOFoS.SlidingFndn = resultsData.SumForcesReSFndn / resultsData.SumForcesDrS;
+                status = status && foundationOk;
             }
             else
             {
