@@ -222,6 +222,25 @@ namespace Tests
             }
         }
 
+        // Cohesion resists the seismic wedge along its failure plane, as in the static case: c
+        // times the plane length H / sin(rho), by a factor of 1 at rho 60 and phi 30.
+        [Fact]
+        public void CohesionReducesTheSeismicWedgeThrustAlongTheFailurePlane()
+        {
+            Section section = DesignedWall.Make(6, s => { s.WallStructure.Geometry.Batter = 0; s.WallStructure.Geometry.Alpha = Math.PI / 2; }).Section;
+            WallStructure wall = section.WallStructure;
+            wall.Seismic.SeismicOn = true;
+            wall.Seismic.FKhext = wall.Seismic.FKhint = wall.Seismic.FKh_d = 0.1;
+            EarthPressure bare = Soil(new EarthPressure(section, true), section, 30);
+            bare.CalcMaxPa(section, wall);
+            double thrust = bare.FPae;
+            EarthPressure cohesive = Soil(new EarthPressure(section, true), section, 30, coh: 20);
+            cohesive.CalcMaxPa(section, wall);
+
+            Assert.Equal(60, Util.Degrees(cohesive.FRho), 6);
+            Assert.Equal(20 * 6 / Math.Sin(cohesive.FRho), thrust - cohesive.FPae, 1);
+        }
+
         // A backslope falling from a toe in front of the back of the base block: the failure
         // plane from the back of the block meets the slope surface itself.
         [Fact]

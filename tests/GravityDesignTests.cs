@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using AnalysisLibrary;
 using Example;
@@ -187,6 +188,29 @@ namespace Tests
                 Assert.InRange(Math.Min(wall.seisOFoS.BearingLRFD_Pae_S1b, wall.seisOFoS.BearingLRFD_Pir_S1b), 1.0, 100.0);
         }
 
+        [Theory]
+        [InlineData(TDesignMethod.LRFD_7th_Ed)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed)]
+        public void SeismicBearingResistanceTakesTheFoundationCohesion(TDesignMethod method)
+        {
+            BlockSystem system = Layout(4, method, s =>
+            {
+                s.WallStructure.Seismic.SeismicOn = true;
+                s.WallStructure.Seismic.FKhext = 0.1;
+                s.WallStructure.FoundationSoil.Coh = 100;
+                return new SRWStackedSystem(s, true);
+            });
+            var design = (GravityAASHTOLRFDDesign)system.Design;
+            WallStructure wall = design.WallStructure;
+            double baseLength = wall.WallRows[wall.WallRows.Count - 1].Length;
+            design.CalcBearing(baseLength);
+            double pae = wall.Qrs_Pae_S1b, pir = wall.Qrs_Pir_S1b;
+            wall.FoundationSoil.Coh = 0;
+            design.CalcBearing(baseLength);
+            // Only the foundation's c Nc term, at the seismic resistance factor, goes.
+            Assert.Equal(100 * wall.ResultData.Ncm * wall.LoadFactors.RfBr[1], Math.Max(pae - wall.Qrs_Pae_S1b, pir - wall.Qrs_Pir_S1b), 3);
+        }
+
         [Fact]
         public void SecondDeadLoadAtTheLevelingPadOfAVerticalFaceActsAtTheBaseDepth()
         {
@@ -253,6 +277,28 @@ namespace Tests
             Assert.Equal(pts.SlopeToe.Y + (pts.SlopeInt.X - pts.SlopeToe.X) / 3, pts.SlopeInt.Y, 4);
         }
 
+        // Select fill under a 1V:2H backslope starting 8 ft behind the face: the 45 deg crushed
+        // stone line from its 1 ft offset behind the units reaches the wall height on level
+        // ground, before the slope toe.
+        [Fact]
+        public void CrushedStoneLineMeetsLevelGroundBeforeTheSlopeToe()
+        {
+            BlockSystem system = Layout(6, TDesignMethod.NCMA_09_3rd_Ed, s =>
+            {
+                s.WallStructure.SelectFill = true;
+                s.WallStructure.InternalSoil.CrushedStoneAngle = Util.Radians(45);
+                s.WallStructure.InternalSoil.CrushedStoneOffset = 1;
+                s.WallStructure.Geometry.SlopeAngle = Math.Atan(0.5);
+                s.WallStructure.Geometry.SlopeLength = 20;
+                s.WallStructure.Geometry.SlopeToeOffset = 8;
+                return new SRWStackedSystem(s, true);
+            });
+            GeometryPoints pts = system.Design.Section.WallStructure.GeoPts;
+            Assert.True(pts.SlopeToe.X > pts.BottomBack.X + 1 + 6);
+            Assert.Equal(pts.BottomBack.X + 1 + 6, pts.R_SlopeIntercept.X, 4);
+            Assert.Equal(pts.SlopeToe.Y, pts.R_SlopeIntercept.Y, 4);
+        }
+
         [Fact]
         public void SecondLiveLoadStripAtTheLevelingPadIsLeveredFromItsOwnOffset()
         {
@@ -289,6 +335,43 @@ namespace Tests
             // The foundation (1.47 here) falls short of the required 2 and fails the check.
             Assert.False(design.CalcSlidingForSeismic());
             Assert.Equal(foundation, section.WallStructure.seisOFoS.SlidingFndn, 6);
+        }
+
+        [Fact]
+        public void GravelActingWhereItsUnitActsLeavesTheCentreOfMass()
+        {
+            var design = (GravityDesign)Layout(6, TDesignMethod.NCMA_09_3rd_Ed, s => new SRWStackedSystem(s, true)).Design;
+            int hinge = 0;
+            double bare = 0, filled = 0;
+            design.CalcCenterOfMass(ref hinge, ref bare);
+            foreach (Row row in design.WallStructure.WallRows)
+            {
+                row.Granular_V = row.Height_M * row.Length / 2;
+                row.Granular_CG = new PointF((float)row.CenterOfGravity_M, 0);
+            }
+            design.CalcCenterOfMass(ref hinge, ref filled);
+            // Each row's gravel sits on its unit's own lever, so it adds weight and moment alike.
+            Assert.Equal(bare, filled, 4);
+        }
+
+        [Fact]
+        public void MetricUnitMassBlockGetsItsGravelAsGrossLessConcrete()
+        {
+            var design = (GravityDesign)Layout(4, TDesignMethod.NCMA_09_3rd_Ed, s => new SRWStackedSystem(s, true)).Design;
+            Util.EngUnits = false;
+            try
+            {
+                GlobalVar.BlocksAvailable[0].DesignedByUnitMass = true;
+                BlockRec block = design.WallStructure.WallRows[0].Blocks[0];
+                block.Granular_V = 0;
+                block.Concrete_Vol = block.Height_M * block.Depth_M / 2;
+                design.CalcWeights();
+                Assert.Equal(block.Height_M * block.Depth_M / 2, block.Granular_V, 6);
+            }
+            finally
+            {
+                Util.EngUnits = true;
+            }
         }
 
         [Fact]

@@ -335,6 +335,60 @@ namespace Tests
         }
 
         [Fact]
+        public void EmptyArraysLoadBack()
+        {
+            string dir = Wall.TempDir();
+            try
+            {
+                var items = new cSaveItems();
+                items.AddValue("Floats", new float[0]);
+                items.AddValue("Doubles", new double[0]);
+                items.AddValue("After", 5);
+                items.SaveTextFile(Path.Combine(dir, "a.txt"));
+                Assert.True(items.SaveBinaryFile(Path.Combine(dir, "a.dat")));
+                var text = new cSaveItems();
+                var binary = new cSaveItems();
+                Assert.True(text.LoadTextFile(Path.Combine(dir, "a.txt")));
+                Assert.True(binary.LoadBinaryFile(Path.Combine(dir, "a.dat")));
+                foreach (cSaveItems back in new[] { text, binary })
+                {
+                    Assert.Empty(back.GetValue("Floats", new float[1]));
+                    Assert.Empty(back.GetValue("Doubles", new double[1]));
+                    Assert.Equal(5, back.GetValue("After", 0));
+                }
+            }
+            finally
+            {
+                Wall.Done(dir);
+            }
+        }
+
+        [Fact]
+        public void LongTextLoadsBackFromBinary()
+        {
+            string dir = Wall.TempDir();
+            try
+            {
+                var items = new cSaveItems();
+                string fits = new string('a', 240), overRecord = new string('b', 250), overLength = new string('c', 300);
+                items.AddValue("Fits", fits);
+                items.AddValue("OverRecord", overRecord);
+                items.AddValue("OverLength", overLength);
+                items.AddEnumValue("Enum", overLength);
+                items.AddValue("After", 5);
+                Assert.True(items.SaveBinaryFile(Path.Combine(dir, "a.dat")));
+                var back = new cSaveItems();
+                Assert.True(back.LoadBinaryFile(Path.Combine(dir, "a.dat")));
+                Assert.Equal(new[] { fits, overRecord, overLength, overLength }, new[] { back.GetValue("Fits", ""), back.GetValue("OverRecord", ""), back.GetValue("OverLength", ""), back.GetEnumValue("Enum", "") });
+                Assert.Equal(5, back.GetValue("After", 0));
+            }
+            finally
+            {
+                Wall.Done(dir);
+            }
+        }
+
+        [Fact]
         public void TextSaveReportsWhetherTheFileWasWritten()
         {
             string dir = Wall.TempDir();

@@ -92,6 +92,41 @@ namespace Tests
             });
         }
 
+        // A 3 ft wall gets a single layer, which spans the whole height, in the layout and in a
+        // re-check.
+        [Fact]
+        public void SingleStiffnessLayerSpansFromTheWallTop()
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(3, TDesignMethod.LRFD_9th_Ed);
+            var system = new SRWStackedSystem(section, false);
+            WallStructure wall = section.WallStructure;
+
+            system.Design.Layout(TCalcMode.cmNewCalc);
+            Reinforcing layer = Assert.Single(wall.Reinforcing);
+            Assert.Equal(wall.Geometry.Ht, layer.Sv, 6);
+            system.Design.Layout(TCalcMode.cmReCalc);
+            Assert.Equal(wall.Geometry.Ht, Assert.Single(wall.Reinforcing).Sv, 6);
+        }
+
+        // The 10th Ed runs the 9th Ed design; both are AASHTO methods, so under a short steep
+        // backslope they lay out the same layers with the same factors.
+        [Fact]
+        public void NinthAndTenthEdDesignTheSameWallUnderAShortBackslope()
+        {
+            Func<TDesignMethod, double[]> design = method =>
+            {
+                Program.SetUp(Path.GetTempPath());
+                Section section = Program.MakeSection(14, method);
+                section.WallStructure.Geometry.SlopeAngle = Util.Radians(18);
+                section.WallStructure.Geometry.SlopeLength = 10;
+                new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmNewCalc);
+                return Factors(section.WallStructure);
+            };
+
+            Assert.Equal(design(TDesignMethod.LRFD_10th_Ed), design(TDesignMethod.LRFD_9th_Ed));
+        }
+
         [Theory]
         [InlineData(TDesignMethod.NCMA_09_3rd_Ed)]
         [InlineData(TDesignMethod.AASHTO_17th_Ed)]
@@ -319,6 +354,49 @@ namespace Tests
             Assert.True(bottom.OFoS.SlidingRein < wall.IFoS.Sliding);
         }
 
+        // Without equal-length grids only the layer grows, so lengthening for a sliding factor
+        // that a 2 degree infill does not reach within four wall heights stops there and fails.
+        [Theory]
+        [InlineData(TDesignMethod.NCMA_09_3rd_Ed, false)]
+        [InlineData(TDesignMethod.NCMA_09_3rd_Ed, true)]
+        [InlineData(TDesignMethod.AASHTO_17th_Ed, false)]
+        [InlineData(TDesignMethod.LRFD_6th_Ed, false)]
+        public void SlidingNotReachedWithoutEqualLengthGridsStopsAtFourWallHeights(TDesignMethod method, bool seismic)
+        {
+            Program.SetUp(Path.GetTempPath());
+            GlobalVar.Preferences.MakeGridsEqualLength = false;
+            Section section = Program.MakeSection(14, method);
+            section.WallStructure.Seismic.SeismicOn = seismic;
+            section.WallStructure.Seismic.FKhext = section.WallStructure.Seismic.FKhint = 0.1;
+            var system = new SRWStackedSystem(section, false);
+            system.Design.Layout(TCalcMode.cmNewCalc);
+            WallStructure wall = section.WallStructure;
+            wall.InternalSoil.Phi = Util.Radians(2);
+            wall.IFoS.Sliding = 3;
+            wall.CalcMode = TCalcMode.cmNewCalc;
+
+            Assert.False(((ReinforcedDesign)system.Design).CalcSlidingRein());
+            Assert.Equal(4 * 14 + wall.Geometry.Increment, wall.Reinforcing.Max(l => l.Lngth), 6);
+        }
+
+        // Without equal-length grids an LRFD base that slides at its first length walks out to
+        // four wall heights and reports the failing factor instead of recursing without end.
+        [Fact]
+        public void LrfdBaseSlidingWithoutEqualLengthGridsEndsAndReportsFailure()
+        {
+            Program.SetUp(Path.GetTempPath());
+            GlobalVar.Preferences.MakeGridsEqualLength = false;
+            Section section = Program.MakeSection(14, TDesignMethod.LRFD_6th_Ed);
+            section.WallStructure.Geometry.SlopeAngle = Util.Radians(18);
+            section.WallStructure.Geometry.SlopeLength = 30;
+            section.WallStructure.FoundationSoil.Phi = Util.Radians(18);
+
+            new SRWStackedSystem(section, false).Design.Layout(TCalcMode.cmNewCalc);
+
+            FactorsOfSafety fos = section.WallStructure.OFoS;
+            Assert.InRange(Math.Min(fos.SlidingBase, fos.SlidingFndn), 0.0, 1.0);
+        }
+
         // A dead load strip that ends inside the failure wedge loads it only up to its own far
         // edge, so a 1 ft strip gives a lower grid pressure than a 20 ft one.
         [Theory]
@@ -409,6 +487,36 @@ namespace Tests
             Assert.Equal(pressure, design.CalcGridPressure(10, false), 6);
         }
 
+        // A second live load over the whole wedge adds its full pressure on a slope as on level
+        // ground, and so does a second dead load on level ground as on a slope.
+        [Theory]
+        [InlineData(TDesignMethod.LRFD_6th_Ed, 0)]
+        [InlineData(TDesignMethod.LRFD_6th_Ed, 10)]
+        [InlineData(TDesignMethod.LRFD_9th_Ed, 10)]
+        public void SecondLoadsOverTheWholeWedgeAddTheirFullPressure(TDesignMethod method, double slopeDegrees)
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, method);
+            var design = (ReinforcedDesign)new SRWStackedSystem(section, false).Design;
+            design.Layout(TCalcMode.cmNewCalc);
+            WallStructure wall = section.WallStructure;
+            wall.Geometry.SlopeAngle = Util.Radians(slopeDegrees);
+            wall.Geometry.SlopeLength = 3;
+            double bare = design.CalcGridPressure(10, false);
+            wall.Geometry.LiveLoad2 = 500;
+            wall.Geometry.LiveLoad2Width = 30;
+
+            Assert.Equal(500 * wall.InternalEP.FKa * wall.LoadFactors.GdLl[0], design.CalcGridPressure(10, false) - bare, 6);
+            // The 9th Ed grid pressure takes no second dead load.
+            if (method != TDesignMethod.LRFD_6th_Ed)
+                return;
+            bare = design.CalcGridPressure(10, false);
+            wall.Geometry.DeadLoad2 = 500;
+            wall.Geometry.Dead2Width = 30;
+
+            Assert.Equal(500 * wall.InternalEP.FKa * wall.LoadFactors.GdEs[0], design.CalcGridPressure(10, false) - bare, 6);
+        }
+
         // Dead loads running past the reinforcement top end are clipped there, so each acts at
         // the midpoint from its own offset to that end.
         [Fact]
@@ -461,6 +569,32 @@ namespace Tests
             design.CalcSeismicExt();
 
             Assert.Equal(r.SumForcesReS * Math.Tan(Util.Radians(26)) / r.SumForcesDrS, section.WallStructure.seisOFoS.Sliding, 6);
+        }
+
+        // With seismic on, the seismic overturning sums add the dead load's seismic moment (slot
+        // 17) to the static sums with the other seismic increments, about the toe (LRFD 6th) and
+        // about the base centre.
+        [Theory]
+        [InlineData(TDesignMethod.LRFD_6th_Ed)]
+        [InlineData(TDesignMethod.NCMA_09_3rd_Ed)]
+        public void SeismicOverturningSumsCountTheDeadLoadIncrement(TDesignMethod method)
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, method);
+            section.WallStructure.Seismic.SeismicOn = true;
+            section.WallStructure.Seismic.FKhext = section.WallStructure.Seismic.FKhint = 0.15;
+            section.WallStructure.Geometry.DeadLoad = 500;
+            section.WallStructure.Geometry.DeadWidth = 30;
+            var design = (ReinforcedDesign)new SRWStackedSystem(section, false).Design;
+            design.Layout(TCalcMode.cmNewCalc);
+            Results r = section.WallStructure.ResultData;
+            design.CalcMoments();
+            design.CalcMomentsCenter();
+
+            Assert.InRange(r.MomXC[17], 1.0, 1e6);
+            Assert.Equal(r.SumMoC + Enumerable.Range(12, 6).Sum(i => r.MomXC[i]), r.SumMoSC, 6);
+            if (method == TDesignMethod.LRFD_6th_Ed)
+                Assert.Equal(r.SumMo + Enumerable.Range(12, 6).Sum(i => r.MomX[i]), r.SumMoS, 6);
         }
     }
 }

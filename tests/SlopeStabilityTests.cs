@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using AnalysisLibrary;
 using Example;
@@ -10,8 +11,8 @@ using Xunit;
 
 namespace Tests
 {
-    // Compound and global slope stability of a designed gravity wall, with the search
-    // settings a caller sets on the SlopeDesign it makes.
+    // Compound and global slope stability of a designed gravity or reinforced wall, with the
+    // search settings a caller sets on the SlopeDesign it makes.
     public class SlopeStabilityTests
     {
         private static SlopeDesign Search(Design design, double maxRadius = -1, int entry = 0, int exit = 0)
@@ -38,6 +39,16 @@ namespace Tests
             slope.DefineExitPoints(20);
             slope.Calc_Global_Stability(p => true);
             return slope;
+        }
+
+        private static Design Reinforced(Action<Section> adjust = null)
+        {
+            Program.SetUp(Path.GetTempPath());
+            Section section = Program.MakeSection(14, TDesignMethod.NCMA_09_3rd_Ed);
+            adjust?.Invoke(section);
+            Design design = new SRWStackedSystem(section, false).Design;
+            design.Layout(TCalcMode.cmNewCalc);
+            return design;
         }
 
         private static void AssertFiniteLowestFirst(List<FailurePointData> arcs)
@@ -130,6 +141,44 @@ namespace Tests
             });
             List<FacePts> outline = design.DevelopTopLine().FacePt;
             Assert.Equal(Enumerable.Range(1, 8).Append(0), outline.Select(p => p.PointTo));
+        }
+
+        // A 1V:2H backslope longer than the ground the regions reach: the retained fill ends
+        // where the slope meets the far edge and does not run on to the crest and back.
+        [Theory]
+        [InlineData(true, 0)]     // gravity wall, slope from the wall top
+        [InlineData(false, 30)]   // reinforced wall, slope toe behind the reinforcement
+        public void RetainedFillEndsAtTheFarEdgeOfALongBackslope(bool gravity, double toeOffset)
+        {
+            Action<Section> backslope = s =>
+            {
+                Geometry g = s.WallStructure.Geometry;
+                g.SlopeAngle = Math.Atan(0.5); g.SlopeLength = 200; g.SlopeToeOffset = toeOffset;
+            };
+            var slope = new SlopeDesign(gravity ? DesignedWall.Make(6, backslope) : Reinforced(backslope));
+            slope.MakeRegions();
+            slope.DefineRegions();
+
+            Assert.True(slope.SlopeStructure.GeoPts.SlopeOff.X > slope.SlopeStructure.GeoPts.MaxXTop.X);
+            Assert.Equal(slope.SlopeStructure.GeoPts.MaxXTop.X, slope.RetainedFill.MaxX, 3);
+        }
+
+        // Each slice's reinforcement term takes the friction at its own base, so the Bishop
+        // factor of a reinforced wall's arc does not depend on the order of its slices.
+        [Fact]
+        public void BishopReinforcementTermTakesTheFrictionOfItsOwnSlice()
+        {
+            SlopeDesign slope = Search(Reinforced());
+            MethodInfo bishop = typeof(SlopeDesign).GetMethod("Bishop", BindingFlags.NonPublic | BindingFlags.Instance);
+            List<FailurePointData> reinforced = slope.SlopeStructure.GlobalData.Where(a => a.STb > 0).ToList();
+            Assert.NotEmpty(reinforced);
+            foreach (FailurePointData arc in reinforced)
+            {
+                double searched = arc.MinBishopFs;
+                GlobalVar.arc = arc;
+                List<Slices> reversed = Enumerable.Reverse(arc.Slices).ToList();
+                Assert.Equal(searched, (double)bishop.Invoke(slope, new object[] { slope.SlopeStructure.PercentRotation, reversed }), 9);
+            }
         }
 
         [Fact]

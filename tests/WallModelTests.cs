@@ -144,6 +144,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ModulusReadsBackAsSetInEitherUnitSystem()
+        {
+            var block = new BlockRec { Modulus = 29000000 };
+            try
+            {
+                Util.EngUnits = false;
+                Assert.Equal(200, block.Modulus, 0);
+                block.Modulus = 30;
+                Assert.Equal(30, block.Modulus, 9);
+            }
+            finally
+            {
+                Util.EngUnits = true;
+            }
+            Assert.Equal(30 * 145037.7, block.Modulus, 6);
+        }
+
+        [Fact]
         public void CopyToANewVendorLeavesTheSourceBlockWithItsVendor()
         {
             Wall.Make("A", TDesignMethod.NCMA_09_3rd_Ed);

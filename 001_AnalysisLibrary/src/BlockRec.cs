@@ -157,7 +157,7 @@ namespace AnalysisLibrary
         public double Modulus
         {
             get { return Util.psi_GPa(_modulus); }
-            set { _modulus = value; }
+            set { _modulus = Util.EngUnits ? value : value * 145037.7; }
         }
         public string Color { get; set; }
         public bool BlockFlags { get; set; }

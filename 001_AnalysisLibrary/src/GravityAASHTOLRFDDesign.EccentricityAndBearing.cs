@@ -566,11 +566,11 @@ namespace AnalysisLibrary
                 }
                 else if (effectiveWidth < effectiveLengthPir)
                 {
-                    WallStructure.Qrs_Pae_S1b = (WallStructure.ExternalSoil.Coh * data.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * data.Nqm + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * data.Ngm) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.Qrs_Pae_S1b = (WallStructure.FoundationSoil.Coh * data.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * data.Nqm + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * data.Ngm) * WallStructure.LoadFactors.RfBr[1];
                 }
                 else
                 {
-                    WallStructure.Qrs_Pir_S1b = (WallStructure.ExternalSoil.Coh * data.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * data.Nqm + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * data.Ngm) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.Qrs_Pir_S1b = (WallStructure.FoundationSoil.Coh * data.Ncm + (pad_depth + depthEmbedment) * WallStructure.FoundationSoil.Gamma * data.Nqm + 0.5 * WallStructure.FoundationSoil.Gamma * effectiveLength * data.Ngm) * WallStructure.LoadFactors.RfBr[1];
                 }
 
                 // Seismic Service

@@ -293,11 +293,11 @@ namespace AnalysisLibrary
                     dblWeightBlocks_Concrete += BlockWt;
                     
                     // A missing gravel volume is filled in as gross block volume less concrete.
-                    // The height is scaled by ft_mt(1) only here. The result is written back to
-                    // the block and the row, so later calls skip this step.
+                    // The result is written back to the block and the row, so later calls skip
+                    // this step.
                     if (WallStructure.WallRows[i].Blocks[0].Granular_V == 0)
                     {
-                        double V = WallStructure.WallRows[i].Blocks[0].Height_M * Util.ft_mt(1) * WallStructure.WallRows[i].Blocks[0].Depth_M;
+                        double V = WallStructure.WallRows[i].Blocks[0].Height_M * WallStructure.WallRows[i].Blocks[0].Depth_M;
                         WallStructure.WallRows[i].Blocks[0].Granular_V = V - WallStructure.WallRows[i].Blocks[0].Concrete_Vol;
                         WallStructure.WallRows[i].Granular_V = WallStructure.WallRows[i].Blocks[0].Granular_V;
                     }
@@ -717,10 +717,9 @@ namespace AnalysisLibrary
                 {
                     dblWeightBlocks = WallStructure.WallRows[i].Height_M * WallStructure.WallRows[i].Length *
                         Routines.Routines.GetBlockBouyantWeight(WallStructure, WallStructure.WallRows[i]);
+                    dblWeightBlocks_Granular = WallStructure.WallRows[i].Granular_V * WallStructure.WallRows[i].Granular_M;
                 }
-                // Granular weight always enters the moment, but it enters the total weight only on
-                // the unit-mass path. On other rows the centre of mass can therefore be pushed
-                // outward.
+                // Granular weight enters both the moment and the total weight on every row.
                 momentSum += (WallStructure.WallRows[i].Blocks[0].BlockOrigin.X - WallStructure.WallRows[intLastRow].Blocks[0].BlockOrigin.X + dblDist) * dblWeightBlocks +
                     WallStructure.WallRows[i].Granular_V * WallStructure.WallRows[i].Granular_M * dblDistX;
                 weightSum += dblWeightBlocks + dblWeightBlocks_Granular;

@@ -113,9 +113,9 @@ namespace AnalysisLibrary
                 {
                     // Bearing resistance is c*Nc + q*Nq*nqwi + 0.5*gamma*B'*Ng*nc, multiplied by
                     // the seismic factor RfBr[1], with surcharge depth lpThickness + embed.
-                    WallStructure.Qrs_Pae_S1b = (WallStructure.ExternalSoil.Coh * data.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * data.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * effWidthPae * data.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.Qrs_Pae_S1b = (WallStructure.FoundationSoil.Coh * data.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * data.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * effWidthPae * data.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
 
-                    WallStructure.Qrs_Pir_S1b = (WallStructure.ExternalSoil.Coh * data.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * data.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * effWidthPir * data.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
+                    WallStructure.Qrs_Pir_S1b = (WallStructure.FoundationSoil.Coh * data.Ncm + (lpThickness + embed) * WallStructure.FoundationSoil.Gamma * data.Nqm * nqwi + 0.5 * WallStructure.FoundationSoil.Gamma * effWidthPir * data.Ngm * nc) * WallStructure.LoadFactors.RfBr[1];
                 }
 
                 if (WallStructure.LevelingPad == LevelingPdTypes.lpConcrete && WallStructure.Geometry.LpThickness >= GlobalVar.Preferences.LvlPadLimit)

@@ -97,10 +97,10 @@ namespace AnalysisLibrary
                     LengthenReinforcing(0, this.WallStructure.Geometry.Increment);
                     CalcReactions(0, this.WallStructure.ResultData.FreinLength);
 
-                    // The recursion stops once the base passes 4 times the wall height, so a
+                    // The recursion stops once the layer passes 4 times the wall height, so a
                     // design that never slides safely ends with factors below 1 and a false result
                     // rather than growing without bound.
-                    if (this.WallStructure.ResultData.FreinLength <= 4 * this.WallStructure.Geometry.Ht)
+                    if (this.WallStructure.Reinforcing[0].Lngth <= 4 * this.WallStructure.Geometry.Ht)
                         CalcStaticSliding();
                 }
             }
@@ -189,7 +189,7 @@ namespace AnalysisLibrary
                 CalcReactions(0, this.WallStructure.ResultData.FreinLength);
                 // This has the same 4 × height cap as the sliding walk-out, so the check returns
                 // false if the limit is still exceeded at that length.
-                if (this.WallStructure.ResultData.FreinLength <= 4 * this.WallStructure.Geometry.Ht)
+                if (this.WallStructure.Reinforcing[0].Lngth <= 4 * this.WallStructure.Geometry.Ht)
                     CalcEccentricity();
 
 

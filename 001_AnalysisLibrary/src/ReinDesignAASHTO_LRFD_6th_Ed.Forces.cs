@@ -476,8 +476,9 @@ namespace AnalysisLibrary
             WallStructure.ResultData.SumMo += WallStructure.ResultData.MomX[19];
             WallStructure.ResultData.SumMr += WallStructure.ResultData.MomY[25];
             WallStructure.ResultData.SumMo += WallStructure.ResultData.MomX[25];
-            // The seismic sums start from the static totals and add indices 12 to 16. When seismic
-            // is off, both stay at zero.
+            // The seismic sums start from the static totals and add indices 12 to 16, and the
+            // overturning sum also the dead load increment 17. When seismic is off, both stay at
+            // zero.
             if (WallStructure.Seismic.SeismicOn)
             {
                 WallStructure.ResultData.SumMrS = WallStructure.ResultData.SumMr;
@@ -487,6 +488,7 @@ namespace AnalysisLibrary
                     WallStructure.ResultData.SumMrS += WallStructure.ResultData.MomY[k];
                     WallStructure.ResultData.SumMoS += WallStructure.ResultData.MomX[k];
                 }
+                WallStructure.ResultData.SumMoS += WallStructure.ResultData.MomX[17];
             }
         }
     }

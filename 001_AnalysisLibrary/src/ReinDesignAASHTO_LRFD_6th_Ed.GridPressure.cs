@@ -114,6 +114,22 @@ namespace AnalysisLibrary
                         deadLoadPressure = deadLoad * (WallStructure.GeoPts.DLOffset.X + WallStructure.Geometry.DeadWidth - offset) / failureWidth * WallStructure.InternalEP.FKa;
                     }
                 }
+                offset = WallStructure.GeoPts.DL2Offset.X - WallStructure.GeoPts.GradeTop.X;
+                if (offset <= 0.0)
+                {
+                    offset = 0.0;
+                }
+                if (WallStructure.GeoPts.DL2Offset.X < failureWidth)
+                {
+                    if (WallStructure.GeoPts.DL2Offset.X + WallStructure.Geometry.Dead2Width > failureWidth)
+                    {
+                        deadLoad2Pressure = deadLoad2 * (failureWidth - offset) / failureWidth * WallStructure.InternalEP.FKa;
+                    }
+                    else
+                    {
+                        deadLoad2Pressure = deadLoad2 * (WallStructure.GeoPts.DL2Offset.X + WallStructure.Geometry.Dead2Width - offset) / failureWidth * WallStructure.InternalEP.FKa;
+                    }
+                }
                 offset = WallStructure.GeoPts.UniformOffset.X - WallStructure.GeoPts.GradeTop.X;
                 if (offset <= 0.0)
                 {
@@ -144,6 +160,18 @@ namespace AnalysisLibrary
                     else
                     {
                         liveLoadPressure = liveLoad * (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth - offset) / failureWidth * WallStructure.InternalEP.FKa;
+                    }
+                }
+                offset = ((WallStructure.GeoPts.LL2Offset.X - WallStructure.GeoPts.GradeTop.X <= 0f) ? 0f : (WallStructure.GeoPts.LL2Offset.X - WallStructure.GeoPts.GradeTop.X));
+                if (WallStructure.GeoPts.LL2Offset.X < failureWidth)
+                {
+                    if (WallStructure.GeoPts.LL2Offset.X + WallStructure.Geometry.LiveLoad2Width > failureWidth)
+                    {
+                        liveLoad2Pressure = liveLoad2 * (failureWidth - offset) / failureWidth * WallStructure.InternalEP.FKa;
+                    }
+                    else
+                    {
+                        liveLoad2Pressure = liveLoad2 * (WallStructure.GeoPts.LL2Offset.X + WallStructure.Geometry.LiveLoad2Width - offset) / failureWidth * WallStructure.InternalEP.FKa;
                     }
                 }
                 offset = ((WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.GradeTop.X <= 0f) ? 0f : (WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.GradeTop.X));

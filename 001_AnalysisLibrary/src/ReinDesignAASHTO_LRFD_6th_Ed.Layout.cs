@@ -119,7 +119,7 @@ namespace AnalysisLibrary
 								// Gives up once the reinforcement length passes four times the
 								// wall height. For example, with Ht = 3 the limit is a length of
 								// 12.
-								if (WallStructure.ResultData.FreinLength > 4 * WallStructure.Geometry.Ht)
+								if (WallStructure.Reinforcing[i].Lngth > 4 * WallStructure.Geometry.Ht)
 								{
 									return false;
 								}

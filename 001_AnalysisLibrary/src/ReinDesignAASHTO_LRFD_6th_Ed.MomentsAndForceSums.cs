@@ -86,7 +86,7 @@ namespace AnalysisLibrary
                 //pseudo static SUM = no vert live, other vert are seis only
                 WallStructure.ResultData.SumMrSC = WallStructure.ResultData.SumMrC;
                 // The seismic totals start from the full static totals and then add indices 12 to
-                // 16 only. Index 17, formed above, is not part of this sum. With seismic off,
+                // 16, and the overturning total also index 17 formed above. With seismic off,
                 // SumMrSC and SumMoSC stay at the zero set at the top.
                 WallStructure.ResultData.SumMoSC = WallStructure.ResultData.SumMoC;
                 for (int i = 12; i <= 16; i++)
@@ -94,6 +94,7 @@ namespace AnalysisLibrary
                     WallStructure.ResultData.SumMrSC += WallStructure.ResultData.MomYC[i];
                     WallStructure.ResultData.SumMoSC += WallStructure.ResultData.MomXC[i];
                 }
+                WallStructure.ResultData.SumMoSC += WallStructure.ResultData.MomXC[17];
             }
         }
         public override void SumForces()

@@ -522,6 +522,18 @@ namespace AnalysisLibrary
             liveLoadPressure = liveLoad * (WallStructure.GeoPts.LLOffset.X + WallStructure.Geometry.LiveWidth - offset) / failureWidth * WallStructure.InternalEP.FKa;
         }
 
+        double ll2Offset = WallStructure.GeoPts.LL2Offset.X - WallStructure.GeoPts.GradeTop.X;
+        if (ll2Offset <= 0.0)
+          ll2Offset = 0.0;
+
+        if (WallStructure.GeoPts.LL2Offset.X < failureWidth)
+        {
+          if (WallStructure.GeoPts.LL2Offset.X + WallStructure.Geometry.LiveLoad2Width > failureWidth)
+            liveLoad2Pressure = liveLoad2 * (failureWidth - ll2Offset) / failureWidth * WallStructure.InternalEP.FKa;
+          else
+            liveLoad2Pressure = liveLoad2 * (WallStructure.GeoPts.LL2Offset.X + WallStructure.Geometry.LiveLoad2Width - ll2Offset) / failureWidth * WallStructure.InternalEP.FKa;
+        }
+
         double dlOffset = WallStructure.GeoPts.DLOffset.X - WallStructure.GeoPts.GradeTop.X;
         if (dlOffset <= 0.0)
           dlOffset = 0.0;
@@ -897,9 +909,9 @@ namespace AnalysisLibrary
     /// <summary>
     /// Tributary vertical spacing for layer i. The first layer spans from the wall top to the
     /// midpoint with the layer below it. An interior layer spans half the distance between its
-    /// neighbours. The last layer takes half the elevation of the layer above it. The list needs at
-    /// least two layers, because the last branch reads index i - 1. Example: Ht 5.4 with origins
-    /// 5.0, 4.4 and 3.8 gives 0.7 for the first layer and 0.6 for the second.
+    /// neighbours. The last layer takes half the elevation of the layer above it. A single layer
+    /// spans the whole height. Example: Ht 5.4 with origins 5.0, 4.4 and 3.8 gives 0.7 for the
+    /// first layer and 0.6 for the second.
     /// </summary>
     private Double GetReinforcingSv(int i)
     {
@@ -911,6 +923,8 @@ namespace AnalysisLibrary
       else if (i < WallStructure.Reinforcing.Count - 1)
         sv =
           (WallStructure.Reinforcing[i - 1].ReinOrigin.Y - WallStructure.Reinforcing[i + 1].ReinOrigin.Y) / 2;
+      else if (i == 0)
+        sv = WallStructure.Geometry.Ht;
       else
         sv = WallStructure.Reinforcing[i - 1].ReinOrigin.Y / 2;
 

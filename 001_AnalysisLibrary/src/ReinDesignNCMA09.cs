@@ -133,7 +133,7 @@ namespace AnalysisLibrary
                             LengthenReinforcing(i, WallStructure.Geometry.Increment);
                             // Guards the loop: if the ratio never reaches 1, growth stops once the
                             // length passes 4 × height.
-                            if (WallStructure.ResultData.FreinLength > (4f * WallStructure.Geometry.Ht))
+                            if (WallStructure.Reinforcing[i].Lngth > (4f * WallStructure.Geometry.Ht))
                             {
                                 return false;
                             }

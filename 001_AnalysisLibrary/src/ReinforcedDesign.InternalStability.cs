@@ -87,7 +87,7 @@ namespace AnalysisLibrary
 
                         if (Routines.Routines.LTE(Section.WallStructure.Geometry.FixedLen,0) && Section.WallStructure.CalcMode == TCalcMode.cmNewCalc)
                         {
-                            // The bottom layer (i == 0) is never lengthened here, and drivingForce must be
+                            // The top layer (i == 0) is never lengthened here, and drivingForce must be
                             // positive so the ratio is meaningful and the loop can end.
                             if (drivingForce > 0 && i > 0)
                             {
@@ -101,9 +101,9 @@ namespace AnalysisLibrary
                                     LengthenReinforcing(i, Section.WallStructure.Geometry.Increment);
 
                                     // This caps growth at four times the wall height; for example,
-                                    // Ht = 3 stops the design once FreinLength exceeds 12, and the
-                                    // method reports failure.
-                                    if (WallStructure.ResultData.FreinLength > 4 * Section.WallStructure.Geometry.Ht)
+                                    // Ht = 3 stops the design once the layer is longer than 12, and
+                                    // the method reports failure.
+                                    if (Section.WallStructure.Reinforcing[i].Lngth > 4 * Section.WallStructure.Geometry.Ht)
                                         return false;
 
                                     CalcReactions(Section.WallStructure.Reinforcing[i].ReinOrigin.Y, Section.WallStructure.Reinforcing[i].Lngth);

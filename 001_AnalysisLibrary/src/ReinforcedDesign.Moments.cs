@@ -251,27 +251,26 @@ namespace AnalysisLibrary
             }
 
 
-            // The static sums take slots 0 to 11 and 17 onward. Seismic slots 12 to 16 are left
-            // out, but slot 17 (PAidl) is included even in the static sums.
+            // The static sums take slots 0 to 11 and 18 onward. Seismic slots 12 to 17 are left
+            // out, as they are from the static force sums.
             for (int i = 0; i <= 11; i++)
             {
                 results.SumMr = results.SumMr + results.MomY[i];
                 results.SumMo = results.SumMo + results.MomX[i];
             }
-            for (int i = 17; i < results.MomX.Count(); i++)
+            for (int i = 18; i < results.MomX.Count(); i++)
             {
                 results.SumMr = results.SumMr + results.MomY[i];
                 results.SumMo = results.SumMo + results.MomX[i];
             }
 
-            // Seismic sums start from the static totals and add slots 12 to 16. With seismic off
+            // Seismic sums start from the static totals and add slots 12 to 17. With seismic off
             // they keep whatever value they had, since they were zeroed above.
             if (WallStructure.Seismic.SeismicOn == true)
             {
                 results.SumMrS = results.SumMr;
                 results.SumMoS = results.SumMo;
-                // Slot 17 is not added here because the static sum already holds it.
-                for (int i = 12; i <= 16; i++)
+                for (int i = 12; i <= 17; i++)
                 {
                     results.SumMrS = results.SumMrS + results.MomY[i];
                     results.SumMoS = results.SumMoS + results.MomX[i];
@@ -356,7 +355,7 @@ namespace AnalysisLibrary
             WallStructure.ResultData.SumMoC = WallStructure.ResultData.SumMoC + WallStructure.ResultData.MomXC[22];
 
             // The seismic centre sums copy the static totals, which already include traffic,
-            // before adding slots 12 to 16.
+            // before adding slots 12 to 16, and the overturning sum also slot 17 (PAidl).
             if (WallStructure.Seismic.SeismicOn == true)
             {
                 WallStructure.ResultData.SumMrSC = WallStructure.ResultData.SumMrC;
@@ -368,6 +367,7 @@ namespace AnalysisLibrary
                     WallStructure.ResultData.SumMoSC = WallStructure.ResultData.SumMoSC + WallStructure.ResultData.MomXC[i];
 
                 }
+                WallStructure.ResultData.SumMoSC = WallStructure.ResultData.SumMoSC + WallStructure.ResultData.MomXC[17];
             }
         }
 

@@ -942,6 +942,7 @@ namespace AnalysisLibrary
                         n = 0;
                     }
                     s = GlobalVar.arc.Radius;
+                    tanPhi = Math.Tan(t.LayerInfo[0].SoilLayer.Phi);
                     if (!SlopeStructure.noRein)
                     {
                         //Check if slice is within length of reinforcement
@@ -2688,8 +2689,6 @@ namespace AnalysisLibrary
                             }
 
                             k += 1;
-                            RetainedFill.FacePt.Add(new FacePts(k, k + 1, k - 1, SlopeStructure.GeoPts.SlopeOff));
-                            k += 1;
                             RetainedFill.FacePt.Add(new FacePts(k, k + 1, k - 1, SlopeStructure.GeoPts.MaxXTop));
                             k += 1;
 
@@ -2905,8 +2904,6 @@ namespace AnalysisLibrary
                             }
 
                             k += 1;
-                            RetainedFill.FacePt.Add(new FacePts(k, k + 1, k - 1, SlopeStructure.GeoPts.SlopeOff));
-                            k += 1;
                             RetainedFill.FacePt.Add(new FacePts(k, k + 1, k - 1, SlopeStructure.GeoPts.MaxXTop));
                             k += 1;
 
@@ -3018,8 +3015,6 @@ namespace AnalysisLibrary
                     case 12:
                         RetainedFill.FacePt.Add
                             (new FacePts(j, j + 1, j - 1, SlopeStructure.GeoPts.SlopeToe));
-                        j += 1;
-                        RetainedFill.FacePt.Add(new FacePts(j, j + 1, j - 1, SlopeStructure.GeoPts.SlopeOff));
                         j += 1;
                         RetainedFill.FacePt.Add(new FacePts(j, j + 1, j - 1, SlopeStructure.GeoPts.MaxXTop));
                         j += 1;

@@ -1863,8 +1863,8 @@ namespace AnalysisLibrary
                 }
                 // length is reassigned here. Up to this point it held the slant length of the
                 // failure plane, used for cohesion. From here on it holds the horizontal length
-                // returned by CalcLength. The seismic cohesion term below and the printed Length
-                // both see this second value.
+                // returned by CalcLength, which the printed Length sees; the seismic cohesion
+                // term below takes the failure-plane length again.
                 length = CalcLength();
                 Ep.Lngth = length;
                 this.length = length;
@@ -1935,7 +1935,7 @@ namespace AnalysisLibrary
                     kv = wallStructureRef.Seismic.FKvint;
                 }
                 var beta1 = Util.Radians(90) - fAlpha;
-                double cohesionTerm = Ep.FCoh * length * (Math.Sin(rho) * Math.Tan(rho - phi) + Math.Cos(rho));
+                double cohesionTerm = Ep.FCoh * CalcLengthOfPlane(FZoneInternalLocal ? FPLinesIntLocal : FPLinesExtLocal) * (Math.Sin(rho) * Math.Tan(rho - phi) + Math.Cos(rho));
                 // This is the seismic wedge equilibrium. Vertical acceleration scales the weight
                 // by (1 - Kv), and horizontal acceleration adds Kh·W directly. As in the static
                 // case, the force is zero unless it exceeds the cohesion term.

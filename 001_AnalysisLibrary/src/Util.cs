@@ -850,11 +850,10 @@ namespace AnalysisLibrary
             double IntMina_XH = Slope_XH / tanRho;
             double IntMina_X;
             double IntMina_Y;
-            // A SlopeAngle of exactly 0 takes this branch, where tanbeta is 0. Then Slope_XH /
-            // tanbeta divides by zero, giving infinity or NaN, so the first test is false.
+            // A SlopeAngle of exactly 0 also takes this branch, with tanbeta 0.
             if (wallStructure.Geometry.SlopeAngle >= 0)
             {
-                if ((Slope_XH / tanbeta + BBX) <= wallStructure.GeoPts.SlopeToe.X)
+                if ((Slope_XH / tanRho + BBX) <= wallStructure.GeoPts.SlopeToe.X)
                 {//slope starts after 45 deg.
                     IntMina_XH = Slope_XH / tanRho;
                     IntMina_X = (float)(IntMina_XH + BBX);

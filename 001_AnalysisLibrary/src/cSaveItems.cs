@@ -393,18 +393,19 @@ namespace AnalysisLibrary
         }
 
         /// <summary>
-        /// Writes a one-byte length followed by ASCII bytes. The length is cast to byte, so a
-        /// 300-character string gets length 44 (300 mod 256). Non-ASCII characters become '?'.
+        /// Writes a one-byte length followed by ASCII bytes. Non-ASCII characters become '?'. A
+        /// string that would carry the record past 254 bytes gets length 255 and no bytes here;
+        /// Save writes it whole after the record (BinaryWriter.Write(string)).
         /// </summary>
         private void AddString(byte[] bytes, string s, ref byte index)
         {
             if (s == null)
                 s = "";
-            byte len = (byte)s.Length;
+            byte len = index + 1 + s.Length < byte.MaxValue ? (byte)s.Length : byte.MaxValue;
             // The length byte is written even for an empty or null string, so the reader always
             // finds it.
             bytes[index++] = len;           //  even if string is empty write length
-            if (len > 0 && len <= byte.MaxValue)		//  Check length greater than zero
+            if (len > 0 && len < byte.MaxValue)		//  Check length greater than zero
             {
                 try
                 {
@@ -438,8 +439,8 @@ namespace AnalysisLibrary
 			for(int i=0; i<this.Count(); i++)
 			{
 				cSaveItem item = this.SaveItems[i];
-                // index is a byte, so a record longer than 255 bytes wraps around and corrupts the
-                // size byte.
+                // index is a byte, so a record longer than 255 bytes would wrap around and corrupt
+                // the size byte. AddString moves a string that does not fit out of the record.
                 byte index = 0;
                 byte valueSize = 0;
                 byte[] bytes = new byte[1000];
@@ -466,9 +467,12 @@ namespace AnalysisLibrary
                             bytes[index++] = (byte)ch;
                             WriteLine(file, bytes, index);
                             break;
+                        // A last byte of 255 is AddString's mark for a string left out of the
+                        // record (an ASCII byte is at most 127).
                         case "TX":
                             AddString(bytes, (string)item.Value, ref index);
                             WriteLine(file, bytes, index);
+                            if (bytes[index - 1] == byte.MaxValue) file.Write((string)item.Value);
                             break;
                         case "I2":
                             valueSize = 2;
@@ -601,10 +605,12 @@ namespace AnalysisLibrary
                         case "EN":
                             AddString(bytes, (string)item.Value, ref index);
                             WriteLine(file, bytes, index);
+                            if (bytes[index - 1] == byte.MaxValue) file.Write((string)item.Value);
                             break;
                         case "VS":
                             AddString(bytes, item.Value.ToString(), ref index);
                             WriteLine(file, bytes, index);
+                            if (bytes[index - 1] == byte.MaxValue) file.Write(item.Value.ToString());
                             break;
                         case "OB":
                             if (item.Value is cSaveItems)
@@ -700,7 +706,7 @@ namespace AnalysisLibrary
                             if (typestr == "SA")
                             {
                                 char[] separators = { ' ' };
-                                string[] parts = valuestr.Trim().Split(separators);
+                                string[] parts = valuestr.Trim().Split(separators, StringSplitOptions.RemoveEmptyEntries);
                                 int count = parts.Length;
                                 float[] arr = new float[count];
                                 for (int sj = 0; sj < count; sj++)
@@ -711,7 +717,7 @@ namespace AnalysisLibrary
                             if (typestr == "DA")
                             {
                                 char[] separators = {' '};
-                                string[] parts = valuestr.Trim().Split(separators);
+                                string[] parts = valuestr.Trim().Split(separators, StringSplitOptions.RemoveEmptyEntries);
                                 int count = parts.Length;
                                 double[] arr = new double[count];
                                 for (int sj = 0; sj < count; sj++)
@@ -836,7 +842,7 @@ namespace AnalysisLibrary
 					if(typestr == "TX")
 					{
                         byte length = bytes[index];
-                        string str = Encoding.ASCII.GetString(bytes, index + 1, length);
+                        string str = length == byte.MaxValue ? br.ReadString() : Encoding.ASCII.GetString(bytes, index + 1, length);
                         AddValue(name, str); 
 					}
 					if(typestr == "I2") AddValue(name, BitConverter.ToInt16(bytes, index));
@@ -920,13 +926,13 @@ namespace AnalysisLibrary
 					if(typestr == "VS")
 					{
                         byte length = bytes[index];
-                        string str = Encoding.ASCII.GetString(bytes, index + 1, length);
+                        string str = length == byte.MaxValue ? br.ReadString() : Encoding.ASCII.GetString(bytes, index + 1, length);
                         AddValue(name, str);
 					}
 					if(typestr == "EN")
                         {
                             byte length = bytes[index];
-                            string str = Encoding.ASCII.GetString(bytes, index + 1, length);
+                            string str = length == byte.MaxValue ? br.ReadString() : Encoding.ASCII.GetString(bytes, index + 1, length);
                             AddEnumValue(name, str);
                         }
 				}

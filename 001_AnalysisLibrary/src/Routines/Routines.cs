@@ -1593,6 +1593,7 @@ namespace AnalysisLibrary.Routines
 			return section.DesignMethod == TDesignMethod.AASHTO_17th_Ed ||
 			       section.DesignMethod == TDesignMethod.LRFD_6th_Ed ||
 			       section.DesignMethod == TDesignMethod.LRFD_7th_Ed ||
+			       section.DesignMethod == TDesignMethod.LRFD_9th_Ed ||
 			       section.DesignMethod == TDesignMethod.LRFD_9th_Ed_App_B ||
 			       section.DesignMethod == TDesignMethod.LRFD_10th_Ed ||
 			       section.DesignMethod == TDesignMethod.LRFD_10th_Ed_App_B ||
