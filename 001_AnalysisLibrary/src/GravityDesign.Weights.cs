@@ -711,15 +711,14 @@ namespace AnalysisLibrary
                     // The concrete lever is the distance to the block's half-height point,
                     // projected through the tilt angle.
                     dblDist = Math.Sqrt(Util.Square(WallStructure.WallRows[i].Height_M / 2) + Util.Square(WallStructure.WallRows[i].Concrete_CG.X)) * Math.Cos(angle);
-                    dblWeightBlocks_Granular = WallStructure.WallRows[i].Granular_V * WallStructure.WallRows[i].Granular_M;
                 }
                 else
                 {
                     dblWeightBlocks = WallStructure.WallRows[i].Height_M * WallStructure.WallRows[i].Length *
                         Routines.Routines.GetBlockBouyantWeight(WallStructure, WallStructure.WallRows[i]);
-                    dblWeightBlocks_Granular = WallStructure.WallRows[i].Granular_V * WallStructure.WallRows[i].Granular_M;
                 }
                 // Granular weight enters both the moment and the total weight on every row.
+                dblWeightBlocks_Granular = WallStructure.WallRows[i].Granular_V * WallStructure.WallRows[i].Granular_M;
                 momentSum += (WallStructure.WallRows[i].Blocks[0].BlockOrigin.X - WallStructure.WallRows[intLastRow].Blocks[0].BlockOrigin.X + dblDist) * dblWeightBlocks +
                     WallStructure.WallRows[i].Granular_V * WallStructure.WallRows[i].Granular_M * dblDistX;
                 weightSum += dblWeightBlocks + dblWeightBlocks_Granular;
